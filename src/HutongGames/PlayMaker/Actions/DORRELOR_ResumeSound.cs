@@ -1,0 +1,27 @@
+namespace HutongGames.PlayMaker.Actions
+{
+    /// <summary>
+    /// Resumes the sound with the given ID through the audio manager and ends the action in the
+    /// same frame.
+    /// </summary>
+    [ActionCategory("DORRELOR Unique")]
+    public sealed class DORRELOR_ResumeSound : FsmStateAction
+    {
+        [UIHint(UIHint.Variable)]
+        public FsmInt soundID;
+
+        // ========================================================================
+        // Function
+
+        public override void Reset()
+        {
+            soundID = null;
+        }
+
+        public override void OnEnter()
+        {
+            cSystem.AudioMgr.Resume(soundID.Value);
+            Finish();
+        }
+    }
+}

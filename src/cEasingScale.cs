@@ -1,0 +1,281 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Component for animation Scale value.
+/// </summary>
+public class cEasingScale : cMonoBehaviourEx
+{
+	[SerializeField] private UnityEvent m_OnEasingInStart;
+	[SerializeField] private UnityEvent m_OnEasingOutStart;
+	[SerializeField] private UnityEvent m_OnEasingInUpdate;
+	[SerializeField] private UnityEvent m_OnEasingOutUpdate;
+	[SerializeField] private UnityEvent m_OnEasingInComplete;
+	[SerializeField] private UnityEvent m_OnEasingOutComplete;
+
+	private RectTransform m_Pos;
+	[SerializeField] private iTween.EaseType m_EaseType = iTween.EaseType.linear;
+	[SerializeField] private float m_From;
+	[SerializeField] private float m_To;
+	[SerializeField] private float m_Time = 0.5f;
+	[SerializeField] private float m_Delay;
+	private float m_Now;
+
+	public bool IsEasingInFinish{ get; private set; }
+	public bool IsEasingOutFinish{ get; private set; }
+	public eFadeMode FadeMode{ get; private set; }
+	public enum eFadeMode
+	{
+		EasingIn,
+		EasingOut
+	}
+	
+	//=============================================================================
+	#region Properties.
+	public float _fTime{	set{ this.m_Time = value; }}
+	#endregion
+
+	//=============================================================================
+	private void Awake()
+	{
+		this.m_Pos		= GetComponent<RectTransform>();
+
+		// Set initial.
+		this.m_Pos.localScale = new Vector3( this.m_From, this.m_From, this.m_From );
+		this.m_Now = m_From;
+	}
+
+	//=============================================================================
+	private void Update()
+	{
+		if( this.m_Pos != null )
+		{
+			// Scale is written from m_Now every frame, so the tween callbacks only update m_Now
+			// and this applies it.
+			this.m_Pos.localScale = new Vector3( this.m_Now, this.m_Now, this.m_Now );
+		}
+	}
+
+	//=============================================================================
+	#region Public methods.
+	// One answer start.
+	public void	EasingIn()
+	{
+		if( !this.gameObject.activeInHierarchy ){ return; }
+
+		// Each EasingIn restarts from m_From; unlike the position version, localScale is set by
+		// the next Update rather than here.
+		this.m_Now = this.m_From;
+
+		var param = new Hashtable();
+		param.Add("from",			this.m_Now);
+		param.Add("to",				this.m_To);
+		
+		param.Add("onstarttarget",	gameObject);
+		param.Add("onstart",		"EasingIn_OnStart");
+		param.Add("onupdatetarget",	gameObject);
+		param.Add("onupdate",		"EasingIn_OnUpdate");
+		param.Add("oncompletetarget",gameObject);
+		param.Add("oncomplete",		"EasingIn_OnComplete");
+
+		this.EasingAnimation(param);
+		this.FadeMode = eFadeMode.EasingIn;
+		IsEasingInFinish = false;
+	}
+
+	//=============================================================================
+	// There is a return.
+	public void EasingOut()
+	{
+		// Return at the first.
+		if( this.m_Now == this.m_From )
+		{
+			return;
+		}
+
+		// Copy the value.
+		this.m_Now = this.m_To;
+
+		var param = new Hashtable();
+		param.Add("from",			this.m_Now);
+		param.Add("to",				this.m_From);
+
+		param.Add("onstarttarget",	gameObject);
+		param.Add("onstart",		"EasingOut_OnStart");
+		param.Add("onupdatetarget",	gameObject);
+		param.Add("onupdate",		"EasingOut_OnUpdate");
+		param.Add("oncompletetarget",gameObject);
+		param.Add("oncomplete",		"EasingOut_OnComplete");
+
+		this.EasingAnimation(param);
+		this.FadeMode = eFadeMode.EasingOut;
+		IsEasingOutFinish = false;
+	}
+	#endregion
+
+	//=============================================================================
+	#region Private Methods.
+	private void EasingAnimation(Hashtable param)
+	{
+		param.Add("time",		m_Time);
+		param.Add("delay",		m_Delay);
+		param.Add("easetype",	m_EaseType);
+
+		// Stop animations.
+		iTween.Stop( this.gameObject );
+
+		iTween.ValueTo( this.gameObject, param );
+	}
+	#endregion
+	
+	//=============================================================================
+	#region Public method.
+	/// <summary>
+	/// Clear the EasingInStart event.
+	/// </summary>
+	public void	ClearEasingInStartEvent()
+	{
+		this.m_OnEasingInStart?.RemoveAllListeners();
+	}
+	
+	/// <summary>
+	/// Clear the EasingInUpdate event.
+	/// </summary>
+	public void	ClearEasingInUpdateEvent()
+	{
+		this.m_OnEasingInUpdate?.RemoveAllListeners();
+	}
+
+	/// <summary>
+	/// Clear the EasingInComplete event.
+	/// </summary>
+	public void	ClearEasingInCompleteEvent()
+	{
+		this.m_OnEasingInComplete?.RemoveAllListeners();
+	}
+	
+	/// <summary>
+	/// Clear the EasingOutStart event.
+	/// </summary>
+	public void	ClearEasingOutStartEvent()
+	{
+		this.m_OnEasingOutStart?.RemoveAllListeners();
+	}
+	
+	/// <summary>
+	/// Clear the EasingOutUpdate event.
+	/// </summary>
+	public void	ClearEasingOutUpdateEvent()
+	{
+		this.m_OnEasingOutUpdate?.RemoveAllListeners();
+	}
+	
+	/// <summary>
+	/// Clear the EasingOutComplete event.
+	/// </summary>
+	public void	ClearEasingOutCompleteEvent()
+	{
+		this.m_OnEasingOutComplete?.RemoveAllListeners();
+	}
+	
+	//=============================================================================
+	/// <summary>
+	/// Register the EasingInStart event.
+	/// </summary>
+	public void AttachEasingInStartEvent(MonoBehaviour target, string methodName)
+	{
+		this.AttachEvent(this.m_OnEasingInStart, target, methodName);
+	}
+	
+	/// <summary>
+	/// Register the EasingInUpdate event.
+	/// </summary>
+	public void AttachEasingInUpdateEvent(MonoBehaviour target, string methodName)
+	{
+		this.AttachEvent(this.m_OnEasingInUpdate, target, methodName);
+	}
+	
+	/// <summary>
+	/// Register the EasingInComplete event.
+	/// </summary>
+	public void AttachEasingInCompleteEvent(MonoBehaviour target, string methodName)
+	{
+		this.AttachEvent(this.m_OnEasingInComplete, target, methodName);
+	}
+	
+	//=============================================================================
+	/// <summary>
+	/// Register the EasingOutStart event.
+	/// </summary>
+	public void AttachEasingOutStartEvent(MonoBehaviour target, string methodName)
+	{
+		this.AttachEvent(this.m_OnEasingOutStart, target, methodName);
+	}
+	
+	/// <summary>
+	/// Register the EasingOutUpdate event.
+	/// </summary>
+	public void AttachEasingOutUpdateEvent(MonoBehaviour target, string methodName)
+	{
+		this.AttachEvent(this.m_OnEasingOutUpdate, target, methodName);
+	}
+	
+	/// <summary>
+	/// Register the EasingOutComplete event.
+	/// </summary>
+	public void AttachEasingOutCompleteEvent(MonoBehaviour target, string methodName)
+	{
+		this.AttachEvent(this.m_OnEasingOutComplete, target, methodName);
+	}
+
+	//=============================================================================
+	private void AttachEvent(UnityEvent call, MonoBehaviour target, string methodName)
+	{
+		call.AddListener(() => {
+			// SendMessage reaches every component on the target's GameObject, and each Attach call
+			// adds another listener.
+			target.SendMessage(methodName);
+		});
+	}
+	#endregion
+
+	//=============================================================================
+	#region Animation events.
+	private void EasingIn_OnStart()
+	{
+		this.m_OnEasingInStart.Invoke();
+	}
+	private void EasingIn_OnUpdate(float value)
+	{
+		// Listeners run before m_Now takes the new value, so they still see the previous frame's
+		// scale.
+		this.m_OnEasingInUpdate.Invoke();
+		this.m_Now = value;
+	}
+	private void EasingIn_OnComplete()
+	{
+		this.m_OnEasingInComplete.Invoke();
+		IsEasingInFinish = true;
+		// Set to exactly m_To so the end value does not depend on the last tween step.
+		this.m_Now = this.m_To;
+	}
+
+	private void EasingOut_OnStart()
+	{
+		this.m_OnEasingOutStart.Invoke();
+	}
+	private void EasingOut_OnUpdate(float value)
+	{
+		this.m_OnEasingOutUpdate.Invoke();
+		this.m_Now = value;
+	}
+	private void EasingOut_OnComplete()
+	{
+		this.m_OnEasingOutComplete.Invoke();
+		this.IsEasingOutFinish = true;
+		// Set to exactly m_From so the equality check in EasingOut returns on a later call.
+		this.m_Now = this.m_From;
+	}
+	#endregion
+}
