@@ -38,6 +38,14 @@ public static class CVal {
     /// other when matchmaking.
     /// </summary>
     public static string PhotonKeyword = PhotonGameVersion;
+
+	/// <summary>
+	/// 拡張定義のID (GetStaminaExtensionsData): 1 and 2, the IC and item stamina recoveries, are
+	/// read by number; the train slot extension follows them.
+	/// </summary>
+	public enum eStaminaExtension {
+		Card = 3,	// 列車の所持枠
+	}
     
     //========================================================================
 

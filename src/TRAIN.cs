@@ -15,6 +15,8 @@ public static class TRAIN {
 		Exp,
 		L_Exp,
 		S_Exp,
+		Consolidated,	// 連結器
+		Pacifier,
 
 		MaxVal
 	}

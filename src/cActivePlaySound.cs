@@ -1,6 +1,5 @@
 using UnityEngine;
 using Library.Common;
-using Library.Common.cnxNetwork;
 
 /// <summary>
 /// アクティブ再生音

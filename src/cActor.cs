@@ -207,6 +207,25 @@ public partial class cActor : cMonoBehaviourEx {
     }
     #endregion
 
+    #region 【メソッド】FSM変数の取得
+    /// <summary>
+    /// FSM変数を名前で取得 (m_RegisterFsmVariable に覚えておく). Null without an FSM, for an unknown
+    /// name, or when the variable is of another type.
+    /// </summary>
+    private T GetFsmVariable<T>(string name) where T : HutongGames.PlayMaker.NamedVariable
+    {
+        HutongGames.PlayMaker.NamedVariable variable;
+        if (!m_RegisterFsmVariable.TryGetValue(name, out variable))
+        {
+            if (!_PlayMakerFSM) { return null; }
+            variable = _PlayMakerFSM.FsmVariables.GetVariable(name);
+            if (variable == null) { return null; }
+            m_RegisterFsmVariable[name] = variable;
+        }
+        return variable as T;
+    }
+    #endregion
+
     #region 【メソッド】MasterDataをFSMへ値を設定する
 
     #region int型

@@ -200,17 +200,17 @@ public class cAvatarSelectPopup:cActor
             if (m_transition == eTRANTIONSWITCH.Left)
             {
                 transform.parent.gameObject.SetActive(false);
-                fsm.SendEvent("SWITCH_2");
+                _PlayMakerFSM.SendEvent("SWITCH_2");
             }
             else if (m_transition == eTRANTIONSWITCH.Right)
             {
                 transform.parent.gameObject.SetActive(false);
-                fsm.SendEvent("SWITCH_1");
+                _PlayMakerFSM.SendEvent("SWITCH_1");
             }
             else if (m_transition == eTRANTIONSWITCH.Button)
             {
                 transform.parent.gameObject.SetActive(false);
-                fsm.SendEvent("SWITCH_3");
+                _PlayMakerFSM.SendEvent("SWITCH_3");
             }
         }
         else
@@ -303,7 +303,7 @@ public class cAvatarSelectPopup:cActor
         m_transition = eTRANTIONSWITCH.Button;
         // The extra button skips the close animation and sends SWITCH_3 straight away, and it
         // plays no sound.
-        fsm.SendEvent("SWITCH_3");      
+        _PlayMakerFSM.SendEvent("SWITCH_3");      
     }
 
 }

@@ -290,7 +290,7 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 		}
 
 		if ( Axis != null ) {
-			SetPosition( Axis.position + m_PositionOffset );
+			this.SetPosition( Axis.position + m_PositionOffset );
 		}
 
 		IsEnableTouch = true;
@@ -312,7 +312,7 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 		// While operation is suspended, the camera still follows the axis, but touch input is
 		// ignored.
 		if ( m_bUpdateWait || !IsEnableTouch ) {
-			SetPosition( m_PositionOffset + Axis.position );
+			this.SetPosition( m_PositionOffset + Axis.position );
 			base.FixedUpdate();
 			return;
 		}
@@ -463,10 +463,10 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 
 
 							cSystem.EditMapCameraMgr.SetAxisPosition( Calc );
-							SetPosition( m_PositionOffset + Calc );
+							this.SetPosition( m_PositionOffset + Calc );
 							Axis.position = Calc;
 
-							if( cSystem.EditMapCameraMgr.m_CreateMode == cSceneEditMap.createMode.EDIT ) {
+							if( cSystem.EditMapCameraMgr.m_CreateMode == cSceneEditMap.createMode.MAIN ) {
 								GameObject go = GameObject.Find("SceneMain");
 								if (go != null && go.GetComponent<cSceneEditMap>() != null && go.GetComponent<cSceneEditMap>().enabled == true) {
 									cSystem.EditMapCameraMgr.m_CameraPosition = m_PositionOffset;
@@ -483,12 +483,12 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 
 						}
 						else {
-							SetPosition( m_PositionOffset + Axis.position );
+							this.SetPosition( m_PositionOffset + Axis.position );
 						}
 					}
 					else {
 						if ( Axis != null ) {
-							SetPosition( m_PositionOffset + Axis.position );
+							this.SetPosition( m_PositionOffset + Axis.position );
 						}
 					}
 				}
@@ -559,7 +559,7 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 		}
 	}
 	
-	public void SetCameraPos( Vector3 offset, float time )
+	public void SetCameraPos( Vector3 offset, float time = 0f )
 	{
 		m_vTempPosition = m_PositionOffset;
 		m_vTargetOffset = offset;
@@ -592,7 +592,7 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 		}
 		//座標制限.
 		SetPositionLimit();
-		if( cSystem.EditMapCameraMgr.m_CreateMode == cSceneEditMap.createMode.EDIT ) {
+		if( cSystem.EditMapCameraMgr.m_CreateMode == cSceneEditMap.createMode.MAIN ) {
 			GameObject go = GameObject.Find("SceneMain");
 			if (go != null && go.GetComponent<cSceneEditMap>() != null && go.GetComponent<cSceneEditMap>().enabled == true) {
 				cSystem.EditMapCameraMgr.m_CameraSize = zoom;

@@ -233,7 +233,7 @@ public sealed class cCameraMain : cCamera, IPointerClickHandler, IPointerUpHandl
 
                             if (overFlag)
                             {
-                                if (aaq.ActiveStateName == "OperateWait" || aaq.ActiveStateName == "Operate")
+                                if (_PlayMakerFSM.ActiveStateName == "OperateWait" || _PlayMakerFSM.ActiveStateName == "Operate")
                                 {
                                     m_pCursor.SetOverFlag(false);
                                     vBefore = m_pCursor.GetOverPos;

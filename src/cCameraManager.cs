@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using Library.Common;
 using Library.DesignPattern;
-using Library.Extensions;
 using System.Linq;
 
 [AddComponentMenu("Scripts/Manager/CameraManager")]
@@ -386,7 +385,7 @@ public sealed class cCameraManager : cFlyweight<GameObject, string, cCameraManag
             Transform t = this.transform.GetChild(i);
             if (t == null) continue;
             if (t == this.m_pAxis) continue;
-            cSystem.PrefabFty.DestroyImmediate(t, false);
+            cSystem.PrefabFty.DestroyImmediate<Transform>(t, false);
         }
 
         m_vTempPosition = Vector3.zero;
@@ -455,7 +454,7 @@ public sealed class cCameraManager : cFlyweight<GameObject, string, cCameraManag
     /// </summary>
     /// <param name="target">交替するターゲット</param>
     /// <param name="time">交替にかける時間</param>
-    public void SetTarget(Transform target, float time, Vector3 offset, float delay_time = 0f)
+    public void SetTarget(Transform target, float time = 0f, Vector3 offset = default(Vector3), float delay_time = 0f)
     {
         if (MainCamera == null)
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using cSystem = cDevelopSystem.cSystem;
 
 /// <summary>
 /// カードアイコンクラス

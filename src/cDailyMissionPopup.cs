@@ -163,17 +163,17 @@ public class cDailyMissionPopup : cActor
             if (m_transition == eTRANTIONSWITCH.Left)
             {
                 gameObject.SetActive(false);
-                aaq.SendEvent ("SWITCH_2");
+                _PlayMakerFSM.SendEvent ("SWITCH_2");
              }
             else if (m_transition == eTRANTIONSWITCH.Right)
             {
                 gameObject.SetActive(false);
-                aaq.SendEvent ("SWITCH_1");
+                _PlayMakerFSM.SendEvent ("SWITCH_1");
             }
             else if (m_transition == eTRANTIONSWITCH.Button)
             {
                 gameObject.SetActive(false);
-                aaq.SendEvent ("SWITCH_3");
+                _PlayMakerFSM.SendEvent ("SWITCH_3");
             }
         } else {
             TransitionFSM("SWITCH_2");
@@ -248,6 +248,6 @@ public class cDailyMissionPopup : cActor
 
         m_transition = eTRANTIONSWITCH.Button;
         // Skips the close animation and plays no sound, sending SWITCH_3 directly.
-        aaq.SendEvent("SWITCH_3");
+        _PlayMakerFSM.SendEvent("SWITCH_3");
     }
 }

@@ -5,12 +5,26 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using Library.DesignPattern;
-using cServerConnectManager;
+using static cServerConnectManager;
 
 /// <summary>
 /// データベースマネージャクラス.
 /// </summary>
 public sealed class cDatabaseManager : cSingleton<cDatabaseManager> {
+
+	/// <summary>
+	/// プレゼントの定義.
+	/// </summary>
+	public static class cPresentDatabase
+	{
+		/// <summary>受信履歴の絞り込み (receive_flag): 0 未受取, 1 受取済み, 2 全て.</summary>
+		public enum eReceiveFlag
+		{
+			NO_CHECK	= 0,
+			CHECK		= 1,
+			ALL			= 2,
+		}
+	}
 
 	/// <summary>
 	/// BundleのHashやCRCが記録されたクラス.

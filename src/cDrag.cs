@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using cSystem = cDevelopSystem.cSystem;
 
 public class cDrag : MonoBehaviour ,IDragHandler,IEndDragHandler
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using cSystem = cDevelopSystem.cSystem;
 using UnityEngine.UI;
 
 public class cDragObjIcon : MonoBehaviour

@@ -421,7 +421,7 @@ public sealed class cEditMapCameraManager : cFlyweight<GameObject, string, cEdit
         }
     }
 
-    public void SetTarget (Transform target, float time, Vector3 offset, float delay_time = 0.0f)
+    public void SetTarget (Transform target, float time = 0.0f, Vector3 offset = default(Vector3), float delay_time = 0.0f)
     {
         if (MainCamera == null) {
             Debug.LogWarning ("ターゲットが存在しません。");

@@ -5,8 +5,6 @@
 #define ENABLE_ADD_PAUSE_STACK_WHEN_CALL_SET_PAUSE_FRAME
 
 using UnityEngine;
-using MinRect = cnUnity.cnConfinedArea.MinRect;
-using MaxRect = cnUnity.cnConfinedArea.MaxRect;
 
 [DisallowMultipleComponent]
 [AddComponentMenu("Scripts/Scene/FirstStart")]

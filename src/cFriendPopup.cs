@@ -175,17 +175,17 @@ public class cFriendPopup : cActor
             if (m_transition == eTRANTIONSWITCH.Left)
             {
                 this.gameObject.SetActive(false);
-                aaq.SendEvent("SWITCH_2");
+                _PlayMakerFSM.SendEvent("SWITCH_2");
             }
             else if (m_transition == eTRANTIONSWITCH.Right)
             {
                 this.gameObject.SetActive(false);
-                aaq.SendEvent("SWITCH_1");
+                _PlayMakerFSM.SendEvent("SWITCH_1");
             }
             else if (m_transition == eTRANTIONSWITCH.Button)
             {
                 this.gameObject.SetActive(false);
-                aaq.SendEvent("SWITCH_3");
+                _PlayMakerFSM.SendEvent("SWITCH_3");
             }
             return;
         }
@@ -282,7 +282,7 @@ public class cFriendPopup : cActor
         }
         m_transition = eTRANTIONSWITCH.Button;
         // The extra button sends SWITCH_3 directly and starts no close animation.
-        aaq.SendEvent("SWITCH_3");
+        _PlayMakerFSM.SendEvent("SWITCH_3");
 
     }
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-using cSystem = cDevelopSystem.cSystem;
 
 public class cGaragePopup : cActor
 {
@@ -192,17 +191,17 @@ public class cGaragePopup : cActor
             if (m_transition == eTRANTIONSWITCH.Left)
             {
                 this.gameObject.SetActive(false);
-                aaq.SendEvent("SWITCH_2");
+                _PlayMakerFSM.SendEvent("SWITCH_2");
             }
             else if (m_transition == eTRANTIONSWITCH.Right)
             {
                 this.gameObject.SetActive(false);
-                aaq.SendEvent("SWITCH_1");
+                _PlayMakerFSM.SendEvent("SWITCH_1");
             }
             else if (m_transition == eTRANTIONSWITCH.Button)
             {
                 this.gameObject.SetActive(false);
-                aaq.SendEvent("SWITCH_3");
+                _PlayMakerFSM.SendEvent("SWITCH_3");
             }
         }
         else
@@ -314,6 +313,6 @@ public class cGaragePopup : cActor
             this.m_OtherAction();
         }
         this.m_transition = eTRANTIONSWITCH.Button;
-        aaq.SendEvent("SWITCH_3");
+        _PlayMakerFSM.SendEvent("SWITCH_3");
     }
 }

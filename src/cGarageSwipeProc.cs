@@ -1,5 +1,4 @@
 using UnityEngine;
-using cSystem = cDevelopSystem.cSystem;
 
 public sealed class cGarageSwipeProc : cMonoBehaviourEx
 {

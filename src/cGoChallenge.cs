@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Library.Common;
-using Melnovik.Master;
 
 public class cGoChallenge : cActor
 {

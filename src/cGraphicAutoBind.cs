@@ -391,7 +391,7 @@ public class cGraphicAutoBind : cAutoBind
                         // LoadObject stops either way.
                         IsLoadFinished = true;
                         if (m_OnLoadFinished != null) { m_OnLoadFinished(); }
-                        if (m_OnLoadFinishedEditor != null) { m_OnLoadFinishedEditor(); }
+                        if (m_OnLoadFinishedEditor != null) { m_OnLoadFinishedEditor.Invoke(); }
                         break;
 
                     // No action on errors; IsLoadFinished stays false and the binder goes on

@@ -30,12 +30,12 @@ public class cHitSphere : MonoBehaviour {
 
                // Only SP and e_SP trains shrink on overlap. The Pacifier train type keeps its full
                // size.
-               if( (Cstatus.type == (int)PrefType.SP || Cstatus.type == (int)PrefType.e_SP) &&  Cstatus.UseTrainType != (int)cDefine.TRAIN_TYPE.Pacifier)
+               if( (Cstatus.type == (int)PrefType.SP || Cstatus.type == (int)PrefType.e_SP) &&  Cstatus.UseTrainType != (int)TRAIN.CardType.Pacifier)
                {
                    iTween.ScaleTo(transform.parent.Child("Train").gameObject, iTween.Hash("x", 0.3f, "y", 0.3f, "z", 0.3f,"time",0.5f));
                }
            
-               if (Cstatus.UseTrainType != (int)cDefine.TRAIN_TYPE.Pacifier)
+               if (Cstatus.UseTrainType != (int)TRAIN.CardType.Pacifier)
                {
                    if (Cstatus.type == (int)PrefType.SP)
                    {
@@ -288,7 +288,7 @@ public class cHitSphere : MonoBehaviour {
                 {
                     if (Cstatus.type == (int)PrefType.SP || Cstatus.type == (int)PrefType.e_SP)
                     {
-                        if (Cstatus.UseTrainType != (int)cDefine.TRAIN_TYPE.Pacifier)
+                        if (Cstatus.UseTrainType != (int)TRAIN.CardType.Pacifier)
                         {
                             iTween.ScaleTo(transform.parent.Child("Train").gameObject, iTween.Hash("x", 0.3f, "y", 0.3f, "z", 0.3f, "time", 0.5f));
                         }
@@ -299,7 +299,7 @@ public class cHitSphere : MonoBehaviour {
                 {
                     // A Pacifier train that is not at 1.0 is scaled back to full size while it
                     // overlaps.
-                    if (Cstatus.UseTrainType == (int)cDefine.TRAIN_TYPE.Pacifier)
+                    if (Cstatus.UseTrainType == (int)TRAIN.CardType.Pacifier)
                     {
                         iTween.ScaleTo(transform.parent.Child("Train").gameObject, iTween.Hash("x", 1.0f, "y", 1.0f, "z", 1.0f, "time", 0.5f));
                     }
@@ -335,7 +335,7 @@ public class cHitSphere : MonoBehaviour {
                     // train is a Pacifier.
                     if (Pacmanscale == 1.1f)
                     {
-                        if (Cstatus.UseTrainType != (int)cDefine.TRAIN_TYPE.Pacifier)
+                        if (Cstatus.UseTrainType != (int)TRAIN.CardType.Pacifier)
                         {
                             if (Cstatus.type == (int)PrefType.SP)
                             {
@@ -362,7 +362,7 @@ public class cHitSphere : MonoBehaviour {
                     else
                     {
                         // For a Pacifier, any particle scale other than 1.1 is driven back to 1.1.
-                        if (Cstatus.UseTrainType == (int)cDefine.TRAIN_TYPE.Pacifier)
+                        if (Cstatus.UseTrainType == (int)TRAIN.CardType.Pacifier)
                         {
                             if (Cstatus.type == (int)PrefType.SP)
                             {

@@ -26,7 +26,7 @@ public static class cIOManager
 
     #region Write
 
-    public static void Write<T>(string filename, T data, bool is_encrypt) where T : class
+    public static void Write<T>(string filename, T data, bool is_encrypt = true) where T : class
     {
         var op = new ObjectPacker();
         var bytes = op.Pack(data);
@@ -91,7 +91,7 @@ public static class cIOManager
 
     #region Read
 
-    public static T Read<T>(string filename, bool is_decrypt) where T : class
+    public static T Read<T>(string filename, bool is_decrypt = true) where T : class
     {
         var op = new ObjectPacker();
 

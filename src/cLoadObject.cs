@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Serialize;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -339,7 +339,7 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
     private Graphic[] m_GuardGraphic = new Graphic[Enum.GetNames(typeof(eGuardType)).Length];
     private PlayMakerFSM m_PmFsm = default;
     private string m_AutoTransition = default;
-    private telvarenDefine.eTutorialType m_TutorialFlag = default;
+    private cnxDefine.eTutorialType m_TutorialFlag = default;
     private Transform m_TargetSuggestAnchor = default;
     private PlayMakerFSM m_SuggestFSM = default;
     private Transform[][] m_PopupAnchors = default;
@@ -630,7 +630,7 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
     /// </summary>
     public void TransitionNext(string event_name, bool is_tutorial_play_check = false)
     {
-        if (is_tutorial_play_check && m_TutorialFlag == telvarenDefine.eTutorialType.None)
+        if (is_tutorial_play_check && m_TutorialFlag == cnxDefine.eTutorialType.None)
         {
             return;
         }
@@ -646,11 +646,11 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
     /// </summary>
     public void ForceTutorialFinish()
     {
-        if (m_TutorialFlag == telvarenDefine.eTutorialType.None)
+        if (m_TutorialFlag == cnxDefine.eTutorialType.None)
         {
             return;
         }
-        m_TutorialFlag = telvarenDefine.eTutorialType.None;
+        m_TutorialFlag = cnxDefine.eTutorialType.None;
     }
 
     /// <summary>
@@ -1670,7 +1670,7 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
     /// <summary>
     /// チュートリアル中ならば
     /// </summary>
-    public bool IsPlaying(telvarenDefine.eTutorialType type)
+    public bool IsPlaying(cnxDefine.eTutorialType type)
     {
         if (!IsPlaying())
         {
@@ -1682,15 +1682,15 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
     }
     public bool IsPlaying()
     {
-        return m_TutorialFlag != telvarenDefine.eTutorialType.None;
+        return m_TutorialFlag != cnxDefine.eTutorialType.None;
     }
 
     /// <summary>
     /// チュートリアルとみなされるステータスをセット
     /// </summary>
-    private bool ProcTutorialStart_Sub(telvarenDefine.eTutorialType type)
+    private bool ProcTutorialStart_Sub(cnxDefine.eTutorialType type)
     {
-        if (!cSystem.PrefMgr || m_TutorialFlag != telvarenDefine.eTutorialType.None || type == telvarenDefine.eTutorialType.None || m_TutorialFlag == type)
+        if (!cSystem.PrefMgr || m_TutorialFlag != cnxDefine.eTutorialType.None || type == cnxDefine.eTutorialType.None || m_TutorialFlag == type)
         {
             return false;
         }
@@ -1745,7 +1745,7 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
 
     public bool OnBeginDefaultTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Lot);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Lot);
     }
     /// <summary>
     /// Marks the running tutorial as finished locally, clears it and saves before any progress
@@ -1754,7 +1754,7 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
     private void OnFinishedTutorial()
     {
         //!< チュートリアルスタートがなければ終了
-        if (m_TutorialFlag == telvarenDefine.eTutorialType.None || !cSystem.PrefMgr)
+        if (m_TutorialFlag == cnxDefine.eTutorialType.None || !cSystem.PrefMgr)
         {
             return;
         }
@@ -1766,9 +1766,9 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
             //!< チュートリアル終了ステータスを登録
             cSystem.PrefMgr.SaveData.AddTutorialFlag(m_TutorialFlag);
         }
-        telvarenDefine.eTutorialType flag = m_TutorialFlag;
+        cnxDefine.eTutorialType flag = m_TutorialFlag;
         //!< 全部リセット
-        m_TutorialFlag = telvarenDefine.eTutorialType.None;
+        m_TutorialFlag = cnxDefine.eTutorialType.None;
         cSystem.PrefMgr.Save();
         if (!isAlreadyFinish)
         {
@@ -1784,10 +1784,10 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
                     cSystem.SetBehaviorLog(130001, "チュートリアル：進行_tutorial[" + cSystem.PrefMgr.UserData.Login.ProgressNum + "]");
                     break;
                 // This case changes the local progress only and sends nothing to the server.
-                case telvarenDefine.eTutorialType.Enhance:
+                case cnxDefine.eTutorialType.Enhance:
                     cSystem.PrefMgr.UserData.Login.ProgressNum += 8192;
                     break;
-                case telvarenDefine.eTutorialType.TutorialFinish:
+                case cnxDefine.eTutorialType.TutorialFinish:
                     //!< 進行度をリセットしてやってない方へ移動
                     cSystem.PrefMgr.UserData.Login.ProgressNum = 99;
                     //!< 終了時は進行度をサーバーに保存
@@ -1809,98 +1809,98 @@ public sealed class cLobbyTutorialController : cMonoBehaviourEx
     }
     public bool OnBeginFirstCheck()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Firstcheck);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Firstcheck);
     }
     public bool OnBeginHomeToPresent()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.HomeToPresent);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.HomeToPresent);
     }
     public bool OnBeginScondChallenge()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.ScondChallenge);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.ScondChallenge);
     }
     public bool OnBeginHomeToChallenge()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.HomeToChallenge);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.HomeToChallenge);
     }
     public bool OnBeginHomeToGarage()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.HomeToGarage);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.HomeToGarage);
     }
     public bool OnBeginHomeResultToShop()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.HomeResultToShop);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.HomeResultToShop);
     }
     public bool OnBeginTutorialFinish()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.TutorialFinish);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.TutorialFinish);
     }
     public bool OnBeginHomePressentToGarage()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.HomePressentToGarage);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.HomePressentToGarage);
     }
     public bool OnBeginHomeGarageToChallenge()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.HomeGarageToChallenge);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.HomeGarageToChallenge);
     }
     public bool OnBeginEnhanceTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Enhance);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Enhance);
     }
     public void OnEnhanceTutorialSetup()
     {
     }
     public bool OnBeginBuildingTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Building);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Building);
     }
     public bool OnBeginEquipTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Equip);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Equip);
     }
     public bool OnBeginLotTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Lot);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Lot);
     }
     public bool OnBeginMission1Tutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Mission1);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Mission1);
     }
     public bool OnBeginMission2Tutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Mission2);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Mission2);
     }
     public bool OnBeginPresentTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Present);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Present);
     }
     public bool OnBeginResult01Tutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Result01);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Result01);
     }
     public bool OnBeginResult02Tutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Result02);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Result02);
     }
     public bool OnBeginLobbyTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Lobby);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Lobby);
     }
     public bool OnBeginMenuTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Menu);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Menu);
     }
     public bool OnBeginTravelDiaryTutorial()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.TravelDiary);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.TravelDiary);
     }
     public bool OnBeginSynthesis()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Synthesis);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Synthesis);
     }
     public bool OnBeginTour()
     {
-        return ProcTutorialStart_Sub(telvarenDefine.eTutorialType.Tour);
+        return ProcTutorialStart_Sub(cnxDefine.eTutorialType.Tour);
     }
     private void OnMascotToItem()
     {

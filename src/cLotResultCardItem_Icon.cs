@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
 using Library.Common;
-using cnUnity.Components.Ugui.AutoScaler;
 using Library.DesignPattern;
 
 [AddComponentMenu("Scripts/Unique/Gacha/LotResult Icon")]

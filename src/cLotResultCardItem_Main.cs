@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 
-using cSystem = cDevelopSystem.cSystem;
 using System.Text.RegularExpressions;
 
 /// <summary>

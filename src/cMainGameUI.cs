@@ -1101,7 +1101,7 @@ public class cMaingameUI : cMonoBehaviourEx
 
 		// パックマンなら残り残数も出す
 		cPreferenceManager.cGameDataInfo.cStatusInfo status = cSystem.PrefMgr.GameData.PlayerInfo[cSystem.CharacterMgr.OperatePlayerIndex].Status;
-		if( status.type == (int)cStaticParameterDef.CHARACTER_TYPE.ENEMY || status.type == (int)cStaticParameterDef.CHARACTER_TYPE.PACMON )	
+		if( status.type == (int)PrefType.e_SP || status.type == (int)PrefType.SP )	
 		{
 			string colortext = string.Empty;
 
@@ -1144,7 +1144,7 @@ public class cMaingameUI : cMonoBehaviourEx
 	public void PacmonCountFalse()
 	{
 		cPreferenceManager.cGameDataInfo.cStatusInfo status = cSystem.PrefMgr.GameData.PlayerInfo[cSystem.CharacterMgr.OperatePlayerIndex].Status;
-		if( status.type == (int)cStaticParameterDef.CHARACTER_TYPE.ENEMY || status.type == (int)cStaticParameterDef.CHARACTER_TYPE.PACMON )	
+		if( status.type == (int)PrefType.e_SP || status.type == (int)PrefType.SP )	
 		{
 			cPlayer player = cSystem.CharacterMgr.Player(cSystem.CharacterMgr.OperatePlayerIndex);
 			player.pModel.Child("Pacmon_Count").gameObject.SafeSetActivate(false);

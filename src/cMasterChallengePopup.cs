@@ -166,13 +166,13 @@ public class cMasterChallengePopup : cActor {
 			m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
 			if (m_transition == eTRANTIONSWITCH.Left) {
 				this.transform.gameObject.SetActive(false);
-		        cFsmEventSender.SendEvent("SWITCH_2");
+		        _PlayMakerFSM.SendEvent("SWITCH_2");
 			} else if (m_transition == eTRANTIONSWITCH.Right) {
 				this.transform.gameObject.SetActive(false);
-		        cFsmEventSender.SendEvent("SWITCH_1");
+		        _PlayMakerFSM.SendEvent("SWITCH_1");
 			} else if (m_transition == eTRANTIONSWITCH.Button) {
 				this.transform.gameObject.SetActive(false);
-		        cFsmEventSender.SendEvent("SWITCH_3");
+		        _PlayMakerFSM.SendEvent("SWITCH_3");
 			}
 		} else {
 			TransitionFSM("SWITCH_2");
@@ -244,7 +244,7 @@ public class cMasterChallengePopup : cActor {
 		}
 		m_transition = eTRANTIONSWITCH.Button;
 		// The third button sends SWITCH_3 straight away without playing the close animation.
-		cFsmEventSender.SendEvent ("SWITCH_3");
+		_PlayMakerFSM.SendEvent ("SWITCH_3");
 	}
 
 	public void SetStationData(int route_image_id )

@@ -196,7 +196,7 @@ public class cMaterialAutoBind : cAutoBind
                         // Marked finished even if no texture was applied, so waiting ends.
                         IsLoadFinished = true;
                         if (m_OnLoadFinished != null) { m_OnLoadFinished(); }
-                        if (m_OnLoadFinishedEditor != null) { m_OnLoadFinishedEditor(); }
+                        if (m_OnLoadFinishedEditor != null) { m_OnLoadFinishedEditor.Invoke(); }
                         break;
 
                     case cnxDefine.eSendType.ConnectError:      // DLの終了まで待つ

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataType;
-using SmithDevice;
-using Utility;
 
 /// <summary>
 /// Class Name : cModelRotate

@@ -71,6 +71,19 @@ public class cMouseDrag : MonoBehaviour
         TYPE_MAX
     }
 
+    /// <summary>
+    /// パーツの属性 (cHomeLayoutParts.attribute): the track/road shape, or a station building.
+    /// </summary>
+    public enum attrType
+    {
+        ADTTR_NORMAL,   //直線
+        ADTTR_CROSS,    //交差
+        ADTTR_CARB,     //カーブ
+        ADTTR_BRANCH1,  //分岐1
+        ADTTR_BRANCH2,  //分岐2
+        ADTTR_STATION,  //駅
+    }
+
     private Color[] preColor;
     private Color[] color;
     private float flickTime;

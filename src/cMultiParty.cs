@@ -62,6 +62,12 @@ public class cMultiParty : cMonoBehaviourEx {
 
 	public static readonly int[] ITURN_LIST = { 5, 8, 10, 15, 20 };
 	public static readonly string[] LIMITED_NAME = new string[] { "ランダム", "制限ナシ", "制限アリ" };
+	/// <summary>
+	/// 車両制限 (m_nLimited): bit flags of the barred card types; none set is no limit.
+	/// </summary>
+	public enum eMULTI_LIMITED {
+		eMULTI_LIMITED_NONE = 0,
+	}
 
 
 	public class cRoomParam {
@@ -661,7 +667,7 @@ public class cMultiParty : cMonoBehaviourEx {
 			}
 
 			// ワンフェスのソロプレイ
-			if(ev.type == (int)cEvent.SP_HAPPEN.BATTLE && cSystem.MultiPlayMgr.IsMultiSolo) {
+			if(ev.type == VELDANIA.ワンフェスtype && cSystem.MultiPlayMgr.IsMultiSolo) {
 				string v = cSystem.DatabaseMgr.GetMstCommons("ONEFES_SINGLE_FILL_NPC").value;
 				int n = 0;
 				Int32.TryParse(v, out n);
@@ -679,7 +685,7 @@ public class cMultiParty : cMonoBehaviourEx {
 				num = 0;
 			}
 			// チャレンジ
-			if(ev.type == (int)cEvent.SP_HAPPEN.CHALLENGE) {
+			if(ev.type == VELDANIA.頂点type) {
 				// 仲間NPCならUserIDが入っている
 				int userId = int.Parse(NPCList[npcOrder[0]]);
 				eventDummy = new cMultiPlayManager.cMultiPlayer(null, 0, team, -(userId), 0, 0);
@@ -697,7 +703,7 @@ public class cMultiParty : cMonoBehaviourEx {
 			}
 
 			// 派閥戦は4人で
-			if(ev.type == (int)cEvent.SP_HAPPEN.FACTION_BATTLE) {
+			if(ev.type == VELDANIA.タッグマッチtype) {
 				shuffleSeats = false;
 				for(int i = cSystem.MultiPlayMgr.m_pListPlayer.Count; i < 4; i++) {
 					int userId = int.Parse(NPCList[npcOrder[npcChosen]]);

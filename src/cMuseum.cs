@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using SmithDevice;
-using Utility;
 
-using GameDataType;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -204,17 +204,17 @@ public class cNewsPopup : cActor
             if (m_transition == eTRANTIONSWITCH.Left)
             {
                 gameObject.SetActive( false );
-                m_Fsm.SendEvent( "SWITCH_2" );
+                _PlayMakerFSM.SendEvent( "SWITCH_2" );
             }
             else if (m_transition == eTRANTIONSWITCH.Right)
             {
                 gameObject.SetActive( false );
-                m_Fsm.SendEvent( "SWITCH_1" );
+                _PlayMakerFSM.SendEvent( "SWITCH_1" );
             }
             else if (m_transition == eTRANTIONSWITCH.Button)
             {
                 gameObject.SetActive( false );
-                m_Fsm.SendEvent("SWITCH_3");
+                _PlayMakerFSM.SendEvent("SWITCH_3");
             }
 
         }
@@ -330,6 +330,6 @@ public class cNewsPopup : cActor
 
 
         //強制排除
-        m_Fsm.SendEvent("SWITCH_3");
+        _PlayMakerFSM.SendEvent("SWITCH_3");
     }
 }

@@ -238,7 +238,7 @@ public class cObjectPoolManager : cSingleton<cObjectPoolManager>
     /// and is returned; one still loading is returned untouched; one that failed, or any entry when
     /// forthLoad is set, is released and loaded again.
     /// </summary>
-    public cObjectPoolData SetObjectPool(string assetBundle, string asset, System.Type type, bool load_multi_sprite, UnityAction<cObjectPoolData> loadComplete = null, UnityAction<cObjectPoolData> loadError = null, UnityAction<cObjectPoolData> loadTimeOut = null, UnityAction<cObjectPoolData> destoryAwake = null, UnityAction<cObjectPoolData> destory = null, object[] argument = null, bool interruptLoad = false, bool forthLoad = false, bool isrequestroad = true)
+    public cObjectPoolData SetObjectPool(string assetBundle, string asset, System.Type type, bool load_multi_sprite = false, UnityAction<cObjectPoolData> loadComplete = null, UnityAction<cObjectPoolData> loadError = null, UnityAction<cObjectPoolData> loadTimeOut = null, UnityAction<cObjectPoolData> destoryAwake = null, UnityAction<cObjectPoolData> destory = null, object[] argument = null, bool interruptLoad = false, bool forthLoad = false, bool isrequestroad = true)
     {
         //リソースが登録されてなければ初回読み込みを開始する
         if (!PoolObject.ContainsKey(assetBundle))

@@ -370,27 +370,27 @@ public class cPaymentSwitchPopup : cActor
 		if(m_Frame.sizeDelta.y < m_Popup_Start_size){
 			m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size); 
 			// The popup is hidden before the event is sent. The event goes to the assigned FSM if
-			// there is one, otherwise to SELNORIA_HUB.
+			// there is one, otherwise to _PlayMakerFSM.
 			if( m_transition == eTRANTIONSWITCH.Left ){
 				gameObject.SetActive(false);
 				if (m_PmData != null) {
 					m_PmData.SendEvent ("SWITCH_2"); 
 				} else {
-					SELNORIA_HUB.SendEvent("SWITCH_2");
+					_PlayMakerFSM.SendEvent("SWITCH_2");
 				}
 			} else if ( m_transition == eTRANTIONSWITCH.Right ) {
 				gameObject.SetActive(false);
 				if (m_PmData != null) {
 					m_PmData.SendEvent ("SWITCH_1"); 
 				} else {
-					SELNORIA_HUB.SendEvent("SWITCH_1");
+					_PlayMakerFSM.SendEvent("SWITCH_1");
 				}
 			} else if ( m_transition == eTRANTIONSWITCH.Button ) {
 				gameObject.SetActive(false);
 				if (m_PmData != null) {
 					m_PmData.SendEvent ("SWITCH_3"); 
 				} else {
-					SELNORIA_HUB.SendEvent("SWITCH_3");
+					_PlayMakerFSM.SendEvent("SWITCH_3");
 				}
 			}
 		} else {
@@ -522,7 +522,7 @@ public class cPaymentSwitchPopup : cActor
 	/// </summary>
 	private void OnClickButtonOther()
 	{
-		// This path skips the close animation and sends SWITCH_3 directly to SELNORIA_HUB.
+		// This path skips the close animation and sends SWITCH_3 directly to _PlayMakerFSM.
 		if(m_OtherAction!=null){
 			m_OtherAction();
 		}
@@ -530,7 +530,7 @@ public class cPaymentSwitchPopup : cActor
 		// その他を押した後の遷移
 		m_transition = eTRANTIONSWITCH.Button;
 		// ポップアップを閉じる
-		SELNORIA_HUB.SendEvent("SWITCH_3");	
+		_PlayMakerFSM.SendEvent("SWITCH_3");	
 	}
 
 	#endregion

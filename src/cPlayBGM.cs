@@ -1,6 +1,5 @@
 using UnityEngine;
 using Library.Common;
-using Library.Common.cnxNetwork;
 
 /// <summary>
 /// BGM再生音

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Library.Common;
-using Library.Common.cnxNetwork;
 
 /// <summary>
 /// 再生音

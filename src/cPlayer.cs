@@ -18,7 +18,23 @@ public sealed class cPlayer : cActor {
 	const float SCALE_EX = 1.2f;
 	#endregion
 	#region タイプ
-	public enum eCharaType	{        Player,        Com    }
+	public enum eCharaType	{        Player,        Com,        Master    }
+	/// <summary>
+	/// ガレージブースト (Status.UseBoost, the boost item id). 2, 3 and 14 are the gold box group
+	/// (cSceneMaingame.16); the others take the ids that no other code reads by number.
+	/// </summary>
+	public enum eGarageBoost
+	{
+		PBox						= 2,
+		FailPBox					= 3,
+		PBoxGet						= 5,
+		PBoxGet2					= 6,
+		PBoxGet3					= 7,
+		PBoxX2						= 8,
+		DoublePointAndCollect		= 10,
+		FailDoublePointAndCollect	= 12,
+		PBoxALL						= 14,
+	}
 	public enum eMoveType {        Wait,Up,Down,Left,Right    }
 	public enum eView{        eVIEW_UP,        eVIEW_DOWN,        eVIEW_LEFT,        eVIEW_RIGHT    }
 	#endregion
@@ -174,7 +190,7 @@ public sealed class cPlayer : cActor {
 
 	void FixedUpdate()
 	{
-		if (this.Fsm.ActiveStateName == "WatchView")
+		if (this._PlayMakerFSM.ActiveStateName == "WatchView")
 		{
 			// Until CreateTrain finishes building a model, no movement or sway is applied, so the
 			// train cannot move without car transforms.
@@ -209,7 +225,7 @@ public sealed class cPlayer : cActor {
 
 	public void OperateInit()
 	{
-		if (this.Fsm.ActiveStateName == "Wait")
+		if (this._PlayMakerFSM.ActiveStateName == "Wait")
 		{
 			// Card type 4 moves faster and turns in fewer steps. Types 2 and 3 match the defaults,
 			// and the clamp keeps the speed at 2 or above.
@@ -1010,7 +1026,7 @@ public sealed class cPlayer : cActor {
 				int split = 0;
 				for (int i = 0; i < 4; i++)
 				{
-					var station = m_pSceneMaingame.GetNextStation(pMapPos.x + branch_check_x[i], pMapPos.y + branch_check_y[i], i);
+					var station = m_pSceneMaingame.GetNextStation(pMapPos.x + branch_check_x[i], pMapPos.y + branch_check_y[i], i, string.Empty);
 					int[] stations = cSceneMaingame.SplitStation(station);
 					for (int j = 0; j < stations.Length; j++)
 					{
@@ -1049,7 +1065,7 @@ public sealed class cPlayer : cActor {
 
 			for (int i = 0; i < 4; i++)
 			{
-				var station = m_pSceneMaingame.GetNextStation(pMapPos.x + branch_check_x[i], pMapPos.y + branch_check_y[i], i);
+				var station = m_pSceneMaingame.GetNextStation(pMapPos.x + branch_check_x[i], pMapPos.y + branch_check_y[i], i, string.Empty);
 				int[] stations = cSceneMaingame.SplitStation(station);
 				for (var l = 0; l < stations.Length; l++)
 				{
@@ -1094,7 +1110,7 @@ public sealed class cPlayer : cActor {
 
 			for (int i = 0; i < 4; i++)
 			{
-				var station = m_pSceneMaingame.GetNextStation(pMapPos.x + branch_check_x[i], pMapPos.y + branch_check_y[i], i);
+				var station = m_pSceneMaingame.GetNextStation(pMapPos.x + branch_check_x[i], pMapPos.y + branch_check_y[i], i, string.Empty);
 				int[] stations = cSceneMaingame.SplitStation(station);
 				for (var l = 0; l < stations.Length; l++)
 				{
@@ -1581,7 +1597,7 @@ public sealed class cPlayer : cActor {
 					m_LoadingTrain = null;
 					// The chase animation is restarted here because the model arrives after
 					// OnWatchView has already run.
-					if(mdl_name == "tra_pacman" && this.Fsm.ActiveStateName == "WatchView"){
+					if(mdl_name == "tra_pacman" && this._PlayMakerFSM.ActiveStateName == "WatchView"){
 						ChangePACMANMove(true);
 					}
 				}
@@ -1778,7 +1794,7 @@ public sealed class cPlayer : cActor {
 	{
 		// Re-entering the same move state sends TRANSITION first, so the state machine registers
 		// the new tile.
-		if (this.Fsm.ActiveStateName == "Move_Up")
+		if (this._PlayMakerFSM.ActiveStateName == "Move_Up")
 		{
 			this.TransitionFSM("TRANSITION");
 		}
@@ -1802,7 +1818,7 @@ public sealed class cPlayer : cActor {
 	/// <summary>対象マスへ移動関数のDOWN</summary>
 	private void OnMoveDown()
 	{
-		if (this.Fsm.ActiveStateName == "Move_Down")
+		if (this._PlayMakerFSM.ActiveStateName == "Move_Down")
 		{
 			this.TransitionFSM("TRANSITION");
 		}
@@ -1824,7 +1840,7 @@ public sealed class cPlayer : cActor {
 	/// <summary>対象マスへ移動関数のLEFT</summary>
 	private void OnMoveLeft()
 	{
-		if (this.Fsm.ActiveStateName == "Move_Left")
+		if (this._PlayMakerFSM.ActiveStateName == "Move_Left")
 		{
 			this.TransitionFSM("TRANSITION");
 		}
@@ -1846,7 +1862,7 @@ public sealed class cPlayer : cActor {
 	/// <summary>対象マスへ移動関数のRIGHT</summary>
 	private void OnMoveRight()
 	{
-		if (this.Fsm.ActiveStateName == "Move_Right")
+		if (this._PlayMakerFSM.ActiveStateName == "Move_Right")
 		{
 			this.TransitionFSM("TRANSITION");
 		}

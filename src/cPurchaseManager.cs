@@ -1,5 +1,5 @@
 using Library.Common;
-using Library.Common.telvarenDefine;
+using static Library.Common.cnxDefine;
 using Library.DesignPattern;
 using System;
 using System.Collections.Generic;

@@ -169,7 +169,7 @@ public class cResultPopup : cActor
 
 		m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_now_size);
 		// Once the height drops below the start size it is clamped, the object is hidden, and the
-		// event for the pressed button goes to aaq.
+		// event for the pressed button goes to _PlayMakerFSM.
 		if (m_Frame.sizeDelta.y < m_Popup_Start_size)
 		{
 			m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
@@ -179,17 +179,17 @@ public class cResultPopup : cActor
                 base.gameObject.SetActive(false);
                 // Left sends SWITCH_2 and Right sends SWITCH_1, so the order of these events is
                 // not the button order.
-                aaq.SendEvent("SWITCH_2");
+                _PlayMakerFSM.SendEvent("SWITCH_2");
             }
             else if (m_transition == eTRANTIONSWITCH.Right)
             {
                 base.gameObject.SetActive(false);
-                aaq.SendEvent("SWITCH_1");
+                _PlayMakerFSM.SendEvent("SWITCH_1");
             }
             else if (m_transition == eTRANTIONSWITCH.Button)
             {
                 base.gameObject.SetActive(false);
-                aaq.SendEvent("SWITCH_3");
+                _PlayMakerFSM.SendEvent("SWITCH_3");
             }
 
             TransitionFSM("TRANSITION");	//! イベントを発行
@@ -302,9 +302,9 @@ public class cResultPopup : cActor
 		}
 
 		m_transition = eTRANTIONSWITCH.Button;
-		// Unlike left and right, the other button sends SWITCH_3 to aaq at once, and again from
+		// Unlike left and right, the other button sends SWITCH_3 to _PlayMakerFSM at once, and again from
 		// CloseAnimation.
-		aaq.SendEvent("SWITCH_3");
+		_PlayMakerFSM.SendEvent("SWITCH_3");
 		// 閉じる
 		if (m_Open == false)
 		{

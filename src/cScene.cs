@@ -59,7 +59,7 @@ public abstract class cScene : cActor {
         cSystem.SceneCtrl.Scene = this;
 
         // 適用FPS変更
-        cSystem.SceneCtrl.SetFrameRate (Library.Common.telvarenDefine.DEFAULT_FPS);
+        cSystem.SceneCtrl.SetFrameRate (Library.Common.cnxDefine.DEFAULT_FPS);
 
     }
 
@@ -312,7 +312,7 @@ public abstract class cScene : cActor {
             if (subject is cServerConnectManager) {
                 for (int i = 0; i < subject.SubjectData.Count(); i++) {
                     switch (subject.SubjectData[i].Command) {
-					case telvarenDefine.eSendType.ServerError:
+					case cnxDefine.eSendType.ServerError:
 						{//セッションError 無限ループ対策
 							int num;
 							// A session error is flagged only when the server error code equals
@@ -321,7 +321,7 @@ public abstract class cScene : cActor {
 							_IsSessionError = int.TryParse(cSystem.GlobalDefine.GetValue("SESSION_ERROR_CODE"), out num)
 								&& (int)subject.SubjectData[i].Argument [3] == num;
                         } break;
-					case telvarenDefine.eSendType.AppUpdate:
+					case cnxDefine.eSendType.AppUpdate:
                         {
                             // An AppUpdate counts as a session error everywhere except the logo,
                             // transition and title scenes.
@@ -333,7 +333,7 @@ public abstract class cScene : cActor {
             } else if (subject is cPopup) {
                 for (int i = 0; i < subject.SubjectData.Count(); i++) {
                     switch (subject.SubjectData[i].Command) {
-					case telvarenDefine.eSendType.OnDestroy:
+					case cnxDefine.eSendType.OnDestroy:
                         {
                             
                             // ポップアップを閉じたときにコンテナから消す

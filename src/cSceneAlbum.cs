@@ -6,7 +6,6 @@ using UnityEngine.Events;
 
 using Library.Common;
 
-using VELDANIA;
 
 //--------------------------------------------------------
 //  cSceneAlbumクラス

@@ -494,7 +494,7 @@ public class cSceneChallengeList : cScene {
 				break_switch = true;
 			}
 			//新規NG
-			if(myself_status == (int)eMissionStatus.Initial){				//ミッション未達成
+			if(myself_status == (int)ChallengeStatus.Initial){				//ミッション未達成
 				isCheck_img.SafeSetActivate(true);
 				isStatus();
 			}

@@ -86,9 +86,9 @@ public class cSceneDailyMission : cScene
         base.Start();
 
         // The FSM variable is fetched only once and set to the Home branch on first start.
-        if (aaq != null && m_AllocateValue == null)
+        if (_PlayMakerFSM != null && m_AllocateValue == null)
         {
-            m_AllocateValue = aaq.FsmVariables.GetFsmInt("AllocationSwitcher");
+            m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
             m_AllocateValue.Value = (int)eAllocationType.Home;
         }
 
@@ -530,7 +530,7 @@ public class cSceneDailyMission : cScene
     {
         m_SelectIndex = n;
         m_SelectMissionIndex = nn;
-        aaq.SendEvent("TRANSITION");
+        _PlayMakerFSM.SendEvent("TRANSITION");
     }
 
     public void OnBtnToMainMenu()

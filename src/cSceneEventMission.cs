@@ -1,18 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using GameDataTable;
-using SERVER_INFO;
-using Master;
-using UserData;
-using Constants;
-using Constants.MENU;
-using BattleData;
-using Goods;
-using Live;
-using ServerConnect;
-using Initialize;
-using Library.Common.cnxDefine;
+using static Library.Common.cnxDefine;
 using UnityEngine.Events;
 
 ////Scene制御////

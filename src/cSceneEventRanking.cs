@@ -2,19 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using GameDataTable;
-using SERVER_INFO;
-using Master;
-using UserData;
-using Constants;
-using Constants.MENU;
-using BattleData;
-using Goods;
-using Live;
-using ServerConnect;
-using Initialize;
 
-using Library.Common.cnxDefine;
+using static Library.Common.cnxDefine;
 using UnityEngine.Events;
 
 ////Scene制御////

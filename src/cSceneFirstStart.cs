@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
 using UnityEngine.UI;
-using CustomShader;
 
 [DisallowMultipleComponent]
 [AddComponentMenu("Scripts/Scene/Scene FirstStart")]

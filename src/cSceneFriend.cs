@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Library.Common;
 using HutongGames.PlayMaker;
 using Switch;
-using Library.Console;
 
 /// <summary>
 /// フレンドシーン
@@ -675,11 +674,11 @@ public class cSceneFriend : cScene
         base.Start();
 
         // 振り分けスイッチ初期化
-        if (m_Fsm != null && m_AllocateValue == null)
+        if (_PlayMakerFSM != null && m_AllocateValue == null)
         {
             // The FSM variable is looked up once, and only when an FSM exists, then set to 0
             // before any transition.
-            m_AllocateValue = m_Fsm.FsmVariables.GetFsmInt("AllocationSwitcher");
+            m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
             m_AllocateValue.Value = 0;
         }
 

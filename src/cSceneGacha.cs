@@ -5,7 +5,7 @@ using System.IO;
 using CielaSpike;
 using HutongGames.PlayMaker;
 using Library.Common;
-using Library.Common.cnxDefine;
+using static Library.Common.cnxDefine;
 using Library.DesignPattern;
 using UnityEngine;
 using UnityEngine.Events;
@@ -925,7 +925,7 @@ public class cSceneGacha : cScene
                                     // 一時停止なので次の始まり位置が決まる
                                     m_EffectModel[(int)eNewOld.New].SetEvent(cLotEffect.ePlayState.Pause, ()=>{
                                         // 現在作られていてる演出はこれから始まるもの、  古い演出はこれまで再生されてきたもの
-                                        if(this.fsmPlayMaker == null || this.fsmPlayMaker.ActiveStateName.Equals(GetDefineString(eDefineList.LotModelAnimationPlayTestStateName)))
+                                        if(this._PlayMakerFSM == null || this._PlayMakerFSM.ActiveStateName.Equals(GetDefineString(eDefineList.LotModelAnimationPlayTestStateName)))
                                         {
                                             if(this.m_EffectModel[(int)eNewOld.Old])
                                             {

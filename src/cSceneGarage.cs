@@ -133,7 +133,7 @@ public class cSceneGarage : cScene
 		m_SoundPrefabCancel = Resources.Load("Prefab/Audio/SE/se2") as GameObject;
 
 		// チュートリアル時に使用するクラスを取得
-		if ( cSystem.PrefMgr.UserData.Basic.AreaType == telvaren.AreaType.Kawaguchi ) {
+		if ( cSystem.PrefMgr.UserData.Basic.AreaType == (int)cnEast_West.cnEast_West_Define.EAST ) {
 			m_TutorialController = transform.Find( "TutorialArea2" ).GetComponent<cLobbyTutorialController>();
 		}
 
@@ -145,8 +145,8 @@ public class cSceneGarage : cScene
 		m_UpdownUI = oUpDown;
 
 		//既存のプレイメーカーFSMから値を持ってくる.
-		if (null != m_RingFSM && null == m_AllocateValue) {
-			m_AllocateValue = m_RingFSM.FsmVariables.GetFsmInt( "AllocationSwitcher" );
+		if (null != _PlayMakerFSM && null == m_AllocateValue) {
+			m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt( "AllocationSwitcher" );
 			m_AllocateValue.Value = 0;
 		}
 
@@ -181,7 +181,7 @@ public class cSceneGarage : cScene
 		if ( m_RemodelAnimationLoadCount == 0 ) {
 			Animator anim = GameObject.Find("remodeling").GetComponent<Animator>();
 			if ( anim.GetCurrentAnimatorStateInfo( 0 ).normalizedTime >= 1.0f ) {
-				m_RingFSM.SendEvent("TRANSITION");
+				_PlayMakerFSM.SendEvent("TRANSITION");
 				m_RemodelAnimationLoadCount = -1;
 			}
 		}
@@ -271,7 +271,7 @@ public class cSceneGarage : cScene
 	/// </summary>
 	private void ProcGotoEvent( eAllocationType type )
 	{
-		if ( !m_RingFSM || null == m_AllocateValue )
+		if ( !_PlayMakerFSM || null == m_AllocateValue )
 		{
 			return;
 		}
@@ -281,7 +281,7 @@ public class cSceneGarage : cScene
 
 		//一度送る
 		m_AllocateValue.Value = (int)type;
-		m_RingFSM.SendEvent("GOTO");
+		_PlayMakerFSM.SendEvent("GOTO");
 	}
 
 	//-------------------------------------------------------------------------
@@ -291,7 +291,7 @@ public class cSceneGarage : cScene
 	//-------------------------------------------------------------------------
 	private void OnCheckTutorial()
 	{
-		if ( m_TutorialController && !cSystem.PrefMgr.SaveData.IsTutorialFinished( Library.Common.telvarenDefine.eTutorialType.Equip ) ) {
+		if ( m_TutorialController && !cSystem.PrefMgr.SaveData.IsTutorialFinished( Library.Common.cnxDefine.eTutorialType.Equip ) ) {
 			m_TutorialController.SafeSetActivate( true );
 			m_TutorialController.TransitionNext( "EQUIP" );
 		}
@@ -303,7 +303,7 @@ public class cSceneGarage : cScene
 	//-------------------------------------------------------------------------
 	private void OnCheckRemodelTutorial()
 	{
-		if ( m_TutorialController && !cSystem.PrefMgr.SaveData.IsTutorialFinished( Library.Common.telvarenDefine.eTutorialType.Enhance ) ) {
+		if ( m_TutorialController && !cSystem.PrefMgr.SaveData.IsTutorialFinished( Library.Common.cnxDefine.eTutorialType.Enhance ) ) {
 			m_TutorialController.SafeSetActivate( true );
 			m_TutorialController.TransitionNext( "ENHANCE" );
 		}
@@ -315,7 +315,7 @@ public class cSceneGarage : cScene
 	//-------------------------------------------------------------------------
 	private void OnCheckSynthesisTutorial()
 	{
-		if ( m_TutorialController && !cSystem.PrefMgr.SaveData.IsTutorialFinished( Library.Common.telvarenDefine.eTutorialType.Synthesis ) ) {
+		if ( m_TutorialController && !cSystem.PrefMgr.SaveData.IsTutorialFinished( Library.Common.cnxDefine.eTutorialType.Synthesis ) ) {
 			m_TutorialController.SafeSetActivate( true );
 			m_TutorialController.TransitionNext( "SYNTHESIS" );
 		}
@@ -374,7 +374,7 @@ public class cSceneGarage : cScene
                 m_ConnectingObject.SetActive(false);
                 m_SendConnectDeckIdx = 1;
 
-                m_RingFSM.SendEvent("ERROR");
+                _PlayMakerFSM.SendEvent("ERROR");
                 return true;
             }
             // The reply is cleared before anything else so the next poll, or the next deck's pass,
@@ -442,7 +442,7 @@ public class cSceneGarage : cScene
 			cServerConnectManager.cReceiveCardEvolution connectInfoPkt = (m_ConnectInfo.Data as cServerConnectManager.cReceiveCardEvolution);
             if (connectInfoPkt.result == API_ERROR)
             {
-                m_RingFSM.SendEvent("ERROR");
+                _PlayMakerFSM.SendEvent("ERROR");
                 return true;
             }
 			m_ConnectInfo.Reset();
@@ -496,7 +496,7 @@ public class cSceneGarage : cScene
 
             if (connectInfoPkt.result == API_ERROR)
             {
-                m_RingFSM.SendEvent("ERROR");
+                _PlayMakerFSM.SendEvent("ERROR");
                 return true;
             }
 			m_ConnectInfo.Reset();
@@ -537,7 +537,7 @@ public class cSceneGarage : cScene
 					}
 				}
 
-				m_RingFSM.SendEvent("TRANSITION");
+				_PlayMakerFSM.SendEvent("TRANSITION");
 			}
 			return true;
 		}
@@ -831,7 +831,7 @@ public class cSceneGarage : cScene
 
             if(connectInfoPkt.result == API_ERROR)
             {
-                m_RingFSM.SendEvent("ERROR");
+                _PlayMakerFSM.SendEvent("ERROR");
                 return true;
             }
             m_ConnectInfo.Reset();
@@ -847,7 +847,7 @@ public class cSceneGarage : cScene
                 // 直接情報操作
                 cSystem.PrefMgr.UserData.Basic.Coin = connectInfoPkt.point;
                 m_UpdownUI.transform.Find("UpdownUI").GetComponent<cUISetting>().SetTopUI();
-                m_RingFSM.SendEvent( "TRANSITION" );
+                _PlayMakerFSM.SendEvent( "TRANSITION" );
             }
             return true;
         }
@@ -865,11 +865,11 @@ public class cSceneGarage : cScene
 		// cleared afterwards so it applies to one entry only.
 		switch( cSystem.MainTransition )
 		{
-		case Library.Common.telvarenDefine.eMainTransition.Home:
+		case Library.Common.cnxDefine.eMainTransition.Home:
 			ProcGotoEvent( eAllocationType.Home );
 			break;
 
-		case Library.Common.telvarenDefine.eMainTransition.Challenge:
+		case Library.Common.cnxDefine.eMainTransition.Challenge:
 			ProcGotoEvent( eAllocationType.Challenge );
 			break;
 
@@ -879,7 +879,7 @@ public class cSceneGarage : cScene
 
 		}
 
-		cSystem.MainTransition = Library.Common.telvarenDefine.eMainTransition.None;
+		cSystem.MainTransition = Library.Common.cnxDefine.eMainTransition.None;
 	}
 
 	//-------------------------------------------------------------------------
@@ -916,7 +916,7 @@ public class cSceneGarage : cScene
 			if (subject is cServerConnectManager) {
 				for (int i = 0; i < subject.SubjectData.Count(); ++i) {
 					switch (subject.SubjectData[i].Command) {
-					case Library.Common.telvarenDefine.eSendType.ConnectFinished:     // コネクト成功
+					case Library.Common.cnxDefine.eSendType.ConnectFinished:     // コネクト成功
 							// 情報の保存
 						m_ConnectInfo.Type     = (cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0];
 						m_ConnectInfo.Data     = subject.SubjectData[i].Argument[1];
@@ -984,7 +984,7 @@ public class cSceneGarage : cScene
 						break;
 					// Connection error, timeout and server error all open the same popup: OK
 					// retries the last request, Cancel advances the FSM.
-					case Library.Common.telvarenDefine.eSendType.ConnectError:        // コネクトエラー
+					case Library.Common.cnxDefine.eSendType.ConnectError:        // コネクトエラー
 						if (popup != null) {
 							// OKで再通信、キャンセルでロビーへ戻る
 							popup.Open(null, () => {
@@ -994,7 +994,7 @@ public class cSceneGarage : cScene
 									}, null);
 						}
 						break;
-					case Library.Common.telvarenDefine.eSendType.ConnectTimeOut:      // コネクト失敗:タイムアウト
+					case Library.Common.cnxDefine.eSendType.ConnectTimeOut:      // コネクト失敗:タイムアウト
 						if (popup != null) {
 							// OKで再通信、キャンセルでロビーへ戻る
 							popup.Open(null, () => {
@@ -1004,7 +1004,7 @@ public class cSceneGarage : cScene
 									}, null);
 						}
 						break;
-					case Library.Common.telvarenDefine.eSendType.ServerError:         // サーバーエラー
+					case Library.Common.cnxDefine.eSendType.ServerError:         // サーバーエラー
 						if (popup != null) {
 							// OKで再通信、キャンセルでロビーへ戻る
 							popup.Open(null, () => {
@@ -1020,8 +1020,8 @@ public class cSceneGarage : cScene
 			//ロビーの初期ロード処理.
 			else if(subject is cSceneGarage){
 				for (int i = 0; i < subject.SubjectData.Count(); ++i) {
-					Library.Common.telvarenDefine.eSendType subjectCommand = subject.SubjectData [i].Command;
-					if ( subjectCommand != Library.Common.telvarenDefine.eSendType.GetAssetBundle ) {
+					Library.Common.cnxDefine.eSendType subjectCommand = subject.SubjectData [i].Command;
+					if ( subjectCommand != Library.Common.cnxDefine.eSendType.GetAssetBundle ) {
 						continue;
 					}
 
@@ -1045,8 +1045,8 @@ public class cSceneGarage : cScene
 			//アセット情報の非同期処理後に走る処理.
 			else if(subject is cAssetBundleManager){
 				for (int i = 0; i < subject.SubjectData.Count(); ++i) {
-					Library.Common.telvarenDefine.eSendType subjectCommand = subject.SubjectData [i].Command;
-					if ( subjectCommand != Library.Common.telvarenDefine.eSendType.GetAssetBundle ) {
+					Library.Common.cnxDefine.eSendType subjectCommand = subject.SubjectData [i].Command;
+					if ( subjectCommand != Library.Common.cnxDefine.eSendType.GetAssetBundle ) {
 						continue;
 					}
 

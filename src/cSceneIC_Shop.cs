@@ -5,7 +5,7 @@ using HutongGames.PlayMaker;
 using Prime31;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Library.Common.cnxDefine;
+using static Library.Common.cnxDefine;
 
 /// <summary>
 /// シーン：ICショップ画面
@@ -106,9 +106,9 @@ public class cSceneIC_Shop : cScene
 		}
 		m_UpdownUI = canvas.transform.Find ("UpdownUI").GetComponent<cUISetting>();
 		// The FSM variable is fetched only once and starts on the Home allocation.
-		if (this.aaq != null && m_AllocateValue == null) {
+		if (this._PlayMakerFSM != null && m_AllocateValue == null) {
 
-			m_AllocateValue = this.aaq.FsmVariables.GetFsmInt ("AllocationSwitcher");
+			m_AllocateValue = this._PlayMakerFSM.FsmVariables.GetFsmInt ("AllocationSwitcher");
 			m_AllocateValue.Value = (int)eAllocationType.Home;
 
 		}

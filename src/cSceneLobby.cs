@@ -96,7 +96,7 @@ public class cSceneLobby : cScene
     protected override void Awake()
     {
         // ステートマシーンの取得
-        m_FSM = GetComponent<PlayMakerFSM>();
+        _PlayMakerFSM = GetComponent<PlayMakerFSM>();
 
         // プレハブ読み込み
         _pfbSeOk = Resources.Load("Prefab/Audio/SE/se1") as GameObject;
@@ -1054,7 +1054,7 @@ public class cSceneLobby : cScene
         changeRoomEffectItem();
 
         // カウントダウンが始まってからの場合はやり直し
-        if (m_FSM.Fsm.ActiveStateName.Equals("MatchingCountdown"))
+        if (_PlayMakerFSM.Fsm.ActiveStateName.Equals("MatchingCountdown"))
         {
             TransitionFSM("SWITCH_1");
         }
@@ -1297,11 +1297,11 @@ public class cSceneLobby : cScene
             {
                 m_MultiParty.CheckPlayerNum();
 
-                m_FSM.SendEvent("CONNECTION_ERROR");
+                _PlayMakerFSM.SendEvent("CONNECTION_ERROR");
             }
             else
             {   
-                m_FSM.SendEvent("TRANSITION");
+                _PlayMakerFSM.SendEvent("TRANSITION");
                 // The seed is sent to everyone, including this client, so all players share one
                 // random sequence. Only the others get the start RPC, because this client moves on
                 // through its own FSM.
@@ -1311,7 +1311,7 @@ public class cSceneLobby : cScene
         }
         else
         {
-            m_FSM.SendEvent("TRANSITION");
+            _PlayMakerFSM.SendEvent("TRANSITION");
         }
     }
 

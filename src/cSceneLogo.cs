@@ -55,7 +55,7 @@ public class cSceneLogo : cScene
 
     public void OnUrlButton_ikeda()
     {
-		CVal.URL = CVal.URL_IKEDA;
+		CVal.URL = CVal.URL_RALTETOR;
 		// This server URL shares the dev resource URL.
 		CVal.URL_RESOURCE = CVal.URL_DEV_RESOURCE;
 
@@ -64,7 +64,7 @@ public class cSceneLogo : cScene
 
 	public void OnUrlButton_ooi()
 	{
-		CVal.URL = CVal.URL_OOI;
+		CVal.URL = CVal.URL_RALTARA;
 		// This server URL shares the staging resource URL.
 		CVal.URL_RESOURCE = CVal.URL_STG_RESOURCE;
 

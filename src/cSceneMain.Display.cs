@@ -510,19 +510,19 @@ public partial class cSceneMaingame : cScene
 						}
 					}
 				}
-				else if(cardtype == (int)TRAIN.CardType.RapidExpress)
+				else if(cardtype == (int)TRAIN.CardType.Exp)
 				{
 					player.pMoveSpeed = 2.0f;
 					player.pBendSpeed = 3;
 					ChangeSound(eBgmType.RapidExpress);
 				}
-				else if(cardtype == (int)TRAIN.CardType.LimitedExpress)
+				else if(cardtype == (int)TRAIN.CardType.L_Exp)
 				{
 					player.pMoveSpeed = 2.0f;
 					player.pBendSpeed = 3;
 					ChangeSound(eBgmType.LimitedExpress);
 				}
-				else if(cardtype == (int)TRAIN.CardType.PassengerTrain)
+				else if(cardtype == (int)TRAIN.CardType.S_Exp)
 				{
 					// speedUp is set only for the first segment, when CheckSExpRelayStart returns
 					// false. cardlevel is non-zero only in that case too, and picks the sound: 1,
@@ -655,7 +655,7 @@ public partial class cSceneMaingame : cScene
 		cSystem.CharacterMgr.Player(player_index).ChangeTrain(model_name, true);
 
 		// The model is still switched during LoadWait, but the change sound is skipped there.
-		if(aaq.Fsm.ActiveStateName == "LoadWait") return;
+		if(_PlayMakerFSM.Fsm.ActiveStateName == "LoadWait") return;
 
 		
 		GameObject o = new GameObject( "EffectChange_SoundSE" );

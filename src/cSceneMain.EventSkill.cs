@@ -4,11 +4,8 @@ using System.Linq;
 using System;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using TMPro;
 using UnityEngine.Events;
 using Debug = UnityEngine.Debug;
-using CallbackDefs = uGUIHtmlTag.CallbackDefs;
-using CallbackType = uGUIHtmlTag.CallbackType;
 
 /*
  * byte [] 型の定義領域
@@ -361,7 +358,7 @@ public partial class cSceneMaingame : cScene
 				}
 				if(effectFlag == true)	// コイン演出の表示
 				{
-					PlayGameMainSe("scene/s_l_init","se13",false,(int)eSeCueSheetType.SE13);	// １回だけ
+					PlayGameMainSe("scene/s_l_init","se13",false,(int)eSEType.SE_CoinGet);	// １回だけ
 				}
 			}
 			if(m_CoinDownCount != 0)
@@ -369,7 +366,7 @@ public partial class cSceneMaingame : cScene
 				m_CoinDownEnable = true;	// 終了時に OFF
 				m_CoinDownOBJ.SafeSetActivate(true);
 				m_CoinDownCount = 0;
-				PlayGameMainSe("scene/s_l_init","se14",false,(int)eSeCueSheetType.SE14);	// １回だけ
+				PlayGameMainSe("scene/s_l_init","se14",false,(int)eSEType.SE_CoinUse);	// １回だけ
 			}
 		}
 		{
@@ -384,7 +381,7 @@ public partial class cSceneMaingame : cScene
 				}
 				if(effectFlag == true)	// バトル病演出の表示
 				{
-					PlayGameMainSe("scene/s_l_init","se8",false,(int)eSeCueSheetType.SE8);		// 任意
+					PlayGameMainSe("scene/s_l_init","se8",false,(int)eSEType.SE_StaminaUP);		// 任意
 				}
 			}
 			if(m_StaminaDownCount != 0)

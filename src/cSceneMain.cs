@@ -78,6 +78,23 @@ public class cSceneMain : cScene {
 		LOGIN = 2,
 	}
 
+	/// <summary>
+	/// FSM event names sent by TransitionFSM; the member name is the event, so only the names matter.
+	/// </summary>
+	private enum eFSM_EventName
+	{
+		BACK,
+		ERROR,
+		SWITCH_1,
+		SWITCH_2,
+		SWITCH_4,
+		SWITCH_5,
+		SWITCH_9,
+		TOUR,
+		TRANSITION,
+		WEB_VIEW,
+	}
+
 
 	[SerializeField]
 	private cTinyPopup popup;
@@ -352,9 +369,9 @@ public class cSceneMain : cScene {
 
 		// The FSM's AllocationSwitcher variable is taken only once; ProcGotoEvent writes into it
 		// before it sends GOTO.
-		if ((sgt != null) && (m_AllocateValue == null))
+		if ((_PlayMakerFSM != null) && (m_AllocateValue == null))
 		{
-			m_AllocateValue = sgt.FsmVariables.GetFsmInt("AllocationSwitcher");
+			m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
 			m_AllocateValue.Value = 0;
 		}
 
@@ -547,7 +564,7 @@ public class cSceneMain : cScene {
 
 		// The tour result is held back until the FSM sits in HomeRun, so it cannot interrupt load
 		// or login-bonus states.
-		if (m_TourDone && sgt.ActiveStateName == "HomeRun")
+		if (m_TourDone && _PlayMakerFSM.ActiveStateName == "HomeRun")
 		{
 			TransitionFSM("TOUR_RESULT");
 			m_TourDone = false;
@@ -1473,9 +1490,9 @@ public class cSceneMain : cScene {
     private void ProcGotoEvent(eAllocationType type)
 	{
 		// Does nothing unless the FSM and its AllocationSwitcher value exist.
-		if (!sgt || m_AllocateValue == null) return;
+		if (!_PlayMakerFSM || m_AllocateValue == null) return;
 		m_AllocateValue.Value = (int)type;
-		sgt.SendEvent("GOTO");
+		_PlayMakerFSM.SendEvent("GOTO");
 	}
 
 
@@ -2802,7 +2819,7 @@ public class cSceneMain : cScene {
 		{
 			// Two listeners are added: the first sends the FSM into WEB_VIEW, and the second sets
 			// the URL.
-			sgt.SendEvent(eFSM_EventName.WEB_VIEW.ToString());
+			_PlayMakerFSM.SendEvent(eFSM_EventName.WEB_VIEW.ToString());
 		});
 		btn.onClick.AddListener(() =>
 		{
@@ -3718,14 +3735,14 @@ public class cSceneMain : cScene {
 	public void onClickTourOKButton()
 	{
 
-		if ( sgt.Fsm.ActiveStateName == "TourStart")
+		if ( _PlayMakerFSM.Fsm.ActiveStateName == "TourStart")
 		{
 			
 			TransitionFSM(eFSM_EventName.SWITCH_1.ToString());
 			m_NowCoroutineId = PlayCoroutine(Action_TourStart);
 			OnPlaySE();
 		}
-		else if ( sgt.Fsm.ActiveStateName == "TourResult")
+		else if ( _PlayMakerFSM.Fsm.ActiveStateName == "TourResult")
 		{
 			TransitionFSM(eFSM_EventName.SWITCH_1.ToString());
 			OnPlaySE();
@@ -3734,7 +3751,7 @@ public class cSceneMain : cScene {
 
 	public void onClickTourNGButton()
 	{
-		if( sgt.Fsm.ActiveStateName== "TourStart")
+		if( _PlayMakerFSM.Fsm.ActiveStateName== "TourStart")
 		{
 			TransitionFSM(eFSM_EventName.TRANSITION.ToString());
 			OnPlaySECancel();
@@ -3748,7 +3765,7 @@ public class cSceneMain : cScene {
 		// The request is sent only while the FSM is in TourStartConnect; the TRANSITION that
 		// follows moves it out of that state, so the poll sends at most once per entry into the
 		// state.
-		if (sgt.Fsm.ActiveStateName == "TourStartConnect")
+		if (_PlayMakerFSM.Fsm.ActiveStateName == "TourStartConnect")
 		{
 			cSystem.ServerMgr.Connect_TripStart(this, cSystem.PrefMgr.UserData.Basic.UserId, m_TripDeckNum);
 			TransitionFSM(eFSM_EventName.TRANSITION.ToString());

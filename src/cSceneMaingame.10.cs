@@ -273,7 +273,7 @@ public partial class cSceneMaingame : cScene
 						m_Action = null;
 						TransitionFSM( "SWITCH_7" );
 					}
-					else if( m_IsUsePhoton && player.pType == cPlayer.eCharaType.User )
+					else if( m_IsUsePhoton && player.pType == cPlayer.eCharaType.Player )
 					{
 						m_Action = Action_SyncConsolidate;
 						TransitionFSM( "SWITCH_9" );
@@ -299,7 +299,7 @@ public partial class cSceneMaingame : cScene
 					// 特急で経由路線が合った場合
 					if( player.pUseTrainCardType == 4 && station != null && station.Routes_ids().Length == 1 )
 					{
-						int[] a = this.SplitStation( cSystem.DatabaseMgr.GetMstCommons( "S_EXP_ROUTES" ).value );
+						int[] a = SplitStation( cSystem.DatabaseMgr.GetMstCommons( "S_EXP_ROUTES" ).value );
 						if( System.Array.IndexOf(a, station.Routes_ids().ElementAt(0)) >= 0 )
 						{
 							obj_alighting.SafeSetActivate(false);
@@ -391,7 +391,7 @@ public partial class cSceneMaingame : cScene
 
 	private void OnEventSkipTransition()
 	{
-		if (this.aaq.ActiveStateName == "EventSkipWait")
+		if (this._PlayMakerFSM.ActiveStateName == "EventSkipWait")
 		{
 			// イベント停止
 			this.TransitionFSM( "TRANSITION" );
@@ -401,7 +401,7 @@ public partial class cSceneMaingame : cScene
 	private void OnEventClose()
 	{
         GameObject go_popup = this.pMaingameUI.go(cMaingameUI.eUIType.Popup);
-		if( this.CheckEventGood(m_StationEventID) )
+		if( CheckEventGood(m_StationEventID) )
 		{
 			go_popup.GetComponentInChild<cSelnoriaPopup>("PopupEventGood").OnClickButtonRight();
 		}
@@ -426,7 +426,7 @@ public partial class cSceneMaingame : cScene
 
 	private void OnSkillSkipTransition()
 	{
-		if (this.aaq.ActiveStateName == "SkillSkipWait")
+		if (this._PlayMakerFSM.ActiveStateName == "SkillSkipWait")
 		{
 			this.TransitionFSM( "TRANSITION" );
 		}

@@ -381,7 +381,7 @@ public partial class cSceneMaingame : cScene
 				bool isSpeedAtack = false;
 				if (VELDANIA.MstEvent != null)
 				{
-					cServerConnectManager.cEventSessionsData eventSessionsData = cSystem.DatabaseMgr.GetEventSessions(VELDANIA.MstEvent.event_session_id);
+					cServerConnectManager.cEventSessions eventSessionsData = cSystem.DatabaseMgr.GetEventSessions(VELDANIA.MstEvent.event_session_id);
 					if (eventSessionsData.type == 2 && cSystem.PrefMgr.GameData.QuestInfo.Rule == 1)//イベント開催中かつチャレンジの類型が2（目的駅7駅スピードアタック）
 					{
 						isSpeedAtack = true;

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
-using VELDANIA;
+using static VELDANIA;
 
 
 /// <summary>
@@ -232,7 +232,7 @@ public partial class cSceneMaingame : cScene
 	/// </summary>
 	private void OnCheckPhaseEnd()
 	{
-		SetErrorLog("OnCheckPhaseEnd" + fsm.Fsm.ActiveStateName, false);
+		SetErrorLog("OnCheckPhaseEnd" + _PlayMakerFSM.Fsm.ActiveStateName, false);
 		SetMoveButtonActive(15, false);
 		pMaingameUI.PacmonCountFalse();
 		// In multiplayer, a client that is not the sender and is still connected waits for the

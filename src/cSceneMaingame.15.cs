@@ -115,7 +115,7 @@ public partial class cSceneMaingame : cScene
 	/// to the previous station or to the next station in `idxDir`. If nothing matches, the stored
 	/// step stays as it was.
 	/// </summary>
-	public void SetUseCardMoveStep(cServerConnectManager.cStationData mstStation,int idxPlayer,int idxDir)
+	public void SetUseCardMoveStep(cServerConnectManager.cStationData mstStation,int idxPlayer,int idxDir = -1)
 	{
 
 		cPreferenceManager.cGameDataInfo.cPlayerInfo infoPlayer = cSystem.PrefMgr.GameData.PlayerInfo[idxPlayer];
@@ -293,7 +293,7 @@ public partial class cSceneMaingame : cScene
 		// 乗り継ぎかどうか
 		if( mst列車 != null ){
 			// `relay_card_types` is split with the same helper used for station lists.
-			int[] types = this.SplitStation(mst列車.relay_card_types);
+			int[] types = SplitStation(mst列車.relay_card_types);
 			if(System.Array.IndexOf(types,4) >= 0){
 				relay_flag = true;
 			}
@@ -736,7 +736,7 @@ public partial class cSceneMaingame : cScene
 			if (cSystem.CharacterMgr.Player (i).IsChangedTrainModel == false) {
 				m_MoveWait = 0;
 				m_MoveWaitPlayer = i;
-				FsmEventSender.SendEvent ("MOVEWAIT");
+				_PlayMakerFSM.SendEvent ("MOVEWAIT");
 				return;
 			}
 		}
@@ -807,7 +807,7 @@ public partial class cSceneMaingame : cScene
 			if (cSystem.CharacterMgr.Player (i).IsChangedTrainModel == false) {
 				m_MoveWait = 1;
 				m_MoveWaitPlayer = i;
-				FsmEventSender.SendEvent ("MOVEWAIT");
+				_PlayMakerFSM.SendEvent ("MOVEWAIT");
 				return;
 			}
 		}
@@ -868,7 +868,7 @@ public partial class cSceneMaingame : cScene
 			if (cSystem.CharacterMgr.Player (i).IsChangedTrainModel == false) {
 				m_MoveWait = 2;
 				m_MoveWaitPlayer = i;
-				FsmEventSender.SendEvent ("MOVEWAIT");
+				_PlayMakerFSM.SendEvent ("MOVEWAIT");
 				return;
 			}
 		}
@@ -931,7 +931,7 @@ public partial class cSceneMaingame : cScene
 			if (cSystem.CharacterMgr.Player (i).IsChangedTrainModel == false) {
 				m_MoveWait = 3;
 				m_MoveWaitPlayer = i;
-				FsmEventSender.SendEvent ("MOVEWAIT");
+				_PlayMakerFSM.SendEvent ("MOVEWAIT");
 				return;
 			}
 		}

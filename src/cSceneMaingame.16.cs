@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using Photon;
 
-using ALTEVIK;
 using HutongGames.PlayMaker;
 
 public partial class cSceneMaingame : cScene
@@ -482,7 +481,7 @@ public partial class cSceneMaingame : cScene
 			{
 				ActivateToDestinationMap(true, ePanelType.Large);
 			}
-			if (FSM.ActiveStateName == "OperateTurn" || FSM.ActiveStateName == "OperateActor")
+			if (_PlayMakerFSM.ActiveStateName == "OperateTurn" || _PlayMakerFSM.ActiveStateName == "OperateActor")
 			{
 				SetToDestination(true);
 			}
@@ -491,7 +490,7 @@ public partial class cSceneMaingame : cScene
 			cSystem.CameraMgr.NotifyTransitionFSM("WATCH_VIEW");
 			SetMoveResetActive(false);
 			cSystem.CameraMgr.IsResetMoveEnable = true;
-			if (FSM.ActiveStateName == "MapCheck")
+			if (_PlayMakerFSM.ActiveStateName == "MapCheck")
 			{
 				GameObject Obj = this.pMaingameUI.go(cMaingameUI.eUIType.FormationChange);
 				if (Obj != null)
@@ -506,7 +505,7 @@ public partial class cSceneMaingame : cScene
 		//リレーマルチで自分が操作可能の時は待機状態に移行していなくてもリセットボタンを押せる様する。
 		if (!cSystem.CharacterMgr.IsMyOperate || m_RelyFlag)
 		{
-			if (FSM.ActiveStateName != "DeckSelectOperate" && FSM.ActiveStateName != "MapCheck" && FSM.ActiveStateName != "DeckSelectOperate 2")
+			if (_PlayMakerFSM.ActiveStateName != "DeckSelectOperate" && _PlayMakerFSM.ActiveStateName != "MapCheck" && _PlayMakerFSM.ActiveStateName != "DeckSelectOperate 2")
 			{
 				flg = false;
 			}

@@ -665,7 +665,7 @@ public partial class cSceneMaingame : cScene
 								frame.GetComponent<Image>().color = GetColor(station_data.signboard_color);
 							}
 							item = new cDestinationItem(
-								cServerConnectManagerExt.Route_coordinate(station_data).GridToWorld(0.3f),
+								VELDANIA.GridToWorld(cServerConnectManagerExt.Route_coordinate(station_data), 0.3f),
 								obj,
 								null,
 								The_Id,

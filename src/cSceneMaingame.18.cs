@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using CielaSpike;
 using System.Linq;
 using UnityEngine;
-using HTTP;
 
-using nUI;
 
-using Library.Smart;
 using Library.Common;
 using ick;
 
@@ -495,7 +492,7 @@ public partial class cSceneMaingame : cScene
 			for(int i = 0; i < m_PlayerCount; i++)
 			{
 				// Com players have no client to reply, so they count as already received.
-				if(cSystem.CharacterMgr.PlayerType(i) != cPlayer.eCharaType.User) { continue; } // 即受け取ったことにする
+				if(cSystem.CharacterMgr.PlayerType(i) != cPlayer.eCharaType.Player) { continue; } // 即受け取ったことにする
 
 				if(m_RPCGetChk[i] == 0)
 				{
@@ -513,7 +510,7 @@ public partial class cSceneMaingame : cScene
 		}
 		else if(!PhotonNetwork.inRoom)
 		{
-			if(aaq.Fsm.ActiveStateName.Equals("SkillEnd"))
+			if(_PlayMakerFSM.Fsm.ActiveStateName.Equals("SkillEnd"))
 			{
 				TransitionFSM("TRANSITION");
 				return true;
@@ -595,7 +592,7 @@ public partial class cSceneMaingame : cScene
 				m_GetPresent[m_MultiGetPresent]++;
 
 				pMaingameUI.UpdateEvPresentCountDisp(m_PresentCount);
-				PlayGameMainSe("scene/s_l_init", "se_present_drop", false, (int)eSE.se_present_drop);
+				PlayGameMainSe("scene/s_l_init", "se_present_drop", false, (int)eSEType.SE_PresentDrop);
 
 				string warptargetname = cSystem.PrefMgr.GameData.PlayerInfo[m_CatchComId].Status.Name;
 				// 各々に同期させる
@@ -614,7 +611,7 @@ public partial class cSceneMaingame : cScene
 		}
 	
 		//受け取りが済んだらフラグを止め、同期を抜ける
-		if((aaq.Fsm.ActiveStateName == "ComCatchSync"))
+		if((_PlayMakerFSM.Fsm.ActiveStateName == "ComCatchSync"))
 		{
 			//受け取りが済んだらTranslate→Phazeへ
 			if (EventEscape)
@@ -652,7 +649,7 @@ public partial class cSceneMaingame : cScene
 			bool finish = true;
 			for(int i = 0; i < m_PlayerCount; i++)
 			{
-				if(cSystem.CharacterMgr.PlayerType(i) != cPlayer.eCharaType.User) { continue; } // 即受け取ったことにする
+				if(cSystem.CharacterMgr.PlayerType(i) != cPlayer.eCharaType.Player) { continue; } // 即受け取ったことにする
 
 				if(m_RPCGetChk[i] == 0)
 				{
@@ -670,7 +667,7 @@ public partial class cSceneMaingame : cScene
 		}
 		else if(!PhotonNetwork.inRoom)
 		{
-			if(aaq.Fsm.ActiveStateName.Equals("TurnChange"))
+			if(_PlayMakerFSM.Fsm.ActiveStateName.Equals("TurnChange"))
 			{
 				TransitionFSM("TRANSITION");
 				return true;
@@ -691,8 +688,8 @@ public partial class cSceneMaingame : cScene
 		{
 			// For a Com operator the state is derived from the FSM state, not from a network
 			// message.
-			if(aaq.Fsm.ActiveStateName.Equals("ConsolidatedPopupWait")) { m_MultiConsolidate = 1; }
-			else if(aaq.Fsm.ActiveStateName.Equals("ConsolidatedRPopupWait")) { m_MultiConsolidate = 2; }
+			if(_PlayMakerFSM.Fsm.ActiveStateName.Equals("ConsolidatedPopupWait")) { m_MultiConsolidate = 1; }
+			else if(_PlayMakerFSM.Fsm.ActiveStateName.Equals("ConsolidatedRPopupWait")) { m_MultiConsolidate = 2; }
 		}
 
 		// 実行中
@@ -700,7 +697,7 @@ public partial class cSceneMaingame : cScene
 		{
 		case 0:
 			OnConsolidatedStart();	// 本体機のOK求められたので開く
-			PlayGameMainSe("scene/s_l_init", "se6", false, (int)eSE.se6);
+			PlayGameMainSe("scene/s_l_init", "se6", false, (int)eSEType.SE_Renketu);
 			break;
 		case 1:
 			TransitionFSM("TRANSITION");	// 操作機がOK押したので抜ける

@@ -317,7 +317,7 @@ public partial class cSceneMaingame : cScene
 
 				if(m_MultiOperateQueue.Count > 0)
 				{
-					SetErrorLog("Queue="+m_MultiOperateQueue[0]+" name="+aaq.Fsm.ActiveStateName);
+					SetErrorLog("Queue="+m_MultiOperateQueue[0]+" name="+_PlayMakerFSM.Fsm.ActiveStateName);
 
 					//降りるコマンドだった場合はランダムの降りる行動を抑止する
 					if (cSystem.CharacterMgr.OperatePlayerIndex >= m_PlayerCount && m_MultiOperateQueue[0] == 1) {

@@ -1,7 +1,4 @@
-using DB_DEFINES = XmlDataBase.DB_DEFINES;
 
-using draledor;
-using cs;
 using System;
 using Photon;
 using System.Runtime.CompilerServices;
@@ -452,7 +449,7 @@ public partial class cSceneMaingame : cScene {
 				if (cSystem.CharacterMgr.OperatePlayer().IsChangedTrainModel == false) {
 					return false;
 				}
-				if (this.m_phaseEndSyncParam != null && draledor.Fsm.ActiveStateName == "OperateActor") {
+				if (this.m_phaseEndSyncParam != null && _PlayMakerFSM.Fsm.ActiveStateName == "OperateActor") {
 					TransitionFSM("TURN_END");
 					cSystem.CharacterMgr.OperatePlayer().TransitionFSM("TURN_END");
 					return true;
@@ -461,7 +458,7 @@ public partial class cSceneMaingame : cScene {
 					return false;
 				}
 
-				if (draledor.Fsm.ActiveStateName.Equals("OperateActor") && this.m_MultiArrowQueue.ContainsKey(this.m_MultiArrowQueueCount)) {
+				if (_PlayMakerFSM.Fsm.ActiveStateName.Equals("OperateActor") && this.m_MultiArrowQueue.ContainsKey(this.m_MultiArrowQueueCount)) {
 
 					if (cSystem.CharacterMgr.WaitBranch() == false) {
 						// If the operator is not on the station recorded with the queued input,
@@ -550,7 +547,7 @@ public partial class cSceneMaingame : cScene {
 		} else {
 			// When the turn timer has expired on a local turn, the default branch is taken or the
 			// move is stopped, so the turn cannot stall.
-			if (this.m_IsTimeLimitTurn && draledor.Fsm.ActiveStateName == "OperateActor") {
+			if (this.m_IsTimeLimitTurn && _PlayMakerFSM.Fsm.ActiveStateName == "OperateActor") {
 				if (cSystem.CharacterMgr.WaitBranch()) {
 					this.OnMoveBranchDefault();
 				} else {

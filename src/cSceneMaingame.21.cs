@@ -242,7 +242,7 @@ public partial class cSceneMaingame : cScene
                         TransitionFSM("SWITCH_3");
                         return true;
                     }
-                    else if (m_IsUsePhoton && cSystem.CharacterMgr.PlayerType(cSystem.CharacterMgr.OperatePlayerIndex) == cCharacterManager.ePLAYER_TYPE.IS_USER && cSystem.PrefMgr.GameData.PlayerInfo[cSystem.CharacterMgr.OperatePlayerIndex].Status.type == 0)
+                    else if (m_IsUsePhoton && cSystem.CharacterMgr.PlayerType(cSystem.CharacterMgr.OperatePlayerIndex) == cPlayer.eCharaType.Player && cSystem.PrefMgr.GameData.PlayerInfo[cSystem.CharacterMgr.OperatePlayerIndex].Status.type == 0)
                     {
                         TransitionFSM("SWITCH_4");
                         m_Action = Action_SyncConsolidate;

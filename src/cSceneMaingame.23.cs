@@ -21,7 +21,7 @@ public partial class cSceneMaingame : cScene
 		int my_station_no = 0;
 		int own_station = -1;
 		for (int p = 0; p < cSystem.CharacterMgr.PlayerCount; p++) {
-			if (cSystem.PrefMgr.GameData.PlayerInfo[p].Status.type == (int)cPlayer.eCharaType.User) {
+			if (cSystem.PrefMgr.GameData.PlayerInfo[p].Status.type == (int)cPlayer.eCharaType.Player) {
 				my_station_no = p;
 				own_station = cSystem.PrefMgr.GameData.PlayerInfo[p].Status.NowStation;
 				break;
@@ -415,7 +415,7 @@ public partial class cSceneMaingame : cScene
 		// cached path.
 		this.m_MonsTargetPlayer = false;
 		// オペレートパネルからターンしたら消す
-		if (this.aaq.Fsm.ActiveStateName == "OperateTurn") {
+		if (this._PlayMakerFSM.Fsm.ActiveStateName == "OperateTurn") {
 			// Nop
 		} else { 
 			// Computer turns and m_RelyFlag hide the panels, unless the FSM is in OperateTurn.
@@ -582,7 +582,7 @@ public partial class cSceneMaingame : cScene
 			int dest_id = station_large_array[i];
 			// Large stations that are already a destination or the start are skipped, so they do
 			// not get a second label.
-			if (Extensions.Contains(cSystem.PrefMgr.GameData.QuestInfo.Destination, dest_id)) {
+			if (System.Linq.Enumerable.Contains(cSystem.PrefMgr.GameData.QuestInfo.Destination, dest_id)) {
 				// 目的地は登録済み
 				continue;
 			}

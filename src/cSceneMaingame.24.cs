@@ -294,7 +294,7 @@ public partial class cSceneMaingame : cScene
     /// <summary>
     /// 駅IDを補正する（通行止めの場合は0）
     /// </summary>
-    public int CheckStationIdCorrection(int idxPlayer, int station_id, int course, int flag)
+    public int CheckStationIdCorrection(int idxPlayer, int station_id, int course, int flag = 0)
     {
 		// Ids above 100000 carry an offset band. The 100000 to 200000 band is stripped only for
 		// the express cases below. Ids above 200000 have 200000 removed when flag is positive or a

@@ -3,17 +3,13 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using SGNFWST;
-using SGNFW.Common;
-using SGNFW.Mst;
-using aaq;
 using Library.Common;
-using VELDANIA;
+using static VELDANIA;
 
 
 public partial class cSceneMaingame : cScene
 {
-    public void PlayVoiceSe(eVoiceType index, int rank)
+    public void PlayVoiceSe(eVoiceType index, int rank = 0)
     {
         // Cue names are "voice_" plus the enum's integer value, so the enum values must match the
         // cue names in the sound bank.
@@ -806,7 +802,7 @@ public partial class cSceneMaingame : cScene
         // Only while a move direction is being chosen: under card rule 0, the usable cards are
         // fetched again so the change shows at once. The road-closed flag is restored to its
         // earlier value afterwards.
-        if ((Fsm.ActiveStateName == "MoveUp" || Fsm.ActiveStateName == "MoveDown" || Fsm.ActiveStateName == "MoveLeft" || Fsm.ActiveStateName == "MoveRight"))
+        if ((_PlayMakerFSM.ActiveStateName == "MoveUp" || _PlayMakerFSM.ActiveStateName == "MoveDown" || _PlayMakerFSM.ActiveStateName == "MoveLeft" || _PlayMakerFSM.ActiveStateName == "MoveRight"))
         {
             //トレインカードロックがオフになったら使用できるカードを再度取得し直しUI更新 左端判定
             if (MstMission.card_rule == 0)
@@ -829,7 +825,7 @@ public partial class cSceneMaingame : cScene
 
     public void onClickBackGroundButton()
     {
-        if (Fsm.ActiveStateName == "InitActor")
+        if (_PlayMakerFSM.ActiveStateName == "InitActor")
         {
             cSystem.CameraMgr.SetTarget(cSystem.CharacterMgr.OperatePlayer().TrainCenterTransform);
         }
@@ -911,7 +907,7 @@ public partial class cSceneMaingame : cScene
 
         m_ErrorLog += "諦める";
         SetErrorLog("諦めて終了", false);
-        SetErrorLog(Fsm.ActiveStateName, false);
+        SetErrorLog(_PlayMakerFSM.ActiveStateName, false);
 
         // The saved error trace is sent with behavior log 900002 after the give-up entries are
         // written.
@@ -929,7 +925,7 @@ public partial class cSceneMaingame : cScene
             // Shows the route to the destination during the player's own turn. Move, alighting
             // and, unless warping, roulette and turn buttons are hidden while the reset buttons
             // are shown.
-            if (Fsm.ActiveStateName == "OperateTurn" || Fsm.ActiveStateName == "OperateActor")
+            if (_PlayMakerFSM.ActiveStateName == "OperateTurn" || _PlayMakerFSM.ActiveStateName == "OperateActor")
             {
                 SetMoveButtonActive(15, false);
 
@@ -952,7 +948,7 @@ public partial class cSceneMaingame : cScene
                     TrainMoveButtonReset2Obj.SafeSetActivate(true);
                 }
 
-                if (Fsm.ActiveStateName == "OperateTurn" || Fsm.ActiveStateName == "UseTrain")
+                if (_PlayMakerFSM.ActiveStateName == "OperateTurn" || _PlayMakerFSM.ActiveStateName == "UseTrain")
                 {
                     if (!m_DeckWarpFlag && cSystem.CharacterMgr.IsMyOperate)
                     {//ルーレットやワープボタンはONにはならない

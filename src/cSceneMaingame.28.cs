@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;  // 正規表現用
 using UnityEngine;
 using UnityEngine.UI;
 using Library.Common;
+using BITIDX = ick.BITIDX;
 
 /// <summary>
 /// メインゲームのシーン
@@ -238,7 +239,7 @@ public partial class cSceneMaingame : cScene
 		if (cSystem.PrefMgr.UserData.Deck.DeckSaveData[m_deckId].train_card_ids[idx] == 0) return;
 
 		// ガレージの電車を長押ししたらポップアップを出す
-		m_Fsm.SendEvent("TRAINPOPUP");
+		_PlayMakerFSM.SendEvent("TRAINPOPUP");
 	}
 
 	//色替え

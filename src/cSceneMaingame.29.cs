@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using GAMEOBJECT = Library.Common.calcUtil.GAMEOBJECT;
 
 /// <summary>
 /// 本編シーン
@@ -293,7 +292,7 @@ public partial class cSceneMaingame : cScene
                 if ( confirm != null ) {
                   cExtensions.SafeSetActivate( confirm, false );
                 }
-                aaq.SendEvent( "TO_RESULT" );
+                _PlayMakerFSM.SendEvent( "TO_RESULT" );
                 if ( !cSystem.MultiPlayMgr.IsMultiMode && !cSystem.MultiPlayMgr.IsMultiSolo ) {
                   PlayVoiceSe( eVoiceType.Voice_1505 );
                 }
@@ -315,7 +314,7 @@ public partial class cSceneMaingame : cScene
           case Library.Common.cnxDefine.eSendType.ConnectTimeOut:
             break;
           case Library.Common.cnxDefine.eSendType.ServerError:
-            if ( aaq.ActiveStateName == "ResultConnect" || aaq.ActiveStateName == "ResultConnect2" ) {
+            if ( _PlayMakerFSM.ActiveStateName == "ResultConnect" || _PlayMakerFSM.ActiveStateName == "ResultConnect2" ) {
               TransitionFSM( "ERROR" );
               return true;
             }
@@ -375,7 +374,7 @@ public partial class cSceneMaingame : cScene
   /// 自分のターンでサーバータイムアウト(パターン0)
   /// </summary>
   public void TurnTimeOut_OperateTurn() {
-    if ( aaq.Fsm.ActiveStateName.Equals( "OperateTurn" ) == true ) {
+    if ( _PlayMakerFSM.Fsm.ActiveStateName.Equals( "OperateTurn" ) == true ) {
       // タイムアウト
       TurnTimeOutNext();
       //相手プレイヤーのターン終了遷移転送
@@ -395,10 +394,10 @@ public partial class cSceneMaingame : cScene
   private void TurnTimeOutNext() {
     m_IsTimeLimitTurn = true;
     //現在のステートがターン操作の時はエラーにして通信切断演出を出す
-    if ( aaq.Fsm.ActiveStateName.Equals( "OperateTurn" ) == true ) {
+    if ( _PlayMakerFSM.Fsm.ActiveStateName.Equals( "OperateTurn" ) == true ) {
       TransitionFSM( "ERROR" );
 
-    } else if ( aaq.Fsm.ActiveStateName.Equals( "OperateActor" ) == true ) {
+    } else if ( _PlayMakerFSM.Fsm.ActiveStateName.Equals( "OperateActor" ) == true ) {
       TransitionFSM( "SWITCH_6" );
     }
 
@@ -559,7 +558,7 @@ public partial class cSceneMaingame : cScene
   public void RPC_GameSkillEnd_Next( PhotonMessageInfo info ) {
     SetErrorLog( "RPC_GameTurnEnd_Next Recv", false );
 
-    if ( aaq.Fsm.ActiveStateName.Equals( "SkillEnd" ) ) {
+    if ( _PlayMakerFSM.Fsm.ActiveStateName.Equals( "SkillEnd" ) ) {
       m_Action = null;
       TransitionFSM( "TRANSITION" );
       m_MultiOperateQueue.Clear();
@@ -581,7 +580,7 @@ public partial class cSceneMaingame : cScene
   public void RPC_GameTurnEnd_Next( PhotonMessageInfo info ) {
     SetErrorLog( "RPC_GameTurnEnd_Next Recv", false );
 
-    if ( aaq.Fsm.ActiveStateName.Equals( "TurnChange" ) ) {
+    if ( _PlayMakerFSM.Fsm.ActiveStateName.Equals( "TurnChange" ) ) {
       m_Action = null;
       TransitionFSM( "TRANSITION" );
       m_MultiOperateQueue.Clear();

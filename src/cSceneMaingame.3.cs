@@ -1004,7 +1004,7 @@ public partial class cSceneMaingame : cScene
                         cSystem.PrefMgr.GameData.PlayerInfo[myIndex].Status.user_id = 0;
 
                         GameObject objMessage = pMaingameUI.go(cMaingameUI.eUIType.PopupDisconnected);
-                        objMessage.Child("Body/Message1").GetComponent<Text>().text = m_PPlayer[i].NickName + "さんが切断されました";
+                        objMessage.Child("Body/Message1").GetComponent<UnityEngine.UI.Text>().text = m_PPlayer[i].NickName + "さんが切断されました";
 						objMessage.Child("Body/Avatar_base/Avatar").GetComponent<cAvatarIcon>().SetAvatarID((int)m_PPlayer[i].CustomProperties["Avatar"], true);
                         objMessage.SafeSetActivate(true, false);
 

@@ -5,8 +5,6 @@ using System.Linq;
 using UnityEngine.UI;
 using LitJson;
 
-using PACKAGE;
-using PeldeVo;
 
 /** メインゲームシーン */
 public partial class cSceneMaingame : cScene
@@ -861,7 +859,7 @@ public partial class cSceneMaingame : cScene
 
 	public void SetToTitle()
 	{
-		aaq.SendEvent( "TO_RESULT" );
+		_PlayMakerFSM.SendEvent( "TO_RESULT" );
 	}
 
 	private void StopVib()

@@ -418,6 +418,68 @@ public partial class cSceneMaingame : cScene {
 		Present
 	}
 
+	/// <summary>
+	/// Player slots of a match; the member panels and their arrays are laid out for four.
+	/// </summary>
+	private static class ConstDef {
+		public const int MAX_PLAYER = 4;
+	}
+
+	/// <summary>
+	/// setNaviSerif indexes: 0 and 1 both give the turn summary or a random hint line.
+	/// </summary>
+	private static class eNAVISERIF {
+		public const int TURN_CHANGE = 0;
+	}
+
+	/// <summary>
+	/// Station event effect kinds (cEventData.event_effect_type); each value is the number in
+	/// its name.
+	/// </summary>
+	private static class eCard {
+		public enum EventEffect {
+			effectType11 = 11,	// イロハ
+			effectType28 = 28,	// イロハワープ空き時間短縮
+			effectType29 = 29,	// 指定プレイヤーワープ
+			effectType30 = 30,	// 指定は現在地にワープ
+			effectType31 = 31,	// 該当プレイヤーターゲットにワープ
+			effectType32 = 32,	// イロハカード並走演出
+			effectType33 = 33,	// イロハ補填
+			effectType38 = 38,	// 協力イロハ
+			effectType39 = 39,	// 指定したプレイヤー限定 協力イロハ
+		}
+	}
+
+	/// <summary>
+	/// Event session kinds (cEventSessions.type) that SetRanking tells apart.
+	/// </summary>
+	private enum eEventSessionType {
+		Zaiseki = 1,
+	}
+
+	/// <summary>
+	/// Behaviour log ids (cSystem.SetBehaviorLog); 900002 carries the saved error trace, as the
+	/// give-up and title paths send it.
+	/// </summary>
+	private static class cBehaviorLogCtrl {
+		public enum eID {
+			ERROR_CODE = 900002,
+		}
+	}
+
+	/// <summary>
+	/// Track shape codes of a station (cStationData.move_type, 50 to 70 folded down) that
+	/// SetTrainAngle turns into a facing: 1 and 8 to 11 run up and down, 2 and 12 to 15 left and
+	/// right, 3 crosses (as GetNextStation walks them).
+	/// </summary>
+	private enum TravelerMove {
+		LeftUp = 1,
+		LeftDown = 2,
+		Right = 3,
+		LeftUpX2 = 8,
+		LeftDownX2 = 12,
+	}
+
 	#endregion
 
 	#region private 関数

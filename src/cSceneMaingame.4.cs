@@ -16,7 +16,7 @@ public partial class cSceneMaingame : cScene
 			TransitionFSM( "TRANSITION" );
 
 			// 人数分を表示
-			for (int n = 0; n < cCharacterMgr.PLAYER_MAX; ++n)
+			for (int n = 0; n < ConstDef.MAX_PLAYER; ++n)
 			{
 				if (n < m_PlayerCount) {
 					cPlayer player = cSystem.CharacterMgr.Player (n);
@@ -124,7 +124,7 @@ public partial class cSceneMaingame : cScene
 				// tick until one of these states is entered.
 				if (this.m_TimeLimitFixed <= 0.0f)
 				{
-					if (aaq.Fsm.ActiveStateName == "OperateTurn")
+					if (_PlayMakerFSM.Fsm.ActiveStateName == "OperateTurn")
 					{
 						SetUseTrainMask ();
 						this.TurnTimeOut();
@@ -132,11 +132,11 @@ public partial class cSceneMaingame : cScene
 						this.m_bTimeLimitStop = true;
 						this.m_IsTimeLimitTurn = true;
 					}
-					else if (aaq.Fsm.ActiveStateName == "UseTrainPopupOperate")
+					else if (_PlayMakerFSM.Fsm.ActiveStateName == "UseTrainPopupOperate")
 					{
 						TransitionFSM( "SWITCH_2" );
 					}
-					else if (aaq.Fsm.ActiveStateName == "ConsolidatedRPopupOperate")
+					else if (_PlayMakerFSM.Fsm.ActiveStateName == "ConsolidatedRPopupOperate")
 					{
 						// If the consolidated popup is already closing, the timeout is skipped so
 						// the close is not acted on twice. The timer keeps running and the check
@@ -164,17 +164,17 @@ public partial class cSceneMaingame : cScene
 							TransitionFSM( "SWITCH_1" );
 						}
 					}
-					else if (aaq.Fsm.ActiveStateName == "OperateActor")
+					else if (_PlayMakerFSM.Fsm.ActiveStateName == "OperateActor")
 					{
 						this.TurnTimeOut();
 						this.m_TimeLimitFixed = 0.0f;
 						this.m_bTimeLimitStop = true;
 						this.m_IsTimeLimitTurn = true;
 					}
-					else if (aaq.Fsm.ActiveStateName == "MoveUp"
-						|| aaq.Fsm.ActiveStateName == "MoveDown"
-						|| aaq.Fsm.ActiveStateName == "MoveLeft"
-						|| aaq.Fsm.ActiveStateName == "MoveRight"
+					else if (_PlayMakerFSM.Fsm.ActiveStateName == "MoveUp"
+						|| _PlayMakerFSM.Fsm.ActiveStateName == "MoveDown"
+						|| _PlayMakerFSM.Fsm.ActiveStateName == "MoveLeft"
+						|| _PlayMakerFSM.Fsm.ActiveStateName == "MoveRight"
 					)
 					{
 						// In a move state the train card popup is closed and the local button
@@ -187,7 +187,7 @@ public partial class cSceneMaingame : cScene
 						this.m_bTimeLimitStop = true;
 						this.m_IsTimeLimitTurn = true;
 					}
-					else if (aaq.Fsm.ActiveStateName == "ConsolidatedPopupOperate")
+					else if (_PlayMakerFSM.Fsm.ActiveStateName == "ConsolidatedPopupOperate")
 					{
 						bool use = true;
 
@@ -211,7 +211,7 @@ public partial class cSceneMaingame : cScene
 							this.TransitionFSM( "SWITCH_2" );
 						}
 					}
-					else if (aaq.Fsm.ActiveStateName  == "DeckSelectOperate" || aaq.Fsm.ActiveStateName  == "DeckSelectOperate 2")
+					else if (_PlayMakerFSM.Fsm.ActiveStateName  == "DeckSelectOperate" || _PlayMakerFSM.Fsm.ActiveStateName  == "DeckSelectOperate 2")
 					{
 						// Deck selection only advances the FSM. It does not call TurnTimeOut or
 						// set the time-limit-turn flag.
@@ -262,7 +262,7 @@ public partial class cSceneMaingame : cScene
 				m_EventDrawSwitching = ! m_EventDrawSwitching;
 				if( cSystem.CharacterMgr.WaitBranch() == false || cSystem.CharacterMgr.IsMyOperate)
 				{
-					if((aaq != null && aaq.Fsm.ActiveStateName == "OperateTurn") || (aaq != null && aaq.Fsm.ActiveStateName == "OperateActor"))
+					if((_PlayMakerFSM != null && _PlayMakerFSM.Fsm.ActiveStateName == "OperateTurn") || (_PlayMakerFSM != null && _PlayMakerFSM.Fsm.ActiveStateName == "OperateActor"))
 					{
 						// Recomputes the destination marks only while the reset button is hidden.
 						// The previous station is cleared first so SetToDestination does not skip
@@ -285,7 +285,7 @@ public partial class cSceneMaingame : cScene
 			// is 1. A flag of 2 or more keeps it shown.
 			if (this.m_StationNameCount > (5.0f/6.0f))
 			{
-				if (aaq != null && aaq.Fsm.ActiveStateName != "OperateActor")
+				if (_PlayMakerFSM != null && _PlayMakerFSM.Fsm.ActiveStateName != "OperateActor")
 				{
 					if (m_StationNameFlag < 2)
 					{
@@ -567,7 +567,7 @@ public partial class cSceneMaingame : cScene
 			if (rightButton != null) {
 				// The right button is shown at full brightness only on the local player's own
 				// operate turn, and greyed out at all other times.
-				if (cSystem.CharacterMgr.IsMyOperate && aaq != null && (aaq.Fsm.ActiveStateName == "OperateTurn" || aaq.Fsm.ActiveStateName == "OperateActor")) {
+				if (cSystem.CharacterMgr.IsMyOperate && _PlayMakerFSM != null && (_PlayMakerFSM.Fsm.ActiveStateName == "OperateTurn" || _PlayMakerFSM.Fsm.ActiveStateName == "OperateActor")) {
 					rightButton.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
 				} else {
 					rightButton.GetComponent<Image>().color = new Color32(100, 100, 100, 255);
@@ -581,7 +581,7 @@ public partial class cSceneMaingame : cScene
 			GameObject rightButton = pMaingameUI.go(cMaingameUI.eUIType.PopupMissionRightButton);
 			
 			if (rightButton != null) {
-				if (cSystem.CharacterMgr.IsMyOperate && aaq != null && (aaq.Fsm.ActiveStateName == "OperateTurn" || aaq.Fsm.ActiveStateName == "OperateActor")) {
+				if (cSystem.CharacterMgr.IsMyOperate && _PlayMakerFSM != null && (_PlayMakerFSM.Fsm.ActiveStateName == "OperateTurn" || _PlayMakerFSM.Fsm.ActiveStateName == "OperateActor")) {
 					rightButton.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
 				} else {
 					rightButton.GetComponent<Image>().color = new Color32(100, 100, 100, 255);

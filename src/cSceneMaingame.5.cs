@@ -1,6 +1,6 @@
 using ick;
 using ick.type;
-using VELDANIA;
+using static VELDANIA;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +50,7 @@ public partial class cSceneMaingame : cScene {
         // override it, and the last one wins.
         uiTurn.SafeSetActivate(flag);           // 一度Trueにして あとで条件false
         
-        if (aaq.Fsm.ActiveStateName == "WaitView") {
+        if (_PlayMakerFSM.Fsm.ActiveStateName == "WaitView") {
             if (cSystem.CharacterMgr.PlayerType(cSystem.CharacterMgr.OperatePlayerIndex) == cPlayer.eCharaType.Com || this.m_RelyFlag) {
                 uiTurn.SafeSetActivate(true);
             }
@@ -68,7 +68,7 @@ public partial class cSceneMaingame : cScene {
 
         // The flag is raised only around this call when it was clear. If an outer caller already
         // set it, it is left set.
-        if (aaq.Fsm.ActiveStateName == "OperateActor" && MstMission.card_rule == 0) {
+        if (_PlayMakerFSM.Fsm.ActiveStateName == "OperateActor" && MstMission.card_rule == 0) {
             if (m_RoadClosedCeckFlag == false) {
                 m_RoadClosedCeckFlag = true;
                 GetAvailableCardList(cSystem.PrefMgr.GameData.PlayerInfo[cSystem.CharacterMgr.OperatePlayerIndex].Status.NowStation);
@@ -545,7 +545,7 @@ public partial class cSceneMaingame : cScene {
             cSystem.m_ResetUpdateFlag = flag;
         }
 
-        if (aaq.Fsm.ActiveStateName == "OperateTurn" || aaq.Fsm.ActiveStateName == "UseTrain") {
+        if (_PlayMakerFSM.Fsm.ActiveStateName == "OperateTurn" || _PlayMakerFSM.Fsm.ActiveStateName == "UseTrain") {
             if (!m_DeckWarpFlag) {
                 if (cSystem.CharacterMgr.IsMyOperate) {
                     GameObject btnRoulette = this.pMaingameUI.go(cMaingameUI.eUIType.Button_roulette);

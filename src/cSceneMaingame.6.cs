@@ -189,7 +189,7 @@ public partial class cSceneMaingame : cScene
 	/// このトレインカードで移動できる駅と移動経路を得る.
 	/// </summary>
 	/// <returns>ゴールまでの残りの歩数.</returns>
-	public int IsNextStation(int station_id, int target_station, int prev_station, int route, int count)
+	public int IsNextStation(int station_id, int target_station, int prev_station, int route, int count = 0)
 	{
 		if (station_id == target_station)
 		{

@@ -71,7 +71,7 @@ public partial class cSceneMaingame : cScene
 					panel.SetActive(false);
 			}
 
-			if (cSystem.PrefMgr.UserData.Basic.AreaType == cPreferenceManager.cUserDataInfo.eAreaType.Mysteryzone)
+			if (cSystem.PrefMgr.UserData.Basic.AreaType == (int)cnEast_West.cnEast_West_Define.WEST)
 			{
 				popup.transform.Find("navi").gameObject.SafeSetActivate(true);
 				popup.transform.Find("navi2").gameObject.SafeSetActivate(false);
@@ -725,20 +725,20 @@ public partial class cSceneMaingame : cScene
 					// stay white.
 					switch (coinType)
 					{
-						case (int)eStationEventType.Escape:
+						case (int)eEventType.Power:
 							after_color = Color.cyan;
 							stationTran.name = "Power_" + stationData.id;
 							break;
 
-						case (int)eStationEventType.MissionB:
+						case (int)eEventType.Gambling:
 							after_color = Color.red;
 							break;
 
-						case (int)eStationEventType.Add:
+						case (int)eEventType.Event:
 							after_color = Color.yellow;
 							break;
 
-						case (int)eStationEventType.Subtract:
+						case (int)eEventType.Jamming:
 							after_color = Color.magenta;
 							break;
 					}

@@ -71,7 +71,7 @@ public partial class cSceneMaingame : cScene
 
 		// The start jingle plays only when the FSM is really in GameStartCamera, because this
 		// handler can be reached from other states.
-		if( aaq.Fsm.ActiveStateName == "GameStartCamera" )
+		if( _PlayMakerFSM.Fsm.ActiveStateName == "GameStartCamera" )
 		{
 			// ゲーム開始演出SE開始
 			if( EventPACMAN == true )
@@ -559,7 +559,7 @@ public partial class cSceneMaingame : cScene
 				}
 				List<KeyValuePair<int, cPreferenceManager.cGameDataInfo.cPlayerInfo>> playerRankList2 = new List<KeyValuePair<int, cPreferenceManager.cGameDataInfo.cPlayerInfo>>(playerRankList);
 				// The sort is by Point ascending and then reversed, which puts the highest score
-				// first. The position in that order, i2, is added to randingStample1 to pick the
+				// first. The position in that order, i2, is added to TurnEndFirst to pick the
 				// rank stamp, so the stamp enum values for each rank must be consecutive.
 				playerRankList2.Sort( 
 					delegate (
@@ -573,7 +573,7 @@ public partial class cSceneMaingame : cScene
 				int i2 = 0;
 				foreach(KeyValuePair<int,cPreferenceManager.cGameDataInfo.cPlayerInfo> pair in playerRankList2)
 				{
-					SetNpcStamp( pair.Key, (eStampUsageType)(( int )eStampUsageType.randingStample1 + i2++) );
+					SetNpcStamp( pair.Key, (eStampUsageType)(( int )eStampUsageType.TurnEndFirst + i2++) );
 				}
 			}
 

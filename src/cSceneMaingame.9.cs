@@ -5,13 +5,8 @@ using System.Linq;
 using System.Collections.Generic;
 
 using Library.DesignPattern;
-using Library.OS;
-using Library.Utility;
-using Library.SoundSystem;
-using Library.Input;
-using Library.Input.Event;
 
-using cServerConnectManager;  // サーバー通信用ネームスペース
+using static cServerConnectManager;  // サーバー通信用ネームスペース
 
 using ExitGames.Client.Photon;
 
@@ -335,9 +330,9 @@ public partial class cSceneMaingame : cScene
         }
 		//プレイヤーのターンで決まったバイブパターンを再生
 
-		if( cSystem.CharacterMgr.PlayerType( now_turn ) == cPlayer.eCharaType.USER )
+		if( cSystem.CharacterMgr.PlayerType( now_turn ) == cPlayer.eCharaType.Player )
 		{
-			Singleton<cVibrationManager>.Instance.PlayVibration( cVibrationManager.eVibrationEffect.PlayerTurn , cControllerInputManager.eControllerID.Controller1);
+			cSingleton<cVibrationManager>.Instance.PlayVibration( cVibrationManager.eVibrationEffect.PlayerTurn , cControllerInputManager.eControllerID.Controller1);
 		}
 
 		SetErrorLog("1",false);

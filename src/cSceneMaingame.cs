@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Library.Common;
-using TRAIN;
+using static TRAIN;
 
 //------------------------------------------------------------
 //  クエスト シーンメイン

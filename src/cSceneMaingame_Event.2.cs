@@ -9,7 +9,7 @@ public partial class cSceneMaingame : cScene
 	//============================================================
 	private bool Action_WatchEvent()
 	{
-		if (m_EventType != (int)TeleDB.eEventType.Skill_End && m_MultiEventWaiting == 1)
+		if (m_EventType != (int)eEventType.Gambling && m_MultiEventWaiting == 1)
 		{
 			// Only the master client, and only while a Com player is operating, sends the sync;
 			// otherwise this branch just returns false each frame until something else moves
@@ -42,9 +42,9 @@ public partial class cSceneMaingame : cScene
 		{
 			bool isNext = false;
 			
-			// For Skill_End the wait ends once the score-up effect has been loaded and released,
+			// For Gambling the wait ends once the score-up effect has been loaded and released,
 			// meaning m_EffectCountUp is null and the load flag is cleared again.
-			if (m_EventType == (int)TeleDB.eEventType.Skill_End)
+			if (m_EventType == (int)eEventType.Gambling)
 			{
 				// スコアアップ演出待ち
 				if (m_EffectCountUp == null && m_LoadEffectCountUp == false)
@@ -106,7 +106,7 @@ public partial class cSceneMaingame : cScene
 			// FSM transition so the next state starts with them off.
 			if (isNext)
 			{
-				if (m_EventType == (int)TeleDB.eEventType.Skill_End)
+				if (m_EventType == (int)eEventType.Gambling)
 				{
 					TransitionFSM("SWITCH_2"); // "アニメーション再生待ち"にもっていく
 					m_Action = null;
@@ -133,7 +133,7 @@ public partial class cSceneMaingame : cScene
 				}
 
 				// 演出非表示
-				if (m_EventType == (int)TeleDB.eEventType.Skill_End)
+				if (m_EventType == (int)eEventType.Gambling)
 				{
 					GameObject ef = pMaingameUI.go(cMaingameUI.eUIType.ef_station_03);
 					if (ef != null)
@@ -163,7 +163,7 @@ public partial class cSceneMaingame : cScene
 		{
 			// The load is requested only when neither a load nor an instance is pending, so
 			// repeated frames past 110/60 s do not request it twice.
-			if (m_EventType == (int)TeleDB.eEventType.Skill_End)
+			if (m_EventType == (int)eEventType.Gambling)
 			{
 				// スコアアップ演出ロード
 				cDatabaseManager.cAssetBundleDataInfo asset_bundle_info = cSystem.DatabaseMgr.GetAssetBundleInfo("scene/s_m_init");
@@ -198,7 +198,7 @@ public partial class cSceneMaingame : cScene
 					// 高度なフラグ管理しないとだめだから怠い 15.04/27(月)
 					if (!m_IsEffectSoundEmit)
 					{
-						PlayGameMainSe("scene/s_l_init", "se_event", false, (int)eSeVolumeType.Event_good);
+						PlayGameMainSe("scene/s_l_init", "se_event", false, (int)eSEType.SE_EventGood);
 					}
 					m_IsEffectSoundEmit = true;
 
@@ -220,7 +220,7 @@ public partial class cSceneMaingame : cScene
 					// 高度なフラグ管理しないとだめだから怠い 15.04/27(月)
 					if (!m_IsEffectSoundEmit)
 					{
-						PlayGameMainSe("scene/s_l_init", "se_event", false, (int)eSeVolumeType.Event_bad);
+						PlayGameMainSe("scene/s_l_init", "se_event", false, (int)eSEType.SE_EventBad);
 					}
 					m_IsEffectSoundEmit = true;
 				}
@@ -315,7 +315,7 @@ public partial class cSceneMaingame : cScene
 			// 高度なフラグ管理しないとだめだから怠い 15.04/27(月)
 			if (!m_IsEffectSoundEmit)
 			{
-				PlayGameMainSe("scene/s_l_init", "se_event", false, (int)eSeVolumeType.Event_good);
+				PlayGameMainSe("scene/s_l_init", "se_event", false, (int)eSEType.SE_EventGood);
 			}
 			m_IsEffectSoundEmit = true;
 		}
@@ -351,7 +351,7 @@ public partial class cSceneMaingame : cScene
 			{
 				game_end.SafeSetActivate(true);
 
-				PlayGameMainSe("scene/s_l_init", "jing13", false, (int)eSeVolumeType.Result_Rank);
+				PlayGameMainSe("scene/s_l_init", "jing13", false, (int)eSEType.SE_GameEnd);
 
 				// 結果ランクボイス
 				int _num = UnityEngine.Random.Range(0, 2); // 条件合っても確率で使うセリフを変更
@@ -389,9 +389,9 @@ public partial class cSceneMaingame : cScene
 			TransitionFSM("TRANSITION");
 			for (int i = 0; i < m_PlayerCount; i++)
 			{
-				// Result stamps are chosen by offsetting from StampResult1st by rank, so rank 0 to
+				// Result stamps are chosen by offsetting from GameOverFirst by rank, so rank 0 to
 				// 3 must map to consecutive enum values.
-				SetNpcStamp(i, (eStampUsageType)eStampUsageType.StampResult1st + m_PlayerRank[i]);
+				SetNpcStamp(i, (eStampUsageType)eStampUsageType.GameOverFirst + m_PlayerRank[i]);
 			}
 			m_MaingameCount = 0.0f;
 			return true;
@@ -575,7 +575,7 @@ public partial class cSceneMaingame : cScene
 	}
 	private void VictorySEStart()
 	{
-		PlayGameMainSe("scene/s_l_init", "se_victory", false, (int)eSeVolumeType.Victory);
+		PlayGameMainSe("scene/s_l_init", "se_victory", false, (int)eSEType.SE_Victory);
 	}
 
 	// ミッションの表示演出
@@ -758,7 +758,7 @@ public partial class cSceneMaingame : cScene
 			// Offsets of 0.375 place the marker on one side of the station: 0 at +Z, 1 at -Z, 2 at
 			// -X and 3 at +X; the X-side cases are rotated 90 degrees. Other values leave it at
 			// the centre.
-			obj.transform.position = VELDANIA.GridToWorld(station_info.Route_coordinate(), now: 0);
+			obj.transform.position = VELDANIA.GridToWorld(station_info.Route_coordinate(), y: 0);
 			switch (set_course)
 			{
 				case 0: obj.AddPositionZ(0.375f); break;

@@ -1,6 +1,4 @@
-using FsmExtend;
 using HutongGames.PlayMaker;
-using SgLib;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -1077,7 +1075,7 @@ public partial class cSceneMaingame : cScene
 
         // Once the state machine reaches the sync state the wait is cleared and the action
         // finishes.
-        if (aaq.Fsm.ActiveStateName == "EventProductionSync")
+        if (_PlayMakerFSM.Fsm.ActiveStateName == "EventProductionSync")
         {
             // プレゼントボックス設置制御
             if (EventTagmatch || isCoinAtack)

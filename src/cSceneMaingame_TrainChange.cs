@@ -2,11 +2,7 @@ using UnityEngine;
 using System;
 using System.Linq;
 using UnityEngine.UI;
-using MurMur3;
-using Picarto;
 
-using CynoTia.Log;
-using CynoTia.Extensions;
 
 using Object = UnityEngine.Object;
 
@@ -150,7 +146,7 @@ public partial class cSceneMaingame : cScene
 			// 特殊列車なら自分と連結したプレイヤーにも適應
 			bool OffsetY = false;
 			// Only a bullet train refreshes the icons of players coupled behind the operator.
-			if( trainInfo.card_type == ( int )TRAIN.CardType.Bullet ) {
+			if( trainInfo.card_type == ( int )TRAIN.CardType.S_Exp ) {
 				for( int i = 0; i < cSystem.PrefMgr.GameData.PlayerInfo.Length; i++ ) {
 					if( cSystem.PrefMgr.GameData.PlayerInfo[ i ].Status.Consolidated == playerIndex ) {
 						SetConsolidatedRIcons( i );
@@ -159,7 +155,7 @@ public partial class cSceneMaingame : cScene
 			}
 
 			// カード使用から呼ばれた場合 ※デッキワープ
-			if( fsm.Fsm.ActiveStateName == "UseTrainChange" ) {
+			if( _PlayMakerFSM.Fsm.ActiveStateName == "UseTrainChange" ) {
 				// 乗車したい駅の座標
 				cServerConnectManager.cStationData stationInfo = cSystem.DatabaseMgr.GetStationInfo( trainInfo.from_station_id );
 
@@ -239,7 +235,7 @@ public partial class cSceneMaingame : cScene
 			}
 
 
-			info.Status.btsUseTrainType.OnDir( trainInfo.card_type );
+			ick.BITIDX.OnDir( ref info.Status.btsUseTrainType, trainInfo.card_type );
 			info.Status.UseTrainType = trainInfo.card_type;
 
 			// 選択可能ルーレット数変更
@@ -275,7 +271,7 @@ public partial class cSceneMaingame : cScene
 			bool IsAngleChangeStation = false;
 			// nowStationInfo is used without a null check from here on, so the current station
 			// must exist in the database.
-			if( type == ( int )TRAIN.CardType.Train ) {
+			if( type == ( int )TRAIN.CardType.Local ) {
 				ChangeSound( eBgmType.Game );
 				int[] arrRouteIndex = nowStationInfo.Routes_ids();
 
@@ -286,13 +282,13 @@ public partial class cSceneMaingame : cScene
 				}
 			}
 
-			if( type == ( int )TRAIN.CardType.RapidExpress ) {
+			if( type == ( int )TRAIN.CardType.Exp ) {
 				ChangeSound( eBgmType.RapidExpress );
 			}
-			if( type == ( int )TRAIN.CardType.LimitedExpress ) {
+			if( type == ( int )TRAIN.CardType.L_Exp ) {
 				ChangeSound( eBgmType.LimitedExpress );
 			}
-			if( type == ( int )TRAIN.CardType.Bullet ) {
+			if( type == ( int )TRAIN.CardType.S_Exp ) {
 				int[] arrRouteIndex = nowStationInfo.Routes_ids();
 
 				// A bullet train switches to the last route listed for the current station.
@@ -351,7 +347,7 @@ public partial class cSceneMaingame : cScene
 
 
 			// 列車変更
-			player.ChangeTrain( trainInfo.model_name, play: true );
+			player.ChangeTrain( trainInfo.model_name, use_train: true );
 
 			// After a warp the move step restarts at 0 and the route history begins at the start
 			// station.
@@ -380,7 +376,7 @@ public partial class cSceneMaingame : cScene
 
 				setNaviSerif( 3 );
 
-				PlayVoiceSe( eVoiceType.Voice_1492, delay : 0 );
+				PlayVoiceSe( eVoiceType.Voice_1492, rank : 0 );
 
 				// 使っている路線記録
 				int[] arrRouteIndex = nowStationInfo.Routes_ids();
@@ -424,7 +420,7 @@ public partial class cSceneMaingame : cScene
 
 				setNaviSerif( 3 );
 
-				PlayVoiceSe( eVoiceType.Voice_1490, delay : 0 );
+				PlayVoiceSe( eVoiceType.Voice_1490, rank : 0 );
 			}
 
 			// The back-station buffer is restarted with just the current station and mileage.
@@ -461,7 +457,7 @@ public partial class cSceneMaingame : cScene
 
 		// This reads relay_station_ids before the null check below, so a null card fails here.
 		if( mst列車.relay_station_ids.Length == 0 ) {
-			player.ChangeTrain( mst列車.model_name, play : true );
+			player.ChangeTrain( mst列車.model_name, use_train : true );
 		}
 
 		// ターンフラグ解除
@@ -469,7 +465,7 @@ public partial class cSceneMaingame : cScene
 
 		if( mst列車 != null ) {
 			// 特殊列車なら自分と連結したプレイヤーにも適應
-			if( mst列車.card_type == ( int )TRAIN.CardType.Bullet ) {
+			if( mst列車.card_type == ( int )TRAIN.CardType.S_Exp ) {
 				for( int i = 0; i < cSystem.PrefMgr.GameData.PlayerInfo.Length; i++ ) {
 					if( cSystem.PrefMgr.GameData.PlayerInfo[ i ].Status.Consolidated == playerIndex ) {
 						SetConsolidatedRIcons( i );
@@ -528,7 +524,7 @@ public partial class cSceneMaingame : cScene
 			}
 
 
-			info.Status.btsUseTrainType.OnDir( mst列車.card_type );
+			ick.BITIDX.OnDir( ref info.Status.btsUseTrainType, mst列車.card_type );
 			info.Status.UseTrainType = mst列車.card_type;
 
 			// 選択可能ルーレット数変更
@@ -544,7 +540,7 @@ public partial class cSceneMaingame : cScene
 				/////////////////////////////////////////////
 				// 使用列車の切り替え
 				player.pTrainPosOffsetY = 0.0f;
-				if( mst列車.card_type == ( int )TRAIN.CardType.Train ) {
+				if( mst列車.card_type == ( int )TRAIN.CardType.Local ) {
 					player.pMoveSpeed = 2.0f;
 					player.pBendSpeed = 3;
 					ChangeSound( eBgmType.Game );
@@ -558,17 +554,17 @@ public partial class cSceneMaingame : cScene
 						}
 					}
 				}
-				if( mst列車.card_type == ( int )TRAIN.CardType.RapidExpress ) {
+				if( mst列車.card_type == ( int )TRAIN.CardType.Exp ) {
 					player.pMoveSpeed = 2.0f;
 					player.pBendSpeed = 3;
 					ChangeSound( eBgmType.RapidExpress );
 				}
-				if( mst列車.card_type == ( int )TRAIN.CardType.LimitedExpress ) {
+				if( mst列車.card_type == ( int )TRAIN.CardType.L_Exp ) {
 					player.pMoveSpeed = 2.0f;
 					player.pBendSpeed = 3;
 					ChangeSound( eBgmType.LimitedExpress );
 				}
-				if( mst列車.card_type == ( int )TRAIN.CardType.Bullet ) {
+				if( mst列車.card_type == ( int )TRAIN.CardType.S_Exp ) {
 					player.pMoveSpeed = 3.0f;
 					player.pBendSpeed = 2;
 					ChangeSound( eBgmType.BulletTrain );
@@ -599,7 +595,7 @@ public partial class cSceneMaingame : cScene
 
 			setNaviSerif( 3 );
 
-			PlayVoiceSe( eVoiceType.Voice_1490, delay : 0 );
+			PlayVoiceSe( eVoiceType.Voice_1490, rank : 0 );
 		}
 
 		// 電車使用後にバッテリーを書き込む
@@ -691,7 +687,7 @@ public partial class cSceneMaingame : cScene
 		var trainInfo = cSystem.DatabaseMgr.GetTrainInfo( trainID );
 		if( trainInfo != null ) {
 			// 特殊列車なら自分と連結したプレイヤーにも適應
-			if( trainInfo.card_type == ( int )TRAIN.CardType.Bullet ) {
+			if( trainInfo.card_type == ( int )TRAIN.CardType.S_Exp ) {
 				for( int i = 0; i < cSystem.PrefMgr.GameData.PlayerInfo.Length; i++ ) {
 					if( cSystem.PrefMgr.GameData.PlayerInfo[ i ].Status.Consolidated == playerIndex ) {
 						SetConsolidatedRIcons( i );
@@ -706,12 +702,12 @@ public partial class cSceneMaingame : cScene
 				if( stationInfo.id > 100 ) {
 					SetTrainAngle( playerIndex, stationInfo.id );
 				} else if( stationInfo.id <= 4 ) {
-					SetTrainAngle( playerIndex, stationInfo.id - 1, same_dir: true );
+					SetTrainAngle( playerIndex, stationInfo.id - 1, direction: true );
 				}
 				// 座標変換
 				int[] arrRouteIndex = stationInfo.Routes_ids();
 
-				if( trainInfo.card_type == ( int )TRAIN.CardType.Bullet ) {
+				if( trainInfo.card_type == ( int )TRAIN.CardType.S_Exp ) {
 					player.pTrainPosOffsetY = 0.3f;
 
 					if( trainInfo.relay_station_ids.Length > 0 ) {
@@ -752,7 +748,7 @@ public partial class cSceneMaingame : cScene
 				if( stationInfo.id > 100 ) {
 					SetTrainAngle( playerIndex, stationInfo.id );
 				} else if( stationInfo.id <= 4 ) {
-					SetTrainAngle( playerIndex, stationInfo.id - 1, same_dir: true );
+					SetTrainAngle( playerIndex, stationInfo.id - 1, direction: true );
 				}
 
 				cSystem.CharacterMgr.Player( playerIndex ).ChangeTrainPos( stationInfo.Route_coordinate() );

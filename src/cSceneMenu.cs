@@ -246,9 +246,9 @@ public class cSceneMenu : cScene
 
         // Only bind the FSM variable once and start on Home, so a later Start call does not reset
         // the current allocation.
-        if (aaq != null && m_AllocateValue == null)
+        if (_PlayMakerFSM != null && m_AllocateValue == null)
         {
-            m_AllocateValue = aaq.FsmVariables.GetFsmInt("AllocationSwitcher");
+            m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
             m_AllocateValue.Value = (int)eAllocationType.Home;
         }
 
@@ -382,7 +382,7 @@ public class cSceneMenu : cScene
     {
         // Does nothing without the FSM or its AllocationSwitcher variable, and sends no GOTO if
         // the target is already selected, so the same destination is never re-entered.
-        if (!aaq || m_AllocateValue == null)
+        if (!_PlayMakerFSM || m_AllocateValue == null)
         {
             return;
         }
@@ -394,7 +394,7 @@ public class cSceneMenu : cScene
 
         SetValueFSM("CheckDeckType", 0);
         m_AllocateValue.Value = (int)type;
-        aaq.SendEvent("GOTO");
+        _PlayMakerFSM.SendEvent("GOTO");
     }
 
     ///
@@ -529,7 +529,7 @@ public class cSceneMenu : cScene
             // 登録失敗してたらここで終わり.
             if (connectInfo.result == API_INPUT_ERROR)
             {
-                aaq.SendEvent("SWITCH_3");
+                _PlayMakerFSM.SendEvent("SWITCH_3");
             }
             // 成功してたら.
             else
@@ -548,7 +548,7 @@ public class cSceneMenu : cScene
 
                     SetRegistCode();
  
-                    aaq.SendEvent("SWITCH_2");
+                    _PlayMakerFSM.SendEvent("SWITCH_2");
                 }
 
             }          
@@ -606,7 +606,7 @@ public class cSceneMenu : cScene
 				connectInfo.code == API_DUBULE ||
 				connectInfo.code == ERROR)
             {
-                aaq.SendEvent("SWITCH_1");
+                _PlayMakerFSM.SendEvent("SWITCH_1");
 			}
 			// 成功してたら.
             else{
@@ -617,7 +617,7 @@ public class cSceneMenu : cScene
 
                     m_FsmInvokeInit = true;
 
-					aaq.SendEvent("SWITCH_2");
+					_PlayMakerFSM.SendEvent("SWITCH_2");
 
 
                 }
@@ -837,11 +837,11 @@ public class cSceneMenu : cScene
 		if (m_PassWord.text == string.Empty || m_PassWord.text == null || m_PassWord.text.Length != m_PassWord.characterLimit ||
             m_PassWordReSet.text == string.Empty || m_PassWordReSet.text == null || m_PassWordReSet.text.Length != m_PassWordReSet.characterLimit)
         {
-            aaq.SendEvent("SWITCH_1");
+            _PlayMakerFSM.SendEvent("SWITCH_1");
             return;
         }
 		if (!m_PassWord.text.Equals( m_PassWordReSet.text )) {
-			aaq.SendEvent("SWITCH_1");
+			_PlayMakerFSM.SendEvent("SWITCH_1");
 			return;
 		}
 
@@ -978,14 +978,14 @@ public class cSceneMenu : cScene
     public void OnSelectList(int n)
     {
         m_SerialIdx = n;
-        aaq.SendEvent("SWITCH_1");
+        _PlayMakerFSM.SendEvent("SWITCH_1");
     }
     public void OnClickSerialSendButton()
     {
 
 		if (m_SirialWprd.text == string.Empty || m_SirialWprd.text == null)
         {
-            aaq.SendEvent("SWITCH_1");
+            _PlayMakerFSM.SendEvent("SWITCH_1");
             return;
         }
         Action_ToSetSerialCodeInfo();

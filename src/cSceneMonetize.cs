@@ -5,8 +5,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using HutongGames.PlayMaker;
 using Library.Common;
-using Library.Ui;
-using Library.Utility;
 
 /// <summary>
 /// モネタイズシーン.
@@ -448,13 +446,13 @@ public class cSceneMonetize : cScene
         }
         m_UpdownUI = update_down_ui.transform.Find("UpdownUI").GetComponent<cUISetting>();
 
-        if(m_Fsm != null)
+        if(_PlayMakerFSM != null)
         {
             // The FSM variable is fetched only once and is set to Home on first start, so the
             // allocation switcher always opens on the Home tab.
             if (m_AllocateValue == null)
             {
-                m_AllocateValue = m_Fsm.FsmVariables.GetFsmInt("AllocationSwitcher");
+                m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
                 m_AllocateValue.Value = (int)eAllocationType.Home;
             }
 

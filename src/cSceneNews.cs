@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using Library.Common;
-using Library.Common.Conversion;
-using Library.Common.AssetBundles;
 using UnityEngine.UI;
 using System;
 
@@ -137,9 +135,9 @@ public class cSceneNews : cScene
             Updown = Instantiate((GameObject)Resources.Load("Prefab/UI/UpdownUI"));
         }
 
-        if ((UnityEngine.Object)fsm != null && m_AllocateValue == null)
+        if ((UnityEngine.Object)_PlayMakerFSM != null && m_AllocateValue == null)
         {
-            m_AllocateValue = fsm.FsmVariables.GetFsmInt("AllocationSwitcher");
+            m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
             // Starting at 0 equals eAllocationType.Home, so the first OnGotoHome sends no GOTO
             // event and only loads the Main scene.
             m_AllocateValue.Value = 0;
@@ -159,7 +157,7 @@ public class cSceneNews : cScene
     /// </summary>
     private void ProcGotoEvent(eAllocationType type)
     {
-        if ((UnityEngine.Object)fsm == null || m_AllocateValue == null)
+        if ((UnityEngine.Object)_PlayMakerFSM == null || m_AllocateValue == null)
         {
             return;
         }
@@ -172,7 +170,7 @@ public class cSceneNews : cScene
         // sees both values when it handles the event.
         SetValueFSM("CheckDeckType", 0);
         m_AllocateValue.Value = (int)type;
-        fsm.SendEvent("GOTO");
+        _PlayMakerFSM.SendEvent("GOTO");
     }
 
     private bool m_bNewsApiConection = true;
@@ -312,11 +310,11 @@ public class cSceneNews : cScene
                     // view.
                     if (m_NewsSortList[m_ApiSendId].param == "1")
                     {
-                        fsm.SendEvent("TEXTVIEW");
+                        _PlayMakerFSM.SendEvent("TEXTVIEW");
                     }
                     else
                     {
-                        fsm.SendEvent("WEBVIEW");
+                        _PlayMakerFSM.SendEvent("WEBVIEW");
                     }
                 }
 

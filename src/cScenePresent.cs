@@ -9,7 +9,7 @@ using Library.Common;
 /// </summary>
 [DisallowMultipleComponent]
 [AddComponentMenu("Scripts/Scene/Scene present")]
-public class cScenePresent : cScene
+public partial class cScenePresent : cScene
 {
 	private const int PRESENT_INIT = 0;			// プレゼント初期処理
 	private const int PRESENT_DISPLAY_MAX = 50;	// プレゼントの表示最大数 
@@ -76,7 +76,7 @@ public class cScenePresent : cScene
 
 	private void ProcGotoEvent( eAllocationType type )
 	{
-		if( ( aaq == null ) ||
+		if( ( _PlayMakerFSM == null ) ||
 			( m_AllocateValue == null ) )
 		{
 			return;
@@ -93,7 +93,7 @@ public class cScenePresent : cScene
 		this.SetValueFSM( "CheckDeckType", 0 );
 		m_AllocateValue.Value = (int)type;
 
-		aaq.SendEvent( "GOTO" );		
+		_PlayMakerFSM.SendEvent( "GOTO" );		
 	}
 	
 	//================================
@@ -406,7 +406,7 @@ public class cScenePresent : cScene
 
 		// In the normal area type, the tutorial controller is taken from the TutorialArea2 child
 		// instead of the serialized one.
-		if( cSystem.PrefMgr.UserData.Basic.AreaType == (int)Common.eTutorialAreaType.Normal )
+		if( cSystem.PrefMgr.UserData.Basic.AreaType == (int)cnEast_West.cnEast_West_Define.EAST )
 		{		
 			m_TutorialController = this.transform.Find( "TutorialArea2" ).GetComponent<cLobbyTutorialController>();
 		}
@@ -420,11 +420,11 @@ public class cScenePresent : cScene
 		}
 		m_UpdownUI = obj.transform.Find( "UpdownUI" ).GetComponent<cUISetting>();
 
-		if( ( aaq != null ) &&
+		if( ( _PlayMakerFSM != null ) &&
 			( m_AllocateValue == null ) )
 		{
 			// The switcher starts at 0, which is the Home value of eAllocationType.
-			m_AllocateValue = aaq.FsmVariables.GetFsmInt( "AllocationSwitcher" );
+			m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt( "AllocationSwitcher" );
 			m_AllocateValue.Value = 0;
 		}
 
@@ -639,11 +639,11 @@ public class cScenePresent : cScene
 									// retire popup is shown.
 									if (!m_PresentLocalCardAllSellFlg)
 									{
-										aaq.SendEvent("PRESENTPOPUP");
+										_PlayMakerFSM.SendEvent("PRESENTPOPUP");
 									}
 									else
 									{
-										aaq.SendEvent("PRESENTLOCALSELLPOPUP");
+										_PlayMakerFSM.SendEvent("PRESENTLOCALSELLPOPUP");
 									}
 									break;
 							}
@@ -720,7 +720,7 @@ public class cScenePresent : cScene
 						m_FsmInvokeInit = true;
 
 						// カード上限のポップアップ表示
-						aaq.SendEvent( "ERROR" );
+						_PlayMakerFSM.SendEvent( "ERROR" );
 
 						return true;
 					}
@@ -762,7 +762,7 @@ public class cScenePresent : cScene
 				m_FsmInvokeInit = true;
 
 				// エラーのポップアップ表示
-				aaq.SendEvent( "ERROR" );
+				_PlayMakerFSM.SendEvent( "ERROR" );
 			}
 			else
 			{
@@ -840,7 +840,7 @@ public class cScenePresent : cScene
 					// Keeping this flag true lets the next run of the coroutine build and send the
 					// request again.
 					m_FsmInvokeInit = true;
-					aaq.SendEvent( "ERROR" );
+					_PlayMakerFSM.SendEvent( "ERROR" );
 					return true;
 				}
 
@@ -868,7 +868,7 @@ public class cScenePresent : cScene
 				TransitionSwitchTutorial();
 
 				// エラーのポップアップ表示
-				aaq.SendEvent( "ERROR" );
+				_PlayMakerFSM.SendEvent( "ERROR" );
 			}
 			else
 			{
@@ -911,7 +911,7 @@ public class cScenePresent : cScene
 		// This only opens the confirmation through the ALLSELL event. The actual request is made
 		// in Action_PresentAllSellGo.
 		m_FsmInvokeInit = true;
-		this.aaq.SendEvent("ALLSELL");
+		this._PlayMakerFSM.SendEvent("ALLSELL");
 
 		return true;
 	}
@@ -994,7 +994,7 @@ public class cScenePresent : cScene
 			if( data.result == API_USER_ERROR )
 			{
 				TransitionSwitchTutorial();
-				aaq.SendEvent( "ERROR" );
+				_PlayMakerFSM.SendEvent( "ERROR" );
 			}
 			else
 			{

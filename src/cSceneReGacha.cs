@@ -1193,7 +1193,7 @@ public class cSceneReGacha : cScene
                                         });
                                         m_EffectModel[0].SetEvent(cLotEffect.ePlayState.Pause, () =>
                                         {
-                                            if (m_EffectModel == null || m_EffectModel[0] == null || m_EffectModel[0].ActiveStateName.Equals("Effect"))
+                                            if (m_EffectModel == null || m_EffectModel[0] == null || _PlayMakerFSM.ActiveStateName.Equals("Effect"))
                                             {
                                                 if (m_EffectModel[1])
                                                 {

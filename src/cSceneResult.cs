@@ -317,7 +317,7 @@ public class cSceneResult : cScene
 										GameObject pop_go = m_TopObj.transform.Find("Canvas/Result/Popup/FriendAdd/Friend/TextRequest").gameObject;
 										Text pop_cp = pop_go.gameObject.GetComponent<Text>();
 										pop_cp.text = "フレンド申請中 " + m_RequestNum + "人";
-										aaq.Fsm.Event( "GOTO" );
+										_PlayMakerFSM.Fsm.Event( "GOTO" );
 									}
 									//	申請失敗
 									else
@@ -326,23 +326,23 @@ public class cSceneResult : cScene
 										{
 											//	25000 フレンド数がいっぱい
 											case 25000:
-												aaq.SendEvent( "MAXNUM" );
+												_PlayMakerFSM.SendEvent( "MAXNUM" );
 												break;
 											//	25001 フレンド申請先の数がいっぱい
 											case 25001:
-												aaq.SendEvent( "MAXNUMPARTHER" );
+												_PlayMakerFSM.SendEvent( "MAXNUMPARTHER" );
 												break;
 											//	25002 相手が自分をブロック
 											case 25002:
-												aaq.SendEvent( "ALREADY" );
+												_PlayMakerFSM.SendEvent( "ALREADY" );
 												break;
 											//	25003 相手から申請がきている
 											case 25003:
-												aaq.SendEvent( "ALREADY" );
+												_PlayMakerFSM.SendEvent( "ALREADY" );
 												break;
 											//	25004 自分が相手にフレンド申請済
 											case 25004:
-												aaq.SendEvent( "ALREADY" );
+												_PlayMakerFSM.SendEvent( "ALREADY" );
 												break;
 										}
 									}
@@ -398,15 +398,15 @@ public class cSceneResult : cScene
 								// 送信エラー
 								//	25000 自分のフレンド数がいっぱい
 								case 25000:
-									aaq.SendEvent( "MAXNUM" );
+									_PlayMakerFSM.SendEvent( "MAXNUM" );
 									return true;
 								//	25001 フレンド申請先の数がいっぱい
 								case 25001:
-									aaq.SendEvent( "MAXNUMPARTHER" );
+									_PlayMakerFSM.SendEvent( "MAXNUMPARTHER" );
 									return true;
 								//	25002 相手が自分をブロック
 								case 25002:
-									aaq.SendEvent( "ALREADY" );
+									_PlayMakerFSM.SendEvent( "ALREADY" );
 									txt_go = m_TopObj.transform.Find("Canvas/Result/Popup/FriendAdd/Player" + m_nFriendSendno + "/Add/Text").gameObject;
 									if ( txt_go != null )
 									{
@@ -421,7 +421,7 @@ public class cSceneResult : cScene
 									return true;
 								//	25003 相手から申請がきている
 								case 25003:
-									aaq.SendEvent( "WAIT_REQUEST" );
+									_PlayMakerFSM.SendEvent( "WAIT_REQUEST" );
 									txt_go = m_TopObj.transform.Find("Canvas/Result/Popup/FriendAdd/Player" + m_nFriendSendno + "/Add/Text").gameObject;
 									if ( txt_go != null )
 									{
@@ -436,7 +436,7 @@ public class cSceneResult : cScene
 									return true;
 								//	25004 自分が相手にフレンド申請済
 								case 25004:
-									aaq.SendEvent( "ALREADY" );
+									_PlayMakerFSM.SendEvent( "ALREADY" );
 									txt_go = m_TopObj.transform.Find("Canvas/Result/Popup/FriendAdd/Player" + m_nFriendSendno + "/Add/Text").gameObject;
 									if ( txt_go != null )
 									{
@@ -504,7 +504,7 @@ public class cSceneResult : cScene
 	{
 		if( EndMissionInfo.leveled_up != 1 )
 		{
-			aaq.SendEvent( "SWITCH_2" );
+			_PlayMakerFSM.SendEvent( "SWITCH_2" );
 		}
 		else
 		{
@@ -519,7 +519,7 @@ public class cSceneResult : cScene
 				cSystem.PrefMgr.UserData.Basic.StaminaEndTime = EndMissionInfo.user_data.stamina_end_time;
 				cSystem.PrefMgr.UserData.Basic.FriendMaxNum = EndMissionInfo.user_data.friend_max_num;
 			}
-			aaq.SendEvent( "SWITCH_1" );
+			_PlayMakerFSM.SendEvent( "SWITCH_1" );
 		}
 	}
 
@@ -1403,11 +1403,11 @@ public class cSceneResult : cScene
 		// Free and ranked battles take SWITCH_2. Challenge missions take SWITCH_1.
 		if (m_PlayMode == eResultPlayMode.eModeFreeMuchBattle || (m_PlayMode == eResultPlayMode.eModeRankMuchBattle))
 		{
-			aaq.SendEvent( "SWITCH_2" );
+			_PlayMakerFSM.SendEvent( "SWITCH_2" );
 		}
 		else
 		{
-			aaq.SendEvent( "SWITCH_1" );
+			_PlayMakerFSM.SendEvent( "SWITCH_1" );
 		}
 	}
 	void CheckRestRequest()
@@ -1432,10 +1432,10 @@ public class cSceneResult : cScene
 
 		if( enableReqButton )
 		{
-			aaq.SendEvent( "SWITCH_2" );
+			_PlayMakerFSM.SendEvent( "SWITCH_2" );
 		}
 		else {
-			aaq.SendEvent( "SWITCH_1" );
+			_PlayMakerFSM.SendEvent( "SWITCH_1" );
 		}
 	}
 	public void OnBtnFriendRequest1()
@@ -1553,7 +1553,7 @@ public class cSceneResult : cScene
 
 							// TRANSITION fires once, when the level-up fill completes. The state
 							// machine then goes on to CLEAR.
-							aaq.SendEvent( "TRANSITION" );
+							_PlayMakerFSM.SendEvent( "TRANSITION" );
 						}
 					}
 
@@ -1647,7 +1647,7 @@ public class cSceneResult : cScene
 					MeterInBase.SetLocalScaleX( GaugeRate );
 				break;
 				case MILEAGE_GAUGE_STATE_TRANSITION:
-					aaq.SendEvent( "TRANSITION" );
+					_PlayMakerFSM.SendEvent( "TRANSITION" );
 
 					m_MileageState = MILEAGE_GAUGE_STATE_END;
 				break;
@@ -1668,11 +1668,11 @@ public class cSceneResult : cScene
 		// Without challenge data, or in battle modes, no star animation plays.
 		if( Info == null )
 		{
-			aaq.SendEvent( "TRANSITION" );
+			_PlayMakerFSM.SendEvent( "TRANSITION" );
 		}
 		else if( m_PlayMode == eResultPlayMode.eModeFreeMuchBattle || (m_PlayMode == eResultPlayMode.eModeRankMuchBattle) )
 		{
-			aaq.SendEvent( "TRANSITION" );
+			_PlayMakerFSM.SendEvent( "TRANSITION" );
 		}
 		else if( EndMissionInfo.challenge_mission_data.clear_condition_flag_1 != 0 )
 		{
@@ -1694,7 +1694,7 @@ public class cSceneResult : cScene
 		}
 		else
 		{
-			aaq.SendEvent( "TRANSITION" );
+			_PlayMakerFSM.SendEvent( "TRANSITION" );
 		}
 	}
 
@@ -2396,7 +2396,7 @@ public class cSceneResult : cScene
 		if( m_DrawItemNum == 0)
 		{
 			m_bAnimatorItem = false;
-			aaq.SendEvent( "TRANSITION" );
+			_PlayMakerFSM.SendEvent( "TRANSITION" );
 		}
 		else
 		{
@@ -2416,7 +2416,7 @@ public class cSceneResult : cScene
 			if( current == m_DrawItemNum-1 )
 			{
 				m_bAnimatorItem = false;
-				aaq.SendEvent( "TRANSITION" );
+				_PlayMakerFSM.SendEvent( "TRANSITION" );
 			}
 			else if( current == -1 )
 			{
@@ -2460,11 +2460,11 @@ public class cSceneResult : cScene
 
 		if( NPC_Empty )
 		{
-			aaq.SendEvent( "SWITCH_1" );
+			_PlayMakerFSM.SendEvent( "SWITCH_1" );
 		}
 		else
 		{
-			aaq.SendEvent( "SWITCH_2" );
+			_PlayMakerFSM.SendEvent( "SWITCH_2" );
 		}
 	}
 
@@ -2888,11 +2888,11 @@ public class cSceneResult : cScene
 		}
 
 		m_TopObj = GameObject.Find("Result").gameObject;
-		if(aaq != null)
+		if(_PlayMakerFSM != null)
 		{
 			if (m_AllocateValue == null)
 			{
-				m_AllocateValue = aaq.FsmVariables.GetFsmInt("AllocationSwitcher");
+				m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
 				m_AllocateValue.Value = (int)(eAllocationType.Home);
 			}
 		}
@@ -2992,7 +2992,7 @@ public class cSceneResult : cScene
 				}
 				else
 				{
-					aaq.SendEvent( "TRANSITION" );
+					_PlayMakerFSM.SendEvent( "TRANSITION" );
 				}
 			}
 		}
@@ -3016,7 +3016,7 @@ public class cSceneResult : cScene
 				}
 				else
 				{
-					aaq.SendEvent( "TRANSITION" );
+					_PlayMakerFSM.SendEvent( "TRANSITION" );
 				}
 			}
 		}
@@ -3029,7 +3029,7 @@ public class cSceneResult : cScene
 			if( animation.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.7f )
 			{
 				m_bAnimatorStart02 = false;
-				aaq.SendEvent( "TRANSITION" );
+				_PlayMakerFSM.SendEvent( "TRANSITION" );
 			}
 		}
 

@@ -309,8 +309,8 @@ public class cSceneShopMenu : cScene
 		m_UpdownUI = UpdownUI.transform.Find("UpdownUI").GetComponent<cUISetting>();
 
 		// The FSM variable is bound once and reset to 0 at start.
-		if (aaq != null && m_AllocateValue == null) {
-			m_AllocateValue = aaq.FsmVariables.GetFsmInt("AllocationSwitcher");
+		if (_PlayMakerFSM != null && m_AllocateValue == null) {
+			m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
 			m_AllocateValue.Value = 0;
 		}
 
@@ -544,7 +544,7 @@ public class cSceneShopMenu : cScene
 
 										// Advances the FSM only after user items and the displayed
 										// counts are updated.
-										aaq.SendEvent("TRANSITION");
+										_PlayMakerFSM.SendEvent("TRANSITION");
 										break;
 									case cServerConnectManager.eConnectType.GetCard:
 										Debug.Log("[Info] 通信完了 GetCard");
@@ -804,12 +804,12 @@ public class cSceneShopMenu : cScene
 							InvisibleConnect();
 							// Only payment and item fetch errors move the FSM to ERROR; other
 							// failures just hide the connecting indicator.
-							if((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.PaymentProcessSwitch && aaq != null) {
-								aaq.SendEvent("ERROR");
+							if((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.PaymentProcessSwitch && _PlayMakerFSM != null) {
+								_PlayMakerFSM.SendEvent("ERROR");
 							}
 
-							if((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.GetItem && aaq != null) {
-								aaq.SendEvent("ERROR");
+							if((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.GetItem && _PlayMakerFSM != null) {
+								_PlayMakerFSM.SendEvent("ERROR");
 							}
 
 							break;
@@ -824,8 +824,8 @@ public class cSceneShopMenu : cScene
 								return true;
 							}
 
-							if ((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.GetItem && aaq != null) {
-								aaq.SendEvent("ERROR");
+							if ((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.GetItem && _PlayMakerFSM != null) {
+								_PlayMakerFSM.SendEvent("ERROR");
 							}
 
 							break;

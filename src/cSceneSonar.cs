@@ -1455,25 +1455,25 @@ public class cSceneSonar : cScene
                                             }
                                         }
 
-                                        DefaultPlayMaker.SendEvent("SWITCH_1");
+                                        _PlayMakerFSM.SendEvent("SWITCH_1");
                                     }
                                     else
                                     {
                                         if (data99.code == 33001)
                                         {
-                                             DefaultPlayMaker.SendEvent("SWITCH_4");
+                                             _PlayMakerFSM.SendEvent("SWITCH_4");
                                         }
                                         if (data99.code == 33002)
                                         {
-                                             DefaultPlayMaker.SendEvent("SWITCH_3");
+                                             _PlayMakerFSM.SendEvent("SWITCH_3");
                                         }
                                         if (data99.code == 33003)
                                         {
-                                             DefaultPlayMaker.SendEvent("SWITCH_2");
+                                             _PlayMakerFSM.SendEvent("SWITCH_2");
                                         }
                                         if (data99.code == 33004)
                                         {
-                                             DefaultPlayMaker.SendEvent("SWITCH_5");
+                                             _PlayMakerFSM.SendEvent("SWITCH_5");
                                         }
                                     }
                                     break;
@@ -2071,7 +2071,7 @@ public class cSceneSonar : cScene
 
         if (enabled != 0)
         {
-            DefaultPlayMaker.SendEvent("DEBUG_ERROR");
+            _PlayMakerFSM.SendEvent("DEBUG_ERROR");
             CreatePopup_SingleButton_Error("エラー", "不正な手段でアクセスしています。\nGPS位置情報を\n取得できませんでした。",
                 () =>
                 {

@@ -190,14 +190,14 @@ public class cSceneStaminaRecovery : cScene
         m_UpdownUI = UICanvas.GetComponentInChild<cUISetting>("UpdownUI");
 
         // 割り振りを初期化.
-        if (fsmUI != null)
+        if (_PlayMakerFSM != null)
         {
             // The FSM variable is fetched and set to Home only once. Because ProcGotoEvent ignores
             // a request for the value already stored, a Home request right after start does
             // nothing.
             if (m_AllocateValue == null)
             {
-                m_AllocateValue = fsmUI.FsmVariables.GetFsmInt("AllocationSwitcher");
+                m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");
                 m_AllocateValue.Value = (int)eAllocationType.Home;
             }
         }
@@ -270,7 +270,7 @@ public class cSceneStaminaRecovery : cScene
         base.Update();
 
         // スタミナが満タン領域.
-        if (fsmUI.ActiveStateName == "Stamina_Select" &&
+        if (_PlayMakerFSM.ActiveStateName == "Stamina_Select" &&
             cSystem.PrefMgr.UserData.Basic.Stamina >= cSystem.PrefMgr.UserData.Basic.StaminaMax)
         {
             if (m_StaminaIcBuyButton != null)
@@ -317,7 +317,7 @@ public class cSceneStaminaRecovery : cScene
     {
         // Without the FSM or its allocation variable no transition is possible, so the request is
         // dropped quietly.
-        if (fsmUI == null || m_AllocateValue == null)
+        if (_PlayMakerFSM == null || m_AllocateValue == null)
         {
             return;
         }

@@ -321,8 +321,8 @@ public class cSceneStory : cScene
         base.Start();
 
         // 画面切り替え識別変数
-        if(aaq != null && m_AllocateValue == null) {
-            m_AllocateValue = aaq.FsmVariables.GetFsmInt("AllocationSwitcher");    
+        if(_PlayMakerFSM != null && m_AllocateValue == null) {
+            m_AllocateValue = _PlayMakerFSM.FsmVariables.GetFsmInt("AllocationSwitcher");    
             m_AllocateValue.Value = (int)eAllocationType.Home;
         }
 
@@ -1351,7 +1351,7 @@ public class cSceneStory : cScene
                         if (order[5].Equals("待機"))
                         {
                             // 足し込んだ時間が経つまで待機
-                            aaq.FsmVariables.GetFsmFloat("wait_time").Value = temp_value;
+                            _PlayMakerFSM.FsmVariables.GetFsmFloat("wait_time").Value = temp_value;
                             TransitionFSM("SWITCH_3");
                             return;
                         }
@@ -1406,7 +1406,7 @@ public class cSceneStory : cScene
                         if (order.Length >= 4 && order[3].Equals("待機"))
                         {
                             // 足し込んだ時間が経つまで待機
-                            aaq.FsmVariables.GetFsmFloat("wait_time").Value = temp_value;
+                            _PlayMakerFSM.FsmVariables.GetFsmFloat("wait_time").Value = temp_value;
                             TransitionFSM("SWITCH_3");
                             return;
                         }    
@@ -1614,7 +1614,7 @@ public class cSceneStory : cScene
 
                     // The FSM holds for wait_time seconds. When skipping, waits are ignored
                     // entirely.
-                    aaq.FsmVariables.GetFsmFloat("wait_time").Value = set_time;
+                    _PlayMakerFSM.FsmVariables.GetFsmFloat("wait_time").Value = set_time;
                     TransitionFSM("SWITCH_3");
                     return;
                 }
@@ -1775,7 +1775,7 @@ public class cSceneStory : cScene
             eTemp.ClearFadeInCompleteEvent();
             eTemp.FadeIn();
             // The FSM waits for the full fade time before reading the next row.
-            aaq.FsmVariables.GetFsmFloat("wait_time").Value = fade_time;
+            _PlayMakerFSM.FsmVariables.GetFsmFloat("wait_time").Value = fade_time;
             TransitionFSM("SWITCH_3");
         }
         else
@@ -1806,7 +1806,7 @@ public class cSceneStory : cScene
             eTemp._fTime = fade_time;
             eTemp.ClearFadeOutCompleteEvent();
             eTemp.FadeOut();
-            aaq.FsmVariables.GetFsmFloat("wait_time").Value = fade_time;
+            _PlayMakerFSM.FsmVariables.GetFsmFloat("wait_time").Value = fade_time;
             TransitionFSM("SWITCH_3");
         }
         else
@@ -2240,7 +2240,7 @@ public class cSceneStory : cScene
     /// </summary>
     public void OnClickSkip()
     {
-        var fsm = aaq.Fsm;
+        var fsm = _PlayMakerFSM.Fsm;
         // Skip only takes effect in the "Message" state. Once set, it stays on until a choice set
         // ends.
         if (fsm.ActiveStateName == "Message")

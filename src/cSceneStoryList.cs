@@ -4,7 +4,6 @@ using Library.Common;
 using UnityEngine.UI;
 using System;
 using HutongGames.PlayMaker;
-using Library.StageSystem;
 
 public class cSceneStoryList : cScene {
 

@@ -597,7 +597,7 @@ public class cSceneTitle : cScene
         // sent.
         if (string.IsNullOrEmpty(m_PassWord.text) || string.IsNullOrEmpty(m_PassWordReSet.text))
         {
-            FsmExecute("SWITCH_1");
+            TransitionFSM("SWITCH_1");
         }
         else
         {
@@ -607,7 +607,7 @@ public class cSceneTitle : cScene
             }
             else
             {
-                FsmExecute("SWITCH_1");
+                TransitionFSM("SWITCH_1");
             }
         }
     }
@@ -927,13 +927,13 @@ public class cSceneTitle : cScene
         // the area is stored.
         if (index == 0)
         {
-            FsmExecute("SWITCH_1");
+            TransitionFSM("SWITCH_1");
             cSystem.m_AreaType = 0;
             cSystem.PrefMgr.UserData.Basic.AreaType = 0;
         }
         else
         {
-            FsmExecute("SWITCH_2");
+            TransitionFSM("SWITCH_2");
             cSystem.m_AreaType = 1;
             cSystem.PrefMgr.UserData.Basic.AreaType = 1;
         }
@@ -1001,21 +1001,21 @@ public class cSceneTitle : cScene
                             switch (m_ConnectInfo.Type)
                             {
                                 case cServerConnectManager.eConnectType.UserChange:
-                                    if (aaq != null)
+                                    if (_PlayMakerFSM != null)
                                     {
-                                        FsmExecute("SWITCH_3");
+                                        TransitionFSM("SWITCH_3");
                                     }
                                     break;
                                 case cServerConnectManager.eConnectType.GetNewsInfo:
-                                    if (aaq != null)
+                                    if (_PlayMakerFSM != null)
                                     {
-                                        FsmExecute("ERROR");
+                                        TransitionFSM("ERROR");
                                     }
                                     break;
                                 case cServerConnectManager.eConnectType.PaymentProcessSwitch:
-                                    if (aaq != null)
+                                    if (_PlayMakerFSM != null)
                                     {
-                                        FsmExecute("ERROR");
+                                        TransitionFSM("ERROR");
                                     }
                                     break;
                             }
@@ -1113,7 +1113,7 @@ public class cSceneTitle : cScene
     {
         if (string.IsNullOrEmpty(m_PassWord.text) || string.IsNullOrEmpty(m_PassWordReSet.text))
         {
-            FsmExecute("SWITCH_1");
+            TransitionFSM("SWITCH_1");
             return;
         }
         cSystem.SetBehaviorLog(110001, "引継ぎ：遷移", false);
@@ -1156,7 +1156,7 @@ public class cSceneTitle : cScene
                 {
                     m_NowCoroutineId = -1;
                     m_FsmInvokeInit = true;
-                    FsmExecute("SWITCH_1");
+                    TransitionFSM("SWITCH_1");
                 }
             }
             else
@@ -1168,7 +1168,7 @@ public class cSceneTitle : cScene
                     m_NowCoroutineId = -1;
                     m_FsmInvokeInit = true;
                     cSystem.SetBehaviorLog(110003, "データ移行", false);
-                    FsmExecute("SWITCH_2");
+                    TransitionFSM("SWITCH_2");
                 }
             }
 

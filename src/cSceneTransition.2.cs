@@ -72,7 +72,7 @@ public partial class cSceneTransition : cScene
 
                     if (value >= 1)
                     {
-                        if (aaq)
+                        if (_PlayMakerFSM)
                         {
                             TransitionFSM("TRANSITION");
                         }
@@ -145,18 +145,18 @@ public partial class cSceneTransition : cScene
         // The timeout counter runs only in these download and init states. It is reset whenever
         // the master counter or the request count moves, so it measures time spent without
         // progress.
-        if (aaq.Fsm.ActiveStateName == "DownloadMaster"
-            || aaq.Fsm.ActiveStateName == "InitDataBase"
-            || aaq.Fsm.ActiveStateName == "Update_Resources"
-            || aaq.Fsm.ActiveStateName == "InitCommonData")
+        if (_PlayMakerFSM.Fsm.ActiveStateName == "DownloadMaster"
+            || _PlayMakerFSM.Fsm.ActiveStateName == "InitDataBase"
+            || _PlayMakerFSM.Fsm.ActiveStateName == "Update_Resources"
+            || _PlayMakerFSM.Fsm.ActiveStateName == "InitCommonData")
         {
-            if (aaq.Fsm.ActiveStateName == "DownloadMaster" && m_MasterCount != (int)m_NextMaster)
+            if (_PlayMakerFSM.Fsm.ActiveStateName == "DownloadMaster" && m_MasterCount != (int)m_NextMaster)
             {
                 m_MasterCount = (int)m_NextMaster;
                 m_fTimeOutCount = 0;
             }
 
-            if (aaq.Fsm.ActiveStateName == "Update_Resources" && m_AssetBundleCount != cSystem.AssetBundleMgr.RequestCount)
+            if (_PlayMakerFSM.Fsm.ActiveStateName == "Update_Resources" && m_AssetBundleCount != cSystem.AssetBundleMgr.RequestCount)
             {
                 m_AssetBundleCount = cSystem.AssetBundleMgr.RequestCount;
                 m_fTimeOutCount = 0;
@@ -251,7 +251,7 @@ public partial class cSceneTransition : cScene
             m_sTransitionScene = load_scene_name;
         }
 
-        if (aaq)
+        if (_PlayMakerFSM)
         {
             TransitionFSM("TRANSITION");
         }
@@ -284,7 +284,7 @@ public partial class cSceneTransition : cScene
     /// fn_judge_load, or return false when none is given. Entries with no file name are skipped and
     /// not counted.
     /// </summary>
-    private bool PreLoadAssetBundleInit(string scene_name, Func<bool> fn_judge_load, UnityAction cb_additive_init)
+    private bool PreLoadAssetBundleInit(string scene_name, Func<bool> fn_judge_load, UnityAction cb_additive_init = null)
     {
         if (!IsFirstActionCoroutine(m_NowCoroutineId))
         {
@@ -385,7 +385,7 @@ public partial class cSceneTransition : cScene
     {
         string path = cIOManager.GetDirectory(cIOManager.eDirectory.Cache);
 
-        path += _MasterFilenames.file(define.lbl()) + ".bytes";
+        path += _MasterFilenames.file(define.GetLabel()) + ".bytes";
         Debug.Log("[INFO] WriteMasterData");
 
         cIOManager.Write(path, (T)data, true);
@@ -413,7 +413,7 @@ public partial class cSceneTransition : cScene
         string path = cIOManager.GetDirectory(cIOManager.eDirectory.Cache);
 
         yield return Ninja.JumpBack;
-        path += _MasterFilenames.file(define.lbl()) + ".bytes";
+        path += _MasterFilenames.file(define.GetLabel()) + ".bytes";
 
         Debug.Log("[INFO] Action_GetMasterData" + path);
         T data = cIOManager.Read<T>(path, true);

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Library.SmartFormat;
-using Library.Functions;
 using Library.Common;
 
 /// <summary>

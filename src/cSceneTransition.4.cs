@@ -2,18 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using System.Collections.Generic;
 using System;
-using Scene;
-using Network;
-using Scene.Cmn;
-using Dialog;
-using Scene.CardFes;
-using Event;
-using Message;
-using Effect;
-using Sound;
-using Loader;
-using Text;
-using Utage;
 using Library.Common;
 
 public partial class cSceneTransition : cScene
@@ -46,7 +34,7 @@ public partial class cSceneTransition : cScene
             Func<eNextMaster, bool> Fn_CheckReadMaster = (fn_master) =>
             {
                 //ファイルが無へまたは新しいバージョンが存在する場合にダウンロードする
-                bool _flg = System.IO.File.Exists(cIOManager.GetDirectory(cIOManager.eDirectory.Cache) + _MasterFilenames.file(fn_master.lbl()) + ".bytes");
+                bool _flg = System.IO.File.Exists(cIOManager.GetDirectory(cIOManager.eDirectory.Cache) + _MasterFilenames.file(fn_master.GetLabel()) + ".bytes");
                 // Once is_all is false it stays false. Assigning _flg without this guard would let
                 // a later present file hide an earlier missing one.
                 if(is_all)
@@ -296,7 +284,7 @@ public partial class cSceneTransition : cScene
                         master = cSystem.ServerMgr.Connect_GetMstTrips;
                         is_new = fn_master_versions.Trips > cSystem.PrefMgr.SaveData.AppVersion.Master.Trips;
                         break;
-                    // Values with no table, such as Non and Transition, leave master null and are
+                    // Values with no table, such as None and Transition, leave master null and are
                     // neither requested nor entered into the map.
                     default:
                         master = null;
@@ -359,7 +347,7 @@ public partial class cSceneTransition : cScene
                 // against saved 4 deletes the file, while 4 against 4 keeps it.
                 Action<eNextMaster, long, long> Fn_CheckReadMaster = (fn_remove_define, fn_new_version, fn_old_version) =>{
                     //マスターファイルの存在チェック(存在したら、0byte以上かの確認)
-                    string _master_path = cIOManager.GetDirectory(cIOManager.eDirectory.Cache) + _MasterFilenames.file(fn_remove_define.lbl()) + ".bytes";
+                    string _master_path = cIOManager.GetDirectory(cIOManager.eDirectory.Cache) + _MasterFilenames.file(fn_remove_define.GetLabel()) + ".bytes";
                     if(System.IO.File.Exists(_master_path)){
                         //バージョンが異なる場合は削除
                         if(fn_new_version > fn_old_version){
@@ -611,7 +599,7 @@ public partial class cSceneTransition : cScene
                         }
                     }
 
-                    // Called for every enum value, including Non and Transition. This guarantees
+                    // Called for every enum value, including None and Transition. This guarantees
                     // that every value has a map entry before the request loop reads the map by
                     // index.
                     Fn_CheckReadMaster(_v, new_version[0], new_version[1]);
@@ -803,7 +791,7 @@ public partial class cSceneTransition : cScene
                             master = cSystem.ServerMgr.Connect_GetMstTrips;
                             break;
                         // Values with no request method are never counted or requested. They stay
-                        // marked false in the map, but the completion loop skips Non and
+                        // marked false in the map, but the completion loop skips None and
                         // Transition.
                         default:
                             master = null;
@@ -874,9 +862,9 @@ public partial class cSceneTransition : cScene
             // entry stops the scan and keeps the scene waiting.
             foreach(System.Collections.Generic.KeyValuePair<eNextMaster, bool> kvp in m_DownloadMasterFile)
             {
-                // Non and Transition never have a table, so they are never downloaded. Without
+                // None and Transition never have a table, so they are never downloaded. Without
                 // this skip the scene would never finish.
-                if((eNextMaster.Non == kvp.Key) ||
+                if((eNextMaster.None == kvp.Key) ||
                     (eNextMaster.Transition == kvp.Key)
                 ) continue;
 

@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Library.Common;
-using Library.Master;
-using MasterData;
 using TimeSpan = System.TimeSpan;
 
 /// <summary>

@@ -5,8 +5,6 @@ using Library.Common;
 /// <summary>
 /// シーン遷移.
 /// </summary>
-[DisallowMultipleComponent]
-[AddComponentMenu("Scripts/Scene/Scene Transition")]
 public partial class cSceneTransition : cScene {
 	/// <summary>
 	/// 遷移先の一覧.
@@ -15,7 +13,7 @@ public partial class cSceneTransition : cScene {
 	{
 		/// <summary>ダミー.</summary>
 		[LabeledEnum("")]
-		Start,
+		None,
         /// <summary>
         /// Members from ChallengeLevel to Trips are the master-data categories, declared in the
         /// order the transition loads them; each label is the lookup key for its category, so a
@@ -143,7 +141,7 @@ public partial class cSceneTransition : cScene {
         [LabeledEnum("Trips")]
         Trips,
         /// <summary>
-        /// Transition sits after Trips with an empty label like Start, so Start and Transition
+        /// Transition sits after Trips with an empty label like None, so None and Transition
         /// bracket the real categories and neither names a master to look up. New categories belong
         /// before this member.
         /// </summary>

@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 using Library.Common;
-using DBNames = cDatabaseManager.DataPath.eDBNames;
 [AddComponentMenu("Scripts/Scene/Scene Transition")]
 [DisallowMultipleComponent]
 public partial class cSceneTransition : cScene

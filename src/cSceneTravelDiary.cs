@@ -267,7 +267,7 @@ public class cSceneTravelDiary : cScene
         base.Start();
 
         //チュートリアル
-        if (cSystem.PrefMgr.UserData.Basic.AreaType == (int) cnxDefine.eAreaType.MAIN)
+        if (cSystem.PrefMgr.UserData.Basic.AreaType == (int) cnEast_West.cnEast_West_Define.EAST)
         {
             // The tutorial controller is looked up by child name only for the main area type.
             m_TutorialController= transform.Find("TutorialArea2").GetComponent<cLobbyTutorialController>();
@@ -1179,11 +1179,11 @@ public class cSceneTravelDiary : cScene
 
             if (m_rankingType == 1)
             {
-                UtAppsflyerBhv.SendEvent("PLATINUMRANKING");
+                _PlayMakerFSM.SendEvent("PLATINUMRANKING");
             }
             else
             {
-                UtAppsflyerBhv.SendEvent("RANKING");
+                _PlayMakerFSM.SendEvent("RANKING");
             }
         }
         else if (m_tabSelect == 2)
@@ -1199,11 +1199,11 @@ public class cSceneTravelDiary : cScene
             //ランキング
             if (m_rankingType == 1)
             {
-                UtAppsflyerBhv.SendEvent("PLATINUMRANKING");
+                _PlayMakerFSM.SendEvent("PLATINUMRANKING");
             }
             else
             {
-                UtAppsflyerBhv.SendEvent("RANKING");
+                _PlayMakerFSM.SendEvent("RANKING");
             }
         }
     }

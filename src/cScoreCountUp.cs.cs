@@ -385,7 +385,7 @@ public sealed class cScoreCountUp : cActor
 	public void OnButtonEffectSkip()
 	{
         // スキップイベント.
-        aaq.SendEvent("EFFECT_SKIP");
+        _PlayMakerFSM.SendEvent("EFFECT_SKIP");
 
 
 

@@ -74,7 +74,7 @@ public class cScrollRectFixed : ScrollRect
     {
         get
         {
-            return this.InfinityScroll.Direction == cnxDefine.eDirection.Vertical ? -this.velocity.y : this.velocity.x;
+            return this.InfinityScroll.Direction == cInfiniteScroll.eDirection.Vertical ? -this.velocity.y : this.velocity.x;
         }
     }
 
@@ -97,11 +97,11 @@ public class cScrollRectFixed : ScrollRect
                     this.m_RectTransform = this.transform.GetChild(0).GetComponent<RectTransform>();
                 }
             }
-            return this.InfinityScroll.Direction == cnxDefine.eDirection.Vertical ? -this.m_RectTransform.anchoredPosition.y : this.m_RectTransform.anchoredPosition.x;
+            return this.InfinityScroll.Direction == cInfiniteScroll.eDirection.Vertical ? -this.m_RectTransform.anchoredPosition.y : this.m_RectTransform.anchoredPosition.x;
         }
         set
         {
-            if (this.InfinityScroll.Direction == cnxDefine.eDirection.Vertical)
+            if (this.InfinityScroll.Direction == cInfiniteScroll.eDirection.Vertical)
             {
                 // The cross axis is forced to 0 on every write.
                 this.m_RectTransform.anchoredPosition = new Vector2(0, -value);

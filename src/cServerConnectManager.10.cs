@@ -1,7 +1,5 @@
 using UnityEngine;
 using Library.DesignPattern;
-using Library.ResourceManagement;
-using Library.Geospatial.LatLong;
 using System;
 
 /// <summary>サーバー接続マネージャークラス</summary>

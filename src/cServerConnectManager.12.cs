@@ -4,7 +4,6 @@ using System.Net.Security;
 using UnityEngine;
 using Library.DesignPattern;
 using LitJson;
-using BestHTTP;
 #if UNITY_IOS
 using ExternalLib.LitJson;
 #endif

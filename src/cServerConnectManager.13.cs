@@ -1,8 +1,5 @@
 using System ;
 using Library.Common ;
-using Library.Debugger ;
-using Library.Web ;
-using Library.Encoder ;
 using Library.DesignPattern ;
 
 /// <summary>

@@ -228,11 +228,13 @@ public partial class cServerConnectManager : Library.DesignPattern.cSingleton<cS
 		TripStart,					// 旅開始通知
 		TripGet,					// 旅イベント取得
 		GetMstTrips,				// 旅マスターを取得
+		EventGroupEntry,			// ソナーイベントグループ　特異増援参加エントリー
 		/// <summary>
-		/// This is the last member and has no trailing comma, so a member added after it needs one
-		/// here.
+		/// The answer is an asset bundle, which the connect item hands on as it is instead of
+		/// converting it. This is the last member and has no trailing comma, so a member added
+		/// after it needs one here.
 		/// </summary>
-		EventGroupEntry				// ソナーイベントグループ　特異増援参加エントリー
+		RequestGameResource			// ゲームリソース(アセットバンドル)取得
     };
 
 	private sealed class cSendCardLock
@@ -374,5 +376,30 @@ public partial class cServerConnectManager : Library.DesignPattern.cSingleton<cS
 		/// </summary>
 		Domain = 0,		// ドメイン指定
 		Resource,		// ダウンロード用
+	};
+
+	/// <summary>
+	/// 駅の看板種別 (cStationData.signboard_flag): 1 is a large station with a signboard.
+	/// </summary>
+	public enum eStationType {
+		Large = 1,
+	};
+
+	/// <summary>
+	/// 行動ログのID (cSystem.SetBehaviorLog); the numbers are the ones the other scenes log for the
+	/// same actions. Login + 1 is the login bonus receipt.
+	/// </summary>
+	public enum eBhavior {
+		Login = 123001,			// ログインボーナス：遷移
+		ShopRecoveryIc = 724202,	// ショップ回復：IC
+		ShopRecovery = 724203,		// ショップ回復：アイテム
+	};
+
+	/// <summary>
+	/// スタミナ回復マスターのID (GetStaminaExtensionsData, Connect_StaminaRecoveryRun).
+	/// </summary>
+	public enum StaminaExtension {
+		InstantFullMedium = 1,	// IC で回復
+		RecoverMedium = 2,		// アイテムで回復
 	};
 }

@@ -3,15 +3,10 @@ using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 
 using UnityEngine;
-using Library.Informations;
-using Library.Databases;
 using Library.DesignPattern;
-using MiniJSON;
 using LitJson;
 using MsgPack;
 
-using FlagProperty = Library.Variables.cHashSetProperties;
-using FlagValue = Library.Variables.cHashSetVariables;
 
 #pragma warning disable 618
 

@@ -5,7 +5,6 @@ using LitJson;
 using System;
 using Library;
 using Library.Common;
-using Library.Encrypt;
 using ick.type;
 using Object = UnityEngine.Object;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Library.FileCache;
 using LitJson;
 using Library.Common;
 using System.Security.Cryptography;

@@ -764,7 +764,7 @@ using System.Linq;
                 // very end.
                 yield return Ninja.JumpToUnity;
 
-                var pConvert = m_Convert(type, text, bytes, assetBundle);
+                var pConvert = m_Convert(type, new object[] { text, bytes, assetBundle });
 
                 // Only a result whose second element is a cReceiveItem goes through the header
                 // checks. Any other result, including null, goes straight to ConnectFinished with
@@ -865,7 +865,7 @@ using System.Linq;
                         m_pSubjectData.Add(cnxDefine.eSendType.MasterUpdate, new object[] { m_Type, false });
                         m_ConnectionFinished = true;
                     }
-                    else if (cSystem.DatabaseMgr != null && pReceiveItem.ResVersion != 0 && cSystem.DatabaseMgr.GetAssetBundleManifestVersion() != pReceiveItem.ResVersion && cSystem.DatabaseMgr.GetAssetBundleManifestVersion() != 0 && 
+                    else if (cSystem.DatabaseMgr != null && pReceiveItem.ResVersion != 0 && (long)cSystem.DatabaseMgr.GetAssetBundleManifestVersion() != pReceiveItem.ResVersion && cSystem.DatabaseMgr.GetAssetBundleManifestVersion() != 0 && 
                              ( cSystem.SceneCtrl != null && cSystem.SceneCtrl.Scene != null ) && 
                              ( cSystem.SceneCtrl.Scene is cSceneTransition ) == false &&
                              ( cSystem.SceneCtrl.Scene is cSceneTitle ) == false )

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Library.DesignPattern;
-using Library.Singleton;
-using MasterNumber;
 
 public partial class cServerConnectManager
 {

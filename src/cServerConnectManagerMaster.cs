@@ -1,7 +1,5 @@
 using UnityEngine;
-using MasterNumber;
 using Library.DesignPattern;
-using Library.Singleton;
 
 public partial class cServerConnectManager
 {

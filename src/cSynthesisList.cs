@@ -204,9 +204,9 @@ public class cSynthesisList : cMonoBehaviourEx
         {
             m_GaragePopup.gameObject.SetActive(true);
             m_GaragePopup.SetPopupData(
-                initialMessage: "",
-                subMessage: "",
-                initialConfirmMessage: "コインが足りません。\n\n\n" // ボタンが大きいのでテキスト修正
+                titleAtlasName: "",
+                titleSpriteName: "",
+                message: "コインが足りません。\n\n\n" // ボタンが大きいのでテキスト修正
                 );
             m_GaragePopup.transform.GetComponentInChild<Text>("Title/TitleText").text = "確認";
             var itemIconObj = m_GaragePopup.transform.Find("Image/ItemIcon").gameObject;
@@ -217,11 +217,11 @@ public class cSynthesisList : cMonoBehaviourEx
             text.text = "x" + cSystem.PrefMgr.UserData.Basic.Coin.ToString();
 
             m_GaragePopup.SetRightButtonInfo(
-                isActive: true,
+                active: true,
                 action: () => {itemIconObj.SetActive(false); cSystem.SceneCtrl.Scene.TransitionFSM("BACK");}
             );
             m_GaragePopup.SetLeftButtonInfo(
-                isActive: false,
+                active: false,
                 action: null
             );
         }
@@ -239,9 +239,9 @@ public class cSynthesisList : cMonoBehaviourEx
             {
                 m_GaragePopup.gameObject.SetActive( true );
                 m_GaragePopup.SetPopupData(
-                    initialMessage: "",
-                    subMessage: "",
-                    initialConfirmMessage: "必要素材が足りません。\n\n\n" // ボタンが大きいのでテキスト修正
+                    titleAtlasName: "",
+                    titleSpriteName: "",
+                    message: "必要素材が足りません。\n\n\n" // ボタンが大きいのでテキスト修正
                     );
                 m_GaragePopup.transform.GetComponentInChild<Text>( "Title/TitleText" ).text = "確認";
                 var itemIconObj = m_GaragePopup.transform.Find( "Image/ItemIcon" ).gameObject;
@@ -252,11 +252,11 @@ public class cSynthesisList : cMonoBehaviourEx
                 var text = itemIconObj.transform.Find( "Text" ).GetComponent<Text>();
                 text.text = "x" + num.ToString();
                 m_GaragePopup.SetRightButtonInfo(
-                    isActive: true,
+                    active: true,
                     action: () => { itemIconObj.SetActive( false ); cSystem.SceneCtrl.Scene.TransitionFSM( "BACK" ); }
                 );
                 m_GaragePopup.SetLeftButtonInfo(
-                    isActive: false,
+                    active: false,
                     action: null
                 );
             }
@@ -1206,10 +1206,10 @@ public class cSynthesisList : cMonoBehaviourEx
         m_TrainCard.GetComponent<cTrainCard>().Setup
         (
             data:		        data, 
-            mstUserData:        cardData, 
-            isFromKengakuScene: null, 
-            surfaceButtonFunc:  null, 
-            pushPrevButtonFunc: () => 
+            card:               cardData, 
+            cbok:               null, 
+            cbflip:             null, 
+            cbleft:             () => 
                                 {
                                     SelectedLongPressTrainID--;
                                     // Prev and next wrap around the list, e.g. index -1 in a list
@@ -1220,7 +1220,7 @@ public class cSynthesisList : cMonoBehaviourEx
                                     }
                                     OnSetCard();
                                 }, 
-            pushNextButtonFunc: () => 
+            cbright:            () => 
                                 {
                                     SelectedLongPressTrainID++;
                                     while( SelectedLongPressTrainID >= cSystem.CardSortList.Count )
@@ -1229,7 +1229,7 @@ public class cSynthesisList : cMonoBehaviourEx
                                     }
                                     OnSetCard();
                                 }, 
-            isPlaySE:           false
+            museumMode:           false
         );
     }
 

@@ -17,6 +17,40 @@ public class cSystem : cMonoBehaviourEx {
 	public static readonly int DAILY_MISSION_TYPE_DISTANCE	= 1;	// 距離を稼ぐ
 	public static readonly int DAILY_MISSION_TYPE_MULTI		= 2;	// 特定の行動をする(マルチ回数)
 	/// <summary>
+	/// 行動ログ種別 (SetBehaviorLog の action_id)
+	/// </summary>
+	public enum eBehaviorLogType {
+		TRAIN_REMODEL_TARGET	= 520002,	// 改造：対象選択
+		TRAIN_REMODEL_MATERIAL	= 520003,	// 改造：素材選択
+	}
+	/// <summary>
+	/// カード一覧で切り替え表示する区間名: the first card of a row cycles META_NAME names
+	/// (環状線, 大阪, 博多), the others BROTHER_ARY names (東西線, 北陸線).
+	/// </summary>
+	public enum TRAIN_SECTION_NAME {
+		OSAKA_LOOP	= 0,
+		OSAKA		= 1,
+		BROTHER_ARY	= 2,
+		META_NAME	= 3,
+	}
+	/// <summary>
+	/// チャレンジレベルIDの基点 (GetChallengeLevelList reads the ids after it; cChallengeList
+	/// lists the EX levels as 3000, 2000, 4000, the multiplayer lobby opens level 9999).
+	/// </summary>
+	public enum eChallengeLevel {
+		WeekMission		= 2000,
+		EventChallenge	= 3000,
+		MonthMission	= 4000,
+		SonarMission	= 9999,
+		Scenario		= 100000,
+	}
+	/// <summary>
+	/// 購入物のアイテム種別 (2: ICポイント, named by PrefMgr.item_name)
+	/// </summary>
+	public enum eItemType {
+		Point	= 2,
+	}
+	/// <summary>
 	/// SleepTimeout情報が未設定の場合の値
 	/// </summary>
 	private static readonly int SLEEP_TIME_OUT_NONE = -3;

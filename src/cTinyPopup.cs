@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// <summary>
 /// お知らせポップアップ.
 /// </summary>
-public class cTinyPopup : cMonoBehaviourEx 
+public partial class cTinyPopup : cMonoBehaviourEx 
 {
 
 	const string NAME_STR = "をはずしました。";

@@ -207,21 +207,21 @@ public class cTravelDiaryPopup : cActor
 
                 // Left maps to SWITCH_2 and Right to SWITCH_1, the reverse of their names; the FSM
                 // graph depends on this mapping.
-                FSM.SendEvent( "SWITCH_2" );
+                _PlayMakerFSM.SendEvent( "SWITCH_2" );
             }
             else if ( m_transition == eTRANTIONSWITCH.Right )
             {
                  transform.parent.gameObject.
                 SetActive( false );
 
-                FSM.SendEvent( "SWITCH_1" );
+                _PlayMakerFSM.SendEvent( "SWITCH_1" );
             }
             else if ( m_transition == eTRANTIONSWITCH.Button )
             {
                  transform.parent.gameObject.
                 SetActive( false );
 
-                FSM.SendEvent( "SWITCH_3" );
+                _PlayMakerFSM.SendEvent( "SWITCH_3" );
             }
         }
         else
@@ -331,7 +331,7 @@ public class cTravelDiaryPopup : cActor
         m_transition = eTRANTIONSWITCH.Button;
         // Sends SWITCH_3 directly without running the close animation; m_transition is still set
         // for any close that follows.
-        FSM.SendEvent("SWITCH_3");
+        _PlayMakerFSM.SendEvent("SWITCH_3");
     }
     
     //-----------------------------------------------------------

@@ -30,7 +30,7 @@ public abstract class cUiSound : cMonoBehaviourEx,
     /// Only this one trigger starts playback. Every other pointer or selection event is ignored.
     /// </summary>
     [SerializeField]
-    protected Library.Common.telvarenDefine.eTrigger m_Trigger = Library.Common.telvarenDefine.eTrigger.Click;  // 部品：起動トリガ
+    protected Library.Common.cnxDefine.eTrigger m_Trigger = Library.Common.cnxDefine.eTrigger.Click;  // 部品：起動トリガ
 
     [SerializeField]
     [Range (0f, 1f)]
@@ -86,7 +86,7 @@ public abstract class cUiSound : cMonoBehaviourEx,
     /// <summary>
     /// 起動トリガーの設定を行う
     /// </summary>
-    public Library.Common.telvarenDefine.eTrigger Trigger {
+    public Library.Common.cnxDefine.eTrigger Trigger {
         get {
             return m_Trigger;
         }
@@ -188,7 +188,7 @@ public abstract class cUiSound : cMonoBehaviourEx,
     /// 再生チェック
     /// </summary>
     /// <param name="trigger">起動条件</param>
-    void PlayWithCheck (Library.Common.telvarenDefine.eTrigger trigger)
+    void PlayWithCheck (Library.Common.cnxDefine.eTrigger trigger)
     {
         // 再生可能、かつトリガーが設定されているトリガーと同じなら再生する
         if (CanPlay && trigger == m_Trigger) {
@@ -251,7 +251,7 @@ public abstract class cUiSound : cMonoBehaviourEx,
     {
         // Each event handler only names its trigger. Whether a sound plays is decided in
         // PlayWithCheck.
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.HoverEnter);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.HoverEnter);
     }
     #endregion
 
@@ -262,7 +262,7 @@ public abstract class cUiSound : cMonoBehaviourEx,
     /// <param name="e">イベントデータ</param>
     public void OnPointerExit (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.HoverLeave);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.HoverLeave);
     }
     #endregion
 
@@ -273,7 +273,7 @@ public abstract class cUiSound : cMonoBehaviourEx,
     /// <param name="e">イベントデータ</param>
     public void OnPointerDown (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.PressDown);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.PressDown);
     }
     #endregion
 
@@ -284,7 +284,7 @@ public abstract class cUiSound : cMonoBehaviourEx,
     /// <param name="e">イベントデータ</param>
     public void OnPointerUp (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.PressUp);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.PressUp);
     }
     #endregion
 
@@ -295,128 +295,128 @@ public abstract class cUiSound : cMonoBehaviourEx,
     /// <param name="e">イベントデータ</param>
     public void OnPointerClick (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.Click);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.Click);
     }
     #endregion
 
-    #region 【メソッド】ビギンドラッグ(telvarenDefine.eTrigger.DragEnter)
+    #region 【メソッド】ビギンドラッグ(cnxDefine.eTrigger.DragEnter)
     /// <summary>
     /// ビギンドラッグ
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnBeginDrag (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.DragEnter);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.DragEnter);
     }
     #endregion
 
-    #region 【メソッド】エンドドラッグ(telvarenDefine.eTrigger.DragLeave)
+    #region 【メソッド】エンドドラッグ(cnxDefine.eTrigger.DragLeave)
     /// <summary>
     /// エンドドラッグ
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnEndDrag (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.DragLeave);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.DragLeave);
     }
     #endregion
 
-    #region 【メソッド】ドラッグ(telvarenDefine.eTrigger.DragOver)
+    #region 【メソッド】ドラッグ(cnxDefine.eTrigger.DragOver)
     /// <summary>
     /// ドラッグ
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnDrag (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.DragOver);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.DragOver);
     }
     #endregion
 
-    #region 【メソッド】ドロップ(telvarenDefine.eTrigger.DragDrop)
+    #region 【メソッド】ドロップ(cnxDefine.eTrigger.DragDrop)
     /// <summary>
     /// ドロップ
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnDrop (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.DragDrop);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.DragDrop);
     }
     #endregion
 
-    #region 【メソッド】スクロール(telvarenDefine.eTrigger.Scroll)
+    #region 【メソッド】スクロール(cnxDefine.eTrigger.Scroll)
     /// <summary>
     /// スクロール
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnScroll (PointerEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.Scroll);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.Scroll);
     }
     #endregion
 
-    #region 【メソッド】ムーブ(telvarenDefine.eTrigger.Move)
+    #region 【メソッド】ムーブ(cnxDefine.eTrigger.Move)
     /// <summary>
     /// ムーブ
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnMove (AxisEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.Move);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.Move);
     }
     #endregion
 
-    #region 【メソッド】オンセレクト(telvarenDefine.eTrigger.SelectEnter)
+    #region 【メソッド】オンセレクト(cnxDefine.eTrigger.SelectEnter)
     /// <summary>
     /// オンセレクト
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnSelect (BaseEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.SelectEnter);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.SelectEnter);
     }
     #endregion
 
-    #region 【メソッド】オンデセレクト(telvarenDefine.eTrigger.SelectLeave)
+    #region 【メソッド】オンデセレクト(cnxDefine.eTrigger.SelectLeave)
     /// <summary>
     /// オンデセレクト
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnDeselect (BaseEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.SelectLeave);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.SelectLeave);
     }
     #endregion
 
-    #region 【メソッド】オンアップデート(telvarenDefine.eTrigger.Select)
+    #region 【メソッド】オンアップデート(cnxDefine.eTrigger.Select)
     /// <summary>
     /// オンアップデート
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnUpdateSelected (BaseEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.Select);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.Select);
     }
     #endregion
 
-    #region 【メソッド】サブミット(telvarenDefine.eTrigger.Submit)
+    #region 【メソッド】サブミット(cnxDefine.eTrigger.Submit)
     /// <summary>
     /// サブミット
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnSubmit (BaseEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.Submit);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.Submit);
     }
     #endregion
 
-    #region 【メソッド】キャンセル(telvarenDefine.eTrigger.Cancel)
+    #region 【メソッド】キャンセル(cnxDefine.eTrigger.Cancel)
     /// <summary>
     /// キャンセル
     /// </summary>
     /// <param name="e">イベントデータ</param>
     public void OnCancel (BaseEventData e)
     {
-        PlayWithCheck (Library.Common.telvarenDefine.eTrigger.Cancel);
+        PlayWithCheck (Library.Common.cnxDefine.eTrigger.Cancel);
     }
     #endregion
 

@@ -1,0 +1,50 @@
+// Stand-in for Unity's UnityEngine.EventSystems.EventTrigger (the engine is not here); only what src/ calls:
+// the entries for the pointer events, each calling its callback when that event reaches the object.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+    public enum EventTriggerType
+    {
+        PointerEnter = 0,
+        PointerExit = 1,
+        PointerDown = 2,
+        PointerUp = 3,
+        PointerClick = 4,
+    }
+
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    {
+        [Serializable]
+        public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        List<Entry> m_Delegates;
+
+        public List<Entry> triggers
+        {
+            get { if (m_Delegates == null) m_Delegates = new List<Entry>(); return m_Delegates; }
+            set { m_Delegates = value; }
+        }
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry entry in triggers.ToArray())
+                if (entry.eventID == id && entry.callback != null) entry.callback.Invoke(eventData);
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
+        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
+        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
+    }
+}

@@ -1,0 +1,73 @@
+// Stand-in for Unity's UnityEngine.Input, Touch, LocationService, Gyroscope and Compass (the engine is not here); only what src/ calls.
+// There is no device here: no touches, no keys or mouse buttons held, the pointer at (0, 0), location turned off.
+using System;
+
+namespace UnityEngine
+{
+    public struct Touch
+    {
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public struct LocationInfo
+    {
+        public float latitude { get; set; }
+        public float longitude { get; set; }
+        public float altitude { get; set; }
+        public float horizontalAccuracy { get; set; }
+        public double timestamp { get; set; }
+    }
+
+    public class LocationService
+    {
+        LocationServiceStatus m_Status = LocationServiceStatus.Stopped;
+
+        // No location hardware here: the user has not turned it on.
+        public bool isEnabledByUser { get { return false; } }
+        public LocationServiceStatus status { get { return m_Status; } }
+        public LocationInfo lastData { get { return new LocationInfo(); } }
+
+        // With no location hardware starting fails at once.
+        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { m_Status = LocationServiceStatus.Failed; }
+        public void Stop() { m_Status = LocationServiceStatus.Stopped; }
+    }
+
+    public class Gyroscope
+    {
+        public bool enabled { get; set; }
+        // No gyroscope here: the device never turns.
+        public Quaternion attitude { get { return Quaternion.identity; } }
+    }
+
+    public class Compass
+    {
+        public bool enabled { get; set; }
+        public float trueHeading { get { return 0f; } }
+    }
+
+    public static class Input
+    {
+        static readonly LocationService s_Location = new LocationService();
+        static readonly Gyroscope s_Gyro = new Gyroscope();
+        static readonly Compass s_Compass = new Compass();
+
+        public static Touch[] touches { get { return new Touch[0]; } }
+        public static int touchCount { get { return 0; } }
+
+        public static Touch GetTouch(int index)
+        {
+            throw new ArgumentException("Index out of bounds.");
+        }
+
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetKey(KeyCode key) { return false; }
+
+        public static LocationService location { get { return s_Location; } }
+        public static Gyroscope gyro { get { return s_Gyro; } }
+        public static Compass compass { get { return s_Compass; } }
+    }
+}
