@@ -111,7 +111,7 @@ public class cCharacterManager : cFlyweight<cPlayer, int, cCharacterManager>
 
     public override void ForceDispose(ref cPlayer obj)
     {
-        if (IsContains(ref obj))
+        if (!IsContains(ref obj))
         {
             Deletor(ref obj);
             return;

@@ -52,6 +52,16 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
+        // Unloads everything, DontDestroyOnLoad objects too, as a fresh player start would have it (for tests).
+        public static void Reset()
+        {
+            foreach (GameObject go in GameObject.s_All.ToArray())
+                if (!go.m_Destroyed && go.transform.parent == null) Object.DestroyImmediate(go);
+            s_DestroyQueue.Clear();
+            s_TimedDestroys.Clear();
+            quitRequested = false;
+        }
+
         static void RunStarts()
         {
             for (int pass = 0; pass < 100; pass++)
