@@ -148,13 +148,13 @@ public class cChallengeList : cActor {
             // Records whose level id is from 2000 up to, but not including, 5000, or 7000 and
             // above are not counted. The walk stops at the first one, so later records are never
             // looked at.
-            var Experience = true;
+            var Experience = false;
             if (challengeMissionSaveData.challenge_mission_level_id >= 2000
                 && (5000 > challengeMissionSaveData.challenge_mission_level_id || challengeMissionSaveData.challenge_mission_level_id >= 7000)) {
-                Experience = false;
+                Experience = true;
             }
 
-            if (!Experience) {
+            if (Experience) {
                 break;
             }
 

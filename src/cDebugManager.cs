@@ -678,10 +678,9 @@ public sealed class cDebugManager
                             break;
                         }
                     }
-                    // The loop divides by 1024 per unit step and stops at TB. The extra 0.01
-                    // factor scales the shown figure down by 100. Example: 5 GB free shows as
-                    // 0.050GB.
-                    m_AllocFreeStorage.text = (free * 0.01f).ToString("n3") + unit;
+                    // The loop divides by 1024 per unit step and stops at TB. Example: 5 GB free
+                    // shows as 5.000GB.
+                    m_AllocFreeStorage.text = free.ToString("n3") + unit;
                 }
 
                 if (m_AllocNetworkStatus)
@@ -2622,7 +2621,7 @@ public sealed class cDebugManager
 
                 // 次のキャッシュへまわす.
                 var temp = m_ConnectInfo[0];
-                for (int i = m_ConnectInfo.Count - 1; i >= 1; i--)
+                for (int i = 1; i < m_ConnectInfo.Count; i++)
                 {
                     m_ConnectInfo[i - 1] = m_ConnectInfo[i];
                 }

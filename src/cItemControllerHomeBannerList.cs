@@ -69,9 +69,9 @@ public class cItemControllerHomeBannerList : UIBehaviour, IInfiniteScrollSetup {
 	/// <param name="go">リストアイテムのGameObject</param>
 	public void OnUpdateItem(int count, GameObject go) {
 		
-		// Mathf.Repeat keeps the index within [0, Length-1). For example, with Length 4 the counts
-		// 0,1,2,3 map to 0,1,2,0.
-		count = (int)Mathf.Repeat (count, this.ListData.Length-1);
+		// Mathf.Repeat keeps the index within [0, Length). For example, with Length 4 the counts
+		// 0,1,2,3,4 map to 0,1,2,3,0.
+		count = (int)Mathf.Repeat (count, this.ListData.Length);
 		//示唆
 		cHomeBanner_ListItem list = go.GetComponent<cHomeBanner_ListItem> ();
 		if (list) {

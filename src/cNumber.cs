@@ -213,10 +213,10 @@ public sealed class cNumber : cMonoBehaviourEx {
 
 		// Greedy subtraction from largest to smallest: 1994 gives M (994 left), CM (94), XC (4),
 		// IV, so "MCMXCIV". Zero or negative values never enter the while loop and give an empty
-		// string, as do values above 4000.
+		// string, as do values of 4000 (LimitOver) and above.
 		int remainder = data;
 		StringBuilder str = new StringBuilder();
-		if (remainder <= (int)eRomanType.LimitOver)
+		if (remainder < (int)eRomanType.LimitOver)
 		{
 			// The loop covers all 14 names, but the switch maps only indices 0 to 12, in
 			// descending order. LimitOver falls to default and is skipped. The descending order is

@@ -161,8 +161,7 @@ public class cPlayTween : cMonoBehaviourEx,
                         m_nActive += 1;
                         if (m_eDirection == cnxDefine.eDirection.Toggle)
                         {
-                            // The callback is added on every Play; whether repeated adds pile up
-                            // depends on cUiTweener.AddOnFinished.
+                            // Added on every Play; AddOnFinished keeps a single copy.
                             tween.AddOnFinished(OnFinished);
                             tween.Switch();
                         }

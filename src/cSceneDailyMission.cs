@@ -154,6 +154,7 @@ public class cSceneDailyMission : cScene
             cServerConnectManager.cReceiveDailyMissionInfo data = m_ConnectInfo.Data as cServerConnectManager.cReceiveDailyMissionInfo;
             // The reply is cleared right away so the same data is not handled twice.
             m_ConnectInfo.Reset();
+            cSystem.PrefMgr.UserData.InitDailyMissionData(data);
 
             m_DailyMissionList.Clear();
 

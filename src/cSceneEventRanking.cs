@@ -121,14 +121,15 @@ public class cSceneEventRanking : cScene
                     switch (subject.SubjectData[i].Command)
                     {
 
+                    case eSendType.ServerError:
                     case eSendType.ConnectFinished:
                             {
                                 switch (subject.SubjectData[i].Command)
                                 {
                                     case eSendType.ConnectFinished:
-                                        // The inner switch re-tests the same Command as the outer
-                                        // one, so only the ConnectFinished branch can run here and
-                                        // the ServerError branch below never does.
+                                        // The inner switch tells a reply from a server error; an
+                                        // error leaves Data null, which the ranking case below
+                                        // treats as an API error.
                                         m_ConnectInfo.Type = (cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0];
                                         m_ConnectInfo.Code = 0;
                                         m_ConnectInfo.Data = subject.SubjectData[i].Argument[1];
@@ -148,9 +149,8 @@ public class cSceneEventRanking : cScene
                                         switch (m_ConnectInfo.Code)
                                         {
                                                         
-                                                // Only this code, outside the event period, sends
-                                                // the FSM to CONNECT_ERROR; every other server error
-                                                // code leaves the state unchanged.
+                                                // This code, outside the event period, sends the
+                                                // FSM to CONNECT_ERROR at once.
                                                 case 46003:	//term range error イベント期間外エラー
                                             ac3 = true;
                                             break;

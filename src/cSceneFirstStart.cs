@@ -127,15 +127,15 @@ public class cSceneFirstStart : cScene
                 ulong.TryParse(param.utf16, NumberStyles.HexNumber | NumberStyles.AllowHexSpecifier, NumberFormatInfo.CurrentInfo, out utf16);
                 ulong[] data = new ulong[] { unicode, utf8, utf16 };
 
-                // Rows are keyed by their utf8 value, so a later row with the same key replaces
-                // the earlier one and the last row wins.
-                if (m_EmojiCodeData.ContainsKey(utf8))
+                // Rows are keyed by their utf16 value, the char that the name validator is given;
+                // a later row with the same key replaces the earlier one and the last row wins.
+                if (m_EmojiCodeData.ContainsKey(utf16))
                 {
-                    m_EmojiCodeData[utf8] = data;
+                    m_EmojiCodeData[utf16] = data;
                 }
                 else
                 {
-                    m_EmojiCodeData.Add(utf8, data);
+                    m_EmojiCodeData.Add(utf16, data);
                 }
             }
         }

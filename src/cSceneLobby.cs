@@ -1642,8 +1642,8 @@ public class cSceneLobby : cScene
         }
         else
         {
-            // Index 0 is the upper-level rank match (mission RANK2+1, competition 2, Adhock 1).
-            // Index 1 is the beginner one (RANK1+1, competition 3, Adhock 2).
+            // Index 0 is the upper-level rank match (mission RANK2+1, competition 3, Adhock 1).
+            // Index 1 is the beginner one (RANK1+1, competition 2, Adhock 2).
             if (index == 0)
             {
                 m_MultiParty.ResetText(cSystem.DatabaseMgr.GetChallengeInfo((int)VELDANIA.MstMission.challenge_mission_level_id, RANK2_MISSION_INDEX + 1).mission_stamina.ToString());
@@ -1665,14 +1665,14 @@ public class cSceneLobby : cScene
             m_txMatchingTitle.text = "上級者マルチ";
             m_MultiParty.m_pRoomParam_Now.m_Adhock = 1;
 
-            m_MultiParty.m_pRoomParam_Now.m_nCompetition = 2;
+            m_MultiParty.m_pRoomParam_Now.m_nCompetition = 3;
         }
         else if (index == 1)
         {
             m_txMatchingTitle.text = "初級者マルチ";
             m_MultiParty.m_pRoomParam_Now.m_Adhock = 2;
 
-            m_MultiParty.m_pRoomParam_Now.m_nCompetition = 3;
+            m_MultiParty.m_pRoomParam_Now.m_nCompetition = 2;
         }
 
         MatchmakingPressed();

@@ -570,12 +570,13 @@ public partial class cSceneMaingame : cScene
                             count++;
                         }
                     }
+                    // At most three others can join, so a larger target asks for all three.
                     int value = aclc_value[2];
                     if (value > 3)
                     {
                         value = 3;
                     }
-					if (count < aclc_value[2])
+					if (count < value)
 					{
 						ChallengeFailure = false;
 					}

@@ -133,11 +133,12 @@ public partial class cSceneMaingame : cScene
                     if (status.RouteHistory[j] == routes_ids[i] && status.RouteHistoryStation[j] == route.stop_station_id)
                     {
                         int last_station_id = 0;
-                        // Zero entries in the via history are skipped; the newest non-zero one is
-                        // the station the player came from.
+                        // The via history ends with this station itself (the train records each
+                        // station it reaches), so the newest other entry is the station the player
+                        // came from.
                         for (int k = status.RouteHistoryViaStation.Count - 1; k >= 0; k--)
                         {
-                            if (status.RouteHistoryViaStation[k] != 0)
+                            if (status.RouteHistoryViaStation[k] != 0 && status.RouteHistoryViaStation[k] != station_id)
                             {
                                 last_station_id = status.RouteHistoryViaStation[k];
                                 break;
@@ -171,7 +172,7 @@ public partial class cSceneMaingame : cScene
                         int last_station_id = 0;
                         for (int k = status.RouteHistoryViaStation.Count - 1; k >= 0; k--)
                         {
-                            if (status.RouteHistoryViaStation[k] != 0)
+                            if (status.RouteHistoryViaStation[k] != 0 && status.RouteHistoryViaStation[k] != station_id)
                             {
                                 last_station_id = status.RouteHistoryViaStation[k];
                                 break;
@@ -181,10 +182,10 @@ public partial class cSceneMaingame : cScene
                         cServerConnectManager.cStationData last_station = cSystem.DatabaseMgr.GetStationInfo(last_station_id);
                         if (last_station != null)
                         {
-                            // This checks this station's own routes, not last_station's, so any
-                            // route listed here passes once last_station exists.
-                            int[] station_routes_ids = cServerConnectManagerExt.Routes_ids(station);
-                            if (Array.IndexOf(station_routes_ids, status.RouteHistory[j]) >= 0)
+                            // As at the start station: the player must have arrived from a
+                            // station on this route.
+                            int[] last_routes_ids = cServerConnectManagerExt.Routes_ids(last_station);
+                            if (Array.IndexOf(last_routes_ids, status.RouteHistory[j]) >= 0)
                             {
                                 is_route_complete = true;
                             }

@@ -172,8 +172,7 @@ public partial class cScenePresent : cScene
 	private bool m_TutorialFlg;
 
 	/// <summary>
-	/// Accumulates item entries for the bulk-claim behaviour log and is appended to on every bulk
-	/// claim.
+	/// The item entries of the bulk-claim behaviour log, built anew for each bulk claim.
 	/// </summary>
 	private string log;
 
@@ -805,6 +804,7 @@ public partial class cScenePresent : cScene
 			{
 				// カード上限チェック
 				m_TempCardNum = m_NowCardNum;
+				log = string.Empty;
 				// Gifts that are not cards are always collected. A card (type 4) is skipped once
 				// the running count reaches StorageMax. With StorageMax 100, 98 cards held and
 				// three card gifts, the first two are taken and the third is left in the box.

@@ -926,9 +926,9 @@ public class cSceneStaminaRecovery : cScene
         if (extensions != null && m_StaminaItemButton != null)
         {
             // The item button is locked when fewer items are owned than the cost, or when stamina
-            // equals the maximum exactly. For example, with cost 1 and 0 items owned it is locked;
+            // is at or above the maximum. For example, with cost 1 and 0 items owned it is locked;
             // with 3 owned at 80 of 100 stamina it is enabled.
-            if (m_ItemCnt < extensions.cost || cSystem.PrefMgr.UserData.Basic.Stamina == cSystem.PrefMgr.UserData.Basic.StaminaMax)
+            if (m_ItemCnt < extensions.cost || cSystem.PrefMgr.UserData.Basic.Stamina >= cSystem.PrefMgr.UserData.Basic.StaminaMax)
             {
                 m_StaminaItemButton.interactable = false;
             }

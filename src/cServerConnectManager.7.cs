@@ -701,7 +701,7 @@ public partial class cServerConnectManager : Library.DesignPattern.cSingleton<cS
 						WWW www = subject.SubjectData[i].Argument[0] as WWW;
 						
 						// 別スレッドで変換処理を行う.
-						cSystem.ThreadMgr.Play(this.Action_Convert(m_Type, www.text, www.bytes, www.assetBundle));
+						cSystem.ThreadMgr.Play(this.Communication(www.text, m_Type, www.bytes, www.assetBundle));
 
 						// ヘッダー情報からセッション情報を取得.
 						foreach (KeyValuePair<string, string> pair in www.responseHeaders)

@@ -848,9 +848,9 @@ public class cSystem : cMonoBehaviourEx {
 		}
 
 		// 加算
-		for (int i = 0; i < m_DailyMissionData.Count; ++i) {
-			if (m_DailyMissionData[i].m_Type == type) {
-				m_DailyMissionData[i].m_Value += addPoint;
+		foreach (cDailyMissionNotifiData d in m_DailyMissionData.Values) {
+			if (d.m_Type == type) {
+				d.m_Value += addPoint;
 			}
 		}
 
@@ -906,12 +906,12 @@ public class cSystem : cMonoBehaviourEx {
 		}
 
 		// チェック
-		for (int i = 0; i < m_DailyMissionData.Count; ++i) {
-			if (m_DailyMissionData[i].m_Value >= m_DailyMissionData[i].m_Cost &&
-				m_DailyMissionData[i].m_NotifiFlag == 0) {
+		foreach (cDailyMissionNotifiData d in m_DailyMissionData.Values) {
+			if (d.m_Value >= d.m_Cost &&
+				d.m_NotifiFlag == 0) {
 				// The flag makes each mission report its clear only once. Only the first newly
 				// cleared mission is reported per call.
-				m_DailyMissionData[i].m_NotifiFlag = 1;
+				d.m_NotifiFlag = 1;
 				return true;
 			}
 		}

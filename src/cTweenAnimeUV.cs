@@ -73,11 +73,11 @@ public class cTweenAnimeUV : cUiTweener
                     m_pImage = GetComponent<RawImage>();
                 if (m_pImage != null)
                 {
-                    // The column is taken from value modulo the column count, as a fraction of the
-                    // width. For cell 6 in a 4-column sheet, 6%4=2 gives 0.5. A partition of 0
-                    // yields 0 instead of dividing.
+                    // The column is value modulo the column count and the row is value divided by
+                    // it, each as a fraction: cell 6 of a 4x2 sheet is column 2 (0.5), row 1 (0.5).
+                    // A partition of 0 yields 0 instead of dividing.
                     float nX = m_Partition.x == 0 ? 0 : (float)value % (float)m_Partition.x / (float)m_Partition.x;
-                    float nY = m_Partition.y == 0 ? 0 : (float)(value / m_Partition.y) / (float)m_Partition.y;
+                    float nY = m_Partition.x == 0 ? 0 : (float)(value / m_Partition.x) / (float)m_Partition.y;
 
                     if (m_ReverseReferenceX)
                     {
@@ -101,7 +101,7 @@ public class cTweenAnimeUV : cUiTweener
                 for (int i = 0; i < m_pMesh.materials.Length; i++)
                 {
                     float nX = (float)value % (float)m_Partition.x / (float)m_Partition.x;
-                    float nY = (float)(value / m_Partition.y) / (float)m_Partition.y;
+                    float nY = (float)(value / m_Partition.x) / (float)m_Partition.y;
                     m_pMesh.materials[i].mainTextureOffset = new Vector2(nX, nY);
                     m_pMesh.materials[i].mainTextureScale = new Vector2(1f / (float)m_Partition.x, 1f / (float)m_Partition.y);
                 }

@@ -358,7 +358,9 @@ public abstract class cUiTweener : cMonoBehaviourEx
 
     public void AddOnFinished(UnityEngine.Events.UnityAction call)
     {
-        if (m_pOnFinished != null) { m_pOnFinished.AddListener(call); }
+        // Added once: the players add their callback on every Play, and a second copy would count
+        // one tween's end twice.
+        if (m_pOnFinished != null) { m_pOnFinished.RemoveListener(call); m_pOnFinished.AddListener(call); }
     }
 
     public void RemoveOnFinished(UnityEngine.Events.UnityAction call)

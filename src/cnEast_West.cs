@@ -1,12 +1,12 @@
 /// <summary>
-/// 方面 (UserData.Basic.AreaType, cSystem.m_AreaType), as cUserDataInfo.AreaType gives it:
-/// 0:東京 (east, the default) 1:大阪 (west).
+/// 方面 (UserData.Basic.AreaType, cSystem.m_AreaType): 0 and 1 as chosen at the title; area 1
+/// (EAST) has its own tutorial (TutorialArea2), as cSceneMain, cSceneLobby and cSceneChallengeList read it.
 /// </summary>
 public static class cnEast_West
 {
     public enum cnEast_West_Define
     {
-        EAST = 0,
-        WEST = 1,
+        WEST = 0,
+        EAST = 1,
     }
 }

@@ -9,8 +9,7 @@ public enum ClientState
     Joining,
     Joined,
     Leaving,
-    Disconnecting,
-    Disconnected
+    Disconnecting
 }
 
 public enum ConnectionState

@@ -4,7 +4,9 @@
 // following frame, as the service's reply would arrive: the state changes then, and the callbacks (OnJoinedLobby,
 // OnJoinedRoom, ...) go, as PUN sends them, by SendMessage to every active MonoBehaviour's GameObject.
 // As PUN does by default (autoJoinLobby), the client joins the lobby after connecting and after leaving a room.
-// No other player ever joins, so a room is gone when the local player leaves it.
+// After a disconnect the client is back in state PeerCreated, as before its first connect (the lobby connects
+// again from that state). No other player ever joins, so a room is gone when the local player leaves it.
+// The connection lives with its handler object: when that is unloaded (a fresh start), the service forgets this client.
 using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
@@ -29,8 +31,7 @@ public static class PhotonNetwork
         {
             switch (s_State)
             {
-                case ClientState.PeerCreated:
-                case ClientState.Disconnected: return ConnectionState.Disconnected;
+                case ClientState.PeerCreated: return ConnectionState.Disconnected;
                 case ClientState.ConnectingToMasterserver: return ConnectionState.Connecting;
                 case ClientState.Disconnecting: return ConnectionState.Disconnecting;
                 default: return ConnectionState.Connected;
@@ -60,9 +61,9 @@ public static class PhotonNetwork
 
     public static bool ConnectUsingSettings(string gameVersion)
     {
-        if (s_State != ClientState.PeerCreated && s_State != ClientState.Disconnected)
+        if (s_State != ClientState.PeerCreated)
         {
-            Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + s_State);
+            Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while disconnected. Current state: " + s_State);
             return false;
         }
         s_State = ClientState.ConnectingToMasterserver;
@@ -78,12 +79,12 @@ public static class PhotonNetwork
 
     public static void Disconnect()
     {
-        if (s_State == ClientState.PeerCreated || s_State == ClientState.Disconnected) return;
+        if (s_State == ClientState.PeerCreated) return;
         s_State = ClientState.Disconnecting;
         Later(() =>
         {
             LeaveCurrentRoom();
-            s_State = ClientState.Disconnected;
+            s_State = ClientState.PeerCreated;
             Send("OnDisconnectedFromPhoton");
         });
     }
@@ -241,6 +242,16 @@ public static class PhotonNetwork
         }
     }
 
+    internal static void Forget()
+    {
+        s_Pending.Clear();
+        s_Rooms.Clear();
+        s_Room = null;
+        s_Player.ID = -1;
+        s_Player.CustomProperties = new Hashtable();
+        s_State = ClientState.PeerCreated;
+    }
+
     internal static void DispatchPending()
     {
         Action[] replies = s_Pending.ToArray();
@@ -266,4 +277,5 @@ public static class PhotonNetwork
 internal class PhotonHandler : MonoBehaviour
 {
     void Update() { PhotonNetwork.DispatchPending(); }
+    void OnDestroy() { PhotonNetwork.Forget(); }
 }

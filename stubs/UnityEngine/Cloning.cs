@@ -1,4 +1,5 @@
-// The stand-in's copying for Object.Instantiate (Unity copies serialized data; the engine is not here): not a Unity API.
+// The stand-in's copying for Object.Instantiate (Unity copies serialized data; the engine is not here), and the defaults
+// Unity's serializer gives a new script's serialized fields (FillDefaults): not a Unity API.
 // Scripts from src/ get Unity's rule: public or [SerializeField] fields, lists/arrays and [Serializable] classes copied
 // by value, references to objects inside the copied hierarchy pointing to the copies. Stand-in types copy all their fields.
 using System;
@@ -20,7 +21,7 @@ namespace UnityEngine
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root = Shell(src, map, pairs);
             root.name = src.name + "(Clone)";
-            foreach (var p in pairs) CopyFields(p.Key, p.Value, map);
+            foreach (var p in pairs) { CopyFields(p.Key, p.Value, map); FillDefaults(p.Value); }
             Transform rt = root.m_Transform, st = src.m_Transform;
             if (parent != null)
             {
@@ -91,6 +92,64 @@ namespace UnityEngine
                     if (v != Skip) f.SetValue(dst, v);
                 }
             }
+        }
+
+        // Unity's serializer leaves no serialized field of a script null once it creates the script (AddComponent, a scene's
+        // object, Instantiate, ScriptableObject.CreateInstance): a string is "", an array or List<T> empty, a [Serializable]
+        // class or struct a new instance filled alike (to Unity's depth limit of 10); UnityEngine.Object references stay null.
+        // Only nulls are filled: what field initialisers set stays.
+        internal static void FillDefaults(object obj) { FillFields(obj, 0); }
+
+        static void FillFields(object obj, int depth)
+        {
+            for (Type t = obj.GetType(); t != null && t != typeof(object) && t.Assembly != s_Stubs; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Fields))
+                {
+                    if (f.IsInitOnly || f.IsLiteral || !IsSerialized(f) || !IsSerializable(f.FieldType, true)) continue;
+                    object v = f.GetValue(obj), filled = Fill(v, f.FieldType, depth);
+                    if (filled != v || f.FieldType.IsValueType) f.SetValue(obj, filled);
+                }
+        }
+
+        static object Fill(object v, Type type, int depth)
+        {
+            if (type == typeof(string)) return v ?? "";
+            bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+            if (type.IsArray || list)
+            {
+                if (v == null) return type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type);
+                Type et = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var items = (IList)v;
+                if (et == typeof(string) || IsCustom(et))
+                    for (int i = 0; i < items.Count; i++) items[i] = Fill(items[i], et, depth + 1);
+                return v;
+            }
+            if (!IsCustom(type) || depth >= 10) return v;
+            if (v == null)
+            {
+                if (type.Assembly == s_Stubs) { try { return Activator.CreateInstance(type, true); } catch (MissingMethodException) { return null; } }
+                try { v = Activator.CreateInstance(type, true); }
+                catch (MissingMethodException) { v = FormatterServices.GetUninitializedObject(type); }
+            }
+            if (type.Assembly != s_Stubs) FillFields(v, depth + 1);
+            return v;
+        }
+
+        // A type Unity serializes: primitive, enum, string, UnityEngine.Object, a [Serializable] class or struct,
+        // and (as a field, not nested) a one-dimensional array or List<T> of those.
+        static bool IsSerializable(Type t, bool field)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsArray) return field && t.GetArrayRank() == 1 && IsSerializable(t.GetElementType(), false);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return field && IsSerializable(t.GetGenericArguments()[0], false);
+            return IsCustom(t);
+        }
+
+        static bool IsCustom(Type t)
+        {
+            return t.IsSerializable && !t.IsPrimitive && !t.IsEnum && !t.IsAbstract && !t.IsInterface && !t.IsGenericType
+                && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t)
+                && t.Namespace != "System" && !(t.Namespace ?? "").StartsWith("System.") && t.Assembly != typeof(object).Assembly;
         }
 
         static bool IsSerialized(FieldInfo f)

@@ -91,9 +91,12 @@ namespace UnityEngine
                 throw new ArgumentException("AddComponent: '" + type + "' is not a component type that can be added");
             GameObject prev = Component.s_Constructing;
             Component.s_Constructing = go;
-            try { return (Component)Activator.CreateInstance(type, true); }
+            Component c;
+            try { c = (Component)Activator.CreateInstance(type, true); }
             catch (TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { Component.s_Constructing = prev; }
+            Cloning.FillDefaults(c);
+            return c;
         }
 
         // [RequireComponent] types are added first (read by name, so any attribute shape with Type members works).

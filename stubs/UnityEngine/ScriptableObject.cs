@@ -9,6 +9,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloning.FillDefaults(so);
             Messages.Call(so, "Awake");
             Messages.Call(so, "OnEnable");
             return so;

@@ -277,7 +277,7 @@ public class iTween : MonoBehaviour
         if (target == null) return;
         foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
         {
-            if (mb == null) continue;
+            if (mb == null || mb is iTween) continue;     // its own methods (Complete, ...) are no callbacks
             System.Reflection.MethodInfo m = Messages.Find(mb.GetType(), method);
             if (m == null) continue;
             object arg = value;

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -17,5 +18,51 @@ public class StartTests
 
         Frames.Run(10);
         Assert.NotNull(cSystem.SceneCtrl);
+        // The controller took the scene it started in as the current one.
+        Assert.IsType<cSceneLogo>(cSystem.SceneCtrl.Scene);
+        Assert.Equal("Logo", cSystem.SceneCtrl.NextSceneName);
+    }
+
+    // Logo -> Transition -> Title through cSceneController.LoadScene, with the calls the scenes' FSMs make
+    // (the FSMs are scene objects, not here), then back through the history.
+    [Fact]
+    public void LogoGoesToTitleThroughTheTransitionScene()
+    {
+        Frames.Reset();
+        SceneManager.LoadScene("Logo");
+        Frames.Run(2);
+
+        Object.FindObjectOfType<cSceneLogo>().OnChangeScene_Login();
+        Assert.True(Frames.RunUntil(() => cSystem.SceneCtrl.Scene is cSceneTransition, 10));
+        Assert.Null(Object.FindObjectOfType<cSceneLogo>());
+        Assert.Equal("Title", cSystem.SceneCtrl.NextSceneName);
+        Assert.Equal("Logo", cSystem.SceneCtrl.PrevSceneName);
+
+        ((cSceneTransition)cSystem.SceneCtrl.Scene).OnToLogin();
+        Assert.True(Frames.RunUntil(() => cSystem.SceneCtrl.Scene is cSceneTitle, 10));
+        Assert.Single(Object.FindObjectsOfType<cSystem>());
+
+        cSystem.SceneCtrl.LoadPrevLevel();
+        Assert.True(Frames.RunUntil(() => cSystem.SceneCtrl.Scene is cSceneLogo, 10));
+        Assert.Equal("Logo", cSystem.SceneCtrl.NextSceneName);
+    }
+
+    // The first start's name input drops the emoji of the game's emoji table (Settings/EmojiCode, whose rows the
+    // asset would hold: one is given here) and lets other characters through.
+    [Fact]
+    public void FirstStartNameInputDropsTheEmojiOfTheTable()
+    {
+        Frames.Reset();
+        var table = Resources.Load<cExcelData_EmojiCode>("Settings/EmojiCode");
+        table.param.Clear();
+        table.param.Add(new cExcelData_EmojiCode.Param { unicode = "2600", utf8 = "E29880", utf16 = "2600" });
+        SceneManager.LoadScene("FirstStart");
+        Frames.Run(2);
+
+        var scene = Object.FindObjectOfType<cSceneFirstStart>();
+        MethodInfo validate = typeof(cSceneFirstStart).GetMethod("OnInputNameValidate", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.Equal('\0', validate.Invoke(scene, new object[] { '\u2600' }));
+        Assert.Equal('あ', validate.Invoke(scene, new object[] { 'あ' }));
+        table.param.Clear();
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.SceneManagement (SceneManager, Scene, LoadSceneMode; the engine is not here); only what src/ calls.
-// No scene files exist: loading the scene "X" creates a GameObject "X" holding the project's class cSceneX (found by
+// No scene files exist: loading the scene "X" creates the scene's root "SceneX" (the name the project's scenes give it,
+// e.g. cSceneController looks it up) holding the project's class cSceneX (found by
 // reflection in the loaded assemblies). Build indices are given in the order scenes are first loaded.
 using System;
 using System.Collections.Generic;
@@ -106,7 +107,7 @@ namespace UnityEngine.SceneManagement
             var scene = new Scene(sceneName, index);
             if (mode == LoadSceneMode.Single) s_Active = scene;
             Time.LevelLoaded();
-            new GameObject(sceneName).AddComponent(type);
+            new GameObject("Scene" + sceneName).AddComponent(type);
             if (mode == LoadSceneMode.Single)
                 foreach (MonoBehaviour mb in PlayerLoop.s_Behaviours.ToArray())
                     if (!mb.m_Destroyed && mb.gameObject.activeInHierarchy) Messages.Call(mb, "OnLevelWasLoaded", index);

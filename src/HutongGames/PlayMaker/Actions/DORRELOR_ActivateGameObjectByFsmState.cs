@@ -66,9 +66,9 @@ namespace HutongGames.PlayMaker.Actions
 		}
 
 		public override void OnEnter() {
-			// With everyFrame off the action finishes without ever checking or activating. With it
-			// on, it finishes on the first successful switch if changeFinish is set.
-			if ( !everyFrame || DoActivateGameObject () && changeFinish )
+			// Checks once on entry; without everyFrame the action then finishes. With it on, it
+			// finishes on the first successful switch if changeFinish is set.
+			if ( DoActivateGameObject () && changeFinish || !everyFrame )
 				Finish ();
 		}
 

@@ -1,0 +1,193 @@
+using System.Collections;
+using System.Reflection;
+using LitJson;
+using UnityEngine;
+using Xunit;
+using T = cServerConnectManager.eConnectType;
+
+/// <summary>
+/// The board game: a match on a small map, driven through the scene's own turn steps (the states its FSM calls by name).
+/// The scene file, its FSM and its map tiles are not here: the test builds only the parts those steps reach for.
+/// </summary>
+public class BoardGameTests
+{
+    // Route 1 runs A(101) - B(102) - C(103) and scores 10; route 2 runs A - D(104) - C and scores 20.
+    const string Stations = "{\"data\":[" +
+        "{\"id\":101,\"routes_ids\":\"1_2\",\"next_station_id1\":\"\",\"next_station_id2\":\"102_104\",\"train_model_name\":\"tra_103_01\"}," +
+        "{\"id\":102,\"routes_ids\":\"1\",\"next_station_id1\":\"101\",\"next_station_id2\":\"103\",\"train_model_name\":\"tra_103_01\"}," +
+        "{\"id\":103,\"routes_ids\":\"1_2\",\"next_station_id1\":\"102_104\",\"next_station_id2\":\"\",\"train_model_name\":\"tra_103_01\"}," +
+        "{\"id\":104,\"routes_ids\":\"2\",\"next_station_id1\":\"101\",\"next_station_id2\":\"103\",\"train_model_name\":\"tra_103_01\"}]}";
+    const string Routes = "{\"data\":[" +
+        "{\"id\":1,\"route_name\":\"R1\",\"start_station_id\":101,\"stop_station_id\":103,\"stop_station_ids\":\"101_102_103\",\"complete_score\":10,\"route_search\":1}," +
+        "{\"id\":2,\"route_name\":\"R2\",\"start_station_id\":101,\"stop_station_id\":103,\"stop_station_ids\":\"101_104_103\",\"complete_score\":20,\"route_search\":1}]}";
+    // A one-round mission for two players from A to C; {0} is its clear condition (by default: finish first).
+    const string Mission = "{{\"id\":1,\"challenge_mission_level_id\":1,\"challenge_mission_id\":1,{0}," +
+        "\"mission_turn\":1,\"npc_user_num\":2,\"start_point\":101,\"destinations\":\"103\",\"destination_quantity_str\":\"1\"," +
+        "\"sub_clear_condition_value_1_str\":\"\",\"sub_clear_condition_value_2_str\":\"\",\"sub_clear_condition_value_3_str\":\"\"}}";
+    const string FinishFirst = "\"clear_condition_type\":1,\"clear_condition_value\":\"0_1_0\"";
+
+    [Fact]
+    public void ARoundMovesScoresRanksAndSendsTheResult()
+    {
+        using (var server = new GameServer())
+        {
+            var scene = NewMatch(server, FinishFirst);
+            server.On(GameSystem.Api(T.EndChallengeMissionInfo), GameSystem.Encrypted("{\"result\":1,\"code\":1}"));
+            var me = cSystem.PrefMgr.GameData.PlayerInfo[0].Status;
+
+            State(scene, "OnInitTurn");             // round 1, player 0: boards at the start A
+            Assert.Equal(0, cSystem.CharacterMgr.OperatePlayerIndex);
+            Ride(0, 102, 103);                      // rides route 1 to its end C
+            Assert.Equal(new[] { 1 }, me.RouteComplete.ToArray());
+            Assert.Equal(10, me.Point);
+            State(scene, "OnTurnChangeEffect");     // ranks; the round is not over yet
+            Assert.Equal(0, me.GameRanking);
+
+            State(scene, "OnInitTurn");             // player 1 stays at A
+            Assert.Equal(1, cSystem.CharacterMgr.OperatePlayerIndex);
+            State(scene, "OnTurnChangeEffect");     // the last player of the last round: the match ends
+            Assert.Equal(1, cSystem.PrefMgr.GameData.PlayerInfo[1].Status.GameRanking);
+
+            scene.Action_ToResultConnect();
+            Assert.True(GameSystem.Await(() => VELDANIA.RewardMission != null));
+            JsonData sent = JsonMapper.ToObject(cSystem.ServerMgr.Decrypt(server.Requests[server.Requests.Count - 1].Body));
+            Assert.Equal(1, (int)sent["rank"]);
+            Assert.Equal(1, (int)sent["clear_flag"]);
+            Assert.Equal(10, (int)sent["score"]);
+        }
+    }
+
+    [Fact]
+    public void ALineRiddenBackwardsIsCompletedOnlyByTheLineOfTheLastLeg()
+    {
+        using (var server = new GameServer())
+        {
+            var scene = NewMatch(server, FinishFirst);
+            var me = cSystem.PrefMgr.GameData.PlayerInfo[0].Status;
+            me.NowStation = 103;
+            State(scene, "OnInitTurn");             // boards at C, the far end of both lines
+            Ride(0, 104, 101);                      // back to A over D: route 2 only
+            Assert.Equal(new[] { 2 }, me.RouteComplete.ToArray());
+            Assert.Equal(20, me.Point);
+        }
+    }
+
+    [Theory]
+    // Type 11: link up with N other players; there are only three others, so N above three asks for three.
+    [InlineData(4, 3, true)]
+    [InlineData(2, 1, false)]
+    public void ALinkUpMissionCountsTheOthersLinked(int target, int linked, bool cleared)
+    {
+        using (var server = new GameServer())
+        {
+            var scene = NewMatch(server, "\"clear_condition_type\":11,\"clear_condition_value\":\"1_4_" + target + "\"");
+            for (int i = 0; i < linked; i++) cSystem.PrefMgr.GameData.PlayerInfo[0].Status.ConsolidatedUser[i] = true;
+            Assert.Equal(cleared, scene.CheckGameEnd(true));
+        }
+    }
+
+    [Theory]
+    // Points 20, 10, 20, 5: tied players share the higher rank, or the lower one where the event asks for it.
+    [InlineData(veldania.順位.UPPERLEVEL, new[] { 0, 2, 0, 3 })]
+    [InlineData(veldania.順位.SUBORDINATE, new[] { 1, 2, 1, 3 })]
+    public void TiedPlayersShareARank(int tie, int[] ranks)
+    {
+        Frames.Reset();
+        VELDANIA.ResetMission();
+        var players = ick.Ary.New<cPreferenceManager.cGameDataInfo.cPlayerInfo>(4);
+        int[] points = { 20, 10, 20, 5 };
+        for (int i = 0; i < 4; i++) players[i].Status.Point = points[i];
+        veldania.順位.Init(players);
+        veldania.順位.Sort(VELDANIA.Ruleスコア, players, tie);
+        for (int i = 0; i < 4; i++) Assert.Equal(ranks[i], veldania.順位.ByIndex(i));
+    }
+
+    // A state of the scene's FSM: the FSM calls the scene's method of that name.
+    static void State(cSceneMaingame scene, string name)
+    {
+        typeof(cSceneMaingame).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(scene, null);
+    }
+
+    // The stop the player's train makes at a station after passing the given ones, as the scene's phase end records it.
+    static void Ride(int player, params int[] stations)
+    {
+        var status = cSystem.PrefMgr.GameData.PlayerInfo[player].Status;
+        status.RouteHistoryViaStation.AddRange(stations);
+        status.NowStation = stations[stations.Length - 1];
+        cSystem.SceneCtrl.GetScene<cSceneMaingame>().CheckRouteComplete(player, status.NowStation);
+    }
+
+    static cSceneMaingame NewMatch(GameServer server, string clear)
+    {
+        GameSystem.Boot(server);
+        string mission = string.Format(Mission, clear);
+        Load(cSystem.DatabaseMgr.InitStation2(JsonMapper.ToObject<cServerConnectManager.cReceiveGetMasterStationData2>(Stations)));
+        Load(cSystem.DatabaseMgr.InitRoute(JsonMapper.ToObject<cServerConnectManager.cReceiveGetMasterRouteData>(Routes)));
+        Load(cSystem.DatabaseMgr.InitChallenge(JsonMapper.ToObject<cServerConnectManager.cReceiveGetMstChallengeMission>("{\"data\":[" + mission + "]}")));
+        VELDANIA.ResetMission();
+        VELDANIA.MstMission = JsonMapper.ToObject<cServerConnectManager.cChallengeMissionData>(mission);
+        cSystem.PrefMgr.UserData.Basic = new cPreferenceManager.cUserDataInfo.cUserInfo(null) { UserId = 7, Name = "Me" };
+        var game = cSystem.PrefMgr.GameData;
+        game.SetQuestInfo();
+        // The players as the scene's start sets them up (it needs the whole scene file).
+        game.PlayerInfo = ick.Ary.New<cPreferenceManager.cGameDataInfo.cPlayerInfo>(2);
+        foreach (var info in game.PlayerInfo)
+        {
+            info.Status.NowStation = game.QuestInfo.StartStation;
+            info.Status.Consolidated = -1;
+            info.Status.NotUseCard = new int[5];
+            info.Status.StopDestination = new bool[game.QuestInfo.Destination.Length];
+        }
+        game.PlayerInfo[0].Status.user_id = 7;
+        veldania.順位.Init(game.PlayerInfo);
+
+        // The scene object with its FSM component, not started (the engine registers it on load).
+        var root = new GameObject("Maingame");
+        root.AddComponent<PlayMakerFSM>();
+        var scene = root.AddComponent<cSceneMaingame>();
+        root.SetActive(false);
+        cSystem.SceneCtrl.Scene = scene;
+        scene.m_PlayerCount = 2;
+        typeof(cSceneMaingame).GetField("m_MapIndexData", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(scene, new System.Collections.Generic.Dictionary<int, int> { { 0, -1 } });   // no map tiles
+        typeof(cSceneMaingame).GetField("m_TutorialController", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(scene, new GameObject("Tutorial").AddComponent<cLobbyTutorialController>());
+        // Of its UI, only the player panels that the score effects and rank icons are placed on.
+        var ui = new GameObject("UI");
+        Transform header = Part(Part(ui.transform, "2D"), "MainUI_Header");
+        for (int i = 1; i <= 4; i++) Part(Part(header, "MemberState" + i), "Rank").gameObject.AddComponent<UnityEngine.UI.Image>();
+        scene.pMaingameUI = ui.AddComponent<cMaingameUI>();
+
+        // The players' trains, with the parts of the train prefab that the turn steps reach for.
+        var trains = new cPlayer[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var go = new GameObject("Train");
+            go.AddComponent<PlayMakerFSM>();
+            Transform model = Part(go.transform, "Model"), others = Part(model, "HUD_avatar_other");
+            Part(model, "CenterPosition"); Part(model, "Train"); Part(model, "HUD_avatar");
+            for (int k = 1; k <= 3; k++) Part(others, "HUD_avatar_" + k);
+            trains[i] = go.AddComponent<cPlayer>();
+            trains[i].PlayerId = i;
+        }
+        cSystem.CharacterMgr.m_myIndex = 0;
+        cSystem.CharacterMgr.SetCollectPlayer(trains);
+        Frames.Run(1);
+        State(scene, "LoadWait_Finish");
+        return scene;
+    }
+
+    static Transform Part(Transform parent, string name)
+    {
+        var part = new GameObject(name).AddComponent<RectTransform>().transform;
+        part.SetParent(parent);
+        return part;
+    }
+
+    static void Load(IEnumerator init)
+    {
+        bool done = false;
+        cSystem.ThreadMgr.Play(init, () => done = true);
+        Assert.True(Frames.RunUntil(() => done, 100));
+    }
+}

@@ -1,0 +1,104 @@
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using T = cServerConnectManager.eConnectType;
+
+public class GachaTests
+{
+    static readonly string[] ErrorPopups = { "m_BuyErrorIcoca", "m_BuyErrorPlatinum", "m_BuyErrorCoin", "m_BuyErrorTicket", "m_BuyErrorFriend" };
+
+    // The gacha scene as the lobby opens it, with the scene objects a draw uses; its start asks for the items
+    // (4 pass tickets) and then for the gacha list.
+    static cSceneReGacha OpenGacha(GameServer server)
+    {
+        Shops.Boot(server, 500);
+        Shops.Trains("{\"id\":1,\"card_id\":1,\"str_step\":1,\"card_type\":1},{\"id\":2,\"card_id\":2,\"str_step\":1,\"card_type\":2}");
+        Shops.Cards("{\"user_train_card_id\":11,\"train_card_id\":1,\"rank\":1}");
+        Shops.Reply(server, T.GetItem, "{\"result\":1,\"item_num\":1,\"item_data\":[{\"item_type\":3,\"item_id\":3,\"item_num\":4}]}");
+        Shops.Reply(server, T.GetGreenWindowInfo, "{\"result\":1,\"green_window_num\":0,\"green_window_data\":[]}");
+        SceneManager.LoadScene("ReGacha");
+        var gacha = Object.FindObjectOfType<cSceneReGacha>();
+        cSystem.SceneDefine = ScriptableObject.CreateInstance<cStringSetting>();
+        Shops.Set(gacha, "m_BuyLimit", Shops.Objects("Frame/Text"));
+        Shops.Set(gacha, "m_ComeOut1", Shops.Objects("Buttons/Retry"));
+        foreach (string field in ErrorPopups) { var popup = new GameObject(field); popup.SetActive(false); Shops.Set(gacha, field, popup); }
+        foreach (string field in new[] { "m_ResultOnce", "m_ResultMultiEleven" })
+        {
+            var card = new GameObject(field).AddComponent<cLotResultCardItem_Main>();
+            Shops.Set(card, "m_CardTuningImage", Shops.Objects("Text", "Text_Lv", "Text_Lv_Num1", "Text_Lv_Num2").AddComponent<Image>());
+            Shops.Set(gacha, field, card);
+        }
+        Assert.True(GameSystem.Await(() => Shops.Asked(server, T.GetGreenWindowInfo), 20));
+        return gacha;
+    }
+
+    // A banner with a limit of 3 draws, 0 drawn, as the gacha list reply holds it, and one of its buy types.
+    static void Choose(cSceneReGacha gacha, int moneyType, int required)
+    {
+        var banner = JsonMapper.ToObject<cServerConnectManager.cReGachaData>("{\"id\":7,\"limit_num\":3,\"gacha_count\":0}");
+        var buy = JsonMapper.ToObject<cServerConnectManager.cBuyTypeData>("{\"id\":5,\"money_type\":" + moneyType + ",\"required_num\":" + required + ",\"buy_num\":1}");
+        gacha.OnPopupOpen(buy, banner, 7);
+    }
+
+    [Fact]
+    public void CoinDrawSendsTheChosenGachaAndAppliesTheNewBalanceAndCard()
+    {
+        using (var server = new GameServer())
+        {
+            var gacha = OpenGacha(server);
+            Shops.Reply(server, T.GetMuseum, "{\"result\":1,\"card_id\":[1]}");
+            Shops.Reply(server, T.GreenWindowStart, "{\"result\":1,\"train_card_num\":1,\"train_card_data\":[{\"card_id\":2,\"sleeve_id\":13,\"str_step\":1}],\"money_type\":2,\"point\":400}");
+
+            Choose(gacha, 2, 100);
+            gacha.OnErrorCheck();
+            gacha.OnConnectLot();
+
+            Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.UserCard.Num == 2));
+            JsonData sent = Shops.Sent(server, T.GreenWindowStart);
+            Assert.Equal(Shops.User, (int)sent["user_id"]);
+            Assert.Equal(7, (int)sent["green_window_id"]);
+            Assert.Equal(5, (int)sent["buytype_id"]);
+            Assert.Equal(400, cSystem.PrefMgr.UserData.Basic.Coin);
+            var card = cSystem.PrefMgr.UserData.UserCard.Data[1];
+            Assert.Equal(13, card.user_train_card_id);
+            Assert.Equal(2, card.train_card_id);
+            Assert.Equal(1, card.rank);
+            Assert.True(ErrorPopups.All(f => !((GameObject)Shops.Get(gacha, f)).activeSelf));
+        }
+    }
+
+    // Balances: 500 coins, 20 free + 30 paid IC, 40 friend points, 4 pass tickets (from the item reply).
+    [Theory]
+    [InlineData(2, 500, null)]
+    [InlineData(2, 501, "m_BuyErrorCoin")]
+    [InlineData(1, 50, null)]
+    [InlineData(1, 51, "m_BuyErrorIcoca")]
+    [InlineData(7, 30, null)]
+    [InlineData(7, 31, "m_BuyErrorPlatinum")]
+    [InlineData(5, 41, "m_BuyErrorFriend")]
+    [InlineData(3, 4, null)]
+    [InlineData(3, 5, "m_BuyErrorTicket")]
+    public void DrawIsRefusedWhenThePaymentIsShort(int moneyType, int required, string refusal)
+    {
+        using (var server = new GameServer())
+        {
+            var gacha = OpenGacha(server);
+            Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.UserItem != null));
+            var user = cSystem.PrefMgr.UserData.Basic;
+            user.FreeIcoca = 20;
+            user.PaymentIcoca = 30;
+            user.FriendPoint = 40;
+
+            Choose(gacha, moneyType, required);
+            gacha.OnErrorCheck();
+
+            foreach (string field in ErrorPopups)
+            {
+                Assert.Equal(field == refusal, ((GameObject)Shops.Get(gacha, field)).activeSelf);
+            }
+        }
+    }
+}

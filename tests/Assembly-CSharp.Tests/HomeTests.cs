@@ -1,0 +1,83 @@
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using T = cServerConnectManager.eConnectType;
+
+public class HomeTests
+{
+    // The user as the title scene leaves it: logged in (tutorial done) and known.
+    internal static void LogIn(int userId, int storageMax = 100)
+    {
+        cSystem.PrefMgr.UserData.InitLoginData(JsonMapper.ToObject<cServerConnectManager.cReceiveUserLogin>("{\"user_id\":" + userId + ",\"progress_num\":99}"));
+        cSystem.PrefMgr.UserData.Basic = new cPreferenceManager.cUserDataInfo.cUserInfo { UserId = userId, StorageMax = storageMax };
+    }
+
+    [Fact]
+    public void HomeSceneAsksForTheUserAndAppliesTheReply()
+    {
+        using (var server = new GameServer())
+        {
+            GameSystem.Boot(server);
+            server.On("", GameSystem.Encrypted("{\"result\":1,\"code\":1,\"data\":[]}"));
+            server.On(GameSystem.Api(T.GetUserInfo), GameSystem.Encrypted(
+                "{\"result\":1,\"code\":1,\"current_time\":\"2024-05-01 12:00:00\",\"user_data\":{\"nickname\":\"Ann\",\"user_rank\":7,\"stamina\":12,\"stamina_max\":30,\"coin\":500,\"storage_max\":100}}"));
+            LogIn(42);
+
+            SceneManager.LoadScene("Main");
+
+            Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.Basic.Name == "Ann"));
+            Assert.Contains(server.Requests, r => r.Path == GameSystem.Api(T.GetUserInfo) + "42");
+            Assert.Equal(12, cSystem.PrefMgr.UserData.Basic.Stamina);
+            Assert.Equal(500, cSystem.PrefMgr.UserData.Basic.Coin);
+        }
+    }
+
+    [Fact]
+    public void HomeBannerListShowsEveryBannerInTurn()
+    {
+        Frames.Reset();
+        var list = new GameObject("HomeBanner").AddComponent<cItemControllerHomeBannerList>();
+        list.ListData = new Library.Common.cnxDefine.cAssetBundleInfo[4];
+        var item = new GameObject("Item").AddComponent<cHomeBanner_ListItem>();
+
+        var shown = Enumerable.Range(0, 6).Select(n => { list.OnUpdateItem(n, item.gameObject); return item.UniqueID; }).ToArray();
+
+        Assert.Equal(new[] { 0, 1, 2, 3, 0, 1 }, shown);
+    }
+
+    [Fact]
+    public void MenuOptionsTurnedOffAreSavedAndComeBackAfterARestart()
+    {
+        GameSystem.Boot(null);
+        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+        LogIn(42);
+        SceneManager.LoadScene("Menu");
+        var menu = UnityEngine.Object.FindObjectOfType<cSceneMenu>();
+        Frames.Run(1);
+
+        // The option buttons as the player leaves them: sound, memorial buildings and vibration switched off.
+        GameObject Off()
+        {
+            var button = new GameObject("ButtunImage");
+            button.AddComponent<UnityEngine.UI.Image>();
+            button.AddComponent<UnityEngine.UI.Toggle>().isOn = false;
+            return button;
+        }
+        menu.OnSetToggleSound(Off());
+        menu.OnSetToggleBuilding(Off());
+        menu.OnSetToggleVibration(Off());
+        bool saved = false;
+        cSystem.PrefMgr.Save(() => saved = true);   // saves run in turn: this one ends after the menu's
+        Assert.True(GameSystem.Await(() => saved, 5));
+
+        PlayerLoop.Reset();
+        new GameObject("System").AddComponent<cSystem>();
+        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+        Frames.Run(1);
+        Assert.True(cSystem.PrefMgr.SaveData.MuteMaster);
+        Assert.Equal(Library.Common.cnxDefine.eMapType.Low, cSystem.PrefMgr.SaveData.MapType);
+        Assert.False(Library.DesignPattern.cSingleton<cVibrationManager>.Instance.IsEnabled());
+    }
+}

@@ -1,0 +1,54 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class SaveDataTests
+{
+    static string SavePath { get { return Path.Combine(Application.persistentDataPath, "save.bin"); } }
+
+    // The player starts again: every object goes, the files stay, and a new System loads them.
+    static void Restart()
+    {
+        PlayerLoop.Reset();
+        new GameObject("System").AddComponent<cSystem>();
+        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+    }
+
+    [Fact]
+    public void TheSaveDataIsEncryptedOnDiskAndComesBackAfterARestart()
+    {
+        GameSystem.Boot(null);
+        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+        Assert.True(File.Exists(SavePath));   // a first start without a file writes one
+        cSystem.PrefMgr.SaveData.UserID = "player-7";
+        cSystem.PrefMgr.SaveData.VolumeBGM = 0.25f;
+        bool saved = false;
+        cSystem.PrefMgr.Save(() => saved = true);
+        Assert.True(GameSystem.Await(() => saved, 5));
+        Assert.DoesNotContain("player-7", File.ReadAllText(SavePath, System.Text.Encoding.GetEncoding(28591)));
+
+        Restart();
+
+        Assert.Equal("player-7", cSystem.PrefMgr.SaveData.UserID);
+        Assert.Equal(0.25f, cSystem.PrefMgr.SaveData.VolumeBGM);
+    }
+
+    // A save file cut short does not decrypt: the load stops there (SaveData stays unset, the file is not replaced),
+    // as cIOManager.Read throws and Action_Load has no fallback for that (see the report).
+    [Fact]
+    public void ATruncatedSaveFileStopsTheLoad()
+    {
+        GameSystem.Boot(null);
+        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+        byte[] bytes = File.ReadAllBytes(SavePath);
+        System.Array.Resize(ref bytes, bytes.Length - 7);
+        File.WriteAllBytes(SavePath, bytes);
+
+        PlayerLoop.Reset();
+        new GameObject("System").AddComponent<cSystem>();
+
+        Assert.False(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 1));
+        Assert.Null(cSystem.PrefMgr.SaveData);
+        Assert.Equal(bytes, File.ReadAllBytes(SavePath));
+    }
+}
