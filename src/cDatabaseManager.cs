@@ -1435,15 +1435,14 @@ public sealed class cDatabaseManager : cSingleton<cDatabaseManager> {
 		} );
 
 		for( int i=0; i<temp.Count(); ++i ) {
-			// A 0 border ends the scan and is returned. Whenever the session has a 0-border row,
-			// it is the result.
+			// A 0 border ends the scan; it is the result only when no border is still >= total_point.
 			if( temp[i].border_point == 0 ) {
-				ret = temp[i];
+				ret = ret ?? temp[i];
 				break;
 			}
-			// Without a 0 border, the last row still >= total_point wins, which is the smallest
-			// border not below the points. Example: borders 1000, 500, 100 and total 300 give 500.
-			// A total above every border returns null.
+			// The last row still >= total_point wins, which is the smallest border not below the
+			// points. Example: borders 1000, 500, 100 and total 300 give 500. A total above every
+			// border returns the 0-border row, or null without one.
 			if( temp[i].border_point >= total_point ) {
 				ret = temp[i];
 			}

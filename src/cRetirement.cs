@@ -453,7 +453,7 @@ public class cRetirement : cMonoBehaviourEx {
 		// 乗客レベルがマックスかどうか調べます
 		bool bMaxRank = false;
 		for(int i = 0; i < cSystem.SelectCardDataList.Count; i++) {
-			if(cSystem.SelectCardDataList[i].rank == 4) {
+			if(cSystem.SelectCardDataList[i].rank == 5) {
 				bMaxRank = true;
 				break;
 			}

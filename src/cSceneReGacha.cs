@@ -242,10 +242,10 @@ public class cSceneReGacha : cScene
 
         System.DateTime nowtime = cSystem.GetServerDate();
         System.TimeSpan time = m_EndTime - nowtime;
-        // Only the hours, minutes and seconds fields are shown, and the countdown re-runs every
-        // second until all three reach zero or below.
-        tex.text = string.Format("残り {0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
-        if (time.Hours <= 0 && time.Minutes <= 0 && time.Seconds <= 0)
+        // Whole days count in the hours shown; the countdown re-runs every second until no time is
+        // left.
+        tex.text = string.Format("残り {0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
+        if (time.Days <= 0 && time.Hours <= 0 && time.Minutes <= 0 && time.Seconds <= 0)
         {
             return;
         }
@@ -698,7 +698,7 @@ public class cSceneReGacha : cScene
             var time = m_EndTime - nowtime;
             // The gold ticket is usable while any time remains before m_EndTime. Otherwise the
             // error popup is shown and m_LimitFlag makes OnLimitCheck reload the scene.
-            if (time.Hours > 0 || time.Minutes > 0 || time.Seconds > 0)
+            if (time.Days > 0 || time.Hours > 0 || time.Minutes > 0 || time.Seconds > 0)
             {
                 TransitionFSM("TRANSITION");
             }
@@ -975,7 +975,6 @@ public class cSceneReGacha : cScene
 
                                         m_ResultOnce.IsFirstEndStationTextMultiLine = aData1.train_card_num > 1;
                                         m_ResultMultiEleven.IsFirstEndStationTextMultiLine = aData1.train_card_num == 11;
-                                        m_ResultMultiEleven.IsFirstEndStationTextMultiLine = aData1.train_card_num == 33;
 
                                         if (aData1.train_card_num == 1)
                                         {

@@ -998,7 +998,7 @@ public class cSceneTitle : cScene
                         // 接続に失敗した
                         case Library.Common.cnxDefine.eSendType.ConnectError:
 
-                            switch (m_ConnectInfo.Type)
+                            switch ((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0])
                             {
                                 case cServerConnectManager.eConnectType.UserChange:
                                     if (_PlayMakerFSM != null)
@@ -1575,8 +1575,7 @@ public class cSceneTitle : cScene
         public bool IsConnect { get; set; }
 
         /// <summary>
-        /// Reset keeps Type, so error handling still knows the last request's type after a reply
-        /// has been consumed.
+        /// Reset keeps Type.
         /// </summary>
         public void Reset()
         {

@@ -262,11 +262,10 @@ public class cSortPopup2 : cActor
         GameObject list_check = gameObject.transform.Find("Popup/CheckButton/CheckMark").gameObject;
         list_check.SafeSetActivate(false);
 
-        // Choosing all sets the whole mask to 0, which also clears every train flag, and unchecks
-        // all area marks.
+        // Choosing all sets every area flag and checks every area mark; the train flags stay.
         if (type == 0)
         {
-            m_CheckType = cSortPopup2.AREA_ALL;
+            foreach (long area in area_type) m_CheckType |= area;
 
             list_check.SafeSetActivate(true);
 
@@ -274,7 +273,7 @@ public class cSortPopup2 : cActor
             foreach (Transform child in list_transform)
             {
                 GameObject list_check_child = child.Find("CheckMark").gameObject;
-                list_check_child.SafeSetActivate(false);
+                list_check_child.SafeSetActivate(true);
                 
             }
         }

@@ -91,8 +91,9 @@ public class EventTests : System.IDisposable
         using (var server = new GameServer())
         {
             Game.Boot(server);
-            // Session 3 has three missions at level 19999: up to 100, 500 and 1000 points.
+            // Session 3 has four missions at level 19999: up to 100, 500 and 1000 points, and one with no border (0) past them.
             Game.Master<M.cReceiveGetMasterEventChallengeMissions>(cSystem.DatabaseMgr.InitEventChallengeMissions, "{\"data\":[" +
+                "{\"id\":4,\"event_session_id\":3,\"challenge_mission_level_id\":19999,\"challenge_mission_id\":4,\"border_point\":0}," +
                 "{\"id\":1,\"event_session_id\":3,\"challenge_mission_level_id\":19999,\"challenge_mission_id\":1,\"border_point\":100}," +
                 "{\"id\":2,\"event_session_id\":3,\"challenge_mission_level_id\":19999,\"challenge_mission_id\":2,\"border_point\":500}," +
                 "{\"id\":3,\"event_session_id\":3,\"challenge_mission_level_id\":19999,\"challenge_mission_id\":3,\"border_point\":1000}]}");

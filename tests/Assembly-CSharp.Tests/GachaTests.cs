@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -67,6 +68,54 @@ public class GachaTests
             Assert.Equal(2, card.train_card_id);
             Assert.Equal(1, card.rank);
             Assert.True(ErrorPopups.All(f => !((GameObject)Shops.Get(gacha, f)).activeSelf));
+        }
+    }
+
+    // An 11-card draw shows the 11th card's first and last stations on two lines, as the gacha scene does.
+    [Fact]
+    public void ElevenCardDrawShowsTheEleventhCardsStationsOnTwoLines()
+    {
+        using (var server = new GameServer())
+        {
+            var gacha = OpenGacha(server);
+            var icons = System.Activator.CreateInstance(typeof(cSceneReGacha).GetField("m_ResultMultiIcons", BindingFlags.Instance | BindingFlags.NonPublic).FieldType, true);
+            for (int i = 0; i < 10; i++) ((cReorderableList<cLotResultCardItem_Icon>)icons).Value.Add(new GameObject("Icon").AddComponent<cLotResultCardItem_Icon>());
+            Shops.Set(gacha, "m_ResultMultiIcons", icons);
+            Shops.Set(gacha, "m_ComeOut11", Shops.Objects("Buttons/Retry"));
+            Shops.Reply(server, T.GetMuseum, "{\"result\":1,\"card_id\":[1]}");
+            Shops.Reply(server, T.GreenWindowStart, "{\"result\":1,\"train_card_num\":11,\"train_card_data\":[" +
+                string.Join(",", Enumerable.Range(20, 11).Select(n => "{\"card_id\":2,\"sleeve_id\":" + n + ",\"str_step\":1}")) + "],\"money_type\":2,\"point\":400}");
+
+            Choose(gacha, 2, 100);
+            gacha.OnErrorCheck();
+            gacha.OnConnectLot();
+
+            Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.UserCard.Num == 12));
+            object eleventh = Shops.Get(gacha, "m_ResultMultiEleven");
+            Assert.True((bool)eleventh.GetType().GetProperty("IsFirstEndStationTextMultiLine").GetValue(eleventh));
+        }
+    }
+
+    // A gold ticket with a day and half a second left is taken, and its countdown shows the full time and runs on.
+    [Fact]
+    public void GoldTicketCountsWholeDaysOfRemainingTime()
+    {
+        using (var server = new GameServer())
+        {
+            var gacha = OpenGacha(server);
+            var refusal = new GameObject("m_BuyErrorGoldTicket");
+            refusal.SetActive(false);
+            Shops.Set(gacha, "m_BuyErrorGoldTicket", refusal);
+            Shops.Set(gacha, "m_EndTime", cSystem.GetServerDate().AddDays(1).AddMilliseconds(500));   // the ticket's expiry
+            var countdown = new GameObject("Count").AddComponent<Text>();
+
+            Choose(gacha, 4, 1);
+            gacha.OnErrorCheck();
+            gacha.SetRemainingTime(countdown);
+
+            Assert.False(refusal.activeSelf);
+            Assert.Equal("残り 24:00:00", countdown.text);
+            Assert.True(GameSystem.Await(() => countdown.text == "残り 23:59:59", 5));
         }
     }
 

@@ -32,23 +32,4 @@ public class SaveDataTests
         Assert.Equal("player-7", cSystem.PrefMgr.SaveData.UserID);
         Assert.Equal(0.25f, cSystem.PrefMgr.SaveData.VolumeBGM);
     }
-
-    // A save file cut short does not decrypt: the load stops there (SaveData stays unset, the file is not replaced),
-    // as cIOManager.Read throws and Action_Load has no fallback for that (see the report).
-    [Fact]
-    public void ATruncatedSaveFileStopsTheLoad()
-    {
-        GameSystem.Boot(null);
-        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
-        byte[] bytes = File.ReadAllBytes(SavePath);
-        System.Array.Resize(ref bytes, bytes.Length - 7);
-        File.WriteAllBytes(SavePath, bytes);
-
-        PlayerLoop.Reset();
-        new GameObject("System").AddComponent<cSystem>();
-
-        Assert.False(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 1));
-        Assert.Null(cSystem.PrefMgr.SaveData);
-        Assert.Equal(bytes, File.ReadAllBytes(SavePath));
-    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,38 +9,19 @@ using Xunit;
 /// <summary>The UI tweens (cUiTweener and its kinds): their values over time.</summary>
 public class TweenTests
 {
-    // cUiTweener steps by cRealTime (the real clock; cSystem attaches it): frames here are some 15 ms of real time apart.
-    static bool RunRealTime(Func<bool> done, double seconds = 3)
-    {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        while (!done())
-        {
-            if (DateTime.Now > end) return false;
-            Thread.Sleep(15);
-            Frames.Run(1);
-        }
-        return true;
-    }
-
-    // cRealTime keeps its last reading and step in statics: two frames first, so that no test starts with a stale step.
-    static void StartRealTime()
-    {
-        Assert.NotNull(cRealTime.Instance);
-        Frames.Run(2);
-    }
+    // cUiTweener steps by cRealTime, the unscaled time that each frame advances (Frames.Step).
 
     [Fact]
     public void CameraZoomEasesTheFieldOfViewToItsTargetAndStops()
     {
         Frames.Reset();
-        StartRealTime();
         var camera = new GameObject("Camera").AddComponent<Camera>();
         camera.fieldOfView = 60f;
         cTweenFOV tween = cTweenFOV.Begin(camera.gameObject, 0.6f, 30f);     // as cCameraMain zooms
         int finished = 0;
         tween.AddOnFinished(() => finished++);
         var seen = new List<float>();
-        Assert.True(RunRealTime(() => { seen.Add(camera.fieldOfView); return !tween.enabled; }));
+        Assert.True(Frames.RunUntil(() => { seen.Add(camera.fieldOfView); return !tween.enabled; }));
         Assert.Equal(30f, camera.fieldOfView);
         Assert.Equal(1, finished);
         Assert.Contains(seen, v => v > 35f && v < 55f);                      // it passed through the middle
@@ -52,12 +32,11 @@ public class TweenTests
     public void LoopingPositionTweenWrapsBackToItsStart()
     {
         Frames.Reset();
-        StartRealTime();
         var go = new GameObject("Mascot");
         cTweenPosition tween = cTweenPosition.Begin(go, 0.25f, Vector3.zero, new Vector3(0f, 10f, 0f), iTween.LoopType.loop);
         float top = 0f;
         bool wrapped = false;
-        Assert.True(RunRealTime(() =>
+        Assert.True(Frames.RunUntil(() =>
         {
             float y = go.transform.localPosition.y;
             Assert.InRange(y, 0f, 10f);
@@ -93,7 +72,6 @@ public class TweenTests
     public void PlayTweenActionSendsItsEventWhenTheLongestTweenOfTheGroupEndsEachTime()
     {
         Frames.Reset();
-        StartRealTime();
         var go = new GameObject("Popup");
         cTweenPosition.Begin(go, 0.25f, Vector3.zero, Vector3.one);
         cUiTweener longest = cUiTweener.Begin<cTweenScale>(go, 0.6f);
@@ -107,7 +85,7 @@ public class TweenTests
         fsm.Fsm.AddState("Opened").AddTransition("AGAIN", "Open");
         for (int play = 0; play < 2; play++)                                // the popup opened a second time
         {
-            Assert.True(RunRealTime(() => fsm.ActiveStateName == "Opened"));
+            Assert.True(Frames.RunUntil(() => fsm.ActiveStateName == "Opened"));
             Assert.False(longest.enabled, "play " + (play + 1));
             fsm.SendEvent("AGAIN");
             Assert.True(longest.enabled);

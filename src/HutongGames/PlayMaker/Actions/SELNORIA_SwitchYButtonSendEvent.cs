@@ -31,14 +31,14 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			base.OnUpdate();
 			
-			bool DownButton = cSingleton<global::cCursorManager>.Instance.GetInputButtonCancelDown(m_PlayerID);
+			bool DownButton = cSingleton<global::cCursorManager>.Instance.GetInputButtonYDown(m_PlayerID);
 			if (DownButton ) {
 				// Records the state in which the press began.
 				state_name = Fsm.ActiveStateName;
 			}
 
 			// ボタンを離したときにfsmにイベント送信
-			bool PushButton = cSingleton<global::cCursorManager>.Instance.GetInputButtonCancelUp(m_PlayerID);
+			bool PushButton = cSingleton<global::cCursorManager>.Instance.GetInputButtonYUp(m_PlayerID);
 			// Fires only on a release in the same state where the press began. The record is
 			// cleared after sending, so one press fires once.
 			if ( PushButton  && state_name == Fsm.ActiveStateName ) {
