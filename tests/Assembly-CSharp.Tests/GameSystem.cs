@@ -19,7 +19,7 @@ using UnityEngine;
 ///   GameSystem.NewObserver()    an Observer (a cMonoBehaviourEx on its own GameObject); observer.Seen lists the
 ///       cSubjectData.cData (Command, Argument) it was notified with. For a Connect_X reply: Command ConnectFinished,
 ///       Argument = { eConnectType, the cReceiveX object (or null), bool "connection allowed" }.
-///   GameSystem.Await(() => cond [, seconds])  runs frames (real time passes between them) until cond holds; false if not.
+///   GameSystem.Await(() => cond [, seconds])  runs frames at 30 a second of real time, as the player does, until cond holds; false if not.
 ///   Example: using (var server = new GameServer()) { GameSystem.Boot(server);
 ///       server.On(GameSystem.Api(eConnectType.UserLogin), GameSystem.Encrypted("{...}"));
 ///       var o = GameSystem.NewObserver(); cSystem.ServerMgr.Connect_UserLogin(o, ...); GameSystem.Await(() => o.Seen.Count > 0); }
@@ -70,12 +70,16 @@ static class GameSystem
 
     public static bool Await(Func<bool> done, double seconds = 10)
     {
+        // Frames are kept to the real clock, as in the player, so that the game's timeouts and the HTTP replies
+        // meet in the same time.
         var clock = System.Diagnostics.Stopwatch.StartNew();
+        int frames = 0;
         while (!done())
         {
             if (clock.Elapsed.TotalSeconds > seconds) return false;
+            if (frames * Frames.Step > clock.Elapsed.TotalSeconds) { System.Threading.Thread.Sleep(1); continue; }
             PlayerLoop.RunFrame(Frames.Step);
-            System.Threading.Thread.Sleep(2);
+            frames++;
         }
         return true;
     }
