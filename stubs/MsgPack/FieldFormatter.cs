@@ -42,6 +42,7 @@ namespace MsgPack.Serialization
     public sealed class FieldFormatter<T> : IMessagePackFormatter<T>
     {
         static readonly FieldInfo[] s_Fields = Collect();
+        static readonly string[] s_Keys = Array.ConvertAll(s_Fields, f => f.DeclaringType.Name + "." + f.Name);
         static readonly MethodInfo s_Serialize = typeof(FieldFormatter<T>).GetMethod("SerializeField", BindingFlags.NonPublic | BindingFlags.Static);
         static readonly MethodInfo s_Deserialize = typeof(FieldFormatter<T>).GetMethod("DeserializeField", BindingFlags.NonPublic | BindingFlags.Static);
 
@@ -63,10 +64,10 @@ namespace MsgPack.Serialization
         {
             if (value == null) { writer.WriteNil(); return; }
             writer.WriteMapHeader(s_Fields.Length);
-            foreach (FieldInfo f in s_Fields)
+            for (int i = 0; i < s_Fields.Length; i++)
             {
-                writer.Write(f.DeclaringType.Name + "." + f.Name);
-                WriterFor(f.FieldType)(ref writer, f.GetValue(value), options);
+                writer.Write(s_Keys[i]);
+                WriterFor(s_Fields[i].FieldType)(ref writer, s_Fields[i].GetValue(value), options);
             }
         }
 
@@ -77,9 +78,9 @@ namespace MsgPack.Serialization
             int count = reader.ReadMapHeader();
             for (int i = 0; i < count; i++)
             {
-                string key = reader.ReadString();
-                FieldInfo field = Array.Find(s_Fields, f => f.DeclaringType.Name + "." + f.Name == key);
-                if (field == null) { reader.Skip(); continue; }
+                int index = Array.IndexOf(s_Keys, reader.ReadString());
+                if (index < 0) { reader.Skip(); continue; }
+                FieldInfo field = s_Fields[index];
                 field.SetValue(result, ReaderFor(field.FieldType)(ref reader, options));
             }
             return (T)result;

@@ -39,12 +39,7 @@ public enum DisconnectCause
 public enum PhotonTargets
 {
     All,
-    Others,
-    MasterClient,
-    AllBuffered,
-    OthersBuffered,
-    AllViaServer,
-    AllBufferedViaServer
+    Others
 }
 
 // Marks a method that PhotonView.RPC may call.

@@ -16,7 +16,7 @@ public static class PhotonNetwork
 {
     static ClientState s_State = ClientState.PeerCreated;
     static Room s_Room;
-    static readonly PhotonPlayer s_Player = new PhotonPlayer(true, -1, "");
+    static readonly PhotonPlayer s_Player = new PhotonPlayer(-1, "");
     static readonly Dictionary<string, Room> s_Rooms = new Dictionary<string, Room>();
     static readonly List<Action> s_Pending = new List<Action>();
     static PhotonHandler s_Handler;

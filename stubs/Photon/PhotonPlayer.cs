@@ -4,11 +4,8 @@ using ExitGames.Client.Photon;
 
 public class PhotonPlayer
 {
-    readonly bool m_IsLocal;
-
-    internal PhotonPlayer(bool isLocal, int id, string name)
+    internal PhotonPlayer(int id, string name)
     {
-        m_IsLocal = isLocal;
         ID = id;
         NickName = name;
         CustomProperties = new Hashtable();
@@ -18,8 +15,6 @@ public class PhotonPlayer
     public int ID { get; internal set; }
     public string NickName { get; set; }
     public Hashtable CustomProperties { get; internal set; }
-    public bool IsLocal { get { return m_IsLocal; } }
-    public bool IsMasterClient { get { return PhotonNetwork.room != null && PhotonNetwork.room.m_MasterClient == this; } }
 
     // Sets the properties at once; in a room the service then reports the change to everyone in it (here: this
     // process) with OnPhotonPlayerPropertiesChanged(object[] { player, changes }).

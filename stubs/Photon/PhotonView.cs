@@ -20,21 +20,12 @@ public class PhotonView : MonoBehaviour
             Debug.LogWarning("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
             return;
         }
-        switch (target)
-        {
-            case PhotonTargets.Others:
-            case PhotonTargets.OthersBuffered:
-                return;     // nobody else is in the room
-            case PhotonTargets.MasterClient:
-                if (!PhotonNetwork.isMasterClient) return;
-                break;
-        }
+        if (target == PhotonTargets.Others) return;     // nobody else is in the room
         ExecuteRpc(methodName, parameters ?? new object[0]);
     }
 
     void ExecuteRpc(string methodName, object[] parameters)
     {
-        var info = new PhotonMessageInfo(PhotonNetwork.player, this);
         bool named = false, invoked = false;
         foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
         {
@@ -48,7 +39,7 @@ public class PhotonView : MonoBehaviour
                 {
                     args = new object[ps.Length];
                     Array.Copy(parameters, args, parameters.Length);
-                    args[parameters.Length] = info;
+                    args[parameters.Length] = new PhotonMessageInfo();
                 }
                 named = true;
                 if (args == null) continue;
@@ -75,16 +66,9 @@ public class PhotonView : MonoBehaviour
     }
 }
 
+// What an RPC method may take last; src/ reads nothing of it.
 public struct PhotonMessageInfo
 {
-    public readonly PhotonPlayer sender;
-    public readonly PhotonView photonView;
-
-    public PhotonMessageInfo(PhotonPlayer sender, PhotonView view)
-    {
-        this.sender = sender;
-        photonView = view;
-    }
 }
 
 namespace Photon

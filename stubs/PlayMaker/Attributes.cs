@@ -1,5 +1,5 @@
 // Stand-in for PlayMaker's action attributes (HutongGames.PlayMaker; the product is not here); only what src/ calls.
-// They only describe fields and classes for PlayMaker's editor, so they hold their arguments and do nothing else.
+// They only describe fields and classes for PlayMaker's editor, so they keep nothing of their arguments.
 using System;
 
 namespace HutongGames.PlayMaker
@@ -20,22 +20,19 @@ namespace HutongGames.PlayMaker
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActionCategoryAttribute : Attribute
     {
-        public ActionCategoryAttribute(string category) { Category = category; }
-        public string Category { get; private set; }
+        public ActionCategoryAttribute(string category) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class ActionSectionAttribute : Attribute
     {
-        public ActionSectionAttribute(string text) { Section = text; }
-        public string Section { get; private set; }
+        public ActionSectionAttribute(string text) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class UIHintAttribute : Attribute
     {
-        public UIHintAttribute(UIHint hint) { Hint = hint; }
-        public UIHint Hint { get; private set; }
+        public UIHintAttribute(UIHint hint) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -46,31 +43,20 @@ namespace HutongGames.PlayMaker
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class CheckForComponentAttribute : Attribute
     {
-        public CheckForComponentAttribute(Type type) { Type = type; }
-        public Type Type { get; private set; }
+        public CheckForComponentAttribute(Type type) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HasFloatSliderAttribute : Attribute
     {
-        public HasFloatSliderAttribute(float minValue, float maxValue) { MinValue = minValue; MaxValue = maxValue; }
-        public float MinValue { get; private set; }
-        public float MaxValue { get; private set; }
+        public HasFloatSliderAttribute(float minValue, float maxValue) { }
     }
 
     /// <summary>Marks the first of two array fields that the editor shows as one list of pairs.</summary>
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class CompoundArrayAttribute : Attribute
     {
-        public CompoundArrayAttribute(string name, string firstArrayName, string secondArrayName)
-        {
-            Name = name;
-            FirstArrayName = firstArrayName;
-            SecondArrayName = secondArrayName;
-        }
-        public string Name { get; private set; }
-        public string FirstArrayName { get; private set; }
-        public string SecondArrayName { get; private set; }
+        public CompoundArrayAttribute(string name, string firstArrayName, string secondArrayName) { }
     }
 }
 
@@ -82,7 +68,6 @@ namespace HutongGames.PlayMaker.Actions
     [AttributeUsage(AttributeTargets.All)]
     public sealed class TooltipAttribute : Attribute
     {
-        public TooltipAttribute(string text) { Text = text; }
-        public string Text { get; private set; }
+        public TooltipAttribute(string text) { }
     }
 }

@@ -32,8 +32,6 @@ namespace HutongGames.PlayMaker
         public string Name { get { return name; } set { name = value ?? ""; } }
         public FsmVariables Variables { get { return variables; } }
 
-        /// <summary>Name of the state entered on start; the first added state when empty.</summary>
-        public string StartState { get; set; }
         public FsmState ActiveState { get; private set; }
         public string ActiveStateName { get { return ActiveState != null ? ActiveState.Name : ""; } }
 
@@ -52,14 +50,12 @@ namespace HutongGames.PlayMaker
             return null;
         }
 
-        /// <summary>Enters the start state once; does nothing while the FSM has no states.</summary>
+        /// <summary>Enters the first added state once; does nothing while the FSM has no states.</summary>
         public void Start()
         {
-            if (started) return;
-            FsmState first = string.IsNullOrEmpty(StartState) ? (states.Count > 0 ? states[0] : null) : GetState(StartState);
-            if (first == null) return;
+            if (started || states.Count == 0) return;
             started = true;
-            SwitchState(first);
+            SwitchState(states[0]);
         }
 
         public void Update()

@@ -101,13 +101,6 @@ namespace HutongGames.PlayMaker
 
         public NamedVariable[] GetAllNamedVariables() { return variables.ToArray(); }
 
-        /// <summary>Declares a variable (in place of an FSM asset), replacing one of the same name.</summary>
-        public void AddVariable(NamedVariable variable)
-        {
-            variables.RemoveAll(v => v.Name == variable.Name);
-            variables.Add(variable);
-        }
-
         public NamedVariable GetVariable(string name)
         {
             name = name ?? "";

@@ -1,13 +1,12 @@
 // Stand-in for Unity's UnityEngine.Animator and AnimatorStateInfo (the engine is not here); only what src/ calls.
 // No animation clips are here: a state entered by Play runs as if one second long,
-// so normalizedTime counts up from 0 by speed x seconds. Parameters are kept and read back.
+// so normalizedTime counts up from 0 by speed x seconds. Parameters are set on no controller: none runs here to read them.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public sealed class Animator : Behaviour
     {
-        readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
         static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
         string m_State = "";
         int m_Hash;
@@ -34,16 +33,6 @@ namespace UnityEngine
             }
         }
 
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            string n = stateName ?? "";
-            int dot = n.LastIndexOf('.');
-            Play(StringToHash(dot >= 0 ? n.Substring(dot + 1) : n), layer, normalizedTime);
-        }
-        public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
         // A state is known by its short name or "Base Layer." path; both hashes lead to it.
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
@@ -54,18 +43,13 @@ namespace UnityEngine
             m_StateSince = Time.time;
         }
 
-        public void SetBool(string name, bool value) { m_Params[name] = value; }
-        public bool GetBool(string name) { object v; return m_Params.TryGetValue(name, out v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { m_Params[name] = value; }
-        public int GetInteger(string name) { object v; return m_Params.TryGetValue(name, out v) && v is int i ? i : 0; }
-        public void SetFloat(string name, float value) { m_Params[name] = value; }
-        public float GetFloat(string name) { object v; return m_Params.TryGetValue(name, out v) && v is float f ? f : 0f; }
-        public void SetTrigger(string name) { m_Params[name] = true; }
-        public void ResetTrigger(string name) { m_Params.Remove(name); }
+        public void SetBool(string name, bool value) { }
+        public void SetInteger(string name, int value) { }
+        public void SetTrigger(string name) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { m_Name = m_State, m_Hash = m_Hash, normalizedTime = Elapsed(), length = 1f, speed = m_Speed };
+            return new AnimatorStateInfo { m_Name = m_State, m_Hash = m_Hash, normalizedTime = Elapsed() };
         }
     }
 
@@ -74,8 +58,6 @@ namespace UnityEngine
         internal string m_Name;  // null when the state was entered by an unknown hash
         internal int m_Hash;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public float speed { get; internal set; }
         public bool loop { get { return false; } }
         public int shortNameHash { get { return m_Name != null ? Animator.StringToHash(m_Name) : m_Hash; } }
         public int fullPathHash { get { return m_Name != null ? Animator.StringToHash("Base Layer." + m_Name) : m_Hash; } }

@@ -42,9 +42,7 @@ namespace UnityEngine
         public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'); } }
 
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string version { get; set; } = "1.0";
 
         public static SystemLanguage systemLanguage

@@ -15,10 +15,7 @@ namespace UnityEngine
             if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
             return new AssetBundle { name = Path.GetFileName(path) };
         }
-        public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle(); }
 
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(GameObject)); }
-        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, Type type)
         {
             if (string.IsNullOrEmpty(name)) return null;
@@ -28,9 +25,6 @@ namespace UnityEngine
             return o;
         }
         public Object[] LoadAssetWithSubAssets(string name, Type type) { Object o = LoadAsset(name, type); return o != null ? new[] { o } : new Object[0]; }
-        public Object[] LoadAllAssets() { return new Object[0]; }
-        public T[] LoadAllAssets<T>() where T : Object { return new T[0]; }
-        public string[] GetAllAssetNames() { return new string[0]; }
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (unloadAllLoadedObjects) foreach (Object o in m_Assets.Values) DestroyImmediate(o);

@@ -15,8 +15,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         float Now { get { return m_Paused ? m_PausedAt : Time.unscaledTime; } }
@@ -30,7 +28,6 @@ namespace UnityEngine
                 float t = (Now - m_Start) * pitch;
                 return loop && Length > 0f ? t % Length : Mathf.Min(t, Length);
             }
-            set { m_Start = Now - value / (pitch == 0f ? 1f : pitch); }
         }
         public bool isPlaying
         {
@@ -45,33 +42,24 @@ namespace UnityEngine
 
         public void Play() { m_Playing = clip != null; m_Paused = false; m_Start = Time.unscaledTime; }
         public void PlayDelayed(float delay) { Play(); m_Start += delay; }
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
         public void Stop() { m_Playing = false; m_Paused = false; }
         public void Pause() { if (m_Playing && !m_Paused) { m_PausedAt = Time.unscaledTime; m_Paused = true; } }
         public void UnPause() { if (m_Paused) { m_Start += Time.unscaledTime - m_PausedAt; m_Paused = false; } }
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public sealed class AudioListener : Behaviour { }
 }
 
 namespace UnityEngine.Audio
 {
     // A mixer without its asset: exposed parameters keep the values set on them; groups and snapshots
-    // are found by name (one placeholder per name).
+    // are found by name (one placeholder per name). Snapshot transitions blend what is heard, and nothing is heard here.
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
         readonly HashSet<string> m_Known = new HashSet<string>();
         readonly Dictionary<string, AudioMixerGroup> m_Groups = new Dictionary<string, AudioMixerGroup>();
         readonly Dictionary<string, AudioMixerSnapshot> m_Snapshots = new Dictionary<string, AudioMixerSnapshot>();
-
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        internal AudioMixerSnapshot m_Current;
 
         public bool SetFloat(string name, float value) { m_Values[name] = value; m_Known.Add(name); return true; }
         public bool GetFloat(string name, out float value)
@@ -87,7 +75,7 @@ namespace UnityEngine.Audio
             if (subPath == null) return new AudioMixerGroup[0];
             AudioMixerGroup g;
             if (!m_Groups.TryGetValue(subPath, out g) || !g)
-                m_Groups[subPath] = g = new AudioMixerGroup { name = subPath.Substring(subPath.LastIndexOf('/') + 1), audioMixer = this };
+                m_Groups[subPath] = g = new AudioMixerGroup { name = subPath.Substring(subPath.LastIndexOf('/') + 1) };
             return new[] { g };
         }
         public AudioMixerSnapshot FindSnapshot(string name)
@@ -95,27 +83,16 @@ namespace UnityEngine.Audio
             if (name == null) return null;
             AudioMixerSnapshot s;
             if (!m_Snapshots.TryGetValue(name, out s) || !s)
-                m_Snapshots[name] = s = new AudioMixerSnapshot { name = name, audioMixer = this };
+                m_Snapshots[name] = s = new AudioMixerSnapshot { name = name };
             return s;
         }
-        // Blending is not heard here; the snapshot with the largest weight becomes the current one.
-        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
-        {
-            int best = -1;
-            for (int i = 0; i < snapshots.Length && i < weights.Length; i++)
-                if (best < 0 || weights[i] > weights[best]) best = i;
-            if (best >= 0) m_Current = snapshots[best];
-        }
+        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach) { }
     }
 
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-    }
+    public class AudioMixerGroup : Object { }
 
     public class AudioMixerSnapshot : Object
     {
-        public AudioMixer audioMixer { get; internal set; }
-        public void TransitionTo(float timeToReach) { if (audioMixer != null) audioMixer.m_Current = this; }
+        public void TransitionTo(float timeToReach) { }
     }
 }

@@ -155,10 +155,7 @@ namespace UnityEngine
         static bool IsSerialized(FieldInfo f)
         {
             if (f.IsNotSerialized) return false;
-            if (f.IsPublic) return true;
-            foreach (object a in f.GetCustomAttributes(false))
-                if (a.GetType().Name == "SerializeField") return true;
-            return false;
+            return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
 
         static object Copy(object v, Dictionary<Object, Object> map, int depth, bool stub)

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Component and UnityEngine.Behaviour (the engine is not here); only what src/ calls.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -19,35 +18,16 @@ namespace UnityEngine
         internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }
         internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
 
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
-        public Component[] GetComponentsInChildren(Type type) { return m_GameObject.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
-        public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object value) { m_GameObject.BroadcastMessage(methodName, value); }
-        public void SendMessageUpwards(string methodName, object value = null) { m_GameObject.SendMessageUpwards(methodName, value); }
 
         internal override void DestroyNow() { PlayerLoop.DestroyComponent(this); }
     }

@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public static void Log(object message) { Write("", message, null); }
         public static void Log(object message, Object context) { Write("", message, context); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args), null); }
-        public static void LogFormat(Object context, string format, params object[] args) { Write("", string.Format(format, args), context); }
         public static void LogWarning(object message) { Write("Warning: ", message, null); }
         public static void LogWarning(object message, Object context) { Write("Warning: ", message, context); }
         public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args), null); }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.GameObject (the engine is not here); only what src/ calls.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -15,7 +14,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
         internal bool m_IsPrefab;
-        internal bool m_DestroyQueued;
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -37,7 +35,6 @@ namespace UnityEngine
         public Transform transform { get { return m_Transform; } }
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
         public int layer { get; set; }
-        public Scene scene { get { return m_DontDestroyOnLoad ? SceneManager.s_DontDestroyScene : SceneManager.GetActiveScene(); } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
 
         // ---- activation ----
@@ -102,7 +99,6 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public Component[] GetComponents(Type type)
         {
             var list = new List<Component>();
@@ -111,19 +107,13 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
-            Component[] all = GetComponentsInChildren(type, includeInactive);
-            return all.Length > 0 ? all[0] : null;
+            Component[] all = GetComponentsInChildren(typeof(T), false);
+            return all.Length > 0 ? (T)(object)all[0] : default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var list = new List<Component>();
@@ -138,26 +128,15 @@ namespace UnityEngine
                 CollectInChildren(child.gameObject, type, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
-        public Component GetComponentInParent(Type type, bool includeInactive)
+        public T GetComponentInParent<T>()
         {
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
+                if (!t.gameObject.activeInHierarchy) continue;
+                Component c = t.gameObject.GetComponent(typeof(T));
+                if (c != null) return (T)(object)c;
             }
-            return null;
-        }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<Component>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(typeof(T)));
-            return Cast<T>(list.ToArray());
+            return default(T);
         }
 
         static T[] Cast<T>(Component[] comps)
@@ -172,18 +151,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             foreach (Component c in m_Components.ToArray())
-                if (c is MonoBehaviour mb && !mb.m_Destroyed) PlayerLoop.SendTo(mb, methodName, value);
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null); }
-        public void BroadcastMessage(string methodName, object value)
-        {
-            if (!activeInHierarchy) return;
-            SendMessage(methodName, value);
-            foreach (Transform child in m_Transform.m_Children.ToArray()) child.gameObject.BroadcastMessage(methodName, value);
-        }
-        public void SendMessageUpwards(string methodName, object value = null)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent) t.gameObject.SendMessage(methodName, value);
+                if (c is MonoBehaviour mb && !mb.m_Destroyed) Messages.Call(mb, methodName, value);
         }
 
         // ---- find ----

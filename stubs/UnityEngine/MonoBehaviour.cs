@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         internal bool m_Started;
 
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) { Debug.Log(message); }
 
         // ---- coroutines ----
@@ -20,8 +18,7 @@ namespace UnityEngine
             if (routine == null) throw new NullReferenceException("routine is null");
             return Coroutines.Start(this, routine);
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
             MethodInfo m = Messages.Find(GetType(), methodName);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
@@ -29,22 +26,13 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            Coroutine co = Coroutines.Start(this, routine);
-            if (co != null) co.m_MethodName = methodName;
-            return co;
+            return Coroutines.Start(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
         }
-        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine, null, null); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, null, routine, null); }
-        public void StopCoroutine(string methodName) { Coroutines.Stop(this, null, null, methodName); }
+        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine, null); }
+        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, null, routine); }
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
         // ---- invoke ----
-        public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Invokes.Cancel(this, null); }
-        public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-        public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time); }
     }
 }

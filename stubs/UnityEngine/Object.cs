@@ -8,25 +8,17 @@ namespace UnityEngine
     public class Object
     {
         static int s_NextId = 1;
-        // Objects that are not GameObjects/Components (assets, ScriptableObjects) for FindObjectsOfType.
-        internal static readonly List<WeakReference> s_Assets = new List<WeakReference>();
 
         internal int m_InstanceID;
         internal bool m_Destroyed;
         string m_Name = "";
 
-        public Object()
-        {
-            m_InstanceID = s_NextId++;
-            if (!(this is GameObject) && !(this is Component)) s_Assets.Add(new WeakReference(this));
-        }
+        public Object() { m_InstanceID = s_NextId++; }
 
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value ?? ""; }
 
-
-        public int GetInstanceID() { return m_InstanceID; }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return other is Object o ? this == o : (other == null && !this); }
@@ -67,16 +59,9 @@ namespace UnityEngine
         internal virtual void DestroyNow() { m_Destroyed = true; }
 
         // ---- instantiate ----
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, false, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, false, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, false, position, rotation); }
 
         static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
         {
@@ -94,36 +79,22 @@ namespace UnityEngine
         }
 
         // ---- find ----
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type)
+        // The components of active scene objects (the callers ask for components only).
+        public static T FindObjectOfType<T>() where T : Component
         {
-            foreach (Object o in FindAll(type)) return o;
+            foreach (T o in FindAll<T>()) return o;
             return null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var list = new List<T>();
-            foreach (Object o in FindAll(typeof(T))) list.Add((T)o);
-            return list.ToArray();
-        }
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(FindAll(type)).ToArray(); }
+        public static T[] FindObjectsOfType<T>() where T : Component { return new List<T>(FindAll<T>()).ToArray(); }
 
-        static IEnumerable<Object> FindAll(Type type)
+        static IEnumerable<T> FindAll<T>() where T : Component
         {
-            if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
+            foreach (GameObject go in GameObject.s_All.ToArray())
             {
-                foreach (GameObject go in GameObject.s_All.ToArray())
-                {
-                    if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                    if (type.IsInstanceOfType(go)) yield return go;
-                    foreach (Component c in go.m_Components.ToArray())
-                        if (type.IsInstanceOfType(c) && !c.m_Destroyed) yield return c;
-                }
+                if (go.m_Destroyed || !go.activeInHierarchy) continue;
+                foreach (Component c in go.m_Components.ToArray())
+                    if (c is T t && !c.m_Destroyed) yield return t;
             }
-            if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) yield break;
-            s_Assets.RemoveAll(w => !w.IsAlive);
-            foreach (WeakReference w in s_Assets.ToArray())
-                if (w.Target is Object o && !o.m_Destroyed && type.IsInstanceOfType(o)) yield return o;
         }
     }
 }

@@ -55,8 +55,7 @@ namespace UnityEngine
         // Unloads everything, DontDestroyOnLoad objects too, as a fresh player start would have it (for tests).
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.s_All.ToArray())
-                if (!go.m_Destroyed && go.transform.parent == null) Object.DestroyImmediate(go);
+            DestroyRoots(false);
             s_DestroyQueue.Clear();
             s_TimedDestroys.Clear();
             quitRequested = false;
@@ -99,21 +98,12 @@ namespace UnityEngine
             return c;
         }
 
-        // [RequireComponent] types are added first (read by name, so any attribute shape with Type members works).
+        // [RequireComponent] types are added first.
         internal static void AddRequiredComponents(GameObject go, Type type)
         {
-            foreach (object a in type.GetCustomAttributes(true))
-            {
-                if (a.GetType().Name != "RequireComponent" && a.GetType().Name != "RequireComponentAttribute") continue;
-                var types = new List<Type>();
-                foreach (FieldInfo f in a.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (f.FieldType == typeof(Type)) types.Add((Type)f.GetValue(a));
-                if (types.Count == 0)
-                    foreach (PropertyInfo p in a.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
-                        if (p.PropertyType == typeof(Type)) types.Add((Type)p.GetValue(a, null));
-                foreach (Type t in types)
+            foreach (RequireComponent a in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type t in new[] { a.m_Type0, a.m_Type1 })
                     if (t != null && go.GetComponent(t) == null && !t.IsAbstract) go.AddComponent(t);
-            }
         }
 
         internal static void Awaken(Component c)
@@ -180,6 +170,13 @@ namespace UnityEngine
             }
         }
 
+        // Destroys the scene's root objects (and so all objects), but those kept by DontDestroyOnLoad when keepPersistent.
+        internal static void DestroyRoots(bool keepPersistent)
+        {
+            foreach (GameObject go in GameObject.s_All.ToArray())
+                if (!go.m_Destroyed && go.transform.parent == null && !(keepPersistent && go.m_DontDestroyOnLoad)) Object.DestroyImmediate(go);
+        }
+
         internal static void DestroyGameObject(GameObject go)
         {
             if (go.m_Destroyed) return;
@@ -188,10 +185,7 @@ namespace UnityEngine
             // OnDisable on the whole hierarchy first, then OnDestroy, as Unity does.
             foreach (GameObject g in all)
                 foreach (Component c in g.m_Components.ToArray())
-                    if (c is Behaviour b && !c.m_Destroyed)
-                    {
-                        if (b.m_Live) { b.m_Live = false; if (b is MonoBehaviour m) Messages.Call(m, "OnDisable"); }
-                    }
+                    if (c is Behaviour b && !c.m_Destroyed) Disable(b);
             foreach (GameObject g in all)
                 foreach (Component c in g.m_Components.ToArray())
                     if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed) Messages.Call(mb, "OnDestroy");
@@ -217,11 +211,19 @@ namespace UnityEngine
             if (c is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
             if (c is Behaviour b)
             {
-                if (b.m_Live) { b.m_Live = false; if (b is MonoBehaviour m) Messages.Call(m, "OnDisable"); }
+                Disable(b);
                 if (b is MonoBehaviour mb && mb.m_Awoken) Messages.Call(mb, "OnDestroy");
             }
             c.m_GameObject?.m_Components.Remove(c);
             ForgetComponent(c);
+        }
+
+        // OnDisable for a live behaviour that is being destroyed.
+        static void Disable(Behaviour b)
+        {
+            if (!b.m_Live) return;
+            b.m_Live = false;
+            if (b is MonoBehaviour m) Messages.Call(m, "OnDisable");
         }
 
         static void ForgetComponent(Component c)
@@ -231,15 +233,8 @@ namespace UnityEngine
             {
                 s_Behaviours.Remove(mb);
                 Coroutines.StopAll(mb);
-                Invokes.Cancel(mb, null);
+                Invokes.Cancel(mb);
             }
-        }
-
-        internal static bool SendTo(MonoBehaviour mb, string name, object value)
-        {
-            if (Messages.Find(mb.GetType(), name) == null) return false;
-            Messages.Call(mb, name, value);
-            return true;
         }
     }
 
@@ -268,8 +263,9 @@ namespace UnityEngine
             if (m == null) return null;
             try
             {
-                if (m.GetParameters().Length == 0) return m.Invoke(mb, null);
-                Type pt = m.GetParameters()[0].ParameterType;
+                ParameterInfo[] ps = m.GetParameters();
+                if (ps.Length == 0) return m.Invoke(mb, null);
+                Type pt = ps[0].ParameterType;
                 if (arg == null && pt.IsValueType) arg = Activator.CreateInstance(pt);
                 return m.Invoke(mb, new[] { arg });
             }
@@ -329,7 +325,6 @@ namespace UnityEngine
             if (w is WaitForEndOfFrame) return endOfFrame && Time.frameCount >= co.m_WaitFrame;
             if (endOfFrame) return false;
             if (w is Coroutine c) return c.m_Done;
-            if (w is AsyncOperation op) return op.isDone;
             if (Time.frameCount <= co.m_WaitFrame) return false;
             if (w is WaitForSeconds) return Time.time >= co.m_WaitTime;
             return true;
@@ -359,10 +354,10 @@ namespace UnityEngine
                 if (!c.m_Done && c.m_Wait == finished && !c.m_Owner.m_Destroyed) Step(c);
         }
 
-        internal static void Stop(MonoBehaviour owner, Coroutine co, IEnumerator routine, string name)
+        internal static void Stop(MonoBehaviour owner, Coroutine co, IEnumerator routine)
         {
             foreach (Coroutine c in s_Running.ToArray())
-                if (c.m_Owner == (object)owner && (co != null ? c == co : routine != null ? c.m_Routine == routine : name != null && c.m_MethodName == name))
+                if (c.m_Owner == (object)owner && (co != null ? c == co : routine != null && c.m_Routine == routine))
                     Finish(c);
         }
 
@@ -374,33 +369,24 @@ namespace UnityEngine
 
     internal static class Invokes
     {
-        sealed class Entry { public MonoBehaviour Owner; public string Name; public float Due; public float Rate; }
+        sealed class Entry { public MonoBehaviour Owner; public string Name; public float Due; }
         static readonly List<Entry> s_Entries = new List<Entry>();
 
-        internal static void Add(MonoBehaviour mb, string name, float time, float rate)
+        internal static void Add(MonoBehaviour mb, string name, float time)
         {
             if (Messages.Find(mb.GetType(), name) == null) { Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called."); return; }
-            s_Entries.Add(new Entry { Owner = mb, Name = name, Due = Time.time + time, Rate = rate });
+            s_Entries.Add(new Entry { Owner = mb, Name = name, Due = Time.time + time });
         }
 
-        internal static void Cancel(MonoBehaviour mb, string name)
-        {
-            s_Entries.RemoveAll(e => e.Owner == (object)mb && (name == null || e.Name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return s_Entries.Exists(e => e.Owner == (object)mb && (name == null || e.Name == name));
-        }
+        internal static void Cancel(MonoBehaviour mb) { s_Entries.RemoveAll(e => e.Owner == (object)mb); }
 
         internal static void Run()
         {
             foreach (Entry e in s_Entries.ToArray())
             {
                 if (!s_Entries.Contains(e) || e.Due > Time.time) continue;
-                if (e.Owner.m_Destroyed) { s_Entries.Remove(e); continue; }
-                if (e.Rate > 0f) e.Due += e.Rate; else s_Entries.Remove(e);
-                Messages.Call(e.Owner, e.Name);
+                s_Entries.Remove(e);
+                if (!e.Owner.m_Destroyed) Messages.Call(e.Owner, e.Name);
             }
         }
     }

@@ -7,9 +7,6 @@ namespace UnityEngine
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_Pivot = new Vector2(0.5f, 0.5f);
         Vector2 m_SizeDelta = new Vector2(100f, 100f);
 
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
         Vector2 ParentSize { get { RectTransform p = m_Parent as RectTransform; return p != null ? p.rect.size : Vector2.zero; } }
         Vector2 AnchorPoint
         {
@@ -28,11 +25,6 @@ namespace UnityEngine
             get { Vector3 l = localPosition; return new Vector2(l.x, l.y) - AnchorPoint; }
             set { Vector2 p = AnchorPoint + value; localPosition = new Vector3(p.x, p.y, localPosition.z); }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { Vector2 p = AnchorPoint + new Vector2(value.x, value.y); localPosition = new Vector3(p.x, p.y, value.z); }
-        }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
         public Vector2 anchorMin { get { return m_AnchorMin; } set { Keep(() => m_AnchorMin = value); } }
         public Vector2 anchorMax { get { return m_AnchorMax; } set { Keep(() => m_AnchorMax = value); } }
@@ -47,7 +39,7 @@ namespace UnityEngine
                 return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
             }
         }
-        // Edges of the rect relative to its anchors.
+        // The lower left edge of the rect relative to its anchors.
         public Vector2 offsetMin
         {
             get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
@@ -57,24 +49,6 @@ namespace UnityEngine
                 m_SizeDelta -= d;
                 anchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
             }
-        }
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-            set
-            {
-                Vector2 d = value - offsetMax;
-                m_SizeDelta += d;
-                anchoredPosition += Vector2.Scale(d, m_Pivot);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 s = m_SizeDelta, ps = ParentSize;
-            int i = (int)axis;
-            s[i] = size - (m_AnchorMax[i] - m_AnchorMin[i]) * ps[i];
-            m_SizeDelta = s;
         }
 
         // Corners of the rect in world space: bottom-left, top-left, top-right, bottom-right.

@@ -26,11 +26,5 @@ namespace UnityEngine
             localPoint = new Vector2(local.x, local.y);
             return true;
         }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            Vector2 p;
-            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out p) && rect.rect.Contains(p);
-        }
     }
 }

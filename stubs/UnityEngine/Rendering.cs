@@ -13,7 +13,6 @@ namespace UnityEngine
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -24,8 +23,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (Object o in FindObjectsOfType(typeof(Camera)))
-                    if (((Camera)o).enabled && ((Camera)o).CompareTag("MainCamera")) return (Camera)o;
+                foreach (Camera c in FindObjectsOfType<Camera>())
+                    if (c.enabled && c.gameObject.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
@@ -74,9 +73,6 @@ namespace UnityEngine
         bool m_Instanced;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
 
         public Material sharedMaterial
         {
@@ -112,8 +108,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public sealed class ParticleSystemRenderer : Renderer
@@ -121,27 +115,16 @@ namespace UnityEngine
         public Mesh mesh { get; set; }
     }
 
-    // Particles are not simulated; a system plays from Play (or from the start, as playOnAwake) until Stop.
+    // Particles are not simulated; a system plays from the start (as playOnAwake) until Stop, which stops its children too.
     public sealed class ParticleSystem : Component
     {
         bool m_Playing = true;
-        public bool isPlaying { get { return m_Playing; } }
-        public bool isStopped { get { return !m_Playing; } }
-        public void Play() { Play(true); }
-        public void Play(bool withChildren) { m_Playing = true; if (withChildren) ForChildren(p => p.m_Playing = true); }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { m_Playing = false; if (withChildren) ForChildren(p => p.m_Playing = false); }
-        public bool IsAlive() { return IsAlive(true); }
-        public bool IsAlive(bool withChildren)
+        public void Stop() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.m_Playing = false; }
+        // Alive while it or a child plays.
+        public bool IsAlive()
         {
-            if (m_Playing) return true;
-            if (!withChildren) return false;
-            foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this && p.m_Playing) return true;
+            foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) if (p.m_Playing) return true;
             return false;
-        }
-        void ForChildren(System.Action<ParticleSystem> a)
-        {
-            foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) a(p);
         }
     }
 
@@ -149,7 +132,5 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Font font { get; set; }
     }
 }

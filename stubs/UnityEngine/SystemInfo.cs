@@ -64,6 +64,5 @@ namespace UnityEngine
         public static CrashReport[] reports { get { return s_None; } }
         public static CrashReport lastReport { get { return null; } }
         public static void RemoveAll() { }
-        public void Remove() { }
     }
 }

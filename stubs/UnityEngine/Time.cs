@@ -8,29 +8,25 @@ namespace UnityEngine
     {
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static float s_TimeScale = 1f;
+        const float MaximumDeltaTime = 1f / 3f;     // Unity's default: a longer frame counts as this long
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
         public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
-        static float s_LevelLoadTime;
 
         internal static void BeginFrame(float step)
         {
-            if (step > maximumDeltaTime) step = maximumDeltaTime;
+            if (step > MaximumDeltaTime) step = MaximumDeltaTime;
             frameCount++;
             unscaledDeltaTime = step;
             unscaledTime += step;
             deltaTime = step * s_TimeScale;
             time += deltaTime;
         }
-
-        internal static void LevelLoaded() { s_LevelLoadTime = time; }
     }
 }

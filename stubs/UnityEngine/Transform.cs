@@ -13,8 +13,6 @@ namespace UnityEngine
         internal Quaternion m_LocalRotation = Quaternion.identity;
         internal Vector3 m_LocalScale = Vector3.one;
 
-        public bool hasChanged { get; set; }
-
         // ---- hierarchy ----
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -37,10 +35,8 @@ namespace UnityEngine
                 Vector3 ps = p != null ? p.lossyScale : Vector3.one;
                 m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
-            hasChanged = true;
             PlayerLoop.RefreshActivation(gameObject);
         }
-        public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true); }
         public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
@@ -65,7 +61,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) { return Find(n); }
         public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : RootSiblings().IndexOf(gameObject); }
         public void SetSiblingIndex(int index)
         {
@@ -79,9 +74,9 @@ namespace UnityEngine
         List<GameObject> RootSiblings() { return GameObject.s_All.FindAll(g => g.m_Transform.m_Parent == null); }
 
         // ---- local values ----
-        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; hasChanged = true; } }
-        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; hasChanged = true; } }
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
         public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         // ---- world values ----
@@ -99,7 +94,6 @@ namespace UnityEngine
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -109,13 +103,9 @@ namespace UnityEngine
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(translation) : translation; }
         public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
         public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -129,9 +119,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 d = worldPosition - position;

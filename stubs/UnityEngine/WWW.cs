@@ -115,11 +115,9 @@ namespace UnityEngine
         public string url { get { return m_Url; } }
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : m_Progress; } }
-        public float uploadProgress { get { return m_Done ? 1f : 0f; } }
         public override bool keepWaiting { get { return !m_Done; } }
         public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
         public Dictionary<string, string> responseHeaders { get { return m_Done ? m_Headers : new Dictionary<string, string>(); } }
         public string text
         {
@@ -185,68 +183,17 @@ namespace UnityEngine
             }
             return sb.ToString();
         }
-        public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
     }
 
-    // Form fields sent as application/x-www-form-urlencoded, or as multipart/form-data once binary data is added.
+    // A form sent as application/x-www-form-urlencoded. src/ adds no fields (it takes only the form's headers, or
+    // posts the form as it is), so a form here is always empty.
     public sealed class WWWForm
     {
-        readonly List<string> m_Names = new List<string>();
-        readonly List<byte[]> m_Values = new List<byte[]>();
-        readonly List<string> m_FileNames = new List<string>();
-        readonly List<string> m_Types = new List<string>();
-        bool m_Multipart;
-        readonly string m_Boundary = "----StandInFormBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
-
-        public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
-        public void AddField(string fieldName, string value, Encoding e) { Add(fieldName, e.GetBytes(value ?? ""), null, "text/plain; charset=\"" + e.WebName + "\""); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-        {
-            m_Multipart = true;
-            Add(fieldName, contents ?? new byte[0], fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream");
-        }
-        void Add(string name, byte[] value, string file, string type) { m_Names.Add(name); m_Values.Add(value); m_FileNames.Add(file); m_Types.Add(type); }
-
         public Dictionary<string, string> headers
         {
-            get
-            {
-                return new Dictionary<string, string>
-                {
-                    { "Content-Type", m_Multipart ? "multipart/form-data; boundary=\"" + m_Boundary + "\"" : "application/x-www-form-urlencoded" }
-                };
-            }
+            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
         }
 
-        public byte[] data
-        {
-            get
-            {
-                var ms = new MemoryStream();
-                if (!m_Multipart)
-                {
-                    var sb = new StringBuilder();
-                    for (int i = 0; i < m_Names.Count; i++)
-                    {
-                        if (i > 0) sb.Append('&');
-                        sb.Append(WWW.EscapeURL(m_Names[i])).Append('=').Append(WWW.EscapeURL(Encoding.UTF8.GetString(m_Values[i])));
-                    }
-                    return Encoding.ASCII.GetBytes(sb.ToString());
-                }
-                for (int i = 0; i < m_Names.Count; i++)
-                {
-                    string head = "--" + m_Boundary + "\r\nContent-Type: " + m_Types[i] + "\r\nContent-Disposition: form-data; name=\"" + m_Names[i] + "\""
-                        + (m_FileNames[i] != null ? "; filename=\"" + m_FileNames[i] + "\"" : "") + "\r\n\r\n";
-                    Write(ms, head);
-                    ms.Write(m_Values[i], 0, m_Values[i].Length);
-                    Write(ms, "\r\n");
-                }
-                Write(ms, "--" + m_Boundary + "--\r\n");
-                return ms.ToArray();
-            }
-        }
-        static void Write(MemoryStream ms, string s) { byte[] b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); }
+        public byte[] data { get { return new byte[0]; } }
     }
 }

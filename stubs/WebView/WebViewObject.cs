@@ -5,10 +5,7 @@ using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
-    Action<string> m_CallFromJS;
-    bool m_Visible;
-
-    public void Init(Action<string> cb = null) { m_CallFromJS = cb; }
+    public void Init(Action<string> cb = null) { }
 
     public void LoadURL(string url)
     {
@@ -22,5 +19,5 @@ public class WebViewObject : MonoBehaviour
 
     public void SetMargins(int left, int top, int right, int bottom) { }
 
-    public void SetVisibility(bool v) { m_Visible = v; }
+    public void SetVisibility(bool v) { }
 }

@@ -21,21 +21,10 @@ namespace UnityEngine
     {
     }
 
-    // No sound is held or played: a clip is its sample count and rate.
+    // No sound is held or played: a clip is a placeholder without samples, so it lasts 0 seconds.
     public sealed class AudioClip : Object
     {
-        AudioClip() { }
-
-        int m_Samples;
-        int m_Frequency;
-
-        // In seconds.
-        public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
-        }
+        public float length { get { return 0f; } }
     }
 
     public sealed class Mesh : Object

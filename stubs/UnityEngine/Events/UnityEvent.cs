@@ -9,7 +9,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
@@ -73,7 +72,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
 
         public void Invoke(T0 arg0, T1 arg1)
         {

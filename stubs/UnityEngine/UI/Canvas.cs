@@ -1,4 +1,4 @@
-// Stand-in for Unity's Canvas, CanvasGroup, CanvasRenderer and ICanvasRaycastFilter (namespace UnityEngine) and
+// Stand-in for Unity's Canvas, CanvasGroup and ICanvasRaycastFilter (namespace UnityEngine) and
 // UnityEngine.UI.CanvasScaler (the engine is not here); only what src/ calls. Nothing is drawn here.
 namespace UnityEngine
 {
@@ -11,15 +11,6 @@ namespace UnityEngine
 
         /// <summary>Opacity multiplied into every graphic below this object.</summary>
         public float alpha { get { return m_Alpha; } set { m_Alpha = value; } }
-    }
-
-    /// <summary>What a Graphic hands to the renderer; here it keeps the alpha that CrossFadeAlpha sets.</summary>
-    public sealed class CanvasRenderer : Component
-    {
-        float m_Alpha = 1f;
-
-        public float GetAlpha() { return m_Alpha; }
-        public void SetAlpha(float alpha) { m_Alpha = alpha; }
     }
 
     /// <summary>Lets a component decide whether a point on its graphic can be hit.</summary>

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         static Material s_DefaultGraphicMaterial;
@@ -27,26 +27,14 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
-        public CanvasRenderer canvasRenderer
-        {
-            get
-            {
-                var r = GetComponent<CanvasRenderer>();
-                return r != null ? r : gameObject.AddComponent<CanvasRenderer>();
-            }
-        }
-
         /// <summary>Asks the renderer to rebuild the mesh; there is no renderer here.</summary>
         public virtual void SetVerticesDirty() { }
 
         /// <summary>Sizes the rect to the graphic's content; a plain graphic has no native size.</summary>
         public virtual void SetNativeSize() { }
 
-        /// <summary>Sets the rendered alpha (on the CanvasRenderer, not color); the fade is not animated here.</summary>
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            canvasRenderer.SetAlpha(alpha);
-        }
+        /// <summary>Fades the rendered alpha (not color); nothing is rendered here, so nothing changes.</summary>
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
 
         // Makes the anchors a point and the rect the given size, as SetNativeSize does.
         protected void SetSize(float width, float height)
@@ -71,7 +59,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+        public enum Type { Simple = 0, Filled = 3 }
 
         float m_FillAmount = 1f;
 

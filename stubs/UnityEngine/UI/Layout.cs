@@ -79,7 +79,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained = 0, MinSize = 1, PreferredSize = 2 }
+        public enum FitMode { Unconstrained = 0 }
 
         public FitMode horizontalFit { get; set; }
         public FitMode verticalFit { get; set; }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI.UIVertex, VertexHelper, BaseMeshEffect, Shadow and Outline (the engine is not here);
-// only what src/ calls. A mesh effect edits the triangles of its Graphic's mesh in ModifyMesh.
+// only what src/ calls. A mesh effect edits the triangles of its Graphic's mesh in ModifyMesh; nothing is drawn
+// here, so the engine never calls it, and Shadow and Outline only keep their settings.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -46,7 +47,8 @@ namespace UnityEngine.UI
 
     public abstract class BaseMeshEffect : UIBehaviour
     {
-        public abstract void ModifyMesh(VertexHelper vh);
+        /// <summary>The engine calls it while it builds the graphic's mesh; no mesh is built here.</summary>
+        public virtual void ModifyMesh(VertexHelper vh) { }
     }
 
     /// <summary>Draws the mesh once more behind itself, moved by effectDistance and in effectColor.</summary>
@@ -54,50 +56,10 @@ namespace UnityEngine.UI
     {
         public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
         public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
-
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            if (!IsActive()) return;
-            var verts = new List<UIVertex>();
-            vh.GetUIVertexStream(verts);
-            ApplyShadow(verts, effectColor, 0, verts.Count, effectDistance.x, effectDistance.y);
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(verts);
-        }
-
-        // Appends a copy of verts[start..end) and turns the originals into the shadow, so the copy draws on top.
-        // The shadow's alpha is scaled by the vertex's own.
-        protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
-        {
-            for (int i = start; i < end; i++)
-            {
-                UIVertex vt = verts[i];
-                verts.Add(vt);
-                vt.position = new Vector3(vt.position.x + x, vt.position.y + y, vt.position.z);
-                Color32 c = color;
-                c.a = (byte)(c.a * vt.color.a / 255);
-                vt.color = c;
-                verts[i] = vt;
-            }
-        }
     }
 
     /// <summary>A shadow at each of the four diagonal offsets, which outlines the mesh.</summary>
     public class Outline : Shadow
     {
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            if (!IsActive()) return;
-            var verts = new List<UIVertex>();
-            vh.GetUIVertexStream(verts);
-            int n = verts.Count;
-            Vector2 d = effectDistance;
-            ApplyShadow(verts, effectColor, 0, n, d.x, d.y);
-            ApplyShadow(verts, effectColor, n, 2 * n, d.x, -d.y);
-            ApplyShadow(verts, effectColor, 2 * n, 3 * n, -d.x, d.y);
-            ApplyShadow(verts, effectColor, 3 * n, 4 * n, -d.x, -d.y);
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(verts);
-        }
     }
 }

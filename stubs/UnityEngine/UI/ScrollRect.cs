@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.ScrollRect (the engine is not here); only what src/ calls.
-// Positions are worked out from the RectTransforms of the view (viewport, else this object) and the content,
+// Positions are worked out from the RectTransforms of the view (this object) and the content,
 // as in Unity: a drag moves the content, then it glides on with its velocity and, unless Unrestricted, is kept
 // within the view.
 using UnityEngine.EventSystems;
@@ -20,7 +20,6 @@ namespace UnityEngine.UI
         Scrollbar m_VerticalScrollbar;
 
         public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
@@ -48,7 +47,7 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition { get { return GetNormalizedPosition(1); } set { SetNormalizedPosition(value, 1); } }
         void SetVerticalNormalizedPosition(float value) { SetNormalizedPosition(value, 1); }
 
-        RectTransform viewRect { get { return viewport != null ? viewport : (RectTransform)transform; } }
+        RectTransform viewRect { get { return (RectTransform)transform; } }
 
         public virtual void StopMovement() { m_Velocity = Vector2.zero; }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.Selectable and its controls Button, Toggle, Slider, Scrollbar, InputField and
-// Dropdown, with ColorBlock (the engine is not here); only what src/ calls. Clicks and submits that reach a control
+// Dropdown, with ColorBlock (the engine is not here); only what src/ calls. Presses and clicks that reach a control
 // (through ExecuteEvents) act as in Unity; the look of its states is not drawn here.
 using System;
 using UnityEngine.Events;
@@ -16,7 +16,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler
     {
-        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
+        public enum Transition { None = 0, ColorTint = 1 }
 
         bool m_Interactable = true;
 
@@ -55,29 +55,21 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-        void Press()
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            onClick.Invoke();
-        }
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            Press();
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            onClick.Invoke();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
@@ -98,19 +90,11 @@ namespace UnityEngine.UI
             }
         }
 
-        void InternalToggle()
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            isOn = !isOn;
-        }
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            InternalToggle();
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
 
     public class Slider : Selectable

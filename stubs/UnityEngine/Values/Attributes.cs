@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine attributes (the engine is not here): the ones src/ puts on its classes and fields,
-// with the constructors src/ calls. They only carry their arguments; there is no inspector here.
+// with the constructors src/ calls. They keep nothing of their arguments; there is no inspector here.
 using System;
 
 namespace UnityEngine
@@ -18,44 +18,36 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {
-        public readonly float height;
-        public SpaceAttribute(float height) { this.height = height; }
+        public SpaceAttribute(float height) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class MultilineAttribute : PropertyAttribute
     {
-        public readonly int lines;
-        public MultilineAttribute() { lines = 3; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
     public sealed class AddComponentMenu : Attribute
     {
-        public AddComponentMenu(string menuName) { componentMenu = menuName; }
-        public string componentMenu { get; private set; }
+        public AddComponentMenu(string menuName) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
@@ -63,7 +55,7 @@ namespace UnityEngine
     {
     }
 
-    // The component types a MonoBehaviour needs beside it on its GameObject.
+    // The component types a MonoBehaviour needs beside it on its GameObject (AddComponent reads the fields).
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

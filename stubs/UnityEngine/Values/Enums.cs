@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         Began = 0,
         Moved = 1,
-        Stationary = 2,
         Ended = 3,
         Canceled = 4,
     }
@@ -36,21 +35,13 @@ namespace UnityEngine
     {
         UpperLeft = 0,
         UpperCenter = 1,
-        UpperRight = 2,
-        MiddleLeft = 3,
         MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8,
     }
 
     public enum FontStyle
     {
         Normal = 0,
         Bold = 1,
-        Italic = 2,
-        BoldAndItalic = 3,
     }
 
     public enum Space
@@ -68,7 +59,6 @@ namespace UnityEngine
     {
         Stopped = 0,
         Initializing = 1,
-        Running = 2,
         Failed = 3,
     }
 }

@@ -33,9 +33,6 @@ namespace UnityEngine
         // 0 to 1, both ends included.
         public static float value { get { return (Next() & 0x7FFFFF) / (float)0x7FFFFF; } }
 
-        // min to max, both ends included.
-        public static float Range(float min, float max) { return min + (max - min) * value; }
-
         // min included, max excluded (with min > max: max excluded, min included).
         public static int Range(int min, int max)
         {

@@ -29,11 +29,6 @@ namespace UnityEngine
         public float xMax { get { return m_Width + m_XMin; } set { m_Width = value - m_XMin; } }
         public float yMax { get { return m_Height + m_YMin; } set { m_Height = value - m_YMin; } }
 
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
         public bool Equals(Rect other) { return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height); }
         public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
         public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
@@ -48,8 +43,6 @@ namespace UnityEngine
     {
         Vector3 m_Center;
         Vector3 m_Extents;
-
-        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }

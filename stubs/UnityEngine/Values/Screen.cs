@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Screen and SleepTimeout (the engine is not here); only what src/ calls.
-// There is no display here: a 1920 x 1080 screen, which SetResolution changes.
+// There is no display here: a 1920 x 1080 screen.
 namespace UnityEngine
 {
     public static class SleepTimeout
@@ -10,17 +10,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        static int s_Width = 1920;
-        static int s_Height = 1080;
-
-        public static int width { get { return s_Width; } }
-        public static int height { get { return s_Height; } }
+        public static int width { get { return 1920; } }
+        public static int height { get { return 1080; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            s_Width = width;
-            s_Height = height;
-        }
     }
 }
