@@ -41,7 +41,7 @@ public static class CVal {
 
 	/// <summary>
 	/// 拡張定義のID (GetStaminaExtensionsData): 1 and 2, the IC and item stamina recoveries, are
-	/// read by number; the train slot extension follows them.
+	/// cServerConnectManager.StaminaExtension; the train slot extension follows them.
 	/// </summary>
 	public enum eStaminaExtension {
 		Card = 3,	// 列車の所持枠

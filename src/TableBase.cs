@@ -9,14 +9,6 @@ public class KeyAndValue<TKey, TValue>
 {
 	public TKey Key;
 	public TValue Value;
-
-	public KeyAndValue() { }
-
-	public KeyAndValue(TKey key, TValue value)
-	{
-		Key = key;
-		Value = value;
-	}
 }
 
 /// <summary>

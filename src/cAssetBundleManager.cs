@@ -326,6 +326,7 @@ public sealed class cAssetBundleManager : cSingleton<cAssetBundleManager>
         for (int i = 0; i < subject.SubjectData.Count(); ++i)
         {
             object[] args = subject.SubjectData[i].Argument;
+            object arg0 = (args != null && args.Length > 0) ? args[0] : null;
             switch (subject.SubjectData[i].Command)
             {
             case cnxDefine.eSendType.ConnectBegin:
@@ -335,17 +336,16 @@ public sealed class cAssetBundleManager : cSingleton<cAssetBundleManager>
                 break;
 
             case cnxDefine.eSendType.AssetBundleLoad:
-                Finished(item.ConnectInfo, target, null, (args != null && args.Length > 0) ? args[0] as AssetBundle : null);
+                Finished(item.ConnectInfo, target, null, arg0 as AssetBundle);
                 break;
 
             case cnxDefine.eSendType.ConnectFinished:
-                WWW www = (args != null && args.Length > 0) ? args[0] as WWW : null;
-                Finished(item.ConnectInfo, target, www, null);
+                Finished(item.ConnectInfo, target, arg0 as WWW, null);
                 break;
 
             case cnxDefine.eSendType.ConnectError:
             case cnxDefine.eSendType.ConnectTimeOut:
-                Failed(item.ConnectInfo, target, subject.SubjectData[i].Command, (args != null && args.Length > 0) ? args[0] : null);
+                Failed(item.ConnectInfo, target, subject.SubjectData[i].Command, arg0);
                 break;
             }
         }
@@ -456,10 +456,7 @@ public sealed class cAssetBundleManager : cSingleton<cAssetBundleManager>
         {
             bundle.RefCount++;
         }
-        m_pSubjectData.Clear();
-        m_pSubjectData.Add(cnxDefine.eSendType.GetAssetBundle, assets ?? new object[0]);
-        request.Observer.Notify(this);
-        m_pSubjectData.Clear();
+        Send(request.Observer, cnxDefine.eSendType.GetAssetBundle, assets ?? new object[0]);
     }
 
     private void Send(cMonoBehaviourEx observer, cnxDefine.eSendType command, params object[] args)

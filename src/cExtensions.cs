@@ -146,7 +146,6 @@ public static class cExtensions
 
 	#region 【RectTransform】
 	public static void SetAnchoredPosition(this RectTransform rt, Vector2 pos) { rt.anchoredPosition = pos; }
-	public static void SetAnchoredPosition(this RectTransform rt, float x, float y) { rt.anchoredPosition = new Vector2(x, y); }
 	public static void SetAnchoredPositionX(this RectTransform rt, float x) { Vector2 v = rt.anchoredPosition; v.x = x; rt.anchoredPosition = v; }
 	public static void SetAnchoredPositionY(this RectTransform rt, float y) { Vector2 v = rt.anchoredPosition; v.y = y; rt.anchoredPosition = v; }
 	public static void SetSizeDelta(this RectTransform rt, Vector2 size) { rt.sizeDelta = size; }

@@ -35,11 +35,6 @@ public class cMonoBehaviourEx : MonoBehaviour
 		m_Observers.Add(observer);
 	}
 
-	public void DetachObserver(cMonoBehaviourEx observer)
-	{
-		m_Observers.Remove(observer);
-	}
-
 	public void ClearObserver()
 	{
 		m_Observers.Clear();
@@ -75,14 +70,6 @@ public class cMonoBehaviourEx : MonoBehaviour
 	public virtual bool Notify(cMonoBehaviourEx subject)
 	{
 		return true;
-	}
-
-	/// <summary>
-	/// Moves this object to a world position.
-	/// </summary>
-	public void SetPosition(Vector3 position)
-	{
-		transform.position = position;
 	}
 
 	/// <summary>

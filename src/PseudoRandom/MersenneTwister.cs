@@ -14,7 +14,7 @@ namespace PseudoRandom
 		private const ulong DEFAULT_SEED = 5489UL;
 
 		private readonly ulong[] m_State = new ulong[NN];
-		private int m_Index = NN + 1;
+		private int m_Index;
 
 		public MersenneTwister() : this(DEFAULT_SEED) { }
 

@@ -23,10 +23,5 @@ namespace Library.Common
 		{
 			return new Point(p.x * v, p.y * v);
 		}
-
-		public override string ToString()
-		{
-			return "(" + x + ", " + y + ")";
-		}
 	}
 }

@@ -16,10 +16,5 @@ namespace Library.Common
 			this.x = x;
 			this.y = y;
 		}
-
-		public override string ToString()
-		{
-			return "(" + x + ", " + y + ")";
-		}
 	}
 }

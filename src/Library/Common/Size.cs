@@ -16,10 +16,5 @@ namespace Library.Common
 			this.w = w;
 			this.h = h;
 		}
-
-		public override string ToString()
-		{
-			return w + "x" + h;
-		}
 	}
 }
