@@ -1,5 +1,3 @@
-using System.Collections;
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -32,25 +30,25 @@ public class BoardGameTests
         using (var server = new GameServer())
         {
             var scene = NewMatch(server, FinishFirst);
-            server.On(GameSystem.Api(T.EndChallengeMissionInfo), GameSystem.Encrypted("{\"result\":1,\"code\":1}"));
+            GameSystem.Reply(server, T.EndChallengeMissionInfo, "{\"result\":1,\"code\":1}");
             var me = cSystem.PrefMgr.GameData.PlayerInfo[0].Status;
 
-            State(scene, "OnInitTurn");             // round 1, player 0: boards at the start A
+            Game.Call(scene, "OnInitTurn");         // round 1, player 0: boards at the start A
             Assert.Equal(0, cSystem.CharacterMgr.OperatePlayerIndex);
             Ride(0, 102, 103);                      // rides route 1 to its end C
             Assert.Equal(new[] { 1 }, me.RouteComplete.ToArray());
             Assert.Equal(10, me.Point);
-            State(scene, "OnTurnChangeEffect");     // ranks; the round is not over yet
+            Game.Call(scene, "OnTurnChangeEffect"); // ranks; the round is not over yet
             Assert.Equal(0, me.GameRanking);
 
-            State(scene, "OnInitTurn");             // player 1 stays at A
+            Game.Call(scene, "OnInitTurn");         // player 1 stays at A
             Assert.Equal(1, cSystem.CharacterMgr.OperatePlayerIndex);
-            State(scene, "OnTurnChangeEffect");     // the last player of the last round: the match ends
+            Game.Call(scene, "OnTurnChangeEffect"); // the last player of the last round: the match ends
             Assert.Equal(1, cSystem.PrefMgr.GameData.PlayerInfo[1].Status.GameRanking);
 
             scene.Action_ToResultConnect();
             Assert.True(GameSystem.Await(() => VELDANIA.RewardMission != null));
-            JsonData sent = JsonMapper.ToObject(cSystem.ServerMgr.Decrypt(server.Requests[server.Requests.Count - 1].Body));
+            JsonData sent = GameSystem.Sent(server, T.EndChallengeMissionInfo);
             Assert.Equal(1, (int)sent["rank"]);
             Assert.Equal(1, (int)sent["clear_flag"]);
             Assert.Equal(10, (int)sent["score"]);
@@ -65,7 +63,7 @@ public class BoardGameTests
             var scene = NewMatch(server, FinishFirst);
             var me = cSystem.PrefMgr.GameData.PlayerInfo[0].Status;
             me.NowStation = 103;
-            State(scene, "OnInitTurn");             // boards at C, the far end of both lines
+            Game.Call(scene, "OnInitTurn");         // boards at C, the far end of both lines
             Ride(0, 104, 101);                      // back to A over D: route 2 only
             Assert.Equal(new[] { 2 }, me.RouteComplete.ToArray());
             Assert.Equal(20, me.Point);
@@ -102,12 +100,6 @@ public class BoardGameTests
         for (int i = 0; i < 4; i++) Assert.Equal(ranks[i], veldania.順位.ByIndex(i));
     }
 
-    // A state of the scene's FSM: the FSM calls the scene's method of that name.
-    static void State(cSceneMaingame scene, string name)
-    {
-        typeof(cSceneMaingame).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(scene, null);
-    }
-
     // The stop the player's train makes at a station after passing the given ones, as the scene's phase end records it.
     static void Ride(int player, params int[] stations)
     {
@@ -121,9 +113,9 @@ public class BoardGameTests
     {
         GameSystem.Boot(server);
         string mission = string.Format(Mission, clear);
-        Load(cSystem.DatabaseMgr.InitStation2(JsonMapper.ToObject<cServerConnectManager.cReceiveGetMasterStationData2>(Stations)));
-        Load(cSystem.DatabaseMgr.InitRoute(JsonMapper.ToObject<cServerConnectManager.cReceiveGetMasterRouteData>(Routes)));
-        Load(cSystem.DatabaseMgr.InitChallenge(JsonMapper.ToObject<cServerConnectManager.cReceiveGetMstChallengeMission>("{\"data\":[" + mission + "]}")));
+        Game.Master<cServerConnectManager.cReceiveGetMasterStationData2>(cSystem.DatabaseMgr.InitStation2, Stations);
+        Game.Master<cServerConnectManager.cReceiveGetMasterRouteData>(cSystem.DatabaseMgr.InitRoute, Routes);
+        Game.Master<cServerConnectManager.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge, "{\"data\":[" + mission + "]}");
         VELDANIA.ResetMission();
         VELDANIA.MstMission = JsonMapper.ToObject<cServerConnectManager.cChallengeMissionData>(mission);
         cSystem.PrefMgr.UserData.Basic = new cPreferenceManager.cUserDataInfo.cUserInfo(null) { UserId = 7, Name = "Me" };
@@ -148,10 +140,8 @@ public class BoardGameTests
         root.SetActive(false);
         cSystem.SceneCtrl.Scene = scene;
         scene.m_PlayerCount = 2;
-        typeof(cSceneMaingame).GetField("m_MapIndexData", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(scene, new System.Collections.Generic.Dictionary<int, int> { { 0, -1 } });   // no map tiles
-        typeof(cSceneMaingame).GetField("m_TutorialController", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(scene, new GameObject("Tutorial").AddComponent<cLobbyTutorialController>());
+        Game.Set(scene, "m_MapIndexData", new System.Collections.Generic.Dictionary<int, int> { { 0, -1 } });   // no map tiles
+        Game.Set(scene, "m_TutorialController", new GameObject("Tutorial").AddComponent<cLobbyTutorialController>());
         // Of its UI, only the player panels that the score effects and rank icons are placed on.
         var ui = new GameObject("UI");
         Transform header = Part(Part(ui.transform, "2D"), "MainUI_Header");
@@ -173,7 +163,7 @@ public class BoardGameTests
         cSystem.CharacterMgr.m_myIndex = 0;
         cSystem.CharacterMgr.SetCollectPlayer(trains);
         Frames.Run(1);
-        State(scene, "LoadWait_Finish");
+        Game.Call(scene, "LoadWait_Finish");
         return scene;
     }
 
@@ -182,12 +172,5 @@ public class BoardGameTests
         var part = new GameObject(name).AddComponent<RectTransform>().transform;
         part.SetParent(parent);
         return part;
-    }
-
-    static void Load(IEnumerator init)
-    {
-        bool done = false;
-        cSystem.ThreadMgr.Play(init, () => done = true);
-        Assert.True(Frames.RunUntil(() => done, 100));
     }
 }

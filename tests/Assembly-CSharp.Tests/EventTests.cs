@@ -27,20 +27,20 @@ public class EventTests : System.IDisposable
         Game.Part(Game.Part(row, "Avatar_Back"), "Image").AddComponent<cAvatarIcon>();
         var medals = Game.Part(row, "Number");
         for (int i = 1; i <= 3; i++) Game.Part(medals, i.ToString()).SetActive(false);
-        Game.SetField(scene, "m_goRankingButton", row);
-        Game.SetField(scene, "m_tsChallengeDetailButtonAll", new GameObject("List").transform);
+        Game.Set(scene, "m_goRankingButton", row);
+        Game.Set(scene, "m_tsChallengeDetailButtonAll", new GameObject("List").transform);
         foreach (string text in new[] { "m_txMyScore", "m_txMyRanking", "m_txPageNum" })
-            Game.SetField(scene, text, new GameObject(text).AddComponent<Text>());
+            Game.Set(scene, text, new GameObject(text).AddComponent<Text>());
         foreach (string button in new[] { "m_RankingPageFirst", "m_RankingPageEnd", "m_RankingPagePrev", "m_RankingPageNext" })
-            Game.SetField(scene, button, new GameObject(button).AddComponent<Button>());
+            Game.Set(scene, button, new GameObject(button).AddComponent<Button>());
         return scene;
     }
 
     static string Page(cSceneEventRanking scene)
     {
-        string page = ((Text)Game.Field(scene, "m_txPageNum")).text;
+        string page = ((Text)Game.Get(scene, "m_txPageNum")).text;
         foreach (string button in new[] { "m_RankingPageFirst", "m_RankingPagePrev", "m_RankingPageNext", "m_RankingPageEnd" })
-            page += ((Button)Game.Field(scene, button)).interactable ? " on" : " off";
+            page += ((Button)Game.Get(scene, button)).interactable ? " on" : " off";
         return page;
     }
 
@@ -49,16 +49,16 @@ public class EventTests : System.IDisposable
     {
         using (var server = new GameServer())
         {
-            server.On(GameSystem.Api(T.GetEventRanking), GameSystem.Encrypted("{\"code\":1,\"ranking_total\":120,\"ranking_num\":2,\"ranking_data\":[" +
-                "{\"rank\":1,\"name\":\"Ann\",\"point\":900,\"master_title_id\":1},{\"rank\":2,\"name\":\"Bob\",\"point\":800,\"master_title_id\":1}]}"));
+            GameSystem.Reply(server, T.GetEventRanking, "{\"code\":1,\"ranking_total\":120,\"ranking_num\":2,\"ranking_data\":[" +
+                "{\"rank\":1,\"name\":\"Ann\",\"point\":900,\"master_title_id\":1},{\"rank\":2,\"name\":\"Bob\",\"point\":800,\"master_title_id\":1}]}");
             cSceneEventRanking scene = RankingScene(server);
 
             Assert.True(GameSystem.Await(() => Page(scene).StartsWith("1/3")));
             Assert.Contains(server.Requests, r => r.Path == GameSystem.Api(T.GetEventRanking) + "42/3/0/50");
             Assert.Equal("1/3 off off on on", Page(scene));
-            Assert.Equal("120", ((Text)Game.Field(scene, "m_txMyScore")).text);
-            Assert.Equal("4位", ((Text)Game.Field(scene, "m_txMyRanking")).text);
-            Transform first = ((Transform)Game.Field(scene, "m_tsChallengeDetailButtonAll")).GetChild(0);
+            Assert.Equal("120", ((Text)Game.Get(scene, "m_txMyScore")).text);
+            Assert.Equal("4位", ((Text)Game.Get(scene, "m_txMyRanking")).text);
+            Transform first = ((Transform)Game.Get(scene, "m_tsChallengeDetailButtonAll")).GetChild(0);
             Assert.Equal("1位 Ann イベントポイント：900 Rookie", first.GetComponentInChild<Text>("Acce/Num").text + " " + first.GetComponentInChild<Text>("Rank/Name").text + " " +
                 first.GetComponentInChild<Text>("Rank/WinNum").text + " " + first.GetComponentInChild<Text>("Rank/Rank").text);
             Assert.True(first.Find("Number/1").gameObject.activeSelf);
@@ -77,7 +77,7 @@ public class EventTests : System.IDisposable
     {
         using (var server = new GameServer())
         {
-            server.On(GameSystem.Api(T.GetEventRanking), GameSystem.Encrypted("{\"result\":0,\"code\":46003,\"message\":\"closed\"}"));
+            GameSystem.Reply(server, T.GetEventRanking, "{\"result\":0,\"code\":46003,\"message\":\"closed\"}");
             cSceneEventRanking scene = RankingScene(server);
             PlayMakerFSM fsm = Game.Fsm(scene, "CONNECT_ERROR");
 
@@ -97,8 +97,8 @@ public class EventTests : System.IDisposable
                 "{\"id\":1,\"event_session_id\":3,\"challenge_mission_level_id\":19999,\"challenge_mission_id\":1,\"border_point\":100}," +
                 "{\"id\":2,\"event_session_id\":3,\"challenge_mission_level_id\":19999,\"challenge_mission_id\":2,\"border_point\":500}," +
                 "{\"id\":3,\"event_session_id\":3,\"challenge_mission_level_id\":19999,\"challenge_mission_id\":3,\"border_point\":1000}]}");
-            server.On(GameSystem.Api(T.GetEventInfo), GameSystem.Encrypted("{\"code\":1,\"event_session_id\":3,\"event_type\":6,\"point\":120,\"rank\":4,\"total_point\":300,\"group_id\":2,\"point_history\":[120]}"));
-            server.On(GameSystem.Api(T.GetItem), GameSystem.Encrypted("{\"code\":1,\"item_num\":1,\"item_data\":[{\"item_id\":14,\"item_num\":2}]}"));
+            GameSystem.Reply(server, T.GetEventInfo, "{\"code\":1,\"event_session_id\":3,\"event_type\":6,\"point\":120,\"rank\":4,\"total_point\":300,\"group_id\":2,\"point_history\":[120]}");
+            GameSystem.Reply(server, T.GetItem, "{\"code\":1,\"item_num\":1,\"item_data\":[{\"item_id\":14,\"item_num\":2}]}");
             SceneManager.LoadScene("IC_Shop");   // one of the scenes the board stays in
             var board = new GameObject("Event").AddComponent<cEvent>();
 

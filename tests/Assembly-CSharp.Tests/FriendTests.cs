@@ -20,11 +20,11 @@ public class FriendTests
     {
         Game.Boot(server);
         cSystem.PrefMgr.UserData.Basic.Rank = 20;
-        server.On(GameSystem.Api(T.GetFriendInfo), GameSystem.Encrypted(FriendInfo));
+        GameSystem.Reply(server, T.GetFriendInfo, FriendInfo);
         SceneManager.LoadScene("Friend");
         Frames.Run(1);
         var scene = Object.FindObjectOfType<cSceneFriend>();
-        Game.SetField(scene, "m_FriendListSortType", sortType);
+        Game.Set(scene, "m_FriendListSortType", sortType);
         scene.ActionGetFriendInfo_Connection();
         Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.UserFriend != null));
         Frames.Run(1);
@@ -34,7 +34,7 @@ public class FriendTests
     static string Names(cSceneFriend scene, string list)
     {
         var names = new List<string>();
-        foreach (cServerConnectManager.cFriendData f in (List<cServerConnectManager.cFriendData>)Game.Field(scene, list)) names.Add(f.friend_name);
+        foreach (cServerConnectManager.cFriendData f in (List<cServerConnectManager.cFriendData>)Game.Get(scene, list)) names.Add(f.friend_name);
         return string.Join(",", names);
     }
 
@@ -86,15 +86,15 @@ public class FriendTests
         {
             cSceneFriend scene = FetchedScene(server);
             // Ann is a friend already; Zoe and Yan are not.
-            server.On(GameSystem.Api(T.FriendSearch), GameSystem.Encrypted("{\"result\":1,\"code\":0,\"friend_num\":3,\"friend_data\":[" +
+            GameSystem.Reply(server, T.FriendSearch, "{\"result\":1,\"code\":0,\"friend_num\":3,\"friend_data\":[" +
                 "{\"friend_user_id\":21,\"friend_name\":\"Zoe\",\"friend_rank\":5,\"last_login_date\":\"2020-01-02 10:00:00\"}," +
                 "{\"friend_user_id\":11,\"friend_name\":\"Ann\",\"friend_rank\":22,\"last_login_date\":\"2020-01-02 10:00:00\"}," +
-                "{\"friend_user_id\":22,\"friend_name\":\"Yan\",\"friend_rank\":6,\"last_login_date\":\"2020-01-02 10:00:00\"}]}"));
-            server.On(GameSystem.Api(T.FriendRequest), GameSystem.Encrypted("{\"result\":1,\"code\":" + code + "}"));
+                "{\"friend_user_id\":22,\"friend_name\":\"Yan\",\"friend_rank\":6,\"last_login_date\":\"2020-01-02 10:00:00\"}]}");
+            GameSystem.Reply(server, T.FriendRequest, "{\"result\":1,\"code\":" + code + "}");
             var popup = new GameObject("Popup");   // the scene's message popup (not here)
             popup.SetActive(false);
-            Game.SetField(scene, "m_CommonMessagePopup", popup.AddComponent<cFriendPopup>());
-            Game.SetField(popup.GetComponent<cFriendPopup>(), "m_PopupText", popup.AddComponent<Text>());
+            Game.Set(scene, "m_CommonMessagePopup", popup.AddComponent<cFriendPopup>());
+            Game.Set(popup.GetComponent<cFriendPopup>(), "m_PopupText", popup.AddComponent<Text>());
 
             scene.OnFindFreeBtn();
             scene.ActionFriendSearch_Connection();
@@ -105,8 +105,8 @@ public class FriendTests
             scene.ActionFriendRequest_Connection();
 
             Assert.True(GameSystem.Await(() => fsm.ActiveStateName == next));
-            Assert.Equal(21, (int)LitJson.JsonMapper.ToObject(cSystem.ServerMgr.Decrypt(server.Requests.FindLast(r => r.Path == GameSystem.Api(T.FriendRequest)).Body))["friend_user_id"]);
-            Assert.Equal(code == 0 ? 2 : 1, (int)Game.Field(scene, "m_RequestFriendNum"));
+            Assert.Equal(21, (int)GameSystem.Sent(server, T.FriendRequest)["friend_user_id"]);
+            Assert.Equal(code == 0 ? 2 : 1, (int)Game.Get(scene, "m_RequestFriendNum"));
             if (message != null) Assert.Equal(message, popup.GetComponent<Text>().text);
         }
     }

@@ -18,21 +18,21 @@ public class GachaTests
         Shops.Boot(server, 500);
         Shops.Trains("{\"id\":1,\"card_id\":1,\"str_step\":1,\"card_type\":1},{\"id\":2,\"card_id\":2,\"str_step\":1,\"card_type\":2}");
         Shops.Cards("{\"user_train_card_id\":11,\"train_card_id\":1,\"rank\":1}");
-        Shops.Reply(server, T.GetItem, "{\"result\":1,\"item_num\":1,\"item_data\":[{\"item_type\":3,\"item_id\":3,\"item_num\":4}]}");
-        Shops.Reply(server, T.GetGreenWindowInfo, "{\"result\":1,\"green_window_num\":0,\"green_window_data\":[]}");
+        GameSystem.Reply(server, T.GetItem, "{\"result\":1,\"item_num\":1,\"item_data\":[{\"item_type\":3,\"item_id\":3,\"item_num\":4}]}");
+        GameSystem.Reply(server, T.GetGreenWindowInfo, "{\"result\":1,\"green_window_num\":0,\"green_window_data\":[]}");
         SceneManager.LoadScene("ReGacha");
         var gacha = Object.FindObjectOfType<cSceneReGacha>();
         cSystem.SceneDefine = ScriptableObject.CreateInstance<cStringSetting>();
-        Shops.Set(gacha, "m_BuyLimit", Shops.Objects("Frame/Text"));
-        Shops.Set(gacha, "m_ComeOut1", Shops.Objects("Buttons/Retry"));
-        foreach (string field in ErrorPopups) { var popup = new GameObject(field); popup.SetActive(false); Shops.Set(gacha, field, popup); }
+        Game.Set(gacha, "m_BuyLimit", Game.Objects("Frame/Text"));
+        Game.Set(gacha, "m_ComeOut1", Game.Objects("Buttons/Retry"));
+        foreach (string field in ErrorPopups) { var popup = new GameObject(field); popup.SetActive(false); Game.Set(gacha, field, popup); }
         foreach (string field in new[] { "m_ResultOnce", "m_ResultMultiEleven" })
         {
             var card = new GameObject(field).AddComponent<cLotResultCardItem_Main>();
-            Shops.Set(card, "m_CardTuningImage", Shops.Objects("Text", "Text_Lv", "Text_Lv_Num1", "Text_Lv_Num2").AddComponent<Image>());
-            Shops.Set(gacha, field, card);
+            Game.Set(card, "m_CardTuningImage", Game.Objects("Text", "Text_Lv", "Text_Lv_Num1", "Text_Lv_Num2").AddComponent<Image>());
+            Game.Set(gacha, field, card);
         }
-        Assert.True(GameSystem.Await(() => Shops.Asked(server, T.GetGreenWindowInfo), 20));
+        Assert.True(GameSystem.Await(() => GameSystem.Asked(server, T.GetGreenWindowInfo), 20));
         return gacha;
     }
 
@@ -50,15 +50,15 @@ public class GachaTests
         using (var server = new GameServer())
         {
             var gacha = OpenGacha(server);
-            Shops.Reply(server, T.GetMuseum, "{\"result\":1,\"card_id\":[1]}");
-            Shops.Reply(server, T.GreenWindowStart, "{\"result\":1,\"train_card_num\":1,\"train_card_data\":[{\"card_id\":2,\"sleeve_id\":13,\"str_step\":1}],\"money_type\":2,\"point\":400}");
+            GameSystem.Reply(server, T.GetMuseum, "{\"result\":1,\"card_id\":[1]}");
+            GameSystem.Reply(server, T.GreenWindowStart, "{\"result\":1,\"train_card_num\":1,\"train_card_data\":[{\"card_id\":2,\"sleeve_id\":13,\"str_step\":1}],\"money_type\":2,\"point\":400}");
 
             Choose(gacha, 2, 100);
             gacha.OnErrorCheck();
             gacha.OnConnectLot();
 
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.UserCard.Num == 2));
-            JsonData sent = Shops.Sent(server, T.GreenWindowStart);
+            JsonData sent = GameSystem.Sent(server, T.GreenWindowStart);
             Assert.Equal(Shops.User, (int)sent["user_id"]);
             Assert.Equal(7, (int)sent["green_window_id"]);
             Assert.Equal(5, (int)sent["buytype_id"]);
@@ -67,7 +67,7 @@ public class GachaTests
             Assert.Equal(13, card.user_train_card_id);
             Assert.Equal(2, card.train_card_id);
             Assert.Equal(1, card.rank);
-            Assert.True(ErrorPopups.All(f => !((GameObject)Shops.Get(gacha, f)).activeSelf));
+            Assert.True(ErrorPopups.All(f => !((GameObject)Game.Get(gacha, f)).activeSelf));
         }
     }
 
@@ -80,10 +80,10 @@ public class GachaTests
             var gacha = OpenGacha(server);
             var icons = System.Activator.CreateInstance(typeof(cSceneReGacha).GetField("m_ResultMultiIcons", BindingFlags.Instance | BindingFlags.NonPublic).FieldType, true);
             for (int i = 0; i < 10; i++) ((cReorderableList<cLotResultCardItem_Icon>)icons).Value.Add(new GameObject("Icon").AddComponent<cLotResultCardItem_Icon>());
-            Shops.Set(gacha, "m_ResultMultiIcons", icons);
-            Shops.Set(gacha, "m_ComeOut11", Shops.Objects("Buttons/Retry"));
-            Shops.Reply(server, T.GetMuseum, "{\"result\":1,\"card_id\":[1]}");
-            Shops.Reply(server, T.GreenWindowStart, "{\"result\":1,\"train_card_num\":11,\"train_card_data\":[" +
+            Game.Set(gacha, "m_ResultMultiIcons", icons);
+            Game.Set(gacha, "m_ComeOut11", Game.Objects("Buttons/Retry"));
+            GameSystem.Reply(server, T.GetMuseum, "{\"result\":1,\"card_id\":[1]}");
+            GameSystem.Reply(server, T.GreenWindowStart, "{\"result\":1,\"train_card_num\":11,\"train_card_data\":[" +
                 string.Join(",", Enumerable.Range(20, 11).Select(n => "{\"card_id\":2,\"sleeve_id\":" + n + ",\"str_step\":1}")) + "],\"money_type\":2,\"point\":400}");
 
             Choose(gacha, 2, 100);
@@ -91,7 +91,7 @@ public class GachaTests
             gacha.OnConnectLot();
 
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.UserCard.Num == 12));
-            object eleventh = Shops.Get(gacha, "m_ResultMultiEleven");
+            object eleventh = Game.Get(gacha, "m_ResultMultiEleven");
             Assert.True((bool)eleventh.GetType().GetProperty("IsFirstEndStationTextMultiLine").GetValue(eleventh));
         }
     }
@@ -105,8 +105,8 @@ public class GachaTests
             var gacha = OpenGacha(server);
             var refusal = new GameObject("m_BuyErrorGoldTicket");
             refusal.SetActive(false);
-            Shops.Set(gacha, "m_BuyErrorGoldTicket", refusal);
-            Shops.Set(gacha, "m_EndTime", cSystem.GetServerDate().AddDays(1).AddMilliseconds(500));   // the ticket's expiry
+            Game.Set(gacha, "m_BuyErrorGoldTicket", refusal);
+            Game.Set(gacha, "m_EndTime", cSystem.GetServerDate().AddDays(1).AddMilliseconds(500));   // the ticket's expiry
             var countdown = new GameObject("Count").AddComponent<Text>();
 
             Choose(gacha, 4, 1);
@@ -146,7 +146,7 @@ public class GachaTests
 
             foreach (string field in ErrorPopups)
             {
-                Assert.Equal(field == refusal, ((GameObject)Shops.Get(gacha, field)).activeSelf);
+                Assert.Equal(field == refusal, ((GameObject)Game.Get(gacha, field)).activeSelf);
             }
         }
     }

@@ -1,8 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using LitJson;
 using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
 
 /// <summary>
 /// Boots the game's System for a test and points it at a GameServer (needs Frames.cs and GameServer.cs).
@@ -12,22 +16,27 @@ using UnityEngine;
 ///       creates GameObject "System" + cSystem as cScene.Awake does, runs 2 frames (its Start runs), then calls
 ///       cSystem.ServerMgr.Connect_GlobalDomain() as cScene.Start does (the domain comes from CVal.URL). It does not send
 ///       GlobalAppVersion (cScene.Start does; send it yourself if your job needs it).
+///   GameSystem.LogIn(id [, storageMax])  the user as the title scene leaves it: logged in (tutorial done) and known.
+///   GameSystem.Restart()        the player starts again: every object goes, the saved files stay, a new System loads them.
+///   GameSystem.Save()           saves the data and waits until it is written.
 ///   GameSystem.Api(type)        "TypeName/": the path the game requests for that type (ids follow it; the shipped
 ///       "Settings/ServerConnectSetting" gives every type that path), for server.On(...).
 ///   GameSystem.Encrypted(json)  the reply body for a type the game decrypts (all but GlobalDomain/GlobalDownloadList):
 ///       a JSON string holding cServerConnectManager.Encrypt(json), as the server sends it.
+///   GameSystem.Reply(server, type, json)  server.On(Api(type), Encrypted(json)).
+///   GameSystem.Sent(server, type)  the body the game sent for the last request of that type, decrypted;
+///       GameSystem.Asked(server, type) whether it sent one.
 ///   GameSystem.NewObserver()    an Observer (a cMonoBehaviourEx on its own GameObject); observer.Seen lists the
 ///       cSubjectData.cData (Command, Argument) it was notified with. For a Connect_X reply: Command ConnectFinished,
 ///       Argument = { eConnectType, the cReceiveX object (or null), bool "connection allowed" }.
 ///   GameSystem.Await(() => cond [, seconds])  runs frames at 30 a second of real time, as the player does, until cond holds; false if not.
 ///   Example: using (var server = new GameServer()) { GameSystem.Boot(server);
-///       server.On(GameSystem.Api(eConnectType.UserLogin), GameSystem.Encrypted("{...}"));
+///       GameSystem.Reply(server, eConnectType.UserLogin, "{...}");
 ///       var o = GameSystem.NewObserver(); cSystem.ServerMgr.Connect_UserLogin(o, ...); GameSystem.Await(() => o.Seen.Count > 0); }
+/// The class Game below gives the parts of the game's scenes that are not here.
 /// </summary>
 static class GameSystem
 {
-    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
     public sealed class Observer : cMonoBehaviourEx
     {
         public readonly List<cSubjectData.cData> Seen = new List<cSubjectData.cData>();
@@ -43,6 +52,36 @@ static class GameSystem
 
     public static string Encrypted(string json) { return "\"" + cServerConnectManager.Encrypt(json) + "\""; }
 
+    public static void Reply(GameServer server, cServerConnectManager.eConnectType type, string json) { server.On(Api(type), Encrypted(json)); }
+
+    public static JsonData Sent(GameServer server, cServerConnectManager.eConnectType type)
+    {
+        var request = server.Requests.Last(r => r.Path.StartsWith(Api(type)));
+        return JsonMapper.ToObject(cSystem.ServerMgr.Decrypt(request.Body));
+    }
+
+    public static bool Asked(GameServer server, cServerConnectManager.eConnectType type) { return server.Requests.Any(r => r.Path.StartsWith(Api(type))); }
+
+    public static void LogIn(int userId, int storageMax = 100)
+    {
+        cSystem.PrefMgr.UserData.InitLoginData(JsonMapper.ToObject<cServerConnectManager.cReceiveUserLogin>("{\"user_id\":" + userId + ",\"progress_num\":99}"));
+        cSystem.PrefMgr.UserData.Basic = new cPreferenceManager.cUserDataInfo.cUserInfo { UserId = userId, StorageMax = storageMax };
+    }
+
+    public static void Restart()
+    {
+        PlayerLoop.Reset();
+        new GameObject("System").AddComponent<cSystem>();
+        Assert.True(Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+    }
+
+    public static void Save()
+    {
+        bool saved = false;
+        cSystem.PrefMgr.Save(() => saved = true);
+        Assert.True(Await(() => saved, 5));
+    }
+
     public static Observer NewObserver() { return new GameObject("Observer").AddComponent<Observer>(); }
 
     public static void Boot(GameServer server, params string[] defines)
@@ -50,13 +89,13 @@ static class GameSystem
         Frames.Reset();
         // The first row of a key is the one the game reads.
         var setting = Resources.Load<cStringSetting>("Settings/GlobalSetting");
-        var rows = (IList)typeof(cStringSetting).GetField("m_Define", Any).GetValue(setting);
+        var rows = (IList)Game.Get(setting, "m_Define");
         Type rowType = rows.GetType().GetGenericArguments()[0];
         foreach (string kv in defines)
         {
             object row = Activator.CreateInstance(rowType, true);
-            rowType.GetField("m_Key", Any).SetValue(row, kv.Substring(0, kv.IndexOf('=')));
-            rowType.GetField("m_Value", Any).SetValue(row, kv.Substring(kv.IndexOf('=') + 1));
+            Game.Set(row, "m_Key", kv.Substring(0, kv.IndexOf('=')));
+            Game.Set(row, "m_Value", kv.Substring(kv.IndexOf('=') + 1));
             rows.Insert(0, row);
         }
 
@@ -82,5 +121,89 @@ static class GameSystem
             frames++;
         }
         return true;
+    }
+}
+
+/// <summary>The game booted against a GameServer, with the parts of its scenes that are not here.</summary>
+static class Game
+{
+    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+    /// <summary>Boots the game against the server, as user 42 (3 friends at most), with no daily mission seen yet.</summary>
+    public static void Boot(GameServer server)
+    {
+        GameSystem.Boot(server);
+        cSystem.PrefMgr.UserData.Basic = new cPreferenceManager.cUserDataInfo.cUserInfo { UserId = 42, FriendMaxNum = 3 };
+        ((IDictionary)typeof(cSystem).GetField("m_DailyMissionData", Any).GetValue(null)).Clear();
+    }
+
+    /// <summary>Loads a master table from its reply JSON through the database's own loader, as the game runs it.</summary>
+    public static void Master<TData>(Func<TData, IEnumerator> init, string json)
+    {
+        bool done = false;
+        cSystem.ThreadMgr.Play(init(JsonMapper.ToObject<TData>(json)), () => done = true);
+        Assert.True(GameSystem.Await(() => done));
+    }
+
+    public static GameObject Part(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    /// <summary>Stands in for a scene object the scene file would hold: a hierarchy of the given paths, a Text at each leaf.</summary>
+    public static GameObject Objects(params string[] paths)
+    {
+        var root = new GameObject("root");
+        foreach (string path in paths)
+        {
+            Transform t = root.transform;
+            foreach (string name in path.Split('/'))
+            {
+                Transform c = t.Find(name);
+                if (c == null) { c = new GameObject(name).transform; c.SetParent(t, false); }
+                t = c;
+            }
+            t.gameObject.AddComponent<Text>();
+        }
+        return root;
+    }
+
+    /// <summary>An FSM (its scene's is not here) that waits in "Wait" and goes to the state named after each event.</summary>
+    public static PlayMakerFSM Fsm(GameObject owner, params string[] events)
+    {
+        var fsm = owner.AddComponent<PlayMakerFSM>();
+        var wait = fsm.Fsm.AddState("Wait");
+        foreach (string e in events) { fsm.Fsm.AddState(e); wait.AddTransition(e, e); }
+        fsm.Fsm.Start();
+        return fsm;
+    }
+
+    /// <summary>Gives the actor such an FSM as its own.</summary>
+    public static PlayMakerFSM Fsm(cActor actor, params string[] events) { return Set(actor, "_PlayMakerFSM", Fsm(actor.gameObject, events)); }
+
+    /// <summary>The bars prefab (not here) that scenes look up as "UpdownUI".</summary>
+    public static void UpdownUI() { Part(new GameObject("UpdownUI"), "UpdownUI").AddComponent<cUISetting>(); }
+
+    /// <summary>Fills a [SerializeField] as the scene file would; gives the value back.</summary>
+    public static T Set<T>(object target, string field, T value) { Field(target, field).SetValue(target, value); return value; }
+
+    public static object Get(object target, string field) { return Field(target, field).GetValue(target); }
+
+    static FieldInfo Field(object target, string field)
+    {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+        {
+            var f = type.GetField(field, Any);
+            if (f != null) return f;
+        }
+        throw new MissingFieldException(field);
+    }
+
+    /// <summary>Runs a method that the scene's FSM (not here) would call.</summary>
+    public static object Call(object target, string method, params object[] args)
+    {
+        return target.GetType().GetMethod(method, Any).Invoke(target, args);
     }
 }

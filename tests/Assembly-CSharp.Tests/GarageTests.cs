@@ -19,15 +19,15 @@ public class GarageTests
     {
         Shops.Boot(server, 500);
         Shops.Trains(Trains);
-        Shops.Reply(server, T.GetItem, "{\"result\":1,\"item_num\":1,\"item_data\":[{\"item_type\":5,\"item_id\":5,\"item_num\":4}]}");
-        Shops.Reply(server, T.GetDeckInfo, "{\"result\":1,\"deck_data_num\":3,\"deck_data\":[{\"deck_id\":1,\"train_card_ids\":[11,0,0,0,0]},{\"deck_id\":2,\"train_card_ids\":[0,0,0,0,0]},{\"deck_id\":3,\"train_card_ids\":[0,0,0,0,0]}]}");
-        Shops.Reply(server, T.GetCard, "{\"result\":1,\"train_card_num\":2,\"train_card_data\":[{\"user_train_card_id\":11,\"train_card_id\":1,\"rank\":1},{\"user_train_card_id\":12,\"train_card_id\":2,\"rank\":1}]}");
+        GameSystem.Reply(server, T.GetItem, "{\"result\":1,\"item_num\":1,\"item_data\":[{\"item_type\":5,\"item_id\":5,\"item_num\":4}]}");
+        GameSystem.Reply(server, T.GetDeckInfo, "{\"result\":1,\"deck_data_num\":3,\"deck_data\":[{\"deck_id\":1,\"train_card_ids\":[11,0,0,0,0]},{\"deck_id\":2,\"train_card_ids\":[0,0,0,0,0]},{\"deck_id\":3,\"train_card_ids\":[0,0,0,0,0]}]}");
+        GameSystem.Reply(server, T.GetCard, "{\"result\":1,\"train_card_num\":2,\"train_card_data\":[{\"user_train_card_id\":11,\"train_card_id\":1,\"rank\":1},{\"user_train_card_id\":12,\"train_card_id\":2,\"rank\":1}]}");
         SceneManager.LoadScene("Garage");
         var garage = Object.FindObjectOfType<cSceneGarage>();
         new GameObject("PopupArea").transform.SetParent(new GameObject("SceneMain").transform, false);
         var count = new GameObject("CardCount").AddComponent<Text>();
-        Shops.Set(garage, "m_GarageHomeUserCardNum", count);
-        Shops.Set(garage, "m_GarageHomeBGObj", new GameObject("Shed"));
+        Game.Set(garage, "m_GarageHomeUserCardNum", count);
+        Game.Set(garage, "m_GarageHomeBGObj", new GameObject("Shed"));
         Assert.True(GameSystem.Await(() => !string.IsNullOrEmpty(count.text), 20));
         cardCount = count;
         return garage;
@@ -57,7 +57,7 @@ public class GarageTests
         using (var server = new GameServer())
         {
             var garage = OpenGarage(server, out _);
-            Shops.Reply(server, T.SaveDeckRemodelingInfo, "{\"result\":1}");
+            GameSystem.Reply(server, T.SaveDeckRemodelingInfo, "{\"result\":1}");
             // What the remodel lists leave: card 11 as the base, card 12 as the material.
             cSystem.MstSelectData = cSystem.DatabaseMgr.GetTrainInfo(1);
             cSystem.TouchCardListId = 11;
@@ -66,7 +66,7 @@ public class GarageTests
             garage.Action_ToSetCardInfo();
 
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.Basic.Coin != 500));
-            JsonData sent = Shops.Sent(server, T.SaveDeckRemodelingInfo);
+            JsonData sent = GameSystem.Sent(server, T.SaveDeckRemodelingInfo);
             Assert.Equal(11, (int)sent["remodeling_user_train_card_id"]);
             Assert.Equal(12, (int)sent["cost_user_train_card_id"]);
             Assert.Equal(5, (int)sent["cost_user_item_id"]);
@@ -81,14 +81,14 @@ public class GarageTests
         using (var server = new GameServer())
         {
             var garage = OpenGarage(server, out _);
-            Shops.Reply(server, T.SaveDeckSaleInfo, "{\"result\":1,\"point\":900}");
+            GameSystem.Reply(server, T.SaveDeckSaleInfo, "{\"result\":1,\"point\":900}");
             cSystem.SelectCardDataList.Clear();
             cSystem.SelectCardDataList.Add(cSystem.PrefMgr.UserData.UserCard.Data[1]);
 
             garage.Action_ToSetRetirementInfo();
 
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.Basic.Coin == 900));
-            JsonData sent = Shops.Sent(server, T.SaveDeckSaleInfo);
+            JsonData sent = GameSystem.Sent(server, T.SaveDeckSaleInfo);
             Assert.Equal(1, (int)sent["sale_user_train_card_num"]);
             Assert.Equal(12, (int)sent["sale_user_train_card_id"][0]);
         }
@@ -100,7 +100,7 @@ public class GarageTests
         using (var server = new GameServer())
         {
             var garage = OpenGarage(server, out _);
-            Shops.Reply(server, T.CardEvolution, "{\"result\":1,\"num\":1,\"train_card_data\":{\"user_train_card_id\":20,\"train_card_id\":3,\"rank\":2}}");
+            GameSystem.Reply(server, T.CardEvolution, "{\"result\":1,\"num\":1,\"train_card_data\":{\"user_train_card_id\":20,\"train_card_id\":3,\"rank\":2}}");
             cSystem.MstSelectData = cSystem.DatabaseMgr.GetTrainInfo(1);
             cSystem.MstMaterialData = cSystem.DatabaseMgr.GetTrainInfo(2);
             cSystem.TouchCardListId = 11;
@@ -110,7 +110,7 @@ public class GarageTests
             garage.Action_ToCardEvolution();
 
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.UserCard.Num == 3));
-            JsonData sent = Shops.Sent(server, T.CardEvolution);
+            JsonData sent = GameSystem.Sent(server, T.CardEvolution);
             Assert.Equal(4, (int)sent["evolution_id"]);
             Assert.Equal("[11,12]", sent["evol_user_train_card_ids"].ToJson());
             var added = cSystem.PrefMgr.UserData.UserCard.Data[2];
@@ -126,11 +126,11 @@ public class GarageTests
         using (var server = new GameServer())
         {
             var garage = OpenGarage(server, out _);
-            Shops.Reply(server, T.SaveDeckInfo, "{\"result\":1}");
+            GameSystem.Reply(server, T.SaveDeckInfo, "{\"result\":1}");
             // The organisation screen's edited decks: card 12 moved into deck 2.
             string[] decks = { "[11,0,0,0,0]", "[0,12,0,0,0]", "[0,0,0,0,0]" };
             var organization = garage.gameObject.AddComponent<cGrageOrganization2>();
-            Shops.Set(organization, "m_DeckSaveData", JsonMapper.ToObject<cServerConnectManager.cDeckSaveData[]>(
+            Game.Set(organization, "m_DeckSaveData", JsonMapper.ToObject<cServerConnectManager.cDeckSaveData[]>(
                 "[" + string.Join(",", decks.Select((ids, i) => "{\"deck_id\":" + (i + 1) + ",\"train_card_ids\":" + ids + "}")) + "]"));
             int asked = server.Requests.Count;
 
@@ -167,10 +167,10 @@ public class GarageTests
             cSystem.MstSelectData = cSystem.DatabaseMgr.GetTrainInfo(1);
             cSystem.TouchCardListId = 11;
             var list = new GameObject("List").AddComponent<cItemControllerRemodelingList>();
-            Shops.Set(list, "m_ListEmptyText", new GameObject("Empty"));
-            Shops.Set(list, "m_ListType", cItemControllerRemodelingList.eListType.MaterialSelect);
+            Game.Set(list, "m_ListEmptyText", new GameObject("Empty"));
+            Game.Set(list, "m_ListType", cItemControllerRemodelingList.eListType.MaterialSelect);
 
-            Shops.Call(list, "CreateSortData", true);                    // as the material list is set up
+            Game.Call(list, "CreateSortData", true);                     // as the material list is set up
             Assert.Equal(new[] { 12, 15, 16, 17 }, cSystem.CardSortList.Select(c => c.user_train_card_id).ToArray());
 
             // The sort popup's choice: card order, areas 1 and 2, class 2 only.

@@ -1,5 +1,4 @@
 using System.Linq;
-using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -7,13 +6,6 @@ using T = cServerConnectManager.eConnectType;
 
 public class HomeTests
 {
-    // The user as the title scene leaves it: logged in (tutorial done) and known.
-    internal static void LogIn(int userId, int storageMax = 100)
-    {
-        cSystem.PrefMgr.UserData.InitLoginData(JsonMapper.ToObject<cServerConnectManager.cReceiveUserLogin>("{\"user_id\":" + userId + ",\"progress_num\":99}"));
-        cSystem.PrefMgr.UserData.Basic = new cPreferenceManager.cUserDataInfo.cUserInfo { UserId = userId, StorageMax = storageMax };
-    }
-
     [Fact]
     public void HomeSceneAsksForTheUserAndAppliesTheReply()
     {
@@ -21,9 +13,9 @@ public class HomeTests
         {
             GameSystem.Boot(server);
             server.On("", GameSystem.Encrypted("{\"result\":1,\"code\":1,\"data\":[]}"));
-            server.On(GameSystem.Api(T.GetUserInfo), GameSystem.Encrypted(
-                "{\"result\":1,\"code\":1,\"current_time\":\"2024-05-01 12:00:00\",\"user_data\":{\"nickname\":\"Ann\",\"user_rank\":7,\"stamina\":12,\"stamina_max\":30,\"coin\":500,\"storage_max\":100}}"));
-            LogIn(42);
+            GameSystem.Reply(server, T.GetUserInfo,
+                "{\"result\":1,\"code\":1,\"current_time\":\"2024-05-01 12:00:00\",\"user_data\":{\"nickname\":\"Ann\",\"user_rank\":7,\"stamina\":12,\"stamina_max\":30,\"coin\":500,\"storage_max\":100}}");
+            GameSystem.LogIn(42);
 
             SceneManager.LoadScene("Main");
 
@@ -52,7 +44,7 @@ public class HomeTests
     {
         GameSystem.Boot(null);
         Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
-        LogIn(42);
+        GameSystem.LogIn(42);
         SceneManager.LoadScene("Menu");
         var menu = UnityEngine.Object.FindObjectOfType<cSceneMenu>();
         Frames.Run(1);
@@ -68,13 +60,9 @@ public class HomeTests
         menu.OnSetToggleSound(Off());
         menu.OnSetToggleBuilding(Off());
         menu.OnSetToggleVibration(Off());
-        bool saved = false;
-        cSystem.PrefMgr.Save(() => saved = true);   // saves run in turn: this one ends after the menu's
-        Assert.True(GameSystem.Await(() => saved, 5));
+        GameSystem.Save();   // saves run in turn: this one ends after the menu's
 
-        PlayerLoop.Reset();
-        new GameObject("System").AddComponent<cSystem>();
-        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+        GameSystem.Restart();
         Frames.Run(1);
         Assert.True(cSystem.PrefMgr.SaveData.MuteMaster);
         Assert.Equal(Library.Common.cnxDefine.eMapType.Low, cSystem.PrefMgr.SaveData.MapType);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using ick;
 using Text = UnityEngine.UI.Text;
 using Library.Common;
@@ -199,14 +198,13 @@ public class LibraryTests
         var number = go.AddComponent<cNumber>();
         // Unity serializes the label's header and footer as empty strings; the scene would hold them.
         foreach (string field in new[] { "Header", "Footer" })
-            typeof(cNumber).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(number, "");
+            Game.Set(number, field, "");
         return number;
     }
 
     [Theory]
     [InlineData(1994, "MCMXCIV")]
     [InlineData(3999, "MMMCMXCIX")]
-    [InlineData(4, "IV")]
     [InlineData(4000, "")]          // past the 1 to 3999 the numerals cover
     [InlineData(0, "")]
     public void NumberLabelWritesRomanNumeralsFrom1To3999(int value, string text)

@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -25,8 +23,8 @@ public class MissionTests
         {
             Game.Boot(server);
             Game.Master<cServerConnectManager.cReceiveGetMasterDailyMissionData>(cSystem.DatabaseMgr.InitDailyMission, DailyMaster);
-            server.On(GameSystem.Api(T.DailyMissionInfo), GameSystem.Encrypted(DailyInfo));
-            server.On(GameSystem.Api(T.DailyMissionReceive), GameSystem.Encrypted("{\"result\":1,\"code\":1}"));
+            GameSystem.Reply(server, T.DailyMissionInfo, DailyInfo);
+            GameSystem.Reply(server, T.DailyMissionReceive, "{\"result\":1,\"code\":1}");
             SceneManager.LoadScene("DailyMission");
             Game.UpdownUI();
             Frames.Run(2);
@@ -36,7 +34,7 @@ public class MissionTests
 
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.DailyMission != null));
             Assert.Equal(3, cSystem.PrefMgr.UserData.DailyMission.Data[0].daily_mission_value);
-            var shown = (IList)Game.Field(scene, "m_DailyMissionMaster");
+            var shown = (IList)Game.Get(scene, "m_DailyMissionMaster");
             Assert.Equal(1, ((cServerConnectManager.cDailyMissionData)Assert.Single(shown)).id);
 
             var row = new GameObject("Row");   // the row prefab and list of the scene (not here)
@@ -45,8 +43,8 @@ public class MissionTests
             row.transform.Find("Button").gameObject.AddComponent<RawImage>();
             Game.Part(row, "ItemImage").AddComponent<RawImage>();
             foreach (string part in new[] { "TextTitle", "TextKind", "TextLowLine" }) Game.Part(row, part).AddComponent<Text>();
-            Game.SetField(scene, "m_Prefab", row);
-            Game.SetField(scene, "m_ListEmptyTextObj", new GameObject("Empty"));
+            Game.Set(scene, "m_Prefab", row);
+            Game.Set(scene, "m_ListEmptyTextObj", new GameObject("Empty"));
             var list = new GameObject("DailyMissionList");
 
             scene.DailyMissionListUpdate();
@@ -59,8 +57,8 @@ public class MissionTests
 
             scene.Action_ConnectionReceive();
 
-            Assert.True(GameSystem.Await(() => server.Requests.Exists(r => r.Path == GameSystem.Api(T.DailyMissionReceive))));
-            JsonData sent = JsonMapper.ToObject(cSystem.ServerMgr.Decrypt(server.Requests.Find(r => r.Path == GameSystem.Api(T.DailyMissionReceive)).Body));
+            Assert.True(GameSystem.Await(() => GameSystem.Asked(server, T.DailyMissionReceive)));
+            JsonData sent = GameSystem.Sent(server, T.DailyMissionReceive);
             Assert.Equal(42, (int)sent["user_id"]);
             Assert.Equal(5, (int)sent["id"]);
         }
@@ -94,9 +92,9 @@ public class MissionTests
                 "{\"id\":1,\"challenge_mission_level_id\":1,\"challenge_mission_id\":1},{\"id\":2,\"challenge_mission_level_id\":1,\"challenge_mission_id\":2}," +
                 "{\"id\":3,\"challenge_mission_level_id\":2,\"challenge_mission_id\":1},{\"id\":4,\"challenge_mission_level_id\":3,\"challenge_mission_id\":1}]}");
             // Levels 1 and 2 are cleared; level 3 (master id 4) is next.
-            server.On(GameSystem.Api(T.GetChallengeMissionInfo), GameSystem.Encrypted("{\"result\":1,\"code\":1,\"challenge_mission_num\":3,\"challenge_mission_data\":[" +
+            GameSystem.Reply(server, T.GetChallengeMissionInfo, "{\"result\":1,\"code\":1,\"challenge_mission_num\":3,\"challenge_mission_data\":[" +
                 "{\"challenge_mission_id\":1,\"challenge_mission_level_id\":1,\"challenge_mission_status\":2},{\"challenge_mission_id\":2,\"challenge_mission_level_id\":1,\"challenge_mission_status\":2}," +
-                "{\"challenge_mission_id\":1,\"challenge_mission_level_id\":2,\"challenge_mission_status\":2}]}"));
+                "{\"challenge_mission_id\":1,\"challenge_mission_level_id\":2,\"challenge_mission_status\":2}]}");
             SceneManager.LoadScene("ChallengeList");
             Game.UpdownUI();
 
@@ -109,7 +107,7 @@ public class MissionTests
             Game.Part(row, "States");
             Game.Part(row, "MissionLevel").AddComponent<Image>();
             var list = new GameObject("List").AddComponent<cChallengeList>();
-            Game.SetField(list, "PFB_Mission", row);
+            Game.Set(list, "PFB_Mission", row);
 
             list.ChallengeList();
 
@@ -118,53 +116,4 @@ public class MissionTests
             Assert.Equal(new[] { "3 L3 00/01", "2 L2 01/01", "1 L1 02/02" }, shown);
         }
     }
-}
-
-/// <summary>The game booted against a GameServer, with the parts of its scenes that are not here.</summary>
-static class Game
-{
-    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
-    /// <summary>Boots the game against the server, as user 42 (3 friends at most), with no daily mission seen yet.</summary>
-    public static void Boot(GameServer server)
-    {
-        GameSystem.Boot(server);
-        cSystem.PrefMgr.UserData.Basic = new cPreferenceManager.cUserDataInfo.cUserInfo { UserId = 42, FriendMaxNum = 3 };
-        ((IDictionary)typeof(cSystem).GetField("m_DailyMissionData", Any).GetValue(null)).Clear();
-    }
-
-    /// <summary>Loads a master table from its reply JSON through the database's own loader.</summary>
-    public static void Master<TData>(Func<TData, IEnumerator> init, string json)
-    {
-        bool done = false;
-        cSystem.DatabaseMgr.StartCoroutine(Loaded(init(JsonMapper.ToObject<TData>(json)), () => done = true));
-        Assert.True(GameSystem.Await(() => done));
-    }
-
-    static IEnumerator Loaded(IEnumerator load, Action done) { yield return load; done(); }
-
-    public static GameObject Part(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
-
-    /// <summary>Gives the actor an FSM (its scene's is not here) that waits in "Wait" and goes to the state named after each event.</summary>
-    public static PlayMakerFSM Fsm(cActor actor, params string[] events)
-    {
-        var fsm = actor.gameObject.AddComponent<PlayMakerFSM>();
-        var wait = fsm.Fsm.AddState("Wait");
-        foreach (string e in events) { fsm.Fsm.AddState(e); wait.AddTransition(e, e); }
-        fsm.Fsm.Start();
-        typeof(cActor).GetField("_PlayMakerFSM", Any).SetValue(actor, fsm);
-        return fsm;
-    }
-
-    /// <summary>The bars prefab (not here) that scenes look up as "UpdownUI".</summary>
-    public static void UpdownUI() { Part(new GameObject("UpdownUI"), "UpdownUI").AddComponent<cUISetting>(); }
-
-    public static object Field(object target, string name) { return target.GetType().GetField(name, Any).GetValue(target); }
-
-    public static void SetField(object target, string name, object value) { target.GetType().GetField(name, Any).SetValue(target, value); }
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -77,13 +76,6 @@ public class MultiplayerTests
         }
     }
 
-    // A [SerializeField] reference that the scene file would fill.
-    static T Hold<T>(object owner, string field, T value)
-    {
-        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
-        return value;
-    }
-
     static Text NewText() { return new GameObject("Text").AddComponent<Text>(); }
 
     [Fact]
@@ -93,17 +85,16 @@ public class MultiplayerTests
         {
             cSceneLobby scene = Lobby(server);
             var party = scene.GetComponent<cMultiParty>();
-            cSystem.ThreadMgr.Play(cSystem.DatabaseMgr.InitChallenge(JsonMapper.ToObject<cServerConnectManager.cReceiveGetMstChallengeMission>(
+            Game.Master<cServerConnectManager.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge,
                 "{\"data\":[{\"id\":3,\"challenge_mission_level_id\":9999,\"challenge_mission_id\":3,\"mission_stamina\":3}," +
-                "{\"id\":4,\"challenge_mission_level_id\":9999,\"challenge_mission_id\":4,\"mission_stamina\":8}]}")));
-            Assert.True(Frames.RunUntil(() => cSystem.DatabaseMgr.GetChallengeInfo(9999, 4) != null, 30));
-            var panel = Hold(party, "Waiting_Panel", new GameObject("Waiting").AddComponent<cMultiPartyRoomCell>());
+                "{\"id\":4,\"challenge_mission_level_id\":9999,\"challenge_mission_id\":4,\"mission_stamina\":8}]}");
+            var panel = Game.Set(party, "Waiting_Panel", new GameObject("Waiting").AddComponent<cMultiPartyRoomCell>());
             panel.RuleText = NewText();
             panel.StaminaText = NewText();
-            Hold(party, "m_CountdownText", NewText());
+            Game.Set(party, "m_CountdownText", NewText());
             for (int i = 0; i < 4; i++) party.pPlayer.Add(new GameObject("Player").AddComponent<cMultiPartyPlayerObj>());
-            Hold(scene, "m_txMatchingTitle", NewText());
-            var blocker = Hold(party, "m_MatchingBlockerUI", new GameObject("Blocker"));
+            Game.Set(scene, "m_txMatchingTitle", NewText());
+            var blocker = Game.Set(party, "m_MatchingBlockerUI", new GameObject("Blocker"));
             NewText().transform.SetParent(blocker.transform);
             new GameObject("StartButton").transform.SetParent(blocker.transform);
             cSystem.PrefMgr.UserData.Basic.Stamina = 10;

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Reflection;
-using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -18,17 +16,17 @@ public class PresentTests
         {
             GameSystem.Boot(server);
             server.On("", GameSystem.Encrypted("{\"result\":1,\"code\":1,\"data\":[]}"));
-            server.On(GameSystem.Api(T.GetPresentInfo), GameSystem.Encrypted("{\"result\":1,\"present_num\":3,\"present_data\":[" +
-                Present(11, 4, 101) + "," + Present(12, 1, 1) + "," + Present(13, 4, 103) + "]}"));
-            server.On(GameSystem.Api(T.GetCard), GameSystem.Encrypted("{\"result\":1,\"train_card_num\":2,\"train_card_data\":[{\"train_card_id\":1},{\"train_card_id\":2}]}"));
+            GameSystem.Reply(server, T.GetPresentInfo, "{\"result\":1,\"present_num\":3,\"present_data\":[" +
+                Present(11, 4, 101) + "," + Present(12, 1, 1) + "," + Present(13, 4, 103) + "]}");
+            GameSystem.Reply(server, T.GetCard, "{\"result\":1,\"train_card_num\":2,\"train_card_data\":[{\"train_card_id\":1},{\"train_card_id\":2}]}");
             // The user refresh after a receive is refused: its reply would reach the scene's missing top UI.
             server.On(GameSystem.Api(T.GetUserInfo), "{\"Result\":false}");
-            HomeTests.LogIn(42, storageMax: 3);
+            GameSystem.LogIn(42, storageMax: 3);
             cSystem.m_logList.Clear();
             SceneManager.LoadScene("Present");
             var scene = UnityEngine.Object.FindObjectOfType<cScenePresent>();
             // The scene's FSM, which the scene file holds (its events go nowhere here).
-            typeof(cActor).GetField("_PlayMakerFSM", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(scene, scene.gameObject.AddComponent<PlayMakerFSM>());
+            Game.Fsm(scene);
 
             // The FSM's states: fetch the box, list it (past the missing list objects), count the cards held.
             scene.Action_Connection();
@@ -39,8 +37,8 @@ public class PresentTests
 
             // Two cards held of three: the coin and one card are taken, the newest card (box 13, listed first) fills the last place.
             scene.OnClickBulkButton();
-            Assert.True(GameSystem.Await(() => server.Requests.Any(r => r.Path.StartsWith("GetUserInfo"))));
-            var sent = JsonMapper.ToObject(cSystem.ServerMgr.Decrypt(server.Requests.Last(r => r.Path.StartsWith("PresentReceive")).Body));
+            Assert.True(GameSystem.Await(() => GameSystem.Asked(server, T.GetUserInfo)));
+            var sent = GameSystem.Sent(server, T.PresentReceive);
             Assert.Equal(new[] { 13, 12 }, Enumerable.Range(0, sent["present_ids"].Count).Select(i => (int)sent["present_ids"][i]));
             Assert.Equal(new[] { 11 }, cSystem.PrefMgr.UserData.Present.PresentData.Select(p => p.present_box_id));
 

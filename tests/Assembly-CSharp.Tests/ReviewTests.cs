@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using T = cServerConnectManager.eConnectType;
 
-/// <summary>Faults found in review, each in the rule it breaks (needs GameServer.cs, GameSystem.cs, ShopTests.cs, MissionTests.cs).</summary>
+/// <summary>Faults found in review, each in the rule it breaks (needs GameServer.cs, GameSystem.cs, ShopTests.cs).</summary>
 public class ReviewTests
 {
     // The card lists drop a card whose area or class bit is not in the popup's mask: "all areas" must set
@@ -18,11 +18,11 @@ public class ReviewTests
         var paths = new List<string> { "Popup/CheckButton/CheckMark" };
         for (int i = 0; i < 11; i++) paths.Add("Popup/ListCheck/Button" + i + "/CheckMark");
         for (int i = 0; i < 4; i++) paths.Add("Popup/ListCheck2/Button" + i + "/CheckMark");
-        GameObject root = Shops.Objects(paths.ToArray());
+        GameObject root = Game.Objects(paths.ToArray());
         var popup = root.AddComponent<cSortPopup2>();
         var ok = new GameObject("Ok").AddComponent<Button>();
-        Shops.Set(popup, "m_Ok", ok);
-        Shops.Set(popup, "m_Title", new GameObject("Title").AddComponent<Text>());
+        Game.Set(popup, "m_Ok", ok);
+        Game.Set(popup, "m_Title", new GameObject("Title").AddComponent<Text>());
         long mask = 0;
         popup.Open(0, "sort", (sort, type) => mask = type, new string[0]);
 
@@ -43,10 +43,7 @@ public class ReviewTests
     public void RetirementAsksBeforeAMaxRankCardGoes(int rank, string state)
     {
         Frames.Reset();
-        var fsm = new GameObject("SceneMain").AddComponent<PlayMakerFSM>();   // the garage's FSM (a scene object)
-        var wait = fsm.Fsm.AddState("Wait");
-        foreach (string e in new[] { "SWITCH_1", "SWITCH_2" }) { fsm.Fsm.AddState(e); wait.AddTransition(e, e); }
-        fsm.Fsm.Start();
+        PlayMakerFSM fsm = Game.Fsm(new GameObject("SceneMain"), "SWITCH_1", "SWITCH_2");   // the garage's FSM (a scene object)
         var retirement = new GameObject("Retirement").AddComponent<cRetirement>();
         cSystem.SelectCardDataList.Clear();
         cSystem.SelectCardDataList.Add(JsonMapper.ToObject<cServerConnectManager.cReceiveGetCard.cTrainCardGetData>(

@@ -12,8 +12,6 @@ using Xunit;
 // and the debug manager's log window and request queue.
 public class RuntimeTests
 {
-    const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
     static void Boot()
     {
         Frames.Reset();
@@ -132,8 +130,8 @@ public class RuntimeTests
         lines.SetParent(area);
         Text[] texts = Enumerable.Range(0, 3).Select(i => new GameObject("Line" + i, typeof(Text)).GetComponent<Text>()).ToArray();
         foreach (Text t in texts) t.transform.SetParent(lines);
-        object window = typeof(cDebugManager).GetField("m_WindowSetting", Private).GetValue(cSystem.DebugMgr);
-        window.GetType().GetField("m_DebugLog", Private).SetValue(window, area);
+        object window = Game.Get(cSystem.DebugMgr, "m_WindowSetting");
+        Game.Set(window, "m_DebugLog", area);
 
         Debug.Log("one");
         Debug.LogWarning("two");
@@ -144,10 +142,10 @@ public class RuntimeTests
 
         // The allocator window shows the free storage in the largest unit: "5.000GB" for 5 * 1024^3 bytes.
         Text storage = new GameObject("Storage", typeof(Text)).GetComponent<Text>();
-        Set(window, "m_Allocator", new GameObject("Allocator"));
-        Set(window, "m_AllocFreeStorage", storage);
-        Set(window, "m_AllocRealTime", new GameObject("RealTime", typeof(Text)).GetComponent<Text>());
-        window.GetType().GetMethod("Update").Invoke(window, null);
+        Game.Set(window, "m_Allocator", new GameObject("Allocator"));
+        Game.Set(window, "m_AllocFreeStorage", storage);
+        Game.Set(window, "m_AllocRealTime", new GameObject("RealTime", typeof(Text)).GetComponent<Text>());
+        Game.Call(window, "Update");
         string unit = new string(storage.text.Where(char.IsLetter).ToArray());
         double shown = double.Parse(storage.text.Replace(unit, ""), NumberStyles.Number) * Math.Pow(1024, Array.IndexOf(new[] { "B", "KB", "MB", "GB", "TB" }, unit));
         Assert.InRange(shown / Caching.spaceFree, 0.99, 1.01);
@@ -158,7 +156,7 @@ public class RuntimeTests
     public void DebugManagerKeepsEveryWaitingRequestInItsQueue()
     {
         Boot();
-        var queue = (IList)typeof(cDebugManager).GetField("m_ConnectInfo", Private).GetValue(cSystem.DebugMgr);
+        var queue = (IList)Game.Get(cSystem.DebugMgr, "m_ConnectInfo");
         Type info = typeof(cDebugManager).GetNestedType("cConnectInfo", BindingFlags.NonPublic);
         foreach (string url in new[] { "a", "b", "c" })
         {
@@ -173,10 +171,5 @@ public class RuntimeTests
         string[] urls = queue.Cast<object>().Select(r => (string)info.GetProperty("URL").GetValue(r)).ToArray();
         Assert.Equal(new[] { "a", "b", "c" }, urls.OrderBy(u => u));
         Assert.NotEqual("a", urls[0]);
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, Private).SetValue(target, value);
     }
 }

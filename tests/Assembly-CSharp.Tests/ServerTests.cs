@@ -22,7 +22,7 @@ public class ServerTests
         using (var server = new GameServer())
         {
             GameSystem.Boot(server);
-            server.On(GameSystem.Api(T.UserLogin), GameSystem.Encrypted(Login));
+            GameSystem.Reply(server, T.UserLogin, Login);
 
             var seen = Send().Seen[0];
 
@@ -53,8 +53,8 @@ public class ServerTests
         using (var server = new GameServer())
         {
             GameSystem.Boot(server);
-            server.On(GameSystem.Api(T.GlobalAppVersion), GameSystem.Encrypted("{\"Android\":{\"Latest\":\"1.0\",\"Demand\":\"" + demand
-                + "\",\"Apply_Demand\":" + applyDemand + "},\"AssetBundles\":{\"BaseURL\":\"" + server.Url + "bundles/\"}}"));
+            GameSystem.Reply(server, T.GlobalAppVersion, "{\"Android\":{\"Latest\":\"1.0\",\"Demand\":\"" + demand
+                + "\",\"Apply_Demand\":" + applyDemand + "},\"AssetBundles\":{\"BaseURL\":\"" + server.Url + "bundles/\"}}");
             cSystem.m_DomainDone = false;
 
             cSystem.ServerMgr.Connect_GlobalAppVersion(UnityEngine.Object.FindObjectOfType<cSystem>());
@@ -125,7 +125,7 @@ public class ServerTests
             Assert.Equal(requests, server.Requests.Count);
 
             slow = false;
-            server.On(GameSystem.Api(T.UserLogin), GameSystem.Encrypted(Login));
+            GameSystem.Reply(server, T.UserLogin, Login);
             cSystem.ServerMgr.RetryLastConnect();
             Assert.True(GameSystem.Await(() => observer.Seen.Count > 1));
             Assert.Equal(cnxDefine.eSendType.ConnectFinished, observer.Seen[1].Command);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -7,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using T = cServerConnectManager.eConnectType;
 
-/// <summary>Set-up shared by the garage, gacha and shop tests (needs GameServer.cs and GameSystem.cs).</summary>
+/// <summary>Set-up shared by the garage, gacha and shop tests.</summary>
 static class Shops
 {
     public const int User = 42;
@@ -16,72 +15,20 @@ static class Shops
     public static void Boot(GameServer server, int coin)
     {
         GameSystem.Boot(server);
-        Reply(server, T.BehaviorLog, "{\"result\":1}");
-        cSystem.PrefMgr.UserData.InitLoginData(JsonMapper.ToObject<cServerConnectManager.cReceiveUserLogin>("{\"user_id\":" + User + ",\"progress_num\":99}"));
-        cSystem.PrefMgr.UserData.Basic = new cPreferenceManager.cUserDataInfo.cUserInfo { UserId = User, StorageMax = 100, Coin = coin };
+        GameSystem.Reply(server, T.BehaviorLog, "{\"result\":1}");
+        GameSystem.LogIn(User);
+        cSystem.PrefMgr.UserData.Basic.Coin = coin;
     }
-
-    public static void Reply(GameServer server, T type, string json) { server.On(GameSystem.Api(type), GameSystem.Encrypted(json)); }
 
     /// <summary>The train card master, as the master download fills it.</summary>
     public static void Trains(string rows)
     {
-        var data = JsonMapper.ToObject<cServerConnectManager.cReceiveGetMasterTrainCardData>("{\"data\":[" + rows + "]}");
-        cSystem.ThreadMgr.Play(cSystem.DatabaseMgr.InitTrain(data));
-        Assert.True(GameSystem.Await(() => cSystem.DatabaseMgr.GetTrainInfo(data.data[data.data.Length - 1].id) != null, 20));
+        Game.Master<cServerConnectManager.cReceiveGetMasterTrainCardData>(cSystem.DatabaseMgr.InitTrain, "{\"data\":[" + rows + "]}");
     }
 
     public static void Cards(string rows)
     {
         cSystem.PrefMgr.UserData.InitUserCard(JsonMapper.ToObject<cServerConnectManager.cReceiveGetCard>("{\"train_card_data\":[" + rows + "]}"));
-    }
-
-    /// <summary>The body the game sent for the last request of this type, decrypted.</summary>
-    public static JsonData Sent(GameServer server, T type)
-    {
-        var request = server.Requests.Last(r => r.Path.StartsWith(GameSystem.Api(type)));
-        return JsonMapper.ToObject(cSystem.ServerMgr.Decrypt(request.Body));
-    }
-
-    public static bool Asked(GameServer server, T type) { return server.Requests.Any(r => r.Path.StartsWith(GameSystem.Api(type))); }
-
-    /// <summary>Stands in for a scene object the scene file would hold: a hierarchy of the given paths, a Text at each leaf.</summary>
-    public static GameObject Objects(params string[] paths)
-    {
-        var root = new GameObject("root");
-        foreach (string path in paths)
-        {
-            Transform t = root.transform;
-            foreach (string name in path.Split('/'))
-            {
-                Transform c = t.Find(name);
-                if (c == null) { c = new GameObject(name).transform; c.SetParent(t, false); }
-                t = c;
-            }
-            t.gameObject.AddComponent<Text>();
-        }
-        return root;
-    }
-
-    /// <summary>Fills a [SerializeField] as the scene file would.</summary>
-    public static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
-
-    public static object Get(object target, string field) { return Field(target, field).GetValue(target); }
-
-    static FieldInfo Field(object target, string field)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var f = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            if (f != null) return f;
-        }
-        throw new System.MissingFieldException(field);
-    }
-
-    /// <summary>Runs a method that the scene's FSM (not here) would call.</summary>
-    public static object Call(object target, string method, params object[] args)
-    {
-        return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
     }
 }
 
@@ -94,26 +41,26 @@ public class ShopTests
         {
             Shops.Boot(server, 500);
             cSystem.PrefMgr.UserData.Basic.Icoca = 30;
-            Shops.Reply(server, T.GetPaymentInfo, "{\"result\":1,\"shop_data_num\":1,\"shop_data\":[{\"product_id\":\"ic_100\",\"priority\":1,\"price\":120,\"quantity\":100}]}");
-            Shops.Reply(server, T.PaymentReserve, "{\"result\":1,\"reserve_id\":77}");
+            GameSystem.Reply(server, T.GetPaymentInfo, "{\"result\":1,\"shop_data_num\":1,\"shop_data\":[{\"product_id\":\"ic_100\",\"priority\":1,\"price\":120,\"quantity\":100}]}");
+            GameSystem.Reply(server, T.PaymentReserve, "{\"result\":1,\"reserve_id\":77}");
             SceneManager.LoadScene("IC_Shop");
             var shop = Object.FindObjectOfType<cSceneIC_Shop>();
             Frames.Run(2);
-            Shops.Call(shop, "Send_GetPaymentInfoApi");                     // the FSM's list state
+            Game.Call(shop, "Send_GetPaymentInfoApi");                      // the FSM's list state
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.PaymentInfo != null));
 
             shop.OnSelectList("ic_100", 120);                               // a tap on the product's row
-            Shops.Call(shop, "Send_PaymentReserveApi");                     // the FSM's purchase state
+            Game.Call(shop, "Send_PaymentReserveApi");                      // the FSM's purchase state
 
             Assert.True(GameSystem.Await(() => Logged(server, "m_OrderID=77")));
-            JsonData reserve = Shops.Sent(server, T.PaymentReserve);
+            JsonData reserve = GameSystem.Sent(server, T.PaymentReserve);
             Assert.Equal(Shops.User, (int)reserve["user_id"]);
             Assert.Equal("ic_100", (string)reserve["product_id"]);
             // The store stand-in refuses the purchase: the order ends as a failure, nothing is granted or kept.
             Assert.True(Logged(server, "ErrCode:4"));
             Assert.Equal(30, cSystem.PrefMgr.UserData.Basic.Icoca);
             Assert.Equal(0, cSystem.PrefMgr.ReceiptData.ReceiptCount());
-            Assert.False(Shops.Asked(server, T.PaymentGoogle));
+            Assert.False(GameSystem.Asked(server, T.PaymentGoogle));
         }
     }
 
@@ -139,18 +86,18 @@ public class ShopTests
             user.Stamina = stamina;
             user.StaminaMax = 100;
             user.Icoca = icoca;
-            Shops.Reply(server, T.GetItem, "{\"result\":1,\"item_num\":1,\"item_data\":[{\"item_type\":3,\"item_id\":4,\"item_num\":" + items + "}]}");
-            Shops.Reply(server, T.GetMstStaminaExtensions, Extensions);
-            foreach (var master in new[] { T.GetMstItems, T.GetMstShopItems, T.GetMstCommons }) Shops.Reply(server, master, "{\"result\":1,\"data\":[]}");
+            GameSystem.Reply(server, T.GetItem, "{\"result\":1,\"item_num\":1,\"item_data\":[{\"item_type\":3,\"item_id\":4,\"item_num\":" + items + "}]}");
+            GameSystem.Reply(server, T.GetMstStaminaExtensions, Extensions);
+            foreach (var master in new[] { T.GetMstItems, T.GetMstShopItems, T.GetMstCommons }) GameSystem.Reply(server, master, "{\"result\":1,\"data\":[]}");
             SceneManager.LoadScene("StaminaRecovery");
             var scene = Object.FindObjectOfType<cSceneStaminaRecovery>();
             var itemButton = new GameObject("Item").AddComponent<Button>();
             var icButton = new GameObject("Ic").AddComponent<Button>();
-            Shops.Set(scene, "m_StaminaItemButton", itemButton);
-            Shops.Set(scene, "m_StaminaIcocaButton", icButton);
+            Game.Set(scene, "m_StaminaItemButton", itemButton);
+            Game.Set(scene, "m_StaminaIcocaButton", icButton);
             Assert.True(GameSystem.Await(() => cSystem.DatabaseMgr.StaminaExtensionsCount() == 3 && cSystem.PrefMgr.UserData.UserItem != null, 20));
 
-            Shops.Call(scene, "Stamina_Initialize");                        // the FSM's stamina state
+            Game.Call(scene, "Stamina_Initialize");                         // the FSM's stamina state
 
             Assert.Equal(byItem, itemButton.interactable);
             Assert.Equal(byIc, icButton.interactable && icButton.gameObject.activeSelf);
@@ -166,21 +113,19 @@ public class ShopTests
         {
             Shops.Boot(server, 500);
             cSystem.PrefMgr.UserData.Basic.Icoca = icoca;
-            var extensions = JsonMapper.ToObject<cServerConnectManager.cReceiveGetMstStaminaExtensions>(Extensions);
-            cSystem.ThreadMgr.Play(cSystem.DatabaseMgr.InitStaminaExtensionsData(extensions));
-            Assert.True(GameSystem.Await(() => cSystem.DatabaseMgr.StaminaExtensionsCount() == 3));
-            Shops.Reply(server, T.TrainNumExtensionRun, "{\"result\":1,\"user_data\":{\"storage_max\":110,\"icoca\":" + (icoca - 50) + "}}");
+            Game.Master<cServerConnectManager.cReceiveGetMstStaminaExtensions>(cSystem.DatabaseMgr.InitStaminaExtensionsData, Extensions);
+            GameSystem.Reply(server, T.TrainNumExtensionRun, "{\"result\":1,\"user_data\":{\"storage_max\":110,\"icoca\":" + (icoca - 50) + "}}");
             SceneManager.LoadScene("ShopMenu");
             var shop = Object.FindObjectOfType<cSceneShopMenu>();
             Frames.Run(2);
 
-            Shops.Call(shop, "Send_ExtensionsApi");                         // the FSM's extension state
+            Game.Call(shop, "Send_ExtensionsApi");                          // the FSM's extension state
 
             Assert.Equal(asked, GameSystem.Await(() => cSystem.PrefMgr.UserData.Basic.StorageMax == 110, asked ? 10 : 1));
-            Assert.Equal(asked, Shops.Asked(server, T.TrainNumExtensionRun));
+            Assert.Equal(asked, GameSystem.Asked(server, T.TrainNumExtensionRun));
             if (asked)
             {
-                JsonData sent = Shops.Sent(server, T.TrainNumExtensionRun);
+                JsonData sent = GameSystem.Sent(server, T.TrainNumExtensionRun);
                 Assert.Equal(Shops.User, (int)sent["user_id"]);
                 Assert.Equal(3, (int)sent["goods_id"]);
             }
@@ -194,16 +139,16 @@ public class ShopTests
         {
             Shops.Boot(server, 500);
             cSystem.PrefMgr.UserData.Basic.Icoca = 400;
-            Shops.Reply(server, T.ConvertCurrency, "{\"result\":1,\"coin\":700,\"icoca\":300,\"free_icoca\":50}");
+            GameSystem.Reply(server, T.ConvertCurrency, "{\"result\":1,\"coin\":700,\"icoca\":300,\"free_icoca\":50}");
             SceneManager.LoadScene("Coin_Shop");
             var shop = Object.FindObjectOfType<cSceneCoin_Shop>();
             Frames.Run(2);
-            Shops.Set(shop, "m_button_id", 2);                              // the confirm popup's OK for conversion 2
+            Game.Set(shop, "m_button_id", 2);                               // the confirm popup's OK for conversion 2
 
             shop.Action_ToConvertCurrency();
 
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.Basic.Coin == 700));
-            JsonData sent = Shops.Sent(server, T.ConvertCurrency);
+            JsonData sent = GameSystem.Sent(server, T.ConvertCurrency);
             Assert.Equal(Shops.User, (int)sent["user_id"]);
             Assert.Equal(2, (int)sent["convert_currency_id"]);
             var user = cSystem.PrefMgr.UserData.Basic;

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -60,9 +59,8 @@ public class StartTests
         Frames.Run(2);
 
         var scene = Object.FindObjectOfType<cSceneFirstStart>();
-        MethodInfo validate = typeof(cSceneFirstStart).GetMethod("OnInputNameValidate", BindingFlags.Instance | BindingFlags.NonPublic);
-        Assert.Equal('\0', validate.Invoke(scene, new object[] { '\u2600' }));
-        Assert.Equal('あ', validate.Invoke(scene, new object[] { 'あ' }));
+        Assert.Equal('\0', Game.Call(scene, "OnInputNameValidate", '\u2600'));
+        Assert.Equal('あ', Game.Call(scene, "OnInputNameValidate", 'あ'));
         table.param.Clear();
     }
 }

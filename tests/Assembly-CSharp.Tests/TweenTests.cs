@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -55,7 +54,7 @@ public class TweenTests
         var image = go.AddComponent<RawImage>();
         var tween = go.AddComponent<cTweenAnimeUV>();
         // A sheet of 4 columns and 2 rows, as the scene sets it.
-        typeof(cTweenAnimeUV).GetField("m_Partition", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tween, new Library.Common.Point(4, 2));
+        Game.Set(tween, "m_Partition", new Library.Common.Point(4, 2));
         var cells = new List<Rect>();
         foreach (float factor in new[] { 0f, 0.3f, 0.55f, 1f })        // cells 0, 2 (row 0), 4, 7 (row 1)
         {
