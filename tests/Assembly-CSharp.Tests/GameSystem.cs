@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Boots the game's System for a test and points it at a GameServer (needs Frames.cs and GameServer.cs).
+/// Boots the game's System for a test and points it at a GameServer (the stand-in in stubs/GameServer; needs Frames.cs).
 ///   GameSystem.Boot(server [, "KEY=VALUE" ...])  Frames.Reset(); the System reads the shipped setting asset
 ///       "Settings/GlobalSetting" (src/Resources/Settings) with the given KEY=VALUE defines in front of its own (e.g. a shorter
 ///       SERVER_TIME_OUT_TIME); sets CVal.URL = server.Url (CVal.URL_RESOURCE too; a null server leaves them);
@@ -24,6 +24,8 @@ using Xunit;
 ///   GameSystem.Encrypted(json)  the reply body for a type the game decrypts (all but GlobalDomain/GlobalDownloadList):
 ///       a JSON string holding cServerConnectManager.Encrypt(json), as the server sends it.
 ///   GameSystem.Reply(server, type, json)  server.On(Api(type), Encrypted(json)).
+///   GameSystem.DownloadList(server, bundles)  serves GlobalDownloadList as the game reads it (cIOManager.AnalyzeBytes):
+///       the length, then the packed cAssetBundleManifestInfo of these bundle names (all in its DownloadList) encrypted.
 ///   GameSystem.Sent(server, type)  the body the game sent for the last request of that type, decrypted;
 ///       GameSystem.Asked(server, type) whether it sent one.
 ///   GameSystem.NewObserver()    an Observer (a cMonoBehaviourEx on its own GameObject); observer.Seen lists the
@@ -53,6 +55,15 @@ static class GameSystem
     public static string Encrypted(string json) { return "\"" + cServerConnectManager.Encrypt(json) + "\""; }
 
     public static void Reply(GameServer server, cServerConnectManager.eConnectType type, string json) { server.On(Api(type), Encrypted(json)); }
+
+    public static void DownloadList(GameServer server, params string[] bundles)
+    {
+        var data = bundles.Select(name => new cDatabaseManager.cAssetBundleDataInfo(new Hash128(), 0, name, 0)).ToArray();
+        var manifest = new cDatabaseManager.cAssetBundleManifestInfo(data, 1, bundles, new cDatabaseManager.cAssetBundleManifestInfo.cSceneInfo[0]);
+        byte[] encrypted = cIOManager.Encrypt(new MsgPack.ObjectPacker().Pack(manifest));
+        // Asked under the resource domain (server.Url after Boot), its version and platform.
+        server.On(cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/" + Api(cServerConnectManager.eConnectType.GlobalDownloadList), BitConverter.GetBytes(encrypted.Length).Concat(encrypted).ToArray());
+    }
 
     public static JsonData Sent(GameServer server, cServerConnectManager.eConnectType type)
     {

@@ -5,12 +5,12 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 
-/// <summary>
-/// The game server for the tests: a listener on this machine (the real server is not here). Each request is answered by
-/// the reply registered for the longest path prefix that fits, or 404; the requests it saw are kept.
-/// Point the game at it with <c>CVal.URL = server.Url</c>.
-/// </summary>
-sealed class GameServer : IDisposable
+// Stand-in for the game's server (the real server is not here): a listener on 127.0.0.1 only, for the tests and the start.
+// Each request is answered by the reply registered for the longest path prefix that fits, or 404; the requests it saw are
+// kept. A reply is text or bytes, encoded by whoever registers it: the stand-in knows nothing of the game's cipher.
+// Asset bundles are served the same way, as the bytes of their file under their path. Point the game at it with
+// CVal.URL = server.Url (and CVal.URL_RESOURCE for the bundles).
+public sealed class GameServer : IDisposable
 {
     public sealed class Request
     {
@@ -30,7 +30,7 @@ sealed class GameServer : IDisposable
     sealed class Reply
     {
         public int Status;
-        public Func<Request, string> Body;
+        public Func<Request, byte[]> Body;
         public Dictionary<string, string> Headers;
     }
 
@@ -59,6 +59,17 @@ sealed class GameServer : IDisposable
     }
 
     public void On(string pathPrefix, Func<Request, string> reply, int status = 200, Dictionary<string, string> headers = null)
+    {
+        On(pathPrefix, r => Encoding.UTF8.GetBytes(reply(r) ?? ""), status, headers);
+    }
+
+    /// <summary>Answers with these bytes (a packed reply, a bundle file).</summary>
+    public void On(string pathPrefix, byte[] body, int status = 200)
+    {
+        On(pathPrefix, _ => body, status, null);
+    }
+
+    public void On(string pathPrefix, Func<Request, byte[]> reply, int status = 200, Dictionary<string, string> headers = null)
     {
         lock (m_Replies) { m_Replies[pathPrefix.TrimStart('/')] = new Reply { Status = status, Body = reply, Headers = headers }; }
     }
@@ -105,12 +116,11 @@ sealed class GameServer : IDisposable
         var response = context.Response;
         try
         {
-            string text = reply == null ? "" : reply.Body(request) ?? "";
+            byte[] bytes = reply == null ? new byte[0] : reply.Body(request) ?? new byte[0];
             response.StatusCode = reply == null ? 404 : reply.Status;
             if (reply != null && reply.Headers != null)
                 foreach (var h in reply.Headers) response.Headers[h.Key] = h.Value;
-            response.ContentType = "application/json; charset=utf-8";
-            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            response.ContentType = "application/octet-stream";
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
         }
