@@ -1,10 +1,17 @@
 // The start: plays the Unity player's part for the game in src/, and no more.
-// usage: dotnet run --project examples/Start [-- SceneName [FrameCount]]   (defaults: Logo, 300)
+// usage: dotnet run --project examples/Start [-- SceneName [FrameCount] [--server ReplyFolder]]   (defaults: Logo, 300)
 // Loads the scene through the stand-in's SceneManager.LoadScene, then runs frames at a fixed step of 1/30 s through
 // the stand-in's PlayerLoop.RunFrame, kept to the real clock (it sleeps only what is left of a frame), until
 // Application.Quit is called or the frame count is reached. Debug.Log output goes to the console.
+// --server starts the stand-in game server (stubs/GameServer) before the scene loads and points CVal.URL and
+// CVal.URL_RESOURCE at it: each <TypeName>.json in the folder answers the path <TypeName>/, with "{Url}" in it replaced
+// by the server's address, encoded as the game reads it (GlobalDomain as it is, every other type as a JSON string of
+// cServerConnectManager.Encrypt). At the end it prints the paths the server was asked and the game's two domains.
+// Without it the URLs stay as CVal has them.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,17 +22,22 @@ static class Program
 
     static int Main(string[] args)
     {
-        string scene = args.Length > 0 ? args[0] : "Logo";
+        var rest = new List<string>(args);
+        string replies = null;
+        int option = rest.IndexOf("--server");
+        if (option >= 0 && option + 1 < rest.Count) { replies = rest[option + 1]; rest.RemoveRange(option, 2); }
+        string scene = rest.Count > 0 ? rest[0] : "Logo";
         int frames = 300;
-        if (args.Length > 1 && (!int.TryParse(args[1], out frames) || frames < 0))
+        if ((option >= 0 && replies == null) || (rest.Count > 1 && (!int.TryParse(rest[1], out frames) || frames < 0)))
         {
-            Console.Error.WriteLine("usage: Start [SceneName [FrameCount]]");
+            Console.Error.WriteLine("usage: Start [SceneName [FrameCount]] [--server ReplyFolder]");
             return 2;
         }
 
         // The scene classes (cScene + name) live in Assembly-CSharp: load it before the scene lookup.
         GC.KeepAlive(typeof(cScene).Assembly);
 
+        GameServer server = replies != null ? Serve(replies) : null;
         SceneManager.LoadScene(scene);
         var clock = Stopwatch.StartNew();
         int frame = 0;
@@ -38,6 +50,28 @@ static class Program
         }
         PlayerLoop.Quit();
         Console.WriteLine("Start: " + frame + " frames" + (PlayerLoop.quitRequested ? ", quit by the game" : ""));
+        if (server != null)
+        {
+            var paths = server.Requests.ConvertAll(r => r.Path);
+            Console.WriteLine("Start: server " + server.Url + " was asked: " + string.Join(", ", paths));
+            Console.WriteLine("Start: domains " + cSystem.ServerMgr.GetDomain(cServerConnectManager.eUrlType.Domain)
+                + " (game), " + cSystem.ServerMgr.GetDomain(cServerConnectManager.eUrlType.Resource) + " (resources)");
+            server.Dispose();
+        }
         return 0;
+    }
+
+    static GameServer Serve(string folder)
+    {
+        var server = new GameServer();
+        foreach (string file in Directory.GetFiles(folder, "*.json"))
+        {
+            string type = Path.GetFileNameWithoutExtension(file);
+            string json = File.ReadAllText(file).Replace("{Url}", server.Url);
+            server.On(type + "/", type == "GlobalDomain" ? json : "\"" + cServerConnectManager.Encrypt(json) + "\"");
+        }
+        CVal.URL = server.Url;
+        CVal.URL_RESOURCE = server.Url;
+        return server;
     }
 }
