@@ -5,8 +5,8 @@
 // Application.Quit is called or the frame count is reached. Debug.Log output goes to the console.
 // --server starts the stand-in game server (stubs/GameServer) before the scene loads and points CVal.URL and
 // CVal.URL_RESOURCE at it: each <TypeName>.json in the folder answers the path <TypeName>/, with "{Url}" in it replaced
-// by the server's address, encoded as the game reads it (GlobalDomain as it is, every other type as a JSON string of
-// cServerConnectManager.Encrypt). At the end it prints the paths the server was asked and the game's two domains.
+// by the server's address, encoded as the game reads it (a JSON string of cServerConnectManager.Encrypt). At the end
+// it prints the paths the server was asked and the game's two domains.
 // Without it the URLs stay as CVal has them.
 using System;
 using System.Collections.Generic;
@@ -68,7 +68,7 @@ static class Program
         {
             string type = Path.GetFileNameWithoutExtension(file);
             string json = File.ReadAllText(file).Replace("{Url}", server.Url);
-            server.On(type + "/", type == "GlobalDomain" ? json : "\"" + cServerConnectManager.Encrypt(json) + "\"");
+            server.On(type + "/", "\"" + cServerConnectManager.Encrypt(json) + "\"");
         }
         CVal.URL = server.Url;
         CVal.URL_RESOURCE = server.Url;
