@@ -277,10 +277,6 @@ public class cSceneFirstStart : cScene
 		{
 		    if(cSystem.PrefMgr.UserData.Basic != null)
             {
-				// ProgressNum is raised before registering. Action_SetTutorial later sends this
-				// raised value.
-				cSystem.PrefMgr.UserData.Login.ProgressNum++;
-
 			    int type = 0;
 
 			    // The platform type sent to the server is 2 for iOS and 1 for every other
@@ -330,6 +326,9 @@ public class cSceneFirstStart : cScene
                 }
                 else
                 {
+                    // ProgressNum is raised once the registration is taken, not on each try.
+                    // Action_SetTutorial then sends this raised value.
+                    cSystem.PrefMgr.UserData.Login.ProgressNum++;
                     m_NowCoroutineId = this.PlayCoroutine(this.Action_SetTutorial);
                 }
             }

@@ -396,10 +396,11 @@ public class cSceneTitleHonor : cScene
 			VisibleConnectWithTouchNG();
 			m_TempScrollValue	= (m_ListScrollbar ? m_ListScrollbar.value : DEFAULT_SCROLL_VALUE);
 			// The save route depends on the version check: one branch saves the whole basic user
-			// data, the other saves only the selected title. Both responses run the same update
-			// below.
+			// data, with the selected title set in it first, the other saves only the selected
+			// title. Both responses run the same update below.
 			if(cVersionCheck.CheckVersion("1.0.0") >= 0)
 			{
+				cSystem.PrefMgr.UserData.Basic.TitleHonorId	= m_ItemController.SelectedTitleHonorID;	//!< 称号ID
 				cSystem.ServerMgr.Connect_SaveUserInfo(
 					this, cSystem.PrefMgr.UserData.Basic);
 			}
@@ -578,8 +579,8 @@ public class cSceneTitleHonor : cScene
 							
 							if (m_ItemController != null)
 							{
-								// The local title ID changes only after the server has answered
-								// the save, and then the list is reloaded.
+								// The saved basic data already holds the selected title ID; it is
+								// set again here, and then the list is reloaded.
 								cSystem.PrefMgr.UserData.Basic.TitleHonorId	= m_ItemController.SelectedTitleHonorID;	//!< 称号ID
 							};
 							ConnectList(m_CategoryType);	// 再取得

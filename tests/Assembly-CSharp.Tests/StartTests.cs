@@ -1,6 +1,8 @@
+using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using T = cServerConnectManager.eConnectType;
 
 public class StartTests
 {
@@ -62,5 +64,33 @@ public class StartTests
         Assert.Equal('\0', Game.Call(scene, "OnInputNameValidate", '\u2600'));
         Assert.Equal('あ', Game.Call(scene, "OnInputNameValidate", 'あ'));
         table.param.Clear();
+    }
+
+    // A new player registers: the server refuses the first name (20003, back to the name input: SWITCH_1), the second is
+    // taken, and the tutorial progress saved after it is 1.
+    [Fact]
+    public void ARetriedRegistrationSavesTutorialProgressOne()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            cSystem.PrefMgr.UserData.InitLoginData(JsonMapper.ToObject<cServerConnectManager.cReceiveUserLogin>("{\"user_id\":42,\"progress_num\":0}"));
+            int tries = 0;
+            server.On(GameSystem.Api(T.UserEntry), r => GameSystem.Encrypted(++tries == 1 ? "{\"result\":1,\"code\":20003}" : "{\"result\":1,\"code\":1}"));
+            GameSystem.Reply(server, T.SaveTutorialProgress, "{\"result\":1,\"code\":1}");
+            SceneManager.LoadScene("FirstStart");
+            var scene = Object.FindObjectOfType<cSceneFirstStart>();
+            Frames.Run(1);
+            PlayMakerFSM fsm = Game.Fsm(scene, "SWITCH_1", "TRANSITION");
+            fsm.Fsm.GetState("SWITCH_1").AddTransition("TRANSITION", "TRANSITION");   // back at the name input, the next try
+
+            scene.Action_ToSetUserInfo();
+            Assert.True(GameSystem.Await(() => fsm.Fsm.ActiveStateName == "SWITCH_1"));
+            scene.Action_ToSetUserInfo();
+            Assert.True(GameSystem.Await(() => fsm.Fsm.ActiveStateName == "TRANSITION"));
+
+            Assert.Equal(2, tries);
+            Assert.Equal(1, (int)GameSystem.Sent(server, T.SaveTutorialProgress)["progress_num"]);
+        }
     }
 }
