@@ -1032,13 +1032,12 @@ public class cSceneTitle : cScene
                             if ((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.UserChange)
                             {
                                 m_ConnectInfo.Type = (cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0];
-                                // It is the cReceiveUserChange that the poller reads; its setters are not public,
-                                // so the JSON mapper fills it, as it fills a reply.
-                                var error = new LitJson.JsonData();
-                                error["code"] = (int)subject.SubjectData[i].Argument[3];
-                                error["result"] = (int)subject.SubjectData[i].Argument[2];
-                                error["message"] = (string)subject.SubjectData[i].Argument[1];
-                                m_ConnectInfo.Data = LitJson.JsonMapper.ToObject<cServerConnectManager.cReceiveUserChange>(error.ToJson());
+                                m_ConnectInfo.Data = new cServerConnectManager.cReceiveUserChange()
+                                {
+                                    code = (int)subject.SubjectData[i].Argument[3],
+                                    result = (int)subject.SubjectData[i].Argument[2],
+                                    message = (string)subject.SubjectData[i].Argument[1],
+                                };
                                 m_ConnectInfo.IsConnect = true;
 
                                 cSystem.ConnectMgr.PauseNetwork = false;

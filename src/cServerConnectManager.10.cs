@@ -536,11 +536,11 @@ public partial class cServerConnectManager : Library.DesignPattern.cSingleton<cS
 		public long master_update { get; private set; }
 
 		/// <summary>処理結果</summary>
-		public int result { get; private set; }
+		public int result { get; set; }
 		/// <summary>エラーコード</summary>
-		public int code { get; private set; }
+		public int code { get; set; }
 		/// <summary>エラーメッセージ</summary>
-		public string message { get; private set; }
+		public string message { get; set; }
 		/// <summary>現在時刻</summary>
 		public string current_time { get; private set; }
 		/// <summary>曜日タイプ(1:日曜 ～ 7:土曜)</summary>
