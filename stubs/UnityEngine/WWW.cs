@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.WWW and WWWForm (the engine is not here); only what src/ calls.
 // Requests are real: System.Net on a worker thread, polled through isDone (and waited on with yield return, as a
-// CustomYieldInstruction). LoadFromCacheOrDownload keeps the download in the Caching folder; its assetBundle is a
-// placeholder bundle (bundle contents can't be read here).
+// CustomYieldInstruction). LoadFromCacheOrDownload keeps the download in the Caching folder; assetBundle is the
+// bundle that the downloaded (or cached) file holds, read as AssetBundle.cs says.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -147,7 +147,7 @@ namespace UnityEngine
             get
             {
                 if (!m_Done || m_Error != null) return null;
-                if (m_Bundle == null) m_Bundle = new AssetBundle { name = Path.GetFileName(new Uri(m_Url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_Url).AbsolutePath : m_Url) };
+                if (m_Bundle == null) m_Bundle = AssetBundle.Read(Path.GetFileName(new Uri(m_Url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_Url).AbsolutePath : m_Url), m_Bytes);
                 return m_Bundle;
             }
         }
