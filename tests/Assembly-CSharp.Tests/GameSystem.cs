@@ -26,6 +26,8 @@ using Xunit;
 ///   GameSystem.Reply(server, type, json)  server.On(Api(type), Encrypted(json)).
 ///   GameSystem.DownloadList(server, bundles)  serves GlobalDownloadList as the game reads it (cIOManager.AnalyzeBytes):
 ///       the length, then the packed cAssetBundleManifestInfo of these bundle names (all in its DownloadList) encrypted.
+///   GameSystem.KnowBundles(server, bundles)  serves that list, has the game fetch it and gives it to the database, as the
+///       Transition scene's resource update leaves it: GetAssetBundleInfo then knows these bundles.
 ///   GameSystem.Sent(server, type)  the body the game sent for the last request of that type, decrypted;
 ///       GameSystem.Asked(server, type) whether it sent one.
 ///   GameSystem.NewObserver()    an Observer (a cMonoBehaviourEx on its own GameObject); observer.Seen lists the
@@ -62,7 +64,17 @@ static class GameSystem
         var manifest = new cDatabaseManager.cAssetBundleManifestInfo(data, 1, bundles, new cDatabaseManager.cAssetBundleManifestInfo.cSceneInfo[0]);
         byte[] encrypted = cIOManager.Encrypt(new MsgPack.ObjectPacker().Pack(manifest));
         // Asked under the resource domain (server.Url after Boot), its version and platform.
-        server.On(cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/" + Api(cServerConnectManager.eConnectType.GlobalDownloadList), BitConverter.GetBytes(encrypted.Length).Concat(encrypted).ToArray());
+        server.On(cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/" + cSystem.ServerMgr.GetAPI(cServerConnectManager.eConnectType.GlobalDownloadList),
+            BitConverter.GetBytes(encrypted.Length).Concat(encrypted).ToArray());
+    }
+
+    public static void KnowBundles(GameServer server, params string[] bundles)
+    {
+        DownloadList(server, bundles);
+        var o = NewObserver();
+        cSystem.ServerMgr.Connect_GetAssetBundleDownload(o);
+        Assert.True(Await(() => o.Seen.Count > 0));
+        cSystem.DatabaseMgr.SetAssetBundleInfo((cDatabaseManager.cAssetBundleManifestInfo)o.Seen[0].Argument[1]);
     }
 
     public static JsonData Sent(GameServer server, cServerConnectManager.eConnectType type)

@@ -31,7 +31,7 @@ public class ResultTests : System.IDisposable
         using (var server = new GameServer())
         {
             Game.Boot(server);
-            KnowBundles(server, "scene/s_l_init");
+            GameSystem.KnowBundles(server, "scene/s_l_init");
             Game.Master<M.cReceiveGetMasterItemData>(cSystem.DatabaseMgr.InitItemData, Items);
             Game.Master<M.cReceiveGetMasterPresentData>(cSystem.DatabaseMgr.InitPresent, "{\"data\":[{\"id\":1,\"item_type\":1,\"item_id\":1,\"item_quantity\":100}]}");
             Game.Master<M.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge, Mission);
@@ -66,16 +66,6 @@ public class ResultTests : System.IDisposable
             Assert.True(board.transform.Find(Slots + "00").gameObject.activeSelf);
             Assert.False(board.transform.Find(Slots + "02").gameObject.activeSelf);
         }
-    }
-
-    // The bundle list as the title's resource update leaves it: fetched from the server and given to the database.
-    static void KnowBundles(GameServer server, params string[] bundles)
-    {
-        GameSystem.DownloadList(server, bundles);
-        var o = GameSystem.NewObserver();
-        cSystem.ServerMgr.Connect_GetAssetBundleDownload(o);
-        Assert.True(GameSystem.Await(() => o.Seen.Count > 0));
-        cSystem.DatabaseMgr.SetAssetBundleInfo((cDatabaseManager.cAssetBundleManifestInfo)o.Seen[0].Argument[1]);
     }
 
     // The scene objects the steps reach for: the object "Result" that its start finds by name, the single-play board

@@ -59,11 +59,7 @@ public class StoryTests
             string bundles = cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/";    // under CVal.URL_RESOURCE
             server.On(bundles + "story/script/s005", Bundle("s005.txt", Script));
             server.On(bundles + "story/chara/ann", Bundle());
-            GameSystem.DownloadList(server, "story/script/s005", "story/chara/ann");
-            var list = GameSystem.NewObserver();
-            cSystem.ServerMgr.Connect_GetAssetBundleDownload(list);
-            Assert.True(GameSystem.Await(() => list.Seen.Count > 0));
-            cSystem.DatabaseMgr.SetAssetBundleInfo((cDatabaseManager.cAssetBundleManifestInfo)list.Seen[0].Argument[1]);
+            GameSystem.KnowBundles(server, "story/script/s005", "story/chara/ann");
 
             // The character's model as its bundle holds it: a UI prefab (the stand-in's is blank, without the
             // RectTransform the story places it by). The choice button prefab, with its label.
