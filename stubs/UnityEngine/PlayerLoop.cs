@@ -59,6 +59,7 @@ namespace UnityEngine
             s_DestroyQueue.Clear();
             s_TimedDestroys.Clear();
             quitRequested = false;
+            Input.s_Location = new LocationService();
         }
 
         static void RunStarts()

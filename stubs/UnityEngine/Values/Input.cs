@@ -1,5 +1,7 @@
 // Stand-in for Unity's UnityEngine.Input, Touch, LocationService, Gyroscope and Compass (the engine is not here); only what src/ calls.
-// There is no device here: no touches, no keys or mouse buttons held, the pointer at (0, 0), location turned off.
+// There is no device here: no touches, no keys or mouse buttons held, the pointer at (0, 0), location turned off
+// until a test gives it a position (Input.location.SetPosition): then the user has it on, Start runs it at once and
+// lastData reports that position. PlayerLoop.Reset turns it off again.
 using System;
 
 namespace UnityEngine
@@ -23,14 +25,18 @@ namespace UnityEngine
     public class LocationService
     {
         LocationServiceStatus m_Status = LocationServiceStatus.Stopped;
+        LocationInfo? m_Position;
 
-        // No location hardware here: the user has not turned it on.
-        public bool isEnabledByUser { get { return false; } }
+        // The position the device reports, as a test gives it (no location hardware here).
+        public void SetPosition(float latitude, float longitude) { m_Position = new LocationInfo { latitude = latitude, longitude = longitude }; }
+
+        // Without a position the user has not turned it on.
+        public bool isEnabledByUser { get { return m_Position.HasValue; } }
         public LocationServiceStatus status { get { return m_Status; } }
-        public LocationInfo lastData { get { return new LocationInfo(); } }
+        public LocationInfo lastData { get { return m_Position ?? new LocationInfo(); } }
 
-        // With no location hardware starting fails at once.
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { m_Status = LocationServiceStatus.Failed; }
+        // With a position it runs at once (Unity's Running, 2, which src/ does not name); without one starting fails at once.
+        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { m_Status = m_Position.HasValue ? (LocationServiceStatus)2 : LocationServiceStatus.Failed; }
         public void Stop() { m_Status = LocationServiceStatus.Stopped; }
     }
 
@@ -49,7 +55,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly LocationService s_Location = new LocationService();
+        internal static LocationService s_Location = new LocationService();
         static readonly Gyroscope s_Gyro = new Gyroscope();
         static readonly Compass s_Compass = new Compass();
 
