@@ -231,8 +231,8 @@ public class cSceneSonar : cScene
             obj = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/UI/UpdownUI"));
             GameObjectExt.Child(obj, "UpdownUI/UnderUI").SetActive(false);
             obj.name = "UpdownUI";
-            m_UpdownUI = GameObjectExt.GetComponentInChild<cUISetting>(obj, "UpdownUI");
         }
+        m_UpdownUI = GameObjectExt.GetComponentInChild<cUISetting>(obj, "UpdownUI");
 
         //データベースからメニューデータを取得
         m_SonarMenus = cSystem.DatabaseMgr.GetSonarMenus();

@@ -60,6 +60,8 @@ namespace UnityEngine
             s_TimedDestroys.Clear();
             quitRequested = false;
             Input.s_Location = new LocationService();
+            Input.s_MousePosition = Vector3.zero;
+            Input.s_TapFrame = -1;
         }
 
         static void RunStarts()

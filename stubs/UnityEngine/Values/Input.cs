@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.Input, Touch, LocationService, Gyroscope and Compass (the engine is not here); only what src/ calls.
-// There is no device here: no touches, no keys or mouse buttons held, the pointer at (0, 0), location turned off
-// until a test gives it a position (Input.location.SetPosition): then the user has it on, Start runs it at once and
-// lastData reports that position. PlayerLoop.Reset turns it off again.
+// There is no device here: no touches, no keys held, no mouse button held and the pointer at (0, 0) until a test
+// gives a tap (Input.Tap): mouse button 0 goes down at that screen position on the next frame and is released after it,
+// and the pointer stays there; location turned off until a test gives it a position (Input.location.SetPosition): then
+// the user has it on, Start runs it at once and lastData reports that position. PlayerLoop.Reset undoes both.
 using System;
 
 namespace UnityEngine
@@ -58,6 +59,8 @@ namespace UnityEngine
         internal static LocationService s_Location = new LocationService();
         static readonly Gyroscope s_Gyro = new Gyroscope();
         static readonly Compass s_Compass = new Compass();
+        internal static Vector3 s_MousePosition;
+        internal static int s_TapFrame = -1;
 
         public static Touch[] touches { get { return new Touch[0]; } }
         public static int touchCount { get { return 0; } }
@@ -67,9 +70,12 @@ namespace UnityEngine
             throw new ArgumentException("Index out of bounds.");
         }
 
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
+        // A press of mouse button 0 at this screen position, as a test gives it (no mouse here): down for the next frame only.
+        public static void Tap(Vector2 position) { s_MousePosition = position; s_TapFrame = Time.frameCount + 1; }
+
+        public static Vector3 mousePosition { get { return s_MousePosition; } }
+        public static bool GetMouseButton(int button) { return GetMouseButtonDown(button); }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_TapFrame; }
         public static bool GetKey(KeyCode key) { return false; }
 
         public static LocationService location { get { return s_Location; } }
