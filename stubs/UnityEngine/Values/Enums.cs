@@ -59,6 +59,7 @@ namespace UnityEngine
     {
         Stopped = 0,
         Initializing = 1,
+        Running = 2,
         Failed = 3,
     }
 }

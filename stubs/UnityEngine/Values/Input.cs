@@ -36,8 +36,8 @@ namespace UnityEngine
         public LocationServiceStatus status { get { return m_Status; } }
         public LocationInfo lastData { get { return m_Position ?? new LocationInfo(); } }
 
-        // With a position it runs at once (Unity's Running, 2, which src/ does not name); without one starting fails at once.
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { m_Status = m_Position.HasValue ? (LocationServiceStatus)2 : LocationServiceStatus.Failed; }
+        // With a position it runs at once; without one starting fails at once.
+        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { m_Status = m_Position.HasValue ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
         public void Stop() { m_Status = LocationServiceStatus.Stopped; }
     }
 
