@@ -10,8 +10,8 @@ using Xunit;
 
 /// <summary>
 /// Boots the game's System for a test and points it at a GameServer (the stand-in in stubs/GameServer; needs Frames.cs).
-///   GameSystem.Boot(server [, "KEY=VALUE" ...])  Frames.Reset(); the System reads the shipped setting asset
-///       "Settings/GlobalSetting" (src/Resources/Settings) with the given KEY=VALUE defines in front of its own (e.g. a shorter
+///   GameSystem.Boot(server [, "KEY=VALUE" ...])  Frames.Reset() and an empty behaviour-log queue; the System reads the
+///       shipped setting asset "Settings/GlobalSetting" (src/Resources/Settings) with the given KEY=VALUE defines in front of its own (e.g. a shorter
 ///       SERVER_TIME_OUT_TIME); sets CVal.URL = server.Url (CVal.URL_RESOURCE too; a null server leaves them);
 ///       creates GameObject "System" + cSystem as cScene.Awake does, runs 2 frames (its Start runs), then calls
 ///       cSystem.ServerMgr.Connect_GlobalDomain() as cScene.Start does (the domain comes from CVal.URL). It does not send
@@ -122,6 +122,7 @@ static class GameSystem
             rows.Insert(0, row);
         }
 
+        cSystem.m_logList.Clear();          // the game's static behaviour-log queue (sent 10 at a time): a new install has none
         if (server != null) { CVal.URL = server.Url; CVal.URL_RESOURCE = server.Url; }
         CVal.URL_BASE_URL = string.Empty;
         new GameObject("System").AddComponent<cSystem>();

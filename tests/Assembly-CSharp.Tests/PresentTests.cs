@@ -22,7 +22,6 @@ public class PresentTests
             // The user refresh after a receive is refused: its reply would reach the scene's missing top UI.
             server.On(GameSystem.Api(T.GetUserInfo), "{\"Result\":false}");
             GameSystem.LogIn(42, storageMax: 3);
-            cSystem.m_logList.Clear();
             SceneManager.LoadScene("Present");
             var scene = UnityEngine.Object.FindObjectOfType<cScenePresent>();
             // The scene's FSM, which the scene file holds (its events go nowhere here).

@@ -30,7 +30,6 @@ public class SonarTests
             GameSystem.Reply(server, T.SonarGet, "{\"result\":1,\"sonar_point_list\":[],\"event_sonar_data_list\":[7]}");
             Input.location.SetPosition(35f, 135f);
 
-            cSystem.m_logList.Clear();                              // behaviour logs queued by earlier tests (sent 10 at a time)
             SceneManager.LoadScene("Sonar");
             Game.UpdownUI();
             GameObject top = Game.Part(GameObject.Find("UpdownUI/UpdownUI"), "TopUI");     // the top bar parts the replies update
