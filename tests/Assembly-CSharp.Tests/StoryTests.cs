@@ -30,14 +30,10 @@ public class StoryTests
     // A bundle file as the stand-in reads it: a zip archive, an entry per asset.
     static byte[] Bundle(string entry = null, string text = null)
     {
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-        Directory.CreateDirectory(dir);
-        if (entry != null) File.WriteAllText(Path.Combine(dir, entry), text);
-        ZipFile.CreateFromDirectory(dir, dir + ".zip");
-        byte[] file = File.ReadAllBytes(dir + ".zip");
-        Directory.Delete(dir, true);
-        File.Delete(dir + ".zip");
-        return file;
+        var file = new MemoryStream();
+        using (var zip = new ZipArchive(file, ZipArchiveMode.Create))
+            if (entry != null) using (var writer = new StreamWriter(zip.CreateEntry(entry).Open())) writer.Write(text);
+        return file.ToArray();
     }
 
     // A state of the story's FSM (its scene file is not here): it runs the scene's method on its first update, after
