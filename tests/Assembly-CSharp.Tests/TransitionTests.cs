@@ -97,7 +97,7 @@ public class TransitionTests
         }
     }
 
-    // Title to Main for a player past the tutorial: the tutorial check saves, the login bonus of version 1 (from the
+    // Title to Main for a player past the tutorial: the tutorial check marks every tutorial done, the login bonus of version 1 (from the
     // Commons master) is asked for the player; with none to receive today Main is loaded.
     [Fact]
     public void TitleGoesToMainThroughTheTutorialCheckAndTheLoginBonus()
@@ -120,6 +120,7 @@ public class TransitionTests
             scene.OnToUpdate();
             scene.TutorialCheck();
             Assert.Equal("LoginBonus", fsm.ActiveStateName);
+            Assert.True(cSystem.PrefMgr.SaveData.IsTutorialFinished(Library.Common.cnxDefine.eTutorialType.TutorialFinish));
             scene.Action_GetLoginBonus();
 
             Assert.True(GameSystem.Await(() => cSystem.SceneCtrl.Scene is cSceneMain));
