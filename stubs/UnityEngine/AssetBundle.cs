@@ -2,7 +2,8 @@
 // A bundle file here is a zip archive with one entry per asset (e.g. "s001.txt"), read when the file is opened
 // (LoadFromFile) or downloaded (WWW.assetBundle). A TextAsset gets the text of its entry, found as Unity finds an asset:
 // by the entry's name or that name without its extension, in any case. Every other asset is a blank placeholder by
-// name. Data that is not such an archive gives no bundle (null), as in Unity.
+// name (music, named "bgm...", a blank sound: see Placeholder in Resources.cs). Data that is not such an archive gives
+// no bundle (null), as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,7 +46,7 @@ namespace UnityEngine
             if (!m_Assets.TryGetValue(key, out o) || !o)
                 m_Assets[key] = o = type == typeof(TextAsset) && m_Texts.TryGetValue(name, out text)
                     ? new TextAsset(text) { name = Path.GetFileNameWithoutExtension(name) }
-                    : Placeholder.Create(type, Path.GetFileNameWithoutExtension(name));
+                    : Placeholder.Create(type, Path.GetFileNameWithoutExtension(name), name);
             return o;
         }
         public Object[] LoadAssetWithSubAssets(string name, Type type) { Object o = LoadAsset(name, type); return o != null ? new[] { o } : new Object[0]; }
