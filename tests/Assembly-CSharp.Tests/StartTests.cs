@@ -1,6 +1,7 @@
 using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using T = cServerConnectManager.eConnectType;
 
@@ -64,6 +65,27 @@ public class StartTests
         Assert.Equal('\0', Game.Call(scene, "OnInputNameValidate", '\u2600'));
         Assert.Equal('あ', Game.Call(scene, "OnInputNameValidate", 'あ'));
         table.param.Clear();
+    }
+
+    // The name check: an empty name and one over 8 characters go back to the input (SWITCH_1) with their error text,
+    // an 8-character name goes on (SWITCH_2).
+    [Theory]
+    [InlineData("", "SWITCH_1", "名前が入力されていません。\n全角8文字以内で入力してください。")]
+    [InlineData("あいうえおかきくけ", "SWITCH_1", "文字数をオーバーしています。\n全角8文字以内で入力してください。")]
+    [InlineData("あいうえおかきく", "SWITCH_2", "")]
+    public void TheNameCheckRefusesAnEmptyOrTooLongName(string name, string state, string error)
+    {
+        Frames.Reset();
+        SceneManager.LoadScene("FirstStart");
+        var scene = Object.FindObjectOfType<cSceneFirstStart>();
+        Game.Set(scene, "m_InputName", new GameObject("Name").AddComponent<Text>()).text = name;
+        Text errorText = Game.Set(scene, "m_ErrorText", new GameObject("Error").AddComponent<Text>());
+        PlayMakerFSM fsm = Game.Fsm(scene, "SWITCH_1", "SWITCH_2");
+
+        scene.NameInputCheck();
+
+        Assert.Equal(state, fsm.Fsm.ActiveStateName);
+        Assert.Equal(error, errorText.text);
     }
 
     // A new player registers: the server refuses the first name (20003, back to the name input: SWITCH_1), the second is
