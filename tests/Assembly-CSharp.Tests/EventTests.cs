@@ -113,6 +113,34 @@ public class EventTests : System.IDisposable
     }
 
     [Theory]
+    [InlineData(3, "120", "4位")]   // the event runs: its points and rank are shown
+    [InlineData(0, "", "")]         // no event: nothing is shown, and the FSM still moves on
+    public void EventMissionSceneShowsThePointsAndRankOfTheEvent(int session, string points, string rank)
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            Game.Master<M.cReceiveGetMasterEventChallengeMissions>(cSystem.DatabaseMgr.InitEventChallengeMissions,
+                "{\"data\":[{\"id\":7,\"event_session_id\":3,\"challenge_mission_level_id\":19999,\"challenge_mission_id\":2,\"border_point\":500}]}");
+            GameSystem.Reply(server, T.GetEventInfo, "{\"code\":1,\"event_session_id\":" + session + ",\"point\":120,\"rank\":4}");
+            // The mission the player came from, as the lobby leaves it.
+            VELDANIA.SessionID = 3;
+            VELDANIA.MstMission = new M.cChallengeMissionData { challenge_mission_level_id = 19999, challenge_mission_id = 2 };
+            SceneManager.LoadScene("EventMission");
+            var scene = Object.FindObjectOfType<cSceneEventMission>();
+            GameObject board = Game.Set(scene, "m_goEvent", Game.Objects("Score/ScoreNum", "Ranking/RankingNum"));
+            PlayMakerFSM fsm = Game.Fsm(scene, "TRANSITION");
+
+            Assert.True(GameSystem.Await(() => fsm.ActiveStateName == "TRANSITION"));
+            Assert.Contains(server.Requests, r => r.Path == GameSystem.Api(T.GetEventInfo) + "42");
+            Assert.Equal(7, VELDANIA.MstEvent.id);
+            Assert.Equal(points, board.GetComponentInChild<Text>("Score/ScoreNum").text);
+            Assert.Equal(rank, board.GetComponentInChild<Text>("Ranking/RankingNum").text);
+            Assert.Equal(session > 0, VELDANIA.EventInfo != null);
+        }
+    }
+
+    [Theory]
     [InlineData("2020-01-04 23:59:59", "Lobby")]
     [InlineData("2020-01-05 00:00:00", "Main")]
     [InlineData("2020-01-10 00:00:00", "Lobby")]
