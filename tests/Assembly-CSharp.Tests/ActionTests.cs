@@ -1,6 +1,8 @@
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The project's own PlayMaker actions, running in FSMs built as the FSM assets would hold them.</summary>
@@ -14,6 +16,13 @@ public class ActionTests
     }
 
     static FsmEvent Event(string name) { return FsmEvent.GetFsmEvent(name); }
+
+    /// <summary>A script of the scene that an FSM calls by name.</summary>
+    public sealed class Counter : MonoBehaviour
+    {
+        public int Calls;
+        void Tick() { Calls++; }
+    }
 
     [Fact]
     public void SettingAnFsmBoolLetsAnotherFsmTestItAndMoveOnOnce()
@@ -100,5 +109,125 @@ public class ActionTests
             checkType = check, judgeState = new FsmString[] { "Pause", "Play" } });
         Frames.Run(2);
         Assert.Equal(activated, panel.activeSelf);
+    }
+
+    [Fact]
+    public void FadeInAndFadeOutSendTheirEventOnlyWhenTheScreenHasFaded()
+    {
+        Frames.Reset();
+        var image = new GameObject("Image").AddComponent<Image>();
+        image.gameObject.AddComponent<cFade>();   // a scene starts dark
+        var target = new FsmGameObject { Value = image.gameObject };
+        PlayMakerFSM fsm = NewFsm("Fade");
+        fsm.Fsm.AddState("In", new DORRELOR_FadeIn { gameObject = target, fadeColor = new FsmColor { Value = Color.black }, time = 0.5f, delay = 0f,
+            finishEvent = Event("IN") }).AddTransition("IN", "Shown");
+        fsm.Fsm.AddState("Shown").AddTransition("LEAVE", "Out");
+        fsm.Fsm.AddState("Out", new DORRELOR_FadeOut { gameObject = target, fadeColor = new FsmColor { Value = Color.white }, time = 0.5f, delay = 0f,
+            finishEvent = Event("OUT") }).AddTransition("OUT", "Gone");
+        fsm.Fsm.AddState("Gone");
+
+        Frames.Run(8);
+        Assert.Equal("In", fsm.ActiveStateName);
+        Assert.InRange(image.color.a, 0.1f, 0.9f);
+        Assert.True(Frames.RunUntil(() => fsm.ActiveStateName == "Shown", 20));
+        Frames.Run(1);
+        Assert.Equal(new Color(0, 0, 0, 0), image.color);
+
+        fsm.SendEvent("LEAVE");
+        Frames.Run(8);
+        Assert.Equal("Out", fsm.ActiveStateName);
+        Assert.True(Frames.RunUntil(() => fsm.ActiveStateName == "Gone", 20));
+        Frames.Run(1);
+        Assert.Equal(Color.white, image.color);
+    }
+
+    [Fact]
+    public void OpenPopupShowsTheTextsAndSendsTheEventOfThePressedButton()
+    {
+        GameSystem.Boot(null);
+        SceneManager.LoadScene("FriendHome");
+        var scene = Object.FindObjectOfType<cSceneFriendHome>();
+        // The scene's general popup (a prefab: caption, body and button texts) and where it opens.
+        var popup = new GameObject("GeneralPurposePopup").AddComponent<cPopup>();
+        foreach (string part in new[] { "m_Caption", "m_Message" })
+            Game.Set(Game.Get(popup, part), "m_Data", Game.Part(popup.gameObject, part)).AddComponent<Text>().gameObject.AddComponent<cText>();
+        foreach (string part in new[] { "m_LeftButton", "m_RightButton", "m_CloseButton" })
+        {
+            GameObject button = Game.Set(Game.Get(popup, part), "m_Data", Game.Part(popup.gameObject, part));
+            button.AddComponent<Text>();
+            Game.Set(Game.Get(popup, part), "m_ButtonObj", button.AddComponent<cText>());
+        }
+        Game.Set(scene, "m_GeneralPurposePopup", popup);
+        var canvas = Game.Set(scene, "m_PopupTarget", new GameObject("Canvas").AddComponent<Canvas>());
+        PlayMakerFSM fsm = NewFsm("Ask");
+        fsm.Fsm.AddState("Ask", new DORRELOR_OpenPopup { isMoment = cPopup.ePopType.ScaleTV, height = cPopup.MIN_HEIGHT, autoResizeHeight = false,
+            enableCaption = true, caption = "Good", enableBody = true, body = "Send a Good?",
+            visibleLeftButton = true, leftButtonText = "Yes", leftButtonEvent = Event("YES"),
+            visibleRightButton = true, rightButtonText = "No", rightButtonEvent = Event("NO"),
+            visibleCloseButton = false, closeButtonEvent = Event("NO") }).AddTransition("YES", "Yes").AddTransition("NO", "No");
+        fsm.Fsm.AddState("Yes");
+        fsm.Fsm.AddState("No");
+
+        Frames.Run(1);
+        cPopup shown = canvas.GetComponentInChildren<cPopup>();
+        shown.OnOpen();   // the popup's FSM calls this when it has opened
+        string Text(string part) { return shown.transform.Find(part).GetComponent<Text>().text; }
+        Assert.Equal("Good|Send a Good?|Yes|No", Text("m_Caption") + "|" + Text("m_Message") + "|" + Text("m_LeftButton") + "|" + Text("m_RightButton"));
+        Assert.False(shown.transform.Find("m_CloseButton").gameObject.activeSelf);
+        Assert.Equal("Ask", fsm.ActiveStateName);
+
+        shown.OnClick_LeftButton();
+        shown.OnClosed();   // the popup's FSM calls this when it has closed
+
+        Assert.Equal("Yes", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void FlagTestsSendTheirEventOnlyWhenTheFlagsHold()
+    {
+        Frames.Reset();
+        PlayMakerFSM flags = NewFsm("Flags"), loader = NewFsm("Loader");
+        FsmBool allReady = loader.FsmVariables.GetFsmBool("AllReady");
+        allReady.Value = true;
+        // Checked once: the map is not loaded, so the loader waits (the flag is left as it is).
+        loader.Fsm.AddState("Check", new DORRELOR_TestFsmBool { gameObject = Target(flags.gameObject), fsmName = "", variableName = "Map",
+            isFalse = Event("LOAD"), everyFrame = false, reverseValue = false }).AddTransition("LOAD", "Wait");
+        loader.Fsm.AddState("Wait", new DORRELOR_BoolAllTrue { gameObject = Target(flags.gameObject), fsmName = "", variableName = new FsmString[] { "Map", "Trains" },
+            sendEvent = Event("READY"), storeResult = allReady, everyFrame = true }).AddTransition("READY", "Go");
+        loader.Fsm.AddState("Go");
+
+        Frames.Run(1);
+        Assert.Equal("Wait", loader.ActiveStateName);
+        Assert.False(flags.FsmVariables.GetFsmBool("Map").Value);
+        Assert.False(allReady.Value);
+        flags.FsmVariables.GetFsmBool("Map").Value = true;
+        Frames.Run(1);
+        Assert.Equal("Wait", loader.ActiveStateName);
+        flags.FsmVariables.GetFsmBool("Trains").Value = true;
+        Frames.Run(1);
+        Assert.Equal("Go", loader.ActiveStateName);
+        Assert.True(allReady.Value);
+    }
+
+    [Fact]
+    public void CallMethodByTestFsmBoolCallsTheMethodAfterItsDelayOnceEachTimeTheFlagIsSet()
+    {
+        Frames.Reset();
+        PlayMakerFSM flags = NewFsm("Flags"), fsm = NewFsm("Caller");
+        Counter counter = new GameObject("Script").AddComponent<Counter>();
+        FsmBool flag = flags.FsmVariables.GetFsmBool("Tap");
+        fsm.Fsm.AddState("Watch", new DORRELOR_CallMethodByTestFsmBool { gameObject = Target(flags.gameObject), fsmName = "", variableName = "Tap",
+            isTrue = true, target = Target(counter.gameObject), behaviour = "Counter", methodName = "Tick", delay = 0.2f, everyFrame = true, reverseValue = true });
+
+        Frames.Run(2);
+        flag.Value = true;
+        Frames.Run(1);
+        Assert.False(flag.Value);    // turned back as the call was made
+        Assert.Equal(0, counter.Calls);
+        Frames.Run(7);
+        Assert.Equal(1, counter.Calls);
+        flag.Value = true;
+        Frames.Run(10);
+        Assert.Equal(2, counter.Calls);
     }
 }
