@@ -110,4 +110,47 @@ public class FriendTests
             if (message != null) Assert.Equal(message, popup.GetComponent<Text>().text);
         }
     }
+
+    /// <summary>A popup of the friend home scene (not here): its body text and buttons.</summary>
+    static cSelnoriaPopup SelnoriaPopup(string name)
+    {
+        var popup = new GameObject(name);
+        popup.SetActive(false);
+        var script = popup.AddComponent<cSelnoriaPopup>();
+        Game.Set(script, "m_Body", Game.Part(popup, "Body").AddComponent<Text>());
+        Game.Set(script, "m_Frame", Game.Part(popup, "Frame").AddComponent<RectTransform>());
+        Game.Set(script, "m_Left", Game.Part(popup, "No").AddComponent<Button>());
+        Game.Set(script, "m_Right", Game.Part(popup, "Yes").AddComponent<Button>());
+        return script;
+    }
+
+    [Fact]
+    public void GoodInTheFriendHomeSendsFriendGoodAndTellsHowManyAreLeft()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            GameSystem.Reply(server, T.FriendGood, "{\"result\":1,\"code\":0}");
+            // The friend chosen in the friend list, and the Goods left today as the friend's layout reply gave them.
+            cSceneFriendHome.m_friendhome_data = new cSceneFriendHome.cFriendHomeData { friend_user_id = 11, friend_name = "Ann" };
+            cSceneFriendHome.m_good_quantity = 2;
+            SceneManager.LoadScene("FriendHome");
+            var scene = Object.FindObjectOfType<cSceneFriendHome>();
+            cSelnoriaPopup ask = Game.Set(scene, "m_GoodJob_pop", SelnoriaPopup("GoodJob").gameObject).GetComponent<cSelnoriaPopup>();
+            cSelnoriaPopup told = Game.Set(scene, "m_common_pop", SelnoriaPopup("Common").gameObject).GetComponent<cSelnoriaPopup>();
+            PlayMakerFSM fsm = Game.Fsm(scene, "TRANSITION");
+            Frames.Run(1);
+
+            scene.OnGoodJobCheck();
+            Frames.Run(1);
+            Assert.Equal("ユーザー「Ann」に\nGoodを送信しますか？", ((Text)Game.Get(ask, "m_Body")).text);
+            ask.OnClickButtonRight();
+
+            Assert.True(GameSystem.Await(() => fsm.ActiveStateName == "TRANSITION"));
+            var sent = GameSystem.Sent(server, T.FriendGood);
+            Assert.Equal("42 11", (int)sent["user_id"] + " " + (int)sent["friend_user_id"]);
+            Assert.Equal(1, cSceneFriendHome.m_good_quantity);
+            Assert.Equal("Goodを送信しました。\nあと1回Goodを送信出来ます。", ((Text)Game.Get(told, "m_Body")).text);
+        }
+    }
 }
