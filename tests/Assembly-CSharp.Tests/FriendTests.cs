@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using M = cServerConnectManager;
 using T = cServerConnectManager.eConnectType;
 
 public class FriendTests
@@ -152,5 +155,75 @@ public class FriendTests
             Assert.Equal(1, cSceneFriendHome.m_good_quantity);
             Assert.Equal("Goodを送信しました。\nあと1回Goodを送信出来ます。", ((Text)Game.Get(told, "m_Body")).text);
         }
+    }
+
+    [Fact]
+    public void FriendHomeShowsTheFriendsLayoutAndProfile()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            Game.Master<M.cReceiveGetMasterAvatarData>(cSystem.DatabaseMgr.MstAvator, "{\"data\":[{\"id\":3,\"avatar_filename\":\"avatar_03\"}]}");
+            Game.Master<M.cReceiveGetMasterTitleHonor>(cSystem.DatabaseMgr.InitTitleHonor, "{\"data\":[{\"id\":1,\"name\":\"Rookie\"}]}");
+            Game.Master<M.cReceiveGetMasterHomeLayoutPartsTypes>(cSystem.DatabaseMgr.InitHomeRayoutPartsTypes, "{\"data\":[{\"id\":20,\"group_id\":2}]}");
+            Game.Master<M.cReceiveGetMasterHomeLayoutParts>(cSystem.DatabaseMgr.InitHomeRayoutParts,
+                "{\"data\":[{\"id\":201,\"width\":2,\"height\":2,\"parts_type\":20,\"data_name\":\"house\"}]}");
+            string bundles = cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/";
+            foreach (string bundle in new[] { "editmap/bg/edit_bg", "editmap/mapchip/house" }) server.On(bundles + bundle, EmptyBundle());
+            GameSystem.KnowBundles(server, "editmap/bg/edit_bg", "editmap/mapchip/house");
+            GameSystem.Reply(server, T.FriendLayoutGet, "{\"result\":1,\"code\":0,\"good_quantity\":3,\"friend_flag\":0," +
+                "\"parts_data\":[{\"id\":70,\"parts_id\":201,\"x\":4,\"y\":6,\"angle\":90}],\"layout_item_data\":[],\"friend_user_deck\":[]," +
+                "\"friend_user_data\":{\"friend_user_id\":11,\"friend_name\":\"Ann\",\"friend_rank\":22,\"avatar_face\":3,\"master_title_id\":1,\"profile_comment\":\"Hello\"}}");
+
+            // The background and house models as their bundles hold them, and the map camera prefab.
+            var models = GameSystem.NewObserver();
+            cSystem.AssetBundleMgr.RequestLoad<GameObject>(models, "editmap/bg/edit_bg", "edit_bg", null);
+            cSystem.AssetBundleMgr.RequestLoad<GameObject>(models, "editmap/mapchip/house", "house", null);
+            Assert.True(GameSystem.Await(() => models.Seen.Count > 1));
+            foreach (string part in new[] { "Grid", "BG_ortho" }) Game.Part((GameObject)models.Seen[0].Argument[0], part);
+            ((GameObject)models.Seen[1].Argument[0]).AddComponent<MeshRenderer>();
+            GameObject camera = Resources.Load<GameObject>("Main Camera");
+            camera.AddComponent<Camera>();
+            var view = camera.AddComponent<cCameraEditMap>();
+            var content = Game.Part(Game.Part(camera, "Scroll").AddComponent<ScrollRect>().gameObject, "Content").AddComponent<RectTransform>();
+            Game.Set(((System.Array)Game.Get(view, "m_PointerInfo")).GetValue(0), "m_Content", content);
+
+            cSceneFriendHome.m_friendhome_data = new cSceneFriendHome.cFriendHomeData { friend_user_id = 11, friend_name = "Ann", avatar_face = 3 };
+            SceneManager.LoadScene("FriendHome");
+            GameObject scene = Object.FindObjectOfType<cSceneFriendHome>().gameObject;
+            var map = scene.AddComponent<cSceneEditMap>();   // the scene's map, in its friend mode
+            Game.Set(map, "m_cMode", cSceneEditMap.createMode.FRIEND);
+            GameObject home = Game.Set(map, "m_homeScreen", new GameObject("HomeScreen"));
+            Game.Part(home, "Background");
+            Game.Set(map, "Canvas", Game.Part(scene, "Canvas"));
+            Game.Set(map, "m_SiteChangeButton", new GameObject("SiteChange").AddComponent<Button>().gameObject);
+            var ui = Game.Objects("Home/TopUI/Item/Level", "Home/TopUI/Item/Name", "Home/TopUI/Item/AvatarImage/Image/Text",
+                "Home/BottomUI/Item/BackButton", "Home/BottomUI/Item/FriendAdd");
+            ui.transform.Find("Home").SetParent(scene.transform.Find("Canvas"), false);
+            Game.Part(scene.transform.Find("Canvas/Home/TopUI/Item/AvatarImage").gameObject, "Avatar").AddComponent<Image>();
+            GameObject friendAdd = scene.transform.Find("Canvas/Home/BottomUI/Item/FriendAdd").gameObject;
+            friendAdd.SetActive(false);
+            var honor = Game.Set(map, "m_TitleHonorText", new GameObject("TitleHonor").AddComponent<Text>().gameObject.AddComponent<cText>());
+            PlayMakerFSM fsm = Game.Fsm(map, "TRANSITION");
+
+            Assert.True(GameSystem.Await(() => home.transform.childCount > 1 && home.transform.GetChild(1).GetComponent<cMouseDrag>() != null));
+            var sent = GameSystem.Sent(server, T.FriendLayoutGet);
+            Assert.Equal("42 11", (int)sent["user_id"] + " " + (int)sent["friend_user_id"]);
+            cMouseDrag house = home.transform.GetChild(1).GetComponent<cMouseDrag>();
+            Assert.Equal("70 201 6 4 90", house.id + " " + house.index + " " + house.x + " " + house.y + " " + house.angle);
+            Assert.Equal(new Vector3(15.9375f, 0, 15.1875f), house.transform.localPosition);   // cell (6, 4) of 0.375, the 2x2 house centred
+            Assert.Equal("TRANSITION", fsm.ActiveStateName);
+            Text Shown(string path) { return scene.transform.Find("Canvas/Home/TopUI/Item/" + path).GetComponent<Text>(); }
+            Assert.Equal("RANK 22|Ann|Hello|Rookie", Shown("Level").text + "|" + Shown("Name").text + "|" + Shown("AvatarImage/Image/Text").text + "|" + honor.Data.text);
+            Assert.True(friendAdd.activeSelf);   // not a friend yet: the request button is offered
+            Assert.Equal(3, cSceneFriendHome.m_good_quantity);
+        }
+    }
+
+    static byte[] EmptyBundle()
+    {
+        var file = new MemoryStream();
+        using (new ZipArchive(file, ZipArchiveMode.Create)) { }
+        return file.ToArray();
     }
 }
