@@ -1,0 +1,93 @@
+using LitJson;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using T = cServerConnectManager.eConnectType;
+
+public class MenuTests
+{
+    // The menu scene with the parts its start and its transfer/serial pages read (the scene file is not here).
+    static cSceneMenu Menu(GameServer server)
+    {
+        Game.Boot(server);
+        GameSystem.Reply(server, T.BehaviorLog, "{\"result\":1}");
+        SceneManager.LoadScene("Menu");
+        var menu = Object.FindObjectOfType<cSceneMenu>();
+        foreach (string option in new[] { "Option1", "Option2", "Option3" })
+        {
+            var button = Game.Part(Game.Part(Game.Part(Game.Part(Game.Part(Game.Part(menu.gameObject, "Canvas"), "Menu"), "MenuMain"), "Option"), option), "ButtunImage");
+            button.AddComponent<Image>();
+            button.AddComponent<Toggle>();
+        }
+        Game.Fsm(menu, "SWITCH_1", "SWITCH_2", "SWITCH_3");
+        Frames.Run(1);
+        return menu;
+    }
+
+    static InputField Input(cSceneMenu menu, string field, int limit, string text)
+    {
+        var input = Game.Set(menu, field, new GameObject(field).AddComponent<InputField>());
+        input.characterLimit = limit;
+        input.text = text;
+        return input;
+    }
+
+    [Theory]
+    [InlineData("abcd1234", true)]
+    [InlineData("abcd1235", false)]
+    public void TransferPasswordIsSetOnlyWhenTheTwoEntriesMatch(string again, bool sent)
+    {
+        using (var server = new GameServer())
+        {
+            var menu = Menu(server);
+            GameSystem.Reply(server, T.UserChangeEntry, "{\"result\":1,\"takeover_code\":\"TK-778\"}");
+            Input(menu, "m_PassWord", 8, "abcd1234");
+            Input(menu, "m_PassWordReSet", 8, again);
+            var code = Game.Set(menu, "m_RegistCode", new GameObject("Code").AddComponent<Text>());
+            var fsm = (PlayMakerFSM)Game.Get(menu, "_PlayMakerFSM");
+
+            menu.OnClickRegistSendButton();                                 // the register button
+
+            Assert.Equal(sent, GameSystem.Await(() => fsm.ActiveStateName == "SWITCH_2", sent ? 10 : 1));
+            Assert.Equal(sent, GameSystem.Asked(server, T.UserChangeEntry));
+            if (sent)
+            {
+                JsonData body = GameSystem.Sent(server, T.UserChangeEntry);
+                Assert.Equal(42, (int)body["user_id"]);
+                Assert.Equal("abcd1234", (string)body["takeover_password"]);
+                Assert.Equal("TK-778", cSystem.PrefMgr.UserData.Basic.TakeoverCode);
+                Assert.Equal("TK-778", code.text);
+            }
+            else Assert.Equal("SWITCH_1", fsm.ActiveStateName);
+        }
+    }
+
+    [Theory]
+    [InlineData("SERIAL-42", true)]
+    [InlineData("", false)]
+    public void SerialCodeIsSentOnlyWhenOneWasEntered(string serial, bool sent)
+    {
+        using (var server = new GameServer())
+        {
+            var menu = Menu(server);
+            GameSystem.Reply(server, T.SerialCodeReceive, "{\"result\":1,\"code\":1}");
+            Input(menu, "m_SirialWprd", 0, serial);
+            var fsm = (PlayMakerFSM)Game.Get(menu, "_PlayMakerFSM");
+            Game.Set(menu, "m_SerialIdx", 9);                               // the campaign the list's row chose
+
+            menu.OnClickSerialSendButton();                                 // the send button
+
+            Assert.Equal(sent, GameSystem.Await(() => fsm.ActiveStateName == "SWITCH_2", sent ? 10 : 1));
+            Assert.Equal(sent, GameSystem.Asked(server, T.SerialCodeReceive));
+            if (sent)
+            {
+                JsonData body = GameSystem.Sent(server, T.SerialCodeReceive);
+                Assert.Equal(42, (int)body["user_id"]);
+                Assert.Equal("SERIAL-42", (string)body["serial_code"]);
+                Assert.Equal(9, (int)body["campaign_id"]);
+            }
+            else Assert.Equal("SWITCH_1", fsm.ActiveStateName);
+        }
+    }
+}
