@@ -157,4 +157,79 @@ public class ShopTests
             Assert.Equal(350, user.Icoca);
         }
     }
+    [Fact]
+    public void MedalConversionSendsTheChosenUnitsAndTakesTheServersBalances()
+    {
+        using (var server = new GameServer())
+        {
+            Shops.Boot(server, 500);
+            // 250 station medals (item 11); one unit is 100 medals for 30 free credits.
+            GameSystem.Reply(server, T.GetItem, "{\"result\":1,\"item_num\":1,\"item_data\":[{\"item_type\":6,\"item_id\":11,\"item_num\":250}]}");
+            foreach (var master in new[] { T.GetMstStaminaExtensions, T.GetMstItems, T.GetMstShopItems, T.GetMstCommons }) GameSystem.Reply(server, master, "{\"result\":1,\"data\":[]}");
+            Game.Master<cServerConnectManager.cReceiveGetMasterAvatarData>(cSystem.DatabaseMgr.MstAvator, "{\"data\":[{\"id\":0}]}");
+            Game.Master<cServerConnectManager.cReceiveGetMasterConvertStationMedals>(cSystem.DatabaseMgr.InitConvertStationMedals, "{\"data\":[{\"id\":1,\"medal\":100,\"free_icoca\":30}]}");
+            GameSystem.Reply(server, T.ConvertMedal, "{\"result\":1,\"user_data\":{\"coin\":500,\"icoca\":460,\"payment_icoca\":400,\"free_icoca\":60}," +
+                "\"item_num\":1,\"item_data\":[{\"item_type\":6,\"item_id\":11,\"item_num\":50}]}");
+            SceneManager.LoadScene("ShopMenu");
+            var shop = Object.FindObjectOfType<cSceneShopMenu>();
+            Game.UpdownUI();
+            GameObject top = Game.Part(GameObject.Find("UpdownUI/UpdownUI"), "TopUI");     // the top bar parts the reply updates
+            Game.Part(Game.Part(top, "Mileage"), "MileageBar");
+            Game.Part(Game.Part(top, "AvatarImage"), "Avatar");
+            var ic = Game.Part(Game.Part(top, "Icoca"), "IcocaText").AddComponent<Text>();
+            Game.Fsm(shop, "TRANSITION");
+            // The conversion page and the general popup of the scene file.
+            var page = Game.Set(shop, "m_StationCoinChange", Game.Objects("Change/DescriptionText", "Change/StationCoinChange/PossessionText",
+                "Change/StationCoinChange/ConsumptionText", "Change/StationCoinChange/Change/ChangeNum", "Change/RightButton",
+                "Change/StationCoinChange/Change/Up", "Change/StationCoinChange/Change/Down"));
+            foreach (string button in new[] { "Change/RightButton", "Change/StationCoinChange/Change/Up", "Change/StationCoinChange/Change/Down" })
+                page.transform.Find(button).gameObject.AddComponent<Button>();
+            var popup = new GameObject("GeneralPurposePopup").AddComponent<cPopup>();
+            var body = new GameObject("Body");
+            body.AddComponent<Text>();
+            body.AddComponent<cText>();
+            Game.Set(Game.Get(popup, "m_Message"), "m_Data", body);
+            Game.Set(shop, "m_GeneralPurposePopup", popup);
+            var canvas = Game.Set(shop, "m_PopupTarget", new GameObject("Canvas").AddComponent<Canvas>());
+            Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.UserItem != null));
+
+            shop.InitStationMedalConvert();                                 // the FSM's conversion state
+            shop.OnTryingMax();                                             // the max button: 2 units
+            shop.SetConvertPopup();                                         // the convert button
+            cPopup confirm = canvas.GetComponentInChildren<cPopup>();
+            confirm.OnClick_RightButton();
+            confirm.OnClosed();
+
+            Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.Basic.FreeIcoca == 60));
+            JsonData sent = GameSystem.Sent(server, T.ConvertMedal);
+            Assert.Equal(Shops.User, (int)sent["user_id"]);
+            Assert.Equal(1, (int)sent["convert_station_medal_id"]);
+            Assert.Equal(2, (int)sent["convert_num"]);
+            Assert.Equal(460, cSystem.PrefMgr.UserData.Basic.Icoca);
+            Assert.Equal("460", ic.text);
+            Assert.Equal(50, cSystem.PrefMgr.UserData.UserItem.Data[0].item_num);
+            Assert.Equal("IC60枚に変換しました。", body.GetComponent<Text>().text);                 // the done popup
+        }
+    }
+
+    [Fact]
+    public void MonetizeStorageExtensionSendsNothingWhenTheIcIsShort()
+    {
+        using (var server = new GameServer())
+        {
+            Shops.Boot(server, 500);
+            cSystem.PrefMgr.UserData.Basic.Icoca = 49;
+            Game.Master<cServerConnectManager.cReceiveGetMstStaminaExtensions>(cSystem.DatabaseMgr.InitStaminaExtensionsData, Extensions);
+            SceneManager.LoadScene("Monetize");
+            var shop = Object.FindObjectOfType<cSceneMonetize>();
+            Game.UpdownUI();
+            var fsm = Game.Fsm(shop, "ERROR", "TRANSITION");
+            Frames.Run(2);
+
+            Game.Call(shop, "Send_ExtensionsApi");                          // the FSM's extension state
+
+            Assert.Equal("ERROR", fsm.ActiveStateName);
+            Assert.False(GameSystem.Await(() => GameSystem.Asked(server, T.TrainNumExtensionRun), 1));
+        }
+    }
 }
