@@ -1730,10 +1730,9 @@ public class cSceneTravelDiary : cScene
             break;
         }
 
-        // Total pages here start from the returned array length, but the remainder check below
-        // uses ranking_total. A full page of 20 rows gives 1, and the increment runs only when
-        // ranking_total is not a multiple of 20.
-        m_RankingListTotalPage = info.ranking_data != null ? info.ranking_data.Length / RANKING_LIST_MAXNUM : 1;
+        // The page count is ranking_total divided by 20, rounded up, and at least 1, as for the
+        // platinum list.
+        m_RankingListTotalPage = info.ranking_total / RANKING_LIST_MAXNUM;
         // 返って来た配列がちょっとでも超えている場合は一つページを増やす
         if (info.ranking_total % RANKING_LIST_MAXNUM != 0 || m_RankingListTotalPage == 0)
         {
