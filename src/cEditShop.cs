@@ -245,7 +245,7 @@ public class cEditShop : cActor
 				tf_button.GetComponent<Button>().onClick.AddListener(() => OnListButtonClick(int.Parse(tf_button.name)));
 			}else{
 				cServerConnectManager.cHomeLayoutParts w_Parts	= cSystem.DatabaseMgr.GetHomeLayoutParts( data.parts_id );
-				cServerConnectManager.cHomeLayoutPartsTypes w_PartTypeData = cSystem.DatabaseMgr.GetHomeLayoutPartsTypes(data.parts_id);
+				cServerConnectManager.cHomeLayoutPartsTypes w_PartTypeData = cSystem.DatabaseMgr.GetHomeLayoutPartsTypes(w_Parts.parts_type);
 
 				Transform tf_button = GameObject.Instantiate( tfNewObject );
 				tf_button.name = data.id.ToString();
@@ -423,7 +423,7 @@ public class cEditShop : cActor
 
 	public void SelectNumCheck(){
 		cServerConnectManager.cPartsShops p_Data = cSystem.DatabaseMgr.GetPartsShop(m_shop_list_id);
-		cServerConnectManager.cHomeLayoutPartsTypes w_PartTypeData = cSystem.DatabaseMgr.GetHomeLayoutPartsTypes(p_Data.parts_id);
+		cServerConnectManager.cHomeLayoutPartsTypes w_PartTypeData = cSystem.DatabaseMgr.GetHomeLayoutPartsTypes(cSystem.DatabaseMgr.GetHomeLayoutParts(p_Data.parts_id).parts_type);
 
 		m_tfPurchaseSelectPop.GetComponentInChild<Image>("Select/Cost/CostFrame/typeIcon").sprite = SetAtlasData(strShopIcon(p_Data.money_type));
 
