@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -90,10 +88,8 @@ public class AudioTests : System.IDisposable
         using (var server = new GameServer())
         {
             Boot(server);
-            var bundle = new MemoryStream();
-            using (new ZipArchive(bundle, ZipArchiveMode.Create, true)) { }
-            string path = cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/scene/s_l_init";
-            server.On(path, bundle.ToArray());
+            GameSystem.Bundle(server, "scene/s_l_init");
+            string path = GameSystem.ResourcePath("scene/s_l_init");
             GameSystem.KnowBundles(server, "scene/s_l_init");
             var caller = GameSystem.NewObserver();
             Func<cSubjectData.cData, bool> loaded = d => d.Command == Library.Common.cnxDefine.eSendType.GetAssetBundle;

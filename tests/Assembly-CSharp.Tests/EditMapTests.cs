@@ -1,5 +1,3 @@
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using LitJson;
 using UnityEngine;
@@ -36,12 +34,8 @@ public class EditMapTests : System.IDisposable
         cSystem.PrefMgr.UserData.InitDeckData(JsonMapper.ToObject<M.cReceiveGetDeckInfo>("{\"deck_data\":[{\"deck_id\":1,\"train_card_ids\":[0,0,0,0,0]}]}"));
         cSystem.PrefMgr.UserData.InitUserCard(JsonMapper.ToObject<M.cReceiveGetCard>("{\"train_card_data\":[]}"));
         Masters();
-        // The background bundle and the house's (zip archives, an entry per asset); the background model with the parts the
-        // scene switches.
-        var file = new MemoryStream();
-        using (new ZipArchive(file, ZipArchiveMode.Create)) { }
-        foreach (string bundle in new[] { "editmap/bg/edit_bg", "editmap/mapchip/house" })
-            server.On(cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/" + bundle, file.ToArray());
+        // The background bundle and the house's; the background model with the parts the scene switches.
+        foreach (string bundle in new[] { "editmap/bg/edit_bg", "editmap/mapchip/house" }) GameSystem.Bundle(server, bundle);
         GameSystem.KnowBundles(server, "editmap/bg/edit_bg", "editmap/mapchip/house");
         foreach (string part in new[] { "Grid", "BG_ortho", "BG_pers", "Sky" }) Game.Part(Model("editmap/bg/edit_bg", "edit_bg"), part);
         Model("editmap/mapchip/house", "house").AddComponent<MeshRenderer>();

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -168,8 +166,7 @@ public class FriendTests
             Game.Master<M.cReceiveGetMasterHomeLayoutPartsTypes>(cSystem.DatabaseMgr.InitHomeRayoutPartsTypes, "{\"data\":[{\"id\":20,\"group_id\":2}]}");
             Game.Master<M.cReceiveGetMasterHomeLayoutParts>(cSystem.DatabaseMgr.InitHomeRayoutParts,
                 "{\"data\":[{\"id\":201,\"width\":2,\"height\":2,\"parts_type\":20,\"data_name\":\"house\"}]}");
-            string bundles = cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/";
-            foreach (string bundle in new[] { "editmap/bg/edit_bg", "editmap/mapchip/house" }) server.On(bundles + bundle, EmptyBundle());
+            foreach (string bundle in new[] { "editmap/bg/edit_bg", "editmap/mapchip/house" }) GameSystem.Bundle(server, bundle);
             GameSystem.KnowBundles(server, "editmap/bg/edit_bg", "editmap/mapchip/house");
             GameSystem.Reply(server, T.FriendLayoutGet, "{\"result\":1,\"code\":0,\"good_quantity\":3,\"friend_flag\":0," +
                 "\"parts_data\":[{\"id\":70,\"parts_id\":201,\"x\":4,\"y\":6,\"angle\":90}],\"layout_item_data\":[],\"friend_user_deck\":[]," +
@@ -218,12 +215,5 @@ public class FriendTests
             Assert.True(friendAdd.activeSelf);   // not a friend yet: the request button is offered
             Assert.Equal(3, cSceneFriendHome.m_good_quantity);
         }
-    }
-
-    static byte[] EmptyBundle()
-    {
-        var file = new MemoryStream();
-        using (new ZipArchive(file, ZipArchiveMode.Create)) { }
-        return file.ToArray();
     }
 }

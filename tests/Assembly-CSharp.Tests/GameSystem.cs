@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using LitJson;
@@ -26,6 +28,10 @@ using Xunit;
 ///   GameSystem.Reply(server, type, json)  server.On(Api(type), Encrypted(json)).
 ///   GameSystem.DownloadList(server, bundles)  serves GlobalDownloadList as the game reads it (cIOManager.AnalyzeBytes):
 ///       the length, then the packed cAssetBundleManifestInfo of these bundle names (all in its DownloadList) encrypted.
+///   GameSystem.ResourcePath(name)  the path the game asks a bundle file (or the list) under: the resource domain (server.Url
+///       after Boot), its version and platform.
+///   GameSystem.Bundle(server, name [, entry, text])  serves that bundle file as the stand-in reads it: a zip archive, an
+///       entry per asset (none, or this one holding the text).
 ///   GameSystem.KnowBundles(server, bundles)  serves that list, has the game fetch it and gives it to the database, as the
 ///       Transition scene's resource update leaves it: GetAssetBundleInfo then knows these bundles.
 ///   GameSystem.Sent(server, type)  the body the game sent for the last request of that type, decrypted;
@@ -63,9 +69,18 @@ static class GameSystem
         var data = bundles.Select(name => new cDatabaseManager.cAssetBundleDataInfo(new Hash128(), 0, name, 0)).ToArray();
         var manifest = new cDatabaseManager.cAssetBundleManifestInfo(data, 1, bundles, new cDatabaseManager.cAssetBundleManifestInfo.cSceneInfo[0]);
         byte[] encrypted = cIOManager.Encrypt(new MsgPack.ObjectPacker().Pack(manifest));
-        // Asked under the resource domain (server.Url after Boot), its version and platform.
-        server.On(cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/" + cSystem.ServerMgr.GetAPI(cServerConnectManager.eConnectType.GlobalDownloadList),
+        server.On(ResourcePath(cSystem.ServerMgr.GetAPI(cServerConnectManager.eConnectType.GlobalDownloadList)),
             BitConverter.GetBytes(encrypted.Length).Concat(encrypted).ToArray());
+    }
+
+    public static string ResourcePath(string name) { return cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/" + name; }
+
+    public static void Bundle(GameServer server, string name, string entry = null, string text = null)
+    {
+        var file = new MemoryStream();
+        using (var zip = new ZipArchive(file, ZipArchiveMode.Create))
+            if (entry != null) using (var writer = new StreamWriter(zip.CreateEntry(entry).Open())) writer.Write(text);
+        server.On(ResourcePath(name), file.ToArray());
     }
 
     public static void KnowBundles(GameServer server, params string[] bundles)

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using HutongGames.PlayMaker;
 using UnityEngine;
@@ -27,15 +25,6 @@ public class StoryTests
         "テキスト,The hills it is.\n" +
         "終了\n";
 
-    // A bundle file as the stand-in reads it: a zip archive, an entry per asset.
-    static byte[] Bundle(string entry = null, string text = null)
-    {
-        var file = new MemoryStream();
-        using (var zip = new ZipArchive(file, ZipArchiveMode.Create))
-            if (entry != null) using (var writer = new StreamWriter(zip.CreateEntry(entry).Open())) writer.Write(text);
-        return file.ToArray();
-    }
-
     // A state of the story's FSM (its scene file is not here): it runs the scene's method on its first update, after
     // the scene's per-frame action that sent the event has ended (that action's end clears the next one it would set).
     sealed class Run : FsmStateAction
@@ -52,9 +41,8 @@ public class StoryTests
         {
             Game.Boot(server);
             Game.Master<cServerConnectManager.cReceiveGetMasterScenarios>(cSystem.DatabaseMgr.InitScenarios, "{\"data\":[{\"id\":5,\"script_file_name\":\"s005\"}]}");
-            string bundles = cSystem.AssetBundleMgr.ResourceVersion + "/" + APPLICATION.platform + "/";    // under CVal.URL_RESOURCE
-            server.On(bundles + "story/script/s005", Bundle("s005.txt", Script));
-            server.On(bundles + "story/chara/ann", Bundle());
+            GameSystem.Bundle(server, "story/script/s005", "s005.txt", Script);
+            GameSystem.Bundle(server, "story/chara/ann");
             GameSystem.KnowBundles(server, "story/script/s005", "story/chara/ann");
 
             // The character's model as its bundle holds it: a UI prefab (the stand-in's is blank, without the
