@@ -6,8 +6,12 @@ using Xunit;
 using M = cServerConnectManager;
 using T = cServerConnectManager.eConnectType;
 
-public class FriendTests
+public class FriendTests : System.IDisposable
 {
+    // The map camera prefab the friend's home fills is the stand-in's shared placeholder: it goes after each test, so that
+    // no later test (EditMapTests fills it too) meets its parts.
+    public void Dispose() { Object.DestroyImmediate(Resources.Load<GameObject>("Main Camera")); }
+
     // The player (rank 20, at most 3 friends) has three friends, one request sent (Dan) and one waiting for approval (Eve).
     const string FriendInfo = "{\"result\":1,\"code\":0,\"friend_num\":5,\"friend_data\":[" +
         "{\"friend_user_id\":11,\"friend_name\":\"Ann\",\"friend_rank\":22,\"friend_state\":1,\"last_login_date\":\"2020-01-01 10:00:00\"}," +
