@@ -59,7 +59,7 @@ namespace HutongGames.PlayMaker.Actions
             // Only the objects recorded before a null slot stopped the loop are reset.
             for (int i = 0; i < activatedGameObject.Length; i++)
             {
-                if (resetOnExit)
+                if (resetOnExit && activatedGameObject[i] != null)
                 {
                     if (recursive[i].Value)
                         SetActiveRecursively(activatedGameObject[i], !activate.Value);
