@@ -69,7 +69,7 @@ namespace HutongGames.PlayMaker.Actions
 			for ( int i = 0 ; i < variableName.Length ; i++ ) {
 				FsmBool value = GetBoolValue ( i );
 				// Stops at the first false value; later variables are not read.
-				if ( !value.Value ) {
+				if ( value == null || !value.Value ) {
 					temp = false;
 					break;
 				}
