@@ -70,7 +70,7 @@ namespace HutongGames.PlayMaker.Actions
 
 			// Flips only after the component is found and Invoke is scheduled; a missing target or
 			// behaviour leaves the Bool untouched and retries next frame.
-			if ( value.Value == isTrue )
+			if ( value != null && value.Value == isTrue )
 				if ( DoInvokeMethod ( Fsm.GetOwnerDefaultTarget ( target ), behaviour.Value, methodName.Value ) )
 					if ( reverseValue )
 						value.Value = !value.Value;
@@ -81,7 +81,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnUpdate() {
 			FsmBool value = GetBoolValue ();
 
-			if ( value.Value == isTrue )
+			if ( value != null && value.Value == isTrue )
 				if ( DoInvokeMethod ( Fsm.GetOwnerDefaultTarget ( target ), behaviour.Value, methodName.Value ) )
 					if ( reverseValue )
 						value.Value = !value.Value;
