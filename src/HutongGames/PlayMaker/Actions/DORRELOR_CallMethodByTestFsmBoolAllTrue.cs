@@ -69,6 +69,7 @@ namespace HutongGames.PlayMaker.Actions {
 			public FsmString fsmName;
 		}
 
+		[Serializable]
 		public class Variable {
 			public bool isTrue;
 
@@ -133,7 +134,8 @@ namespace HutongGames.PlayMaker.Actions {
 				if ( reverseValue ) {
 					for ( int i = 0 ; i < fsmTarget.Length ; i++ ) {
 						FsmBool value = GetBoolValue ( i );
-						value.Value = !value.Value;
+						if ( value != null )
+							value.Value = !value.Value;
 					}
 				}
 		}
@@ -154,7 +156,7 @@ namespace HutongGames.PlayMaker.Actions {
 				
 				// Compared to each entry's isTrue, so "all true" means all match their expected
 				// values.
-				if ( value.Value != variableName[ i ].isTrue ) {
+				if ( value == null || value.Value != variableName[ i ].isTrue ) {
 					temp = false;
 					break;
 				}
