@@ -4,7 +4,7 @@ namespace HutongGames.PlayMaker.Actions
 {
 	/// <summary>
 	/// Builds the general-purpose popup from these settings and opens it. Each button raises its
-	/// own FSM event.
+	/// event at its configured event target.
 	/// </summary>
 	[ActionCategory ("DORRELOR Unique")]
 	public sealed class DORRELOR_OpenPopup : ComponentAction<cPopup>
@@ -102,17 +102,17 @@ namespace HutongGames.PlayMaker.Actions
 			popup.ClearCloseButtonEvent();
 
 			popup.SetLeftButtonEvent(() => {
-				Fsm.Event(leftButtonEvent);
+				Fsm.Event(leftButtonEventTarget, leftButtonEvent);
 			});
 			popup.SetRightButtonEvent(() => {
-				Fsm.Event(rightButtonEvent);
+				Fsm.Event(rightButtonEventTarget, rightButtonEvent);
 			});
 			popup.SetCloseButtonEvent(() => {
-				Fsm.Event(closeButtonEvent);
+				Fsm.Event(closeButtonEventTarget, closeButtonEvent);
 			});
 
             popup.Open();
-			// The action finishes as soon as the popup opens. The button events reach the FSM
+			// The action finishes as soon as the popup opens. The button events reach their targets
 			// later, when the player presses a button.
 			Finish();
 		}
