@@ -54,15 +54,21 @@ namespace HutongGames.PlayMaker
     /// <summary>An action that works on a component of type T on the FSM's owner.</summary>
     public abstract class ComponentAction<T> : FsmStateAction where T : Component
     {
+        protected GameObject cachedGameObject;
         protected T cachedComponent;
 
-        protected Renderer renderer
+        protected Renderer renderer { get { return cachedComponent as Renderer; } }
+
+        /// <summary>Looks the component up on go when go is not the one cached; true when go has one.</summary>
+        protected bool UpdateCache(GameObject go)
         {
-            get
+            if (go == null) return false;
+            if (cachedComponent == null || cachedGameObject != go)
             {
-                if (cachedComponent == null && Owner != null) cachedComponent = Owner.GetComponent<T>();
-                return cachedComponent as Renderer;
+                cachedComponent = go.GetComponent<T>();
+                cachedGameObject = go;
             }
+            return cachedComponent != null;
         }
     }
 }

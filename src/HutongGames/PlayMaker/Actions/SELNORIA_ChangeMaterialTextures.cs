@@ -37,7 +37,7 @@ namespace HutongGames.PlayMaker.Actions
 					continue;
 				}
 				
-				if (renderer.material == null)
+				if (!UpdateCache(Owner) || renderer.material == null)
 				{
 					LogError("Missing Material!");
 					continue;
