@@ -100,14 +100,14 @@ namespace Library.Common
 
         public static DateTime ConvertToDateTime(double time)
         {
-            // The double is treated as milliseconds from year 1 (tick 0), not from UNIX_EPOCH, so
-            // 1000 gives 0001-01-01 00:00:01.
-            return new DateTime(0).AddMilliseconds(time);
+            // The double is treated as milliseconds from UNIX_EPOCH, so
+            // 1000 gives 1970-01-01 00:00:01 (UTC).
+            return UNIX_EPOCH.AddMilliseconds(time);
         }
 
         public static string GetString(TimeSpan timespan)
         {
-            return GetString(ConvertToDateTime(timespan));
+            return GetString(DateTime.SpecifyKind(ConvertToDateTime(timespan), DateTimeKind.Local));
         }
 
         public static string GetString(DateTime time)
