@@ -261,7 +261,7 @@ namespace Library.Common {
 			List<Material> result	= new List<Material>();
 			Renderer ren			= obj.GetComponent<Renderer>();
 			if( ren != null ) {
-				Material[] mats		= ren.GetComponents<Material>();
+				Material[] mats		= ren.materials;
 				if( mats != null ) {
 					for( var i = 0; i < mats.Length; i ++ ) {
 						if( mats[ i ].shader.name.Equals( shader_name ) ) {
