@@ -719,6 +719,18 @@ public partial class cActor : cMonoBehaviourEx {
     }
     #endregion
 
+    /// <summary>
+    /// Returns how many routines registered before the given id are still in the list.
+    /// </summary>
+    private int CountCoroutinesBefore (int id)
+    {
+        int count = 0;
+        while (count < _CoObjectList.Count && _CoObjectList [count].UniqueID < id) {
+            count++;
+        }
+        return count;
+    }
+
     #region 【メソッド】スケジューラ
     /// <summary>
     /// Runs every frame for the life of the actor's coroutine. Each active routine is called once
@@ -727,7 +739,7 @@ public partial class cActor : cMonoBehaviourEx {
     IEnumerator Scheduler ()
     {
         while (true) {
-            // The list is walked back to front, so RemoveAt on the current index does not shift
+            // The list is walked back to front, so removing the current entry does not shift
             // entries that have not been visited yet.
             for (int idx = _CoObjectList.Count - 1; idx >= 0; idx--) {
 
@@ -743,14 +755,16 @@ public partial class cActor : cMonoBehaviourEx {
                 // コルーチンデリゲートが登録されているか
                 if (_CoObjectList [idx].Function != null) {
                     // コルーチンデリゲートを実行
-                    if (_CoObjectList [idx].Function ()) {
+                    cCoObject co = _CoObjectList [idx];
+                    if (co.Function ()) {
                         // コルーチンデリゲートの実行完了(true)なら、リストから削除
-                        _CoObjectList.RemoveAt (idx);
+                        _CoObjectList.Remove (co);
                     } else {
                         // Only a false return clears the first-action flag. A routine that
                         // finishes on its first call is removed instead.
-                        _CoObjectList [idx].IsFirstAct = false;
+                        co.IsFirstAct = false;
                     }
+                    idx = CountCoroutinesBefore (co.UniqueID);
 
                 }
             }

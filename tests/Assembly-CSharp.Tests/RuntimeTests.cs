@@ -44,6 +44,19 @@ public class RuntimeTests
         Assert.Equal(new[] { 3, 2 }, new[] { a, b });
     }
 
+    // A routine that stops itself and returns leaves the others running.
+    [Fact]
+    public void ActorSchedulerGoesOnAfterARoutineStopsItself()
+    {
+        Frames.Reset();
+        var actor = new GameObject("Actor").AddComponent<cActor>();
+        int a = 0, b = 0, idB = 0;
+        actor.PlayCoroutine(() => { a++; return false; });
+        idB = actor.PlayCoroutine(() => { b++; actor.StopCoroutine(idB); return false; });
+        Frames.Run(3);
+        Assert.Equal(new[] { 3, 1 }, new[] { a, b });
+    }
+
     [Fact]
     public void ObjectPoolKeepsOneEntryPerKeyUntilReleased()
     {
