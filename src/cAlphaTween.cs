@@ -207,8 +207,6 @@ public class cAlphaTween : cMonoBehaviourEx
 	public void Fade(float value)
 	{
 		if(!gameObject.activeInHierarchy) return;
-		// A target of zero starts no tween, so this method cannot fade out to 0.
-		if(value == 0) return;
 
 		// Each fade restarts from the awake alpha, not from the current visible alpha.
 		m_fNow = m_AwakeAlpha;
