@@ -58,7 +58,7 @@ public class cAnimatedScrollButton : MonoBehaviour, IPointerDownHandler, IPointe
 		m_PressedScale = new Vector3(PRESSED_SCALE.x * m_OriginalScale.x, PRESSED_SCALE.y * m_OriginalScale.y, PRESSED_SCALE.z * m_OriginalScale.z);
 
 		// Start fully transparent; the fade in Update brings alpha back up to the original.
-		m_Image.color = new Color( m_OriginalColor.r, m_OriginalColor.g, m_OriginalColor.b, 0 );
+		if( m_Image ) m_Image.color = new Color( m_OriginalColor.r, m_OriginalColor.g, m_OriginalColor.b, 0 );
 		m_ImageCursor.color = new Color( m_OriginalColor.r, m_OriginalColor.g, m_OriginalColor.b, 0 );
 		this.SetImageColor( false );
 		m_Interactable = false;
@@ -94,14 +94,14 @@ public class cAnimatedScrollButton : MonoBehaviour, IPointerDownHandler, IPointe
 				var _value = iTween.easeOutCubic( 0, m_OriginalColor.a, m_TimerColor.GetPercentageComplete() );
 				_color.a = _value;
 				m_ImageCursor.color = _color;
-				m_Image.color = _color;
+				if( m_Image ) m_Image.color = _color;
 			}
 			else
 			{
 				var _value = iTween.easeOutCubic( m_OriginalColor.a, 0, m_TimerColor.GetPercentageComplete() );
 				_color.a = _value;
 				m_ImageCursor.color = _color;
-				m_Image.color = _color;
+				if( m_Image ) m_Image.color = _color;
 			}
 		}
 	}
@@ -158,7 +158,7 @@ public class cAnimatedScrollButton : MonoBehaviour, IPointerDownHandler, IPointe
 		{
 			var _color = new Color( m_OriginalColor.r, m_OriginalColor.g, m_OriginalColor.b, 0 );
 			m_ImageCursor.color = _color;
-			m_Image.color = _color;
+			if( m_Image ) m_Image.color = _color;
 			m_ColorSet = false;
 		}
 	}
