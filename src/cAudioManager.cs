@@ -115,6 +115,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 	//  再生中のソースへの登録リスト
 	//--------------------------------------.
 	private Dictionary<string, List<cMonoBehaviourEx>>	m_NotifyList	= new Dictionary<string, List<cMonoBehaviourEx>>();
+	private HashSet<string>	m_PausedKeys	= new HashSet<string>();	//!< Keys of paused sources.
 
 /****************************************
 		関数
@@ -269,6 +270,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 
 					// 登録者リストを削除する.
 					m_NotifyList.Remove( render.Key );
+					m_PausedKeys.Remove( render.Key );
 
 					// Release changes mInfos while the foreach is still enumerating it. Breaking
 					// here and letting the while loop start a fresh enumeration avoids an invalid
@@ -281,7 +283,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 				AudioSource	source	= render.Value.Object.GetComponent<AudioSource>();
 
 				// 再生中ではないオーディオソースの判定.
-				if( source != null && !source.isPlaying )
+				if( source != null && !source.isPlaying && !m_PausedKeys.Contains( render.Key ) )
 				{
 					//--------------------------------------.
 					//  レファレンスを解除する.
@@ -917,7 +919,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 		//--------------------------------------.
 		//  BGM用にMixerGroupの更新を行う.
 		//--------------------------------------.
-		if( mInfos.ContainsKey( m_BgmID[(int)m_BgmGroup].ToString() ) && mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object != null )
+		if( mInfos.ContainsKey( m_BgmID[(int)m_BgmGroup].ToString() ) && mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object != null && mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object.outputAudioMixerGroup != null )
 		{
 			//--------------------------------------.
 			//  BGM用にMixerGroupの更新を行う.
@@ -956,7 +958,10 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 			// With no fade, the previous group's track is stopped at once and the new one is set
 			// straight to its final volume. Otherwise the Update cross-fade would never set it.
 			Stop( m_BgmID[(int)( ( m_BgmGroup == eBgmGroup.Main ) ? eBgmGroup.Sub : eBgmGroup.Main )] );
-			mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object.volume	= m_fBGMVolume * m_FadeNowVolume;
+			if( mInfos.ContainsKey( m_BgmID[(int)m_BgmGroup].ToString() ) && mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object != null )
+			{
+				mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object.volume	= m_fBGMVolume * m_FadeNowVolume;
+			}
 		}
 
 		// ID.
@@ -997,7 +1002,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 		//--------------------------------------.
 		//  BGM用にMixerGroupの更新を行う.
 		//--------------------------------------.
-		if( mInfos.ContainsKey( m_BgmID[(int)m_BgmGroup].ToString() ) && mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object != null )
+		if( mInfos.ContainsKey( m_BgmID[(int)m_BgmGroup].ToString() ) && mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object != null && mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object.outputAudioMixerGroup != null )
 		{
 			//--------------------------------------.
 			//  BGM用にMixerGroupの更新を行う.
@@ -1032,7 +1037,10 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 		else
 		{
 			Stop( m_BgmID[(int)( ( m_BgmGroup == eBgmGroup.Main ) ? eBgmGroup.Sub : eBgmGroup.Main )] );
-			mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object.volume	= m_fBGMVolume * m_FadeNowVolume;
+			if( mInfos.ContainsKey( m_BgmID[(int)m_BgmGroup].ToString() ) && mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object != null )
+			{
+				mInfos[m_BgmID[(int)m_BgmGroup].ToString()].Object.volume	= m_fBGMVolume * m_FadeNowVolume;
+			}
 		}
 
 		// ID.
@@ -1125,7 +1133,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 		//--------------------------------------.
 		//  MixerGroupの更新を行う.
 		//--------------------------------------.
-		if( mInfos.ContainsKey( m_IdCounter.ToString() ) && mInfos[m_IdCounter.ToString()].Object != null )
+		if( mInfos.ContainsKey( m_IdCounter.ToString() ) && mInfos[m_IdCounter.ToString()].Object != null && mInfos[m_IdCounter.ToString()].Object.outputAudioMixerGroup != null )
 		{
 			// The search uses the source's own group name, and only an exact name match replaces
 			// its output group.
@@ -1184,6 +1192,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 		if (src != null) {
 			src.Stop ();
 		}
+		m_PausedKeys.Remove( id.ToString() );
 		//--------------------------------------.
 		//  破棄処理.
 		//--------------------------------------.
@@ -1209,6 +1218,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 		if( src != null )
 		{
 			src.Pause();
+			m_PausedKeys.Add( id.ToString() );
 		}
 		Dispose( ref src );
 	}
@@ -1234,6 +1244,7 @@ public class cAudioManager : Library.DesignPattern.cFlyweight<AudioSource, strin
 		{
 			src.UnPause();
 		}
+		m_PausedKeys.Remove( id.ToString() );
 		Dispose( ref src );
 	}
 

@@ -142,4 +142,33 @@ public class AudioTests : System.IDisposable
             Assert.Equal(0.25f, audio.GetVolume(Sound.SE));
         }
     }
+
+    // A paused sound is kept and plays on when resumed.
+    [Fact]
+    public void PausedSoundPlaysOnWhenResumed()
+    {
+        using (var server = new GameServer())
+        {
+            Boot(server);
+            cAudioManager audio = cSystem.AudioMgr;
+            int id = audio.Play(Source("se_engine", "SE"));
+            audio.Pause(id);
+            Frames.Run(3);
+            audio.Resume(id);
+            Assert.True(audio.IsPlaying(id));
+        }
+    }
+
+    // With every sound slot taken, music asked for without a fade is refused (no id) and nothing throws.
+    [Fact]
+    public void MusicAtTheSoundLimitGetsNoId()
+    {
+        using (var server = new GameServer())
+        {
+            Boot(server);
+            cAudioManager audio = cSystem.AudioMgr;
+            for (int i = 0; i < 40 && audio.Play(Source("se_" + i, "SE")) != cAudioManager.ID_NONE; i++) { }
+            Assert.Equal(cAudioManager.ID_NONE, audio.PlayBGM(Source("bgm_a", "BGM")));
+        }
+    }
 }
