@@ -85,16 +85,19 @@ public class cAvatarSelectPopup:cActor
         //ボタンの各リスナの追加
         if (m_Left != null)
         {
-            // Open adds these same listeners again, so without a Close in between each click runs
-            // the handler twice.
+            // Open removes and re-adds these same listeners, as Start does, so each click runs the
+            // handler once.
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
         if (m_Right != null)
         {
+            m_Right.onClick.RemoveListener(OnClickButtonRight);
             m_Right.onClick.AddListener(OnClickButtonRight);
         }
         if (m_Button1 != null)
         {
+            m_Button1.onClick.RemoveListener(OnClickButtonOther);
             m_Button1.onClick.AddListener(OnClickButtonOther);
         }
     }
@@ -123,17 +126,20 @@ public class cAvatarSelectPopup:cActor
             // A null left_action is stored as given, and the click then only plays the sound and
             // starts closing.
             m_OkAction = left_action;
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
         if (m_Right != null)
         {
             m_CancelAction = right_action;
+            m_Right.onClick.RemoveListener(OnClickButtonRight);
             m_Right.onClick.AddListener(OnClickButtonRight);
         }
 
         if (m_Button1 != null)
         {
             m_OtherAction = button_action;
+            m_Button1.onClick.RemoveListener(OnClickButtonOther);
             m_Button1.onClick.AddListener(OnClickButtonOther);
         }
     }
@@ -225,11 +231,11 @@ public class cAvatarSelectPopup:cActor
     void OpenReset()
     {
 
-        // The default height is read from the frame here, so the frame must be at full size when
-        // this runs or a smaller target is captured.
+        // The default height is read from the frame here, and a smaller height than the one
+        // already known is ignored.
         m_Popup_now_size = m_Popup_Start_size;
         //既定のポップアップのサイズを取得
-        m_Popup_Default_size = m_Frame.sizeDelta.y;
+        m_Popup_Default_size = Mathf.Max(m_Popup_Default_size, m_Frame.sizeDelta.y);
         m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
         TransitionFSM("TRANSITION");
     }
@@ -241,14 +247,17 @@ public class cAvatarSelectPopup:cActor
     {
         //左から入ってくる動作
         m_Text_move -= 0.1f;
-        // The title moves 2 units left per call; the result depends on whether the FSM acts on the
-        // SWITCH_1 or the SWITCH_2 sent after it.
+        // The title moves 2 units left per call; SWITCH_1 ends the animation once it passes x = 0,
+        // otherwise SWITCH_2 requests another step.
         m_TitleText.AddPositionX(-2f);//アニメーション速度が速い
         if (m_TitleText.localPosition.x < 0)
         {
             TransitionFSM("SWITCH_1");
         }
-        TransitionFSM("SWITCH_2");
+        else
+        {
+            TransitionFSM("SWITCH_2");
+        }
     }
 
     /// <summary>
