@@ -33,7 +33,7 @@ public class cBillboard : MonoBehaviour
 		{
 			// Keeping only the vertical difference limits the turn to the Y axis.
 			sa.x = sa.z = 0;
-			this.transform.forward = (this.m_Target.position - sa).normalized;
+			this.transform.forward = (this.m_Target.position - sa - this.transform.position).normalized;
 		}
 		else
 		{
