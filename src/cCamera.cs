@@ -78,6 +78,7 @@ public class cCamera : cActor {
     {
         // 移動量を適用
         transform.position += _vMove;
+        _vMove = Vector3.zero;
 
         // 注視点
         if (IsLookAtEnable) {
