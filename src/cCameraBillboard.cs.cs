@@ -35,9 +35,8 @@ public class cCameraBillboard : cMonoBehaviourEx
 
 	// Update is called once per frame
 	protected virtual void LateUpdate () {
-		// Whenever the main camera exists it replaces any Target that was set, so Target only
-		// takes effect when there is no main camera.
-		if (pCamera != null) {
+		// When no Target is set, the main camera is used instead.
+		if (m_Target == null && pCamera != null) {
 			m_Target = pCamera.transform;
 		}
 		
