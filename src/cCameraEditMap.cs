@@ -14,12 +14,11 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 		
 		public float DurationTime {
 			get {
-				// This has the current time subtracted from the start time, so elapsedTime is zero
-				// or negative while time runs forward.
-				float elapsedTime = m_DurationTime - (m_RealTime ? cRealTime.Time : Time.time);
+				// The time held since the press, at most m_Time.
+				float elapsedTime = m_DurationTime - (m_TargetTime - m_Time);
 				if (elapsedTime > m_Time)
 					return m_Time;
-				return m_DurationTime;
+				return elapsedTime;
 			}
 		}
 		
@@ -341,7 +340,7 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 
 			// The baseline finger distance is captured when the second finger lands, so the first
 			// Moved frame only measures movement since then.
-			if ( Input.touches[1].phase == TouchPhase.Began ){
+			if ( !m_bMultiTouched || Input.touches[1].phase == TouchPhase.Began ){
 				m_fZoomTouch = ( Input.touches[0].position - Input.touches[1].position ).magnitude;
 			}
 			else if ( Input.touches[0].phase == TouchPhase.Moved ||
