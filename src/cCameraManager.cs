@@ -174,7 +174,7 @@ public sealed class cCameraManager : cFlyweight<GameObject, string, cCameraManag
            m_fTargetChangeTime == -1f)
         {
             /* ----- [ カメラの移動にかける時間が0ならば瞬時(0秒)にする] ----- */
-            if (m_fTargetChangeTime == -1f) m_fTargetChangeTime = 0f;
+            if (m_fTargetChangeTime == -1f && this.m_fTargetChangeDelayTime - UnityEngine.Time.deltaTime <= 0f) m_fTargetChangeTime = 0f;
 
             /* ----- [ 経過時間の取得 ] ----- */
             float delta = UnityEngine.Time.deltaTime;
@@ -257,6 +257,10 @@ public sealed class cCameraManager : cFlyweight<GameObject, string, cCameraManag
                 Vector3 p3 = cUtility.LerpVector3(p1, p2, rate);
                 if (!float.IsNaN(p3.x) && !float.IsNaN(p3.y) && !float.IsNaN(p3.z))
                 {
+                    if (m_pTarget[(int)eNowNew.New] == null)
+                    {
+                        this.m_pAxis.SetPosition(p3 + m_fShake);
+                    }
                 }
             }
         }
@@ -502,6 +506,7 @@ public sealed class cCameraManager : cFlyweight<GameObject, string, cCameraManag
             ht.Add("oncompletetarget", this.gameObject);
             ht.Add("onupdate", "CameraTarget_OnUpdate");
             ht.Add("time", time);
+            ht.Add("delay", delay_time);
             ht.Add("easetype", curve);
 
             iTween.Stop(this.gameObject);
@@ -611,7 +616,8 @@ public sealed class cCameraManager : cFlyweight<GameObject, string, cCameraManag
 
     public void SetLookAtEnable(bool active)
     {
-        m_pCameraMain.IsLookAtEnable = active;
+        cCameraMain cmr = pCameraMain;
+        if (cmr != null) cmr.IsLookAtEnable = active;
     }
 
     public void SetManiCameraPos(Vector3 offset, float time)
