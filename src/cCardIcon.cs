@@ -37,7 +37,10 @@ public class cCardIcon : cMonoBehaviourEx
     /// </summary>
     protected virtual void Start()
     {
-        this.DeckID = cDecks.eDeckId.IdNone;
+        if (this.m_CardData == null)
+        {
+            this.DeckID = cDecks.eDeckId.IdNone;
+        }
         
         // 今のカードのフレーム
         // リストの左側に配置されているカードのフレームが表示されてしまうのを修正
