@@ -178,9 +178,9 @@ public class cChallengeList : cActor {
         }
 
         // One more row is added when every record walked is cleared and the next master entry has
-        // a level id under 1000 that differs from the last saved record. Mission must be at least
-        // 1 here, or index Mission - 1 is out of range.
-        if (cSystem.DatabaseMgr.GetChallengeId(Mission + 1) != null && !clearButtonNot && cSystem.DatabaseMgr.GetChallengeId(Mission + 1).challenge_mission_level_id < 1000 && cSystem.DatabaseMgr.GetChallengeId(Mission + 1).challenge_mission_level_id != cSystem.PrefMgr.GameData.ChallengeInfo.challenge_mission_data[Mission - 1].challenge_mission_level_id) {
+        // a level id under 1000 that differs from the last saved record. With no saved records
+        // there is no last record to compare, so the row is added.
+        if (cSystem.DatabaseMgr.GetChallengeId(Mission + 1) != null && !clearButtonNot && cSystem.DatabaseMgr.GetChallengeId(Mission + 1).challenge_mission_level_id < 1000 && (Mission == 0 || cSystem.DatabaseMgr.GetChallengeId(Mission + 1).challenge_mission_level_id != cSystem.PrefMgr.GameData.ChallengeInfo.challenge_mission_data[Mission - 1].challenge_mission_level_id)) {
             ClearMission++;
         }
         // Rows are built from the highest level down. Level n is ClearMission - i, e.g.

@@ -116,4 +116,32 @@ public class MissionTests
             Assert.Equal(new[] { "3 L3 00/01", "2 L2 01/01", "1 L1 02/02" }, shown);
         }
     }
+
+    [Fact]
+    public void ChallengeListOfANewPlayerWithNoRecordsListsTheFirstLevel()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            Game.Master<cServerConnectManager.cReceiveGetMstChallengeMissionLevels>(cSystem.DatabaseMgr.InitChallengeLevel, "{\"data\":[" +
+                "{\"id\":1,\"challenge_mission_level\":1,\"challenge_mission_name\":\"L1\"}]}");
+            Game.Master<cServerConnectManager.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge, "{\"data\":[" +
+                "{\"id\":1,\"challenge_mission_level_id\":1,\"challenge_mission_id\":1}]}");
+            cSystem.PrefMgr.GameData.InitChallengeList(JsonMapper.ToObject<cServerConnectManager.cReceiveGetChallengeMissionInfo>(
+                "{\"result\":1,\"code\":1,\"challenge_mission_num\":0,\"challenge_mission_data\":[]}"));
+
+            var row = new GameObject("Row");
+            Game.Part(row, "MissionName").AddComponent<Text>();
+            Game.Part(Game.Part(row, "Mission"), "MissionNum").AddComponent<Text>();
+            Game.Part(row, "States");
+            Game.Part(row, "MissionLevel").AddComponent<Image>();
+            var list = new GameObject("List").AddComponent<cChallengeList>();
+            Game.Set(list, "PFB_Mission", row);
+
+            list.ChallengeList();
+
+            Transform shown = Assert.Single(list.GetComponentsInChildren<Transform>(true), t => t.parent == list.transform);
+            Assert.Equal("L1 00/01", shown.GetComponentInChild<Text>("MissionName").text + " " + shown.GetComponentInChild<Text>("Mission/MissionNum").text);
+        }
+    }
 }
