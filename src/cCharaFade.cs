@@ -129,6 +129,11 @@ public class cCharaFade : cMonoBehaviourEx
 				param.Add("oncompletetarget", gameObject);
 				param.Add("oncomplete", "FadeEnd");
 			}
+			else
+			{
+				param.Add("oncompletetarget", gameObject);
+				param.Add("oncomplete", "FadeIn_OnComplete");
+			}
 
 			FadeAnimation(param);
 			FadeMode = eFadeMode.FadeIn;
@@ -151,6 +156,7 @@ public class cCharaFade : cMonoBehaviourEx
 			var tmp = this.FadeColor;
 			tmp.a = this.m_fNow;
 			this.FadeColor = tmp;
+			IsFadeOutFinish = true;
 		}
 		else
 		{
@@ -161,6 +167,8 @@ public class cCharaFade : cMonoBehaviourEx
 			param.Add("to", m_fTo);
 			param.Add("onupdatetarget", gameObject);
 			param.Add("onupdate", "FadeUpDate");
+			param.Add("oncompletetarget", gameObject);
+			param.Add("oncomplete", "FadeOut_OnComplete");
 
 			FadeAnimation(param);
 			FadeMode = eFadeMode.FadeOut;
@@ -233,9 +241,9 @@ public class cCharaFade : cMonoBehaviourEx
 	#region iTween event.
 	public void FadeUpDate(float alpha)
 	{
-		// This writes to an Image, not to the Graphic cached in Awake, so it needs an Image
-		// component on this object.
-		var image = gameObject.GetComponent<Image>();
+		// This writes to the Graphic cached in Awake.
+		m_fNow = alpha;
+		var image = m_pGraphic;
 		image.color = new Color(
 			this.FadeColor.r,
 			this.FadeColor.g,
@@ -245,7 +253,18 @@ public class cCharaFade : cMonoBehaviourEx
 
 	public void FadeEnd()
 	{
+		IsFadeInFinish = true;
 		this.gameObject.SafeSetActivate(false);
+	}
+
+	private void FadeIn_OnComplete()
+	{
+		IsFadeInFinish = true;
+	}
+
+	private void FadeOut_OnComplete()
+	{
+		IsFadeOutFinish = true;
 	}
 	#endregion
 }

@@ -90,4 +90,23 @@ public class TweenTests
             Assert.True(longest.enabled);
         }
     }
+
+    // A story character fades away, then back into view: each fade reports its end, and the second one starts where the
+    // first ended.
+    [Fact]
+    public void CharacterFadeReportsEachEndAndFadesBackIn()
+    {
+        Frames.Reset();
+        var go = new GameObject("Chara");
+        var image = go.AddComponent<Image>();
+        var fade = go.AddComponent<cCharaFade>();
+        fade.FadeColor = Color.white;
+        fade._fTime = 0.2f;
+        fade.FadeIn();
+        Assert.True(Frames.RunUntil(() => fade.IsFadeInFinish));
+        Assert.Equal(0f, image.color.a);
+        fade.FadeOut();
+        Assert.True(Frames.RunUntil(() => fade.IsFadeOutFinish));
+        Assert.Equal(1f, image.color.a);
+    }
 }
