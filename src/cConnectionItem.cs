@@ -228,6 +228,7 @@ public sealed class cConnectionItem : cMonoBehaviourEx
             // it falls through and reports a timeout.
             if (retryCount < cSystem.ConnectMgr.AutoRetryCount + 1)
             {
+              m_ConnectType = eConnectType.Run;
               continue;
             }
 
@@ -295,6 +296,7 @@ public sealed class cConnectionItem : cMonoBehaviourEx
 
     // Cleanup runs on every path, so IsConnect is false again before the completion callback.
     if (m_Www != null) m_Www.Dispose();
+    m_Www = null;
     m_URL = string.Empty;
     m_ConnectType = eConnectType.None;
 
