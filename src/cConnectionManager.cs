@@ -173,14 +173,15 @@ public class cConnectionManager : cSingleton<cConnectionManager>
     {
         // Walks from the end so each item's GameObject is destroyed before the list itself is
         // emptied.
-        for (int i = this.m_ConnectInfo.Count - 1; i >= 0; i--)
+        int keep = (!this.m_MoveNext && this.m_ConnectInfo.Count > 0) ? 1 : 0;
+        for (int i = this.m_ConnectInfo.Count - 1; i >= keep; i--)
         {
             Destroy(this.m_ConnectInfo[i].gameObject);
         }
 
-        // The scheduler reads index 0 when a connection ends, so clearing while one is running
-        // leaves that callback working on an empty list.
-        this.m_ConnectInfo.Clear();
+        // The scheduler reads index 0 when a connection ends, so a running head is kept for that
+        // callback to remove.
+        this.m_ConnectInfo.RemoveRange(keep, this.m_ConnectInfo.Count - keep);
     }
 
     /// <summary>

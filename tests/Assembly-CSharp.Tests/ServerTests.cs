@@ -88,6 +88,27 @@ public class ServerTests
         }
     }
 
+    // Going back to the title clears the queues while a request is still on the line; the next request is still sent and answered.
+    [Fact]
+    public void ARequestAfterClearingTheQueuesMidRequestIsAnswered()
+    {
+        using (var server = new GameServer())
+        {
+            GameSystem.Boot(server);
+            int count = 0;
+            server.On(GameSystem.Api(T.UserLogin), r => { if (++count == 1) System.Threading.Thread.Sleep(1000); return GameSystem.Encrypted(Login); });
+            cSystem.ServerMgr.Connect_UserLogin(GameSystem.NewObserver(), "uuid-1");
+            Assert.True(GameSystem.Await(() => server.Requests.Count == 1));
+
+            cSystem.ServerMgr.ClearRequest();
+            cSystem.ConnectMgr.ClearRequest();
+
+            var seen = Send().Seen;
+            Assert.Equal(cnxDefine.eSendType.ConnectFinished, seen[0].Command);
+            Assert.Equal(2, server.Requests.Count);
+        }
+    }
+
     // The multi-access code is not shown: the request is sent again after SERVER_ACCESS_TIMER seconds.
     [Fact]
     public void TheMultiAccessCodeSendsTheRequestAgain()
