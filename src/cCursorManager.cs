@@ -518,7 +518,7 @@ public class cCursorManager : cSingleton<cCursorManager>
             ePlayerID playerID = (ePlayerID)i;
 
             // 1P以外をテストして、1Pだけにする
-            if (this.GetCursorState(playerID) == eCursorState.Enabled)
+            if (this.m_CursorState[i] == eCursorState.Enabled)
             {
                 this.SetCursorState(playerID, eCursorState.Disabled);
             }
