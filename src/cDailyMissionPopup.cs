@@ -58,16 +58,19 @@ public class cDailyMissionPopup : cActor
         {
             // Close removes every listener on these buttons, including the ones added here, so
             // after a Close only Open's registrations remain.
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
 
         if (m_Right != null)
         {
+            m_Right.onClick.RemoveListener(OnClickButtonRight);
             m_Right.onClick.AddListener(OnClickButtonRight);
         }
 
         if (m_Button1 != null)
         {
+            m_Button1.onClick.RemoveListener(OnClickButtonOther);
             m_Button1.onClick.AddListener(OnClickButtonOther);
         }
 
@@ -99,18 +102,21 @@ public class cDailyMissionPopup : cActor
         if (m_Left != null)
         {
             m_OkAction = left_action;
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
 
         if (m_Right != null)
         {
             m_CancelAction = right_action;
+            m_Right.onClick.RemoveListener(OnClickButtonRight);
             m_Right.onClick.AddListener(OnClickButtonRight);
         }
 
         if (m_Button1 != null)
         {
             m_OtherAction = button_action;
+            m_Button1.onClick.RemoveListener(OnClickButtonOther);
             m_Button1.onClick.AddListener(OnClickButtonOther);
         }
     }
@@ -182,10 +188,10 @@ public class cDailyMissionPopup : cActor
 
     //初期化動き(動きが起動前にループし直した時)
     void OpenReset() {
-        // Takes the frame's current height as the full height, so it must run while the frame is
-        // at full size.
+        // Keeps the larger of the known full height and the frame's current height, so a collapsed
+        // frame does not become the open target.
         m_Popup_now_size = m_Popup_Start_size;
-        m_Popup_Default_size = m_Frame.sizeDelta.y;
+        m_Popup_Default_size = Mathf.Max(m_Popup_Default_size, m_Frame.sizeDelta.y);
         m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
         TransitionFSM("TRANSITION");
     }
@@ -197,7 +203,10 @@ public class cDailyMissionPopup : cActor
         {
             TransitionFSM("SWITCH_1");
         }
-        TransitionFSM("SWITCH_2");
+        else
+        {
+            TransitionFSM("SWITCH_2");
+        }
     }
 
     private void OnClickButtonLeft()
