@@ -2254,9 +2254,10 @@ public sealed class cDatabaseManager : cSingleton<cDatabaseManager> {
 				// master_id must run parallel to data: master_id[i] is the key for data[i].
 				// Duplicate keys never throw; the indexer lets the last row with that key win.
 				target[master_id[i]] = data[i];
-				// Each row adds 1/Length, so a full table adds about 1.0 to InitProgress. Example:
-				// 200 rows add 0.005 each, and the yield fires about every 10 rows.
-				InitProgress	+= 1f / data.Length;
+				// Progress is row count over Length+1, so the fill stays below 1.0 and only the
+				// completion callback sets exactly 1. Example: 199 rows step by 0.005, and the yield
+				// fires about every 10 rows.
+				InitProgress	= (float)(i + 1) / (data.Length + 1);
 				if( InitProgress - before > one_percent ) {
 					before 		= InitProgress;
 					yield return null;
@@ -2287,7 +2288,7 @@ public sealed class cDatabaseManager : cSingleton<cDatabaseManager> {
 			float before		= 0;
 			for (int i = 0; i < data.Length; i++) {
 				target.Add(data[i]);
-				InitProgress	+= 1f / data.Length;
+				InitProgress	= (float)(i + 1) / (data.Length + 1);
 				if( InitProgress - before > one_percent ) {
 					before 		= InitProgress;
 					yield return null;
@@ -2344,8 +2345,8 @@ public sealed class cDatabaseManager : cSingleton<cDatabaseManager> {
 		cSystem.ThreadMgr.Play (this.InitDatabase<cStationData, int>(data.data, m_StationInfo2, masterIDs.ToArray(), "駅データの設定"), () => {
 			InitProgress = 1f;
 		});
-		// Mathf.Approximately is used because progress is a float sum of 1/Length steps that can
-		// land just off 1.0. The caller keeps yielding until progress reaches 1.
+		// Mathf.Approximately compares the float progress with 1.0, which only the completion
+		// callback sets. The caller keeps yielding until progress reaches 1.
 		while (!Mathf.Approximately(InitProgress, 1f)) {
 			yield return null;
 		}
