@@ -133,7 +133,7 @@ public sealed class cEditMapCameraManager : cFlyweight<GameObject, string, cEdit
                              m_fTargetChangeTime == -1.0f;
 
         if (is_move_target) {
-            if (m_fTargetChangeTime == -1.0f) {
+            if (m_fTargetChangeTime == -1.0f && m_fTargetChangeDelayTime - Time.deltaTime <= 0.0f) {
                 m_fTargetChangeTime = 0.0f;
             }
             float delta_time = Time.deltaTime;
@@ -217,10 +217,13 @@ public sealed class cEditMapCameraManager : cFlyweight<GameObject, string, cEdit
                     new_pos = m_vTempPosition + m_vTargetOffset[1];
                 }
 
-                // The computed point is only checked for NaN here; the visible axis movement
-                // during a timed move comes from the iTween callback CameraTarget_OnUpdate.
+                // For multi targets the computed point places the axis here; for a single target
+                // the visible axis movement comes from the iTween callback CameraTarget_OnUpdate.
                 Vector3 lerp = cUtility.LerpVector3(now_pos, new_pos, time_rate);
                 if (!float.IsNaN(lerp.x) && !float.IsNaN(lerp.y) && !float.IsNaN(lerp.z)) {
+                    if (m_pTarget[1] == null) {
+                        m_pAxis.SetPosition(lerp + m_fShake);
+                    }
                 }
             }
         } else {
@@ -467,6 +470,7 @@ public sealed class cEditMapCameraManager : cFlyweight<GameObject, string, cEdit
                 { "oncompletetarget", gameObject },
                 { "onupdate", "CameraTarget_OnUpdate" },
                 { "time", time },
+                { "delay", delay_time },
                 { "easetype", this.curve }
             };
             iTween.ValueTo (gameObject, args);
@@ -603,8 +607,8 @@ public sealed class cEditMapCameraManager : cFlyweight<GameObject, string, cEdit
 
     public void SetLookAtEnable (bool active)
     {
-        // Uses the cached field, which is only filled after pCameraEditMap has been read.
-        m_pCameraEditMap.IsLookAtEnable = active;
+        // Reads through pCameraEditMap so the cached field is filled first.
+        pCameraEditMap.IsLookAtEnable = active;
     }
 
     public void SetManiCameraPos (Vector3 offset, float time)

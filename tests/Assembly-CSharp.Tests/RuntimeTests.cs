@@ -57,6 +57,20 @@ public class RuntimeTests
         Assert.Equal(new[] { 3, 1 }, new[] { a, b });
     }
 
+    // The edit map's camera asked to jump to a target after a delay gets there once the delay is over.
+    [Fact]
+    public void EditMapCameraJumpsToItsTargetAfterTheDelay()
+    {
+        Boot();
+        cEditMapCameraManager cameras = cSystem.EditMapCameraMgr;
+        cameras.SetMainCamera("Camera/Main");
+        var target = new GameObject("Target");
+        target.transform.position = new Vector3(10f, 0f, 5f);
+        cameras.SetTarget(target.transform, 0f, Vector3.zero, 0.2f);
+        Frames.Run(15);
+        Assert.Equal(new Vector3(10f, 0f, 5f), cameras.AxisPosition);
+    }
+
     [Fact]
     public void ObjectPoolKeepsOneEntryPerKeyUntilReleased()
     {
