@@ -373,7 +373,7 @@ public class cEditMapTrain : MonoBehaviour {
 					//値はふわふわするので
 					current.position += (current.TransformDirection(Vector3.forward) * m_speed);
 					//角度の方
-					int angle_num = Mathf.RoundToInt(current.eulerAngles.y) / 90;
+					int angle_num = Mathf.RoundToInt(current.eulerAngles.y) % 360 / 90;
 					//列車の位置は見やすく、線路の大きさで位置合わせをする
 					//曲がってる途中で微調整しようとすると途中で置き換わって
 					//とんでもない値になるので、今は曲がってる真っ最中ではない場合に調整している
@@ -426,7 +426,7 @@ public class cEditMapTrain : MonoBehaviour {
 					if((m_sub_x != mouseDrag.x || m_sub_y != mouseDrag.y)){
 						//回っている奴なので、富豪的に角度を取得します。
 						int tmouse = Mathf.RoundToInt((float)mouseDrag.angle);
-						int tnow = Mathf.RoundToInt(current.eulerAngles.y);
+						int tnow = Mathf.RoundToInt(current.eulerAngles.y) % 360;
 						//分岐線の処理、それをここで入れてきましょう
 						if(mouseDrag.dir_type == cMouseDrag.dirType.TYPE_BRANCH1){
 							// The tables are indexed by the train's quadrant. If the piece's
@@ -609,7 +609,7 @@ public class cEditMapTrain : MonoBehaviour {
 					if((m_sub_x != mouseDrag.x || m_sub_y != mouseDrag.y)){
 						//回っている奴なので、富豪的に角度を取得します。
 						int tmouse = Mathf.RoundToInt((float)mouseDrag.angle);
-						int tnow = Mathf.RoundToInt(current.eulerAngles.y);
+						int tnow = Mathf.RoundToInt(current.eulerAngles.y) % 360;
 						//最上部の処理、それをここで入れてきましょう
 						if(mouseDrag.dir_type == cMouseDrag.dirType.TYPE_TOPLINE_CARB1 || mouseDrag.dir_type == cMouseDrag.dirType.TYPE_TOPLINE_CARB2){
 							int[] crangle1 = new int[]{3,0,1,2};
@@ -692,7 +692,7 @@ public class cEditMapTrain : MonoBehaviour {
 								if((int)mouseDrag.dir_type == 0){
 									//回っている奴なので、富豪的に角度を取得します。
 									int tmouse = Mathf.RoundToInt((float)mouseDrag.angle);
-									int tnow = Mathf.RoundToInt(current.eulerAngles.y);
+									int tnow = Mathf.RoundToInt(current.eulerAngles.y) % 360;
 									if((((tmouse / 90) == 0 || (tmouse / 90) == 2) && ((tnow / 90) == 0 || (tnow / 90) == 2)) || (((tmouse / 90) == 1 || (tmouse / 90) == 3) && ((tnow / 90) == 1 || (tnow / 90) == 3))){
 										//そのまま抜けていぇーい
 									}else{
@@ -714,7 +714,7 @@ public class cEditMapTrain : MonoBehaviour {
 								if((int)mouseDrag.dir_type == 0){
 									//回っている奴なので、富豪的に角度を取得します。
 									int tmouse = Mathf.RoundToInt((float)mouseDrag.angle);
-									int tnow = Mathf.RoundToInt(current.eulerAngles.y);
+									int tnow = Mathf.RoundToInt(current.eulerAngles.y) % 360;
 									if((((tmouse / 90) == 0 || (tmouse / 90) == 2) && ((tnow / 90) == 0 || (tnow / 90) == 2)) || (((tmouse / 90) == 1 || (tmouse / 90) == 3) && ((tnow / 90) == 1 || (tnow / 90) == 3))){
 										//そのまま抜けていぇーい
 									}else{
