@@ -265,7 +265,7 @@ public class cEffectItem : cActor
 			pickBoostItem.SetPosition(item.transform.position);
 
 			//足りますを初期化
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < 4 && i < m_ItemIds.Length && m_ItemIds[i] != 0; ++i)
 			{
 				bool item_check = false;
 
@@ -368,7 +368,7 @@ public class cEffectItem : cActor
 	{
 		// Greys every affordable slot back to normal and clears the pick, the text and both
 		// selected ids.
-		for (int i = 0; i < 4; ++i)
+		for (int i = 0; m_ItemIds != null && i < 4 && i < m_ItemIds.Length && m_ItemIds[i] != 0; ++i)
 		{
 			bool item_check = false;
 
