@@ -621,10 +621,10 @@ public class cEvent : cActor {
         lobby.GetComponentInChild<Text>("GetPoint").text = string.Format("{0:#,0}個", BestScore);
 
         var all_text = string.Empty;
-        // With sub_type 0 the board shows the points still needed to reach the border; any other
-        // sub_type shows the total collected. For example, a border of 500 and a total of 320 show
-        // "180個".
-        if (cSystem.DatabaseMgr.GetEventSessions(session_id).sub_type == 0)
+        // With sub_type 0 and a border row the board shows the points still needed to reach the
+        // border; otherwise it shows the total collected. For example, a border of 500 and a total
+        // of 320 show "180個".
+        if (mission != null && cSystem.DatabaseMgr.GetEventSessions(session_id).sub_type == 0)
         {
             all_text = string.Format("{0:#,0}個", mission.border_point - total_point);
         }
@@ -637,10 +637,13 @@ public class cEvent : cActor {
 
         var lobby_title = lobby.Child("ScoreBoardBG");
         // The background name includes the mission ID and the type, for example "score_bg_2_6".
-        var lobby_name = string.Format("score_bg_{0}_{1}", mission.challenge_mission_id, type);
-        var graphic = cGraphicAutoBind.Create(lobby_title, asset_bundle_name + lobby_name, lobby_name, null, true);
-        graphic.OnLoadFinished = () => {
-        };
+        if (mission != null)
+        {
+            var lobby_name = string.Format("score_bg_{0}_{1}", mission.challenge_mission_id, type);
+            var graphic = cGraphicAutoBind.Create(lobby_title, asset_bundle_name + lobby_name, lobby_name, null, true);
+            graphic.OnLoadFinished = () => {
+            };
+        }
     }
 
     /// <summary>
@@ -891,7 +894,7 @@ public class cEvent : cActor {
         m_goTukamaeru.GetComponentInChild<Text>("GetPoint").text = string.Format("{0:#,0}個", BestScore);
 
         var all_text = string.Empty;
-        if (cSystem.DatabaseMgr.GetEventSessions(session_id).sub_type == 0)
+        if (mission != null && cSystem.DatabaseMgr.GetEventSessions(session_id).sub_type == 0)
         {
             all_text = string.Format("{0:#,0}個", mission.border_point - total_point);
         }
@@ -903,10 +906,13 @@ public class cEvent : cActor {
         m_goTukamaeru.GetComponentInChild<Text>("AllPoint").text = all_text;
 
         var go_title_image = m_goTukamaeru.Child("ScoreBoardBG");
-        var name = string.Format("score_bg_{0}_{1}", mission.challenge_mission_id, type);
-        var graphic = cGraphicAutoBind.Create(go_title_image, asset_bundle_name + name, name, null, true);
-        graphic.OnLoadFinished = () => {
-        };
+        if (mission != null)
+        {
+            var name = string.Format("score_bg_{0}_{1}", mission.challenge_mission_id, type);
+            var graphic = cGraphicAutoBind.Create(go_title_image, asset_bundle_name + name, name, null, true);
+            graphic.OnLoadFinished = () => {
+            };
+        }
 
         if (cSystem.DatabaseMgr.GetEventSessions(session_id).group_flg == 1 && group_id == 0)
         {
