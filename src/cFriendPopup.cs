@@ -58,14 +58,17 @@ public class cFriendPopup : cActor
         m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
         if (m_Left != null)
         {
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
         if (m_Right != null)
         {
+            m_Right.onClick.RemoveListener(OnClickButtonRight);
             m_Right.onClick.AddListener(OnClickButtonRight);
         }
         if (m_Button1 != null)
         {
+            m_Button1.onClick.RemoveListener(OnClickButtonOther);
             m_Button1.onClick.AddListener(OnClickButtonOther);
         }
         // Both sound prefabs are loaded once; if a load fails the value is null, and the matching
@@ -106,20 +109,23 @@ public class cFriendPopup : cActor
         if (m_Left != null)
         {
             m_OkAction = left_action;
-            // Start adds these listeners as well, so each Open adds one more copy and a click runs
-            // the handler more than once until Close removes them all.
+            // Start adds these listeners as well, so any earlier copy is removed first and a click
+            // runs the handler once.
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
         // キャンセルボタンの設定
         if (m_Right != null)
         {
             m_CancelAction = right_action;
+            m_Right.onClick.RemoveListener(OnClickButtonRight);
             m_Right.onClick.AddListener(OnClickButtonRight);
         }
         // その他ボタンの設定
         if (m_Button1 != null)
         {
             m_OtherAction = button_action;
+            m_Button1.onClick.RemoveListener(OnClickButtonOther);
             m_Button1.onClick.AddListener(OnClickButtonOther);
         }
     }
@@ -196,7 +202,7 @@ public class cFriendPopup : cActor
     private void OpenReset()
     {
         m_Popup_now_size = m_Popup_Start_size;
-        m_Popup_Default_size = m_Frame.sizeDelta.y;
+        m_Popup_Default_size = Mathf.Max(m_Popup_Default_size, m_Frame.sizeDelta.y);
         m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
         TransitionFSM("TRANSITION");
     }
@@ -209,6 +215,7 @@ public class cFriendPopup : cActor
         if (m_TitleText.localPosition.x < 0.0f)
         {
             TransitionFSM("SWITCH_1");
+            return;
         }
         TransitionFSM("SWITCH_2");
     }
