@@ -74,14 +74,17 @@ public class cGaragePopup : cActor
 
         if (m_Left != null)
         {
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
         if (m_Right != null)
         {
+            m_Right.onClick.RemoveListener(OnClickButtonRight);
             m_Right.onClick.AddListener(OnClickButtonRight);
         }
         if (m_Button1 != null)
         {
+            m_Button1.onClick.RemoveListener(OnClickButtonOther);
             m_Button1.onClick.AddListener(OnClickButtonOther);
         }
         if (m_OkSE == null)
@@ -128,16 +131,19 @@ public class cGaragePopup : cActor
         if (this.m_Left != null)
         {
             this.m_CancelAction = left_action;
+            this.m_Left.onClick.RemoveListener(OnClickButtonLeft);
             this.m_Left.onClick.AddListener(OnClickButtonLeft);
         }
         if (this.m_Right != null)
         {
             this.m_OkAction = right_action;
+            this.m_Right.onClick.RemoveListener(OnClickButtonRight);
             this.m_Right.onClick.AddListener(OnClickButtonRight);
         }
         if (this.m_Button1 != null)
         {
             this.m_OtherAction = button_action;
+            this.m_Button1.onClick.RemoveListener(OnClickButtonOther);
             this.m_Button1.onClick.AddListener(OnClickButtonOther);
         }
     }
@@ -213,7 +219,7 @@ public class cGaragePopup : cActor
     void OpenReset()
     {
         m_Popup_now_size = m_Popup_Start_size;
-        m_Popup_Default_size = m_Frame.sizeDelta.y;
+        m_Popup_Default_size = Mathf.Max(m_Popup_Default_size, m_Frame.sizeDelta.y);
         m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
         TransitionFSM("TRANSITION");
     }
@@ -226,7 +232,10 @@ public class cGaragePopup : cActor
         {
             TransitionFSM("SWITCH_1");
         }
-        TransitionFSM("SWITCH_2");
+        else
+        {
+            TransitionFSM("SWITCH_2");
+        }
     }
 
     public void SetPopupData(string titleAtlasName, string titleSpriteName, string message)
