@@ -151,14 +151,14 @@ public sealed class cGarageSwipeProc : cMonoBehaviourEx
 			float theta = 57.29578f * Mathf.Atan2(dx, dy); // Mathf.Rad2Deg;
 			theta = (360.0f + (theta) - 45.0f) % 360.0f;
 
-			if (theta < 90.0f)
+			if ((int)direction == (int)DirectionType.Horizon ? theta < 90.0f : theta >= 270.0f)
 			{
 				if (swipeLeft != null)
 				{
 					swipeLeft();
 				}
 			}
-			else if (theta < 270.0f)
+			else if ((int)direction == (int)DirectionType.Horizon ? (theta >= 180.0f && theta < 270.0f) : (theta >= 90.0f && theta < 180.0f))
 			{
 				if (swipeRight != null)
 				{
