@@ -255,37 +255,39 @@ public class cGoChallenge : cActor
 			string[] sub_n_date = cSystem.m_nowtime.Split(delimiter_sub);
 
 			// Walks the current-time fields in order against start_at and end_at, both split on
-			// '-', ' ' and ':'. Fields equal to the start or end are skipped; the first field that
-			// differs decides. Now strictly between start and end breaks out and the mission may
-			// start, anything else sends SWITCH_4. All three strings must split into at least as
+			// '-', ' ' and ':'. Each bound is compared field by field until a field differs from
+			// it; now before start or after end sends SWITCH_4, otherwise the mission may
+			// start. All three strings must split into at least as
 			// many fields as the current time, or the index goes out of range.
+			bool s_passed = false;
+			bool e_passed = false;
 			for(int i = 0; i < sub_n_date.Length; ++i)
 			{
 				int s_index = int.Parse(sub_s_date[i]);
 				int e_index = int.Parse(sub_e_date[i]);
 				int n_index = int.Parse(sub_n_date[i]);
 
-				if( s_index == n_index )
+				if( !s_passed )
 				{
-					continue;
-				}
-				if( e_index == n_index )
-				{
-					continue;
-				}
-				if( s_index < n_index )
-				{
-					if( e_index > n_index )
-					{
-						break;
+					if( s_index > n_index )
+					{	// 開始日より、現在が過去日付.
+						this.TransitionFSM("SWITCH_4");
+						return;
 					}
-					this.TransitionFSM("SWITCH_4");
-					return;
+					s_passed = s_index < n_index;
 				}
-				else
-				{	// 開始日より、現在が過去日付.
-					this.TransitionFSM("SWITCH_4");
-					return;
+				if( !e_passed )
+				{
+					if( e_index < n_index )
+					{
+						this.TransitionFSM("SWITCH_4");
+						return;
+					}
+					e_passed = e_index > n_index;
+				}
+				if( s_passed && e_passed )
+				{
+					break;
 				}
 			}
 		}
