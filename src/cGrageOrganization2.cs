@@ -186,6 +186,7 @@ public class cGrageOrganization2 : cMonoBehaviourEx
 	int		m_ConfirmationCardSortListIdx;
 	int		m_ConfirmationDeckSwipeOutEnd;
 	int		m_ConfirmationDeckSwipeInStart;
+	cServerConnectManager.cReceiveGetCard.cTrainCardGetData m_ConfirmationCardData = null;
 
 	GameObject[] m_SE = new GameObject[System.Enum.GetValues(typeof(eSEType)).Length];
 
@@ -733,13 +734,23 @@ public class cGrageOrganization2 : cMonoBehaviourEx
 		// reached this state.
 		if (m_DeckSaveData[m_DeckId].train_card_ids[idx] == 0) { return; }
 
-		// If the card is not in the filtered list, m_ConfirmationCardSortListIdx keeps its
-		// previous value, and OnOrganizationPopup shows that older card.
+		// The card shown by OnOrganizationPopup is taken from the user's card data below, so it
+		// does not depend on the filtered list.
 		for (int i = 0; i < m_CardSortList.Count; i++)
 		{
 			if (m_CardSortList[i].user_train_card_id == m_DeckSaveData[m_DeckId].train_card_ids[idx])
 			{
 				m_ConfirmationCardSortListIdx = i;
+				break;
+			}
+		}
+
+		m_ConfirmationCardData = null;
+		for (int i = 0; i < cSystem.PrefMgr.UserData.UserCard.Data.Length; i++)
+		{
+			if (cSystem.PrefMgr.UserData.UserCard.Data[i].user_train_card_id == m_DeckSaveData[m_DeckId].train_card_ids[idx])
+			{
+				m_ConfirmationCardData = cSystem.PrefMgr.UserData.UserCard.Data[i];
 				break;
 			}
 		}
@@ -1236,7 +1247,7 @@ public class cGrageOrganization2 : cMonoBehaviourEx
 
 	public void OnOrganizationPopup()
 	{
-		cServerConnectManager.cReceiveGetCard.cTrainCardGetData data = m_CardSortList[m_ConfirmationCardSortListIdx];
+		cServerConnectManager.cReceiveGetCard.cTrainCardGetData data = m_ConfirmationCardData;
 		int card_id = data.train_card_id;
 		cServerConnectManager.cTrainCardData cardData = cSystem.DatabaseMgr.GetTrainInfo(card_id);
 
