@@ -378,7 +378,7 @@ public sealed class cGraphicPoolAutoBind : cMonoBehaviourEx
 		// transparent when it is reloaded.
 		if(inst != null) {
 			// ReLoadを可能にする為、もとのサイズに戻す.
-			inst.Restore();
+			if(inst.IsInit) inst.Restore();
 			// 登録されていたcGraphicPoolAutoBindを破棄.
 			Destroy(inst);
 		}
