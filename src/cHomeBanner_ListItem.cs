@@ -131,7 +131,7 @@ public class cHomeBanner_ListItem : cMonoBehaviourEx
 
 		// Only the clone carries the suggestion image. The base is always deactivated below.
 		if (m_SuggestBase && m_SuggestCopyTarget) {
-			var clone = Instantiate(m_SuggestBase);
+			var clone = Instantiate(m_SuggestBase, m_SuggestCopyTarget, false);
 			cExtensions.SafeSetActivate(clone, true);
 			if (clone) {
 				m_EnableSuggest = clone.GetComponentInChildren<Image> ();

@@ -40,6 +40,22 @@ public class HomeTests
     }
 
     [Fact]
+    public void HomeBannerSuggestionIsPlacedUnderItsCopyTarget()
+    {
+        Frames.Reset();
+        var item = new GameObject("Item").AddComponent<cHomeBanner_ListItem>();
+        var suggest = Game.Part(item.gameObject, "Suggest").AddComponent<UnityEngine.UI.Image>();
+        var target = Game.Part(item.gameObject, "SuggestTarget").AddComponent<RectTransform>();
+        Game.Set(item, "m_SuggestBase", suggest);
+        Game.Set(item, "m_SuggestCopyTarget", target);
+
+        item.UpdateItem(0, null);
+
+        Assert.Equal(1, target.childCount);
+        Assert.True(target.GetChild(0).gameObject.activeInHierarchy);
+    }
+
+    [Fact]
     public void MenuOptionsTurnedOffAreSavedAndComeBackAfterARestart()
     {
         GameSystem.Boot(null);
