@@ -159,6 +159,7 @@ public class cHomeItem_TexLoad : cMonoBehaviourEx {
 			// The base image is copied, and then the base itself is hidden, so only the clone
 			// shows the suggestion state.
 			var clone = Instantiate(m_SuggestBase);
+			clone.transform.SetParent(m_SuggestCopyTarget, false);
 			cExtensions.SafeSetActivate(clone, true);
 			if (clone) {
 				m_EnableSuggest = clone.GetComponentInChildren<Image> ();
