@@ -70,6 +70,8 @@ public sealed class cHomeSwipe : cMonoBehaviourEx
 
     private void Update()
     {
+        SwipeUpdate();
+
         if( move_left )
         {
             ObjectMoveLeft();
@@ -156,9 +158,9 @@ public sealed class cHomeSwipe : cMonoBehaviourEx
             //斜め左右移動をさせない為の方向判定
             float y = pos.y - swipePosition.y;
             // Atan2(x, y) gives 0 for straight up and 90 for straight right. Subtracting 45 maps a
-            // rightward swipe (raw 45..135) to 0..90, leftward and downward swipes (raw 135..315)
-            // to 90..270, and an upward swipe (raw -45..45) to 270..360, which matches neither
-            // branch and is ignored.
+            // rightward swipe (raw 45..135) to 0..90, a downward one to 90..180, a leftward one to
+            // 180..270 and an upward one (raw -45..45) to 270..360. Horizon uses the right and left
+            // bands, Vertical the up and down bands; other swipes are ignored.
             float x = pos.x - swipePosition.x;
 
             //移動量の角度を算出
@@ -171,7 +173,7 @@ public sealed class cHomeSwipe : cMonoBehaviourEx
             // 右方向は ( angle = 0 から 90 )
             // 下方向は ( angle = 90 から 270 )
             // 左方向は ( angle = 270 から 360 )
-            if (angle < 90)
+            if (( int )direction == ( int )DirectionType.Horizon ? angle < 90 : angle >= 270)
             {
                 // A rightward swipe: every object's slot index rises by one, wrapping 4 to 0, and
                 // every name index falls by one, wrapping 0 to 4. Both stay in 0..4, the bounds of
@@ -199,7 +201,7 @@ public sealed class cHomeSwipe : cMonoBehaviourEx
                 move_left = true;
 
             }
-            else if (angle < 270)
+            else if (( int )direction == ( int )DirectionType.Horizon ? (angle >= 180 && angle < 270) : (angle >= 90 && angle < 180))
             {
 
                 // The mirror case: slot indices fall with 0 wrapping to 4, and name indices rise
