@@ -44,7 +44,7 @@ public static class cIOManager
 
     public static void WriteBytes(string filename, byte[] bytes, bool is_encrypt, bool is_write_header = true)
     {
-        using (var stream = File.OpenWrite(filename))
+        using (var stream = File.Create(filename))
         {
             using (var writer = new BinaryWriter(stream))
             {
@@ -322,7 +322,12 @@ public static class cIOManager
                 using (var crs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read))
                 {
                     // Read and End Transformation
-                    crs.Read(decryptedData, 0, decryptedData.Length);
+                    int total = 0, n;
+                    while (total < decryptedData.Length && (n = crs.Read(decryptedData, total, decryptedData.Length - total)) > 0)
+                    {
+                        total += n;
+                    }
+                    System.Array.Resize(ref decryptedData, total);
 
                     return decryptedData;
                 }
@@ -362,7 +367,12 @@ public static class cIOManager
                 using (var crs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read))
                 {
                     // Read and End Transformation
-                    crs.Read(decryptedData, 0, decryptedData.Length);
+                    int total = 0, n;
+                    while (total < decryptedData.Length && (n = crs.Read(decryptedData, total, decryptedData.Length - total)) > 0)
+                    {
+                        total += n;
+                    }
+                    System.Array.Resize(ref decryptedData, total);
 
                     return decryptedData;
                 }
