@@ -307,6 +307,9 @@ public class cInfiniteScroll : UIBehaviour {
         }
         
         m_ItemList.Clear();
+
+        m_CurrentItemNo = 0;
+        m_DiffPreFramePosition = 0;
     }
 
     /// <summary>
@@ -379,6 +382,8 @@ public class cInfiniteScroll : UIBehaviour {
             var lIsChange = false;
             float tMin = -1;
             RectTransform lResult = null;
+            var lCenter = m_DefaultCenterPosition;
+            lCenter.y *= -1;
             foreach (var item in m_ItemList) {
                 var lPosition = Vector2.zero;
                 lPosition = item.position;
@@ -386,9 +391,9 @@ public class cInfiniteScroll : UIBehaviour {
 
                 if (lResult == null) {
                     lResult = item;
-                    tMin = Vector2.Distance(lPosition, m_DefaultCenterPosition);
+                    tMin = Vector2.Distance(lPosition, lCenter);
                 } else {
-                    float lDistance = Vector2.Distance(lPosition, m_DefaultCenterPosition);
+                    float lDistance = Vector2.Distance(lPosition, lCenter);
                     if (tMin != -1 && lDistance > tMin) {
                         continue;
                     }
