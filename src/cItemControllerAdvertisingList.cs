@@ -83,17 +83,18 @@ public class cItemControllerAdvertisingList : UIBehaviour, IInfiniteScrollSetup 
 		urlWebView += "&adid=" + ad_id;
 
 		Button button = go.GetComponentInChild<Button>("Image");
-		// Listeners run in the order added: the FSM gets WEB_VIEW first, then the URL is handed to
-		// the scene.
-		button.onClick
-			.AddListener(() =>
-				{
-					m_pmFsm.SendEvent("WEB_VIEW");
-				});
+		// Listeners run in the order added: the URL is handed to the scene first, then the FSM gets
+		// WEB_VIEW.
+		button.onClick.RemoveAllListeners();
 		button.onClick
 			.AddListener(() =>
 				{
 					m_scene_main.SetWebViewURL(urlWebView);
+				});
+		button.onClick
+			.AddListener(() =>
+				{
+					m_pmFsm.SendEvent("WEB_VIEW");
 				});
 		
 		//画像表示
