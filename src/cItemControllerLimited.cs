@@ -108,12 +108,19 @@ public class cItemControllerLimited : UIBehaviour, IInfiniteScrollSetup {
         var lRectSize = lRect.sizeDelta;
 
         // Example: ItemScale 110 × m_Max 30 = 3300.
-        lRectSize.y = InfiniteScroll.ItemScale * m_Max;
-
-        // Content shorter than the parent gets height 0.
-        if (lRectSize.y < lParentHeight)
+        if (InfiniteScroll.Direction == cInfiniteScroll.eDirection.Horizontal)
         {
-            lRectSize.y = 0;
+            lRectSize.x = InfiniteScroll.ItemScale * m_Max;
+        }
+        else
+        {
+            lRectSize.y = InfiniteScroll.ItemScale * m_Max;
+
+            // Content shorter than the parent gets height 0.
+            if (lRectSize.y < lParentHeight)
+            {
+                lRectSize.y = 0;
+            }
         }
 
         lRect.sizeDelta = lRectSize;
