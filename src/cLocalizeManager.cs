@@ -208,17 +208,23 @@ public class cLocalizeManager : cSingleton<cLocalizeManager>
 
     private IEnumerator Action_ReLocalize()
     {
+        yield return Ninja.JumpToUnity;
+        List<KeyValuePair<string, cLocalizeCacheInfo>> infos = new List<KeyValuePair<string, cLocalizeCacheInfo>>();
         if (m_LocalizedCache != null)
         {
-            foreach (KeyValuePair<string, cLocalizeCacheInfo> info in m_LocalizedCache)
+            infos.AddRange(m_LocalizedCache);
+        }
+        yield return Ninja.JumpBack;
+
+        foreach (KeyValuePair<string, cLocalizeCacheInfo> info in infos)
+        {
+            yield return Ninja.JumpToUnity;
+            m_LocalizedCache.Remove(info.Key);
+            foreach (var obs in info.Value.Observers)
             {
-                foreach (var obs in info.Value.Observers)
-                {
-                    yield return Ninja.JumpToUnity;
-                    this.Localize(obs, info.Key);
-                    yield return Ninja.JumpBack;
-                }
+                this.Localize(obs, info.Key);
             }
+            yield return Ninja.JumpBack;
         }
     }
 }
