@@ -83,7 +83,7 @@ public class cLongPress : cMonoBehaviourEx, IPointerDownHandler, IPointerUpHandl
 	public bool	IsPressed{ get; private set; }
 	public float DurationTime
 	{
-		get{ float dt = m_DurationTime - ( m_RealTime ? cRealTime.Time : Time.time ); if( dt > m_Time ){ return m_Time; } return m_DurationTime; }
+		get{ float dt = m_DurationTime - ( m_TargetTime - m_Time ); if( dt > m_Time ){ return m_Time; } return dt; }
 	}
 
 	protected virtual void Update()
