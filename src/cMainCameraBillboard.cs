@@ -36,7 +36,7 @@ public class cMainCameraBillboard : cMonoBehaviourEx {
         var dir = m_Target.position - transform.position;
         if (m_AxisOnlyY) {
             dir.x = dir.z = 0.0f;
-            transform.forward = (m_Target.position - dir).normalized;
+            transform.forward = (m_Target.position - dir - transform.position).normalized;
         } else {
             // Copies the camera's forward rather than pointing at it, so every billboard stays
             // parallel to the screen.
