@@ -75,12 +75,15 @@ public class cMasterChallengePopup : cActor {
 		m_Frame.sizeDelta = new Vector2 (m_Frame.sizeDelta.x, m_Popup_Start_size);
 
 		if (m_Left != null) {
+			m_Left.onClick.RemoveListener (OnClickButtonLeft);
 			m_Left.onClick.AddListener (OnClickButtonLeft);
 		}
 		if (m_Right != null) {
+			m_Right.onClick.RemoveListener (OnClickButtonRight);
 			m_Right.onClick.AddListener (OnClickButtonRight);
 		}
 		if (m_Button1 != null) {
+			m_Button1.onClick.RemoveListener (OnClickButtonOther);
 			m_Button1.onClick.AddListener (OnClickButtonOther);
 		}
 	}
@@ -96,8 +99,8 @@ public class cMasterChallengePopup : cActor {
 	}
 
     /// <summary>
-    /// Start already added the click listeners, so each Open adds another copy; Close removes them
-    /// all.
+    /// Start and Open each remove any existing copy before adding the click listeners; Close
+    /// removes them all.
     /// </summary>
     public void Open(
         UnityAction<GameObject> init_action,
@@ -112,14 +115,17 @@ public class cMasterChallengePopup : cActor {
 		}
 		if (m_Left != null) {
 			m_OkAction = left_action;
+			m_Left.onClick.RemoveListener (OnClickButtonLeft);
 			m_Left.onClick.AddListener (OnClickButtonLeft);
 		}
 		if (m_Right != null) {
 			m_CancelAction = right_action;
+			m_Right.onClick.RemoveListener (OnClickButtonRight);
 			m_Right.onClick.AddListener (OnClickButtonRight);
 		}
 		if (m_Button1 != null) {
 			m_OtherAction = button_action;
+			m_Button1.onClick.RemoveListener (OnClickButtonOther);
 			m_Button1.onClick.AddListener (OnClickButtonOther);
 		}
     }
@@ -180,13 +186,13 @@ public class cMasterChallengePopup : cActor {
 	}
 
 	/// <summary>
-	/// Sets the animation back to the start height before opening again; the authored height is
-	/// read while the frame still has its current size.
+	/// Sets the animation back to the start height before opening again; the larger of the stored
+	/// and current heights is kept as the authored height.
 	/// </summary>
 	void OpenReset()
 	{
 		m_Popup_now_size = m_Popup_Start_size;
-		m_Popup_Default_size = m_Frame.sizeDelta.y;
+		m_Popup_Default_size = Mathf.Max (m_Popup_Default_size, m_Frame.sizeDelta.y);
 		m_Frame.sizeDelta = new Vector2 (m_Frame.sizeDelta.x, m_Popup_Start_size);
 		TransitionFSM ("TRANSITION");
 	}
@@ -197,8 +203,9 @@ public class cMasterChallengePopup : cActor {
 		m_TitleText.AddPositionX (-2.0f);
 		if (m_TitleText.localPosition.x < 0) {
 			TransitionFSM ("SWITCH_1");
+		} else {
+			TransitionFSM ("SWITCH_2");
 		}
-		TransitionFSM ("SWITCH_2");
 	}
 
 
