@@ -154,9 +154,9 @@ public class cMenuPopup : cActor
 		//------------------------
 		// Button
 		//------------------------
-		if(m_Left!=null){	m_Left.onClick.AddListener(OnClickButtonLeft); }
-		if(m_Right!=null){	m_Right.onClick.AddListener(OnClickButtonRight); }
-		if(m_Button1!=null){ m_Button1.onClick.AddListener(OnClickButtonOther); }
+		if(m_Left!=null){	m_Left.onClick.RemoveListener(OnClickButtonLeft); m_Left.onClick.AddListener(OnClickButtonLeft); }
+		if(m_Right!=null){	m_Right.onClick.RemoveListener(OnClickButtonRight); m_Right.onClick.AddListener(OnClickButtonRight); }
+		if(m_Button1!=null){ m_Button1.onClick.RemoveListener(OnClickButtonOther); m_Button1.onClick.AddListener(OnClickButtonOther); }
 
 	}
 	
@@ -205,16 +205,19 @@ public class cMenuPopup : cActor
 		// Each callback is stored only when its button exists. A null action is skipped on click.
 		if(m_Left!=null){
 			m_OkAction = left_action;
+			m_Left.onClick.RemoveListener(OnClickButtonLeft);
 			m_Left.onClick.AddListener(OnClickButtonLeft);
 		}
 		
 		if(m_Right!=null){
 			m_CancelAction = right_action;
+			m_Right.onClick.RemoveListener(OnClickButtonRight);
 			m_Right.onClick.AddListener(OnClickButtonRight);
 		}
 		
 		if(m_Button1!=null){
 			m_OtherAction = button_action;
+			m_Button1.onClick.RemoveListener(OnClickButtonOther);
 			m_Button1.onClick.AddListener(OnClickButtonOther);
 		}
 	}
@@ -318,10 +321,12 @@ public class cMenuPopup : cActor
 	/// </summary>
 	private void OpenReset()
 	{
-		// Re-reads the current frame height as the open target, so a height set by SetFrameH
-		// before opening is kept.
+		// Re-reads the current frame height as the open target unless the frame is collapsed,
+		// so a height set by SetFrameH before opening is kept.
 		m_Popup_Now_size = m_Popup_Start_size;
-		m_Popup_Default_height = m_Frame.sizeDelta.y;
+		if (m_Frame.sizeDelta.y > m_Popup_Start_size) {
+			m_Popup_Default_height = m_Frame.sizeDelta.y;
+		}
 		m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size); 
 		
 		// フレーム開くアニメーションに遷移
@@ -339,9 +344,10 @@ public class cMenuPopup : cActor
 		if( m_TitleText.localPosition.x < 0 ){
 			// タイトルアニメーションに遷移
 			TransitionFSM("SWITCH_1");
+		} else {
+			// タイトルアニメーションに遷移
+			TransitionFSM("SWITCH_2");
 		}
-		// タイトルアニメーションに遷移
-		TransitionFSM("SWITCH_2");
 	}
 	
 	#endregion

@@ -90,4 +90,24 @@ public class MenuTests
             else Assert.Equal("SWITCH_1", fsm.ActiveStateName);
         }
     }
+
+    // The menu's popup is opened while hidden, so its Start runs after Open: one click runs the caller's action once.
+    [Fact]
+    public void MenuPopupOpenedBeforeItsFirstFrameRunsTheActionOncePerClick()
+    {
+        GameSystem.Boot(null);
+        var popup = new GameObject("MenuPopup");
+        popup.SetActive(false);
+        var script = popup.AddComponent<cMenuPopup>();
+        Game.Set(script, "m_Frame", popup.AddComponent<RectTransform>());
+        var left = Game.Set(script, "m_Left", new GameObject("Left").AddComponent<Button>());
+        Game.Fsm(script, "SWITCH_1");
+        int runs = 0;
+
+        script.Open(null, () => runs++, null, null);
+        Frames.Run(1);                                                      // the popup's first frame: its Start
+        left.onClick.Invoke();
+
+        Assert.Equal(1, runs);
+    }
 }
