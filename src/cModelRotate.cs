@@ -96,11 +96,19 @@ class cModelRotate : cMonoBehaviourEx
 	/// <summary>
 	/// 毎フレームごとに一回処理される関数。
 	/// </summary>
+	private void Update()
+	{
+		// Swipe input is sampled every rendered frame, so no touch phase is skipped; the drag
+		// follows each rendered frame.
+		SwipeUpdate();
+	}
+
+	/// <summary>
+	/// 物理ステップごとに処理される関数。
+	/// </summary>
 	private void FixedUpdate()
 	{
-		// Swipe input is sampled in FixedUpdate, so the drag and the coasting spin advance per
-		// physics step, not per rendered frame.
-		SwipeUpdate();
+		// The coasting spin advances per physics step, not per rendered frame.
 
 		// Coasting runs only after a swipe that actually moved the model has ended; a tap with no
 		// movement never sets this flag.
