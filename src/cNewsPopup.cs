@@ -73,16 +73,19 @@ public class cNewsPopup : cActor
 
         if( m_Left != null )
         {
+            m_Left.onClick.RemoveListener( OnClickButtonLeft );
             m_Left.onClick.AddListener( OnClickButtonLeft );
         }
 
         if( m_Right != null )
         {
+            m_Right.onClick.RemoveListener( OnClickButtonRight );
             m_Right.onClick.AddListener( OnClickButtonRight );
         }
 
         if( m_Button1 != null )
         {
+            m_Button1.onClick.RemoveListener( OnClickButtonOther );
             m_Button1.onClick.AddListener( OnClickButtonOther );
         }
         //　「ポンッ」ボタンを押したとき
@@ -119,6 +122,7 @@ public class cNewsPopup : cActor
         {
             m_OkAction = left_action;
 
+            m_Left.onClick.RemoveListener( OnClickButtonLeft );
             m_Left.onClick.AddListener( OnClickButtonLeft );
         }
 
@@ -127,6 +131,7 @@ public class cNewsPopup : cActor
         {
             m_CancelAction = right_action;
 
+            m_Right.onClick.RemoveListener( OnClickButtonRight );
             m_Right.onClick.AddListener( OnClickButtonRight );
         }
 
@@ -135,6 +140,7 @@ public class cNewsPopup : cActor
         {
             m_OtherAction = button_action;
 
+            m_Button1.onClick.RemoveListener( OnClickButtonOther );
             m_Button1.onClick.AddListener( OnClickButtonOther );
         }
     }
@@ -230,9 +236,9 @@ public class cNewsPopup : cActor
     {
         m_Popup_now_size = m_Popup_Start_size;
 
-        // The full height is re-read from the current frame, so this must run while the frame is
-        // at full height. Otherwise the collapsed 91.7 would become the open target.
-        m_Popup_Default_size = m_Frame.sizeDelta.y;
+        // The full height keeps the larger of the recorded height and the current frame height,
+        // so a collapsed 91.7 frame does not become the open target.
+        m_Popup_Default_size = Mathf.Max( m_Popup_Default_size, m_Frame.sizeDelta.y );
         m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
 
         TransitionFSM("TRANSITION");
@@ -248,6 +254,7 @@ public class cNewsPopup : cActor
         if ( m_TitleText.localPosition.x < 0 )
         {
             TransitionFSM("SWITCH_1");
+            return;
         }
 
         TransitionFSM("SWITCH_2");

@@ -60,4 +60,22 @@ public class NewsTests
             Assert.NotEqual("btn_list_01", list.GetChild(0).Find("BG").GetComponent<Image>().sprite?.name);
         }
     }
+
+    // Start collapses the frame to 91.7; when the popup's FSM then resets and opens it, it grows back to its 400.
+    [Fact]
+    public void NewsPopupOpensToItsDesignedHeightAfterStartCollapsedIt()
+    {
+        Frames.Reset();
+        var popup = new GameObject("NewsPopup");
+        var script = popup.AddComponent<cNewsPopup>();
+        var frame = Game.Set(script, "m_Frame", popup.AddComponent<RectTransform>());
+        frame.sizeDelta = new Vector2(500, 400);
+        Game.Fsm(script, "TRANSITION");
+        Frames.Run(1);                                                      // Start
+
+        Game.Call(script, "OpenReset");                                     // the FSM's open states
+        for (int i = 0; i < 400; i++) Game.Call(script, "OpenAnimation");
+
+        Assert.Equal(400f, frame.sizeDelta.y);
+    }
 }
