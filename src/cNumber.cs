@@ -410,6 +410,7 @@ public sealed class cNumber : cMonoBehaviourEx {
 	{
 		// A zero or negative time jumps straight to the value without a tween.
 		if(time <= 0.0f) {
+			iTween.Stop(gameObject);
 			m_nNow = value;
 		} else {
 			// Stops every iTween on this GameObject, so a new count replaces a running one.
