@@ -505,11 +505,6 @@ public class cObjectPoolData : cMonoBehaviourEx
             this.m_Event[(int)type].RemoveListener(call);
         }
 
-        // すべて削除された場合は削除しておく.
-        if (this.m_Event[(int)type] != null && this.m_Event[(int)type].GetPersistentEventCount() == 0)
-        {
-            this.m_Event[(int)type] = null;
-        }
     }
 
     /// <summary>
@@ -539,6 +534,7 @@ public class cObjectPoolData : cMonoBehaviourEx
                         {
                             Debug.LogWarning("AssetBundleの読み込みに失敗しました。 AssetBundleName:" + this.AssetBundleName + " AssetName:" + this.AssetName);
                             this.m_LoadError = true;
+                            this.Invoke(eEvntType.LoadError);
                         }
                         // 調査した結果データの読み込みに成功していた場合.
                         else

@@ -36,6 +36,23 @@ public class ReviewTests
         Assert.All(root.transform.Find("Popup/ListCheck").Cast<Transform>(), b => Assert.True(b.Find("CheckMark").gameObject.activeSelf));
     }
 
+    // Two parts wait for one pooled asset and the first one leaves: the second still hears that it has loaded.
+    [Fact]
+    public void PoolDataKeepsTheOtherCallbackWhenOneIsRemoved()
+    {
+        Frames.Reset();
+        var data = new GameObject("Pool").AddComponent<cObjectPoolData>();
+        int heard = 0;
+        UnityEngine.Events.UnityAction<cObjectPoolData> first = d => { }, second = d => heard++;
+        data.Add(cObjectPoolData.eEvntType.LoadComplete, first);
+        data.Add(cObjectPoolData.eEvntType.LoadComplete, second);
+
+        data.Remove(cObjectPoolData.eEvntType.LoadComplete, first);
+        data.Invoke(cObjectPoolData.eEvntType.LoadComplete);
+
+        Assert.Equal(1, heard);
+    }
+
     // Retiring a card of the highest rank (5, as remodelling counts it) asks first; rank 4 does not.
     [Theory]
     [InlineData(4, "SWITCH_1")]
