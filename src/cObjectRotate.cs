@@ -21,8 +21,8 @@ public class cObjectRotate : cMonoBehaviourEx
                 // 触れながらスライドしたとき
                 case TouchPhase.Moved:
 
-                    // タッチの現在地座標を取得し、上下を反転する
-                    Vector2 mousePositionOnScreen = new Vector2( t.position.x, Screen.height - t.position.y );
+                    // タッチの現在地座標を取得する
+                    Vector2 mousePositionOnScreen = new Vector2( t.position.x, t.position.y );
 
                     // スクリーン座標からワールド座標に変換する
                     Vector2 mousePositionOnWorld = Camera.main.ScreenToWorldPoint( mousePositionOnScreen );
