@@ -169,9 +169,9 @@ public class cPaymentSwitchPopup : cActor
 		//------------------------
 		// Button
 		//------------------------
-		if(m_Left!=null){	m_Left.onClick.AddListener(OnClickButtonLeft); }
-		if(m_Right!=null){	m_Right.onClick.AddListener(OnClickButtonRight); }
-		if(m_Button1!=null){ m_Button1.onClick.AddListener(OnClickButtonOther); }
+		if(m_Left!=null){	m_Left.onClick.RemoveListener(OnClickButtonLeft); m_Left.onClick.AddListener(OnClickButtonLeft); }
+		if(m_Right!=null){	m_Right.onClick.RemoveListener(OnClickButtonRight); m_Right.onClick.AddListener(OnClickButtonRight); }
+		if(m_Button1!=null){ m_Button1.onClick.RemoveListener(OnClickButtonOther); m_Button1.onClick.AddListener(OnClickButtonOther); }
 		
 	}
 	
@@ -292,16 +292,19 @@ public class cPaymentSwitchPopup : cActor
 		// Each callback is stored only when its button exists. A null action is skipped on click.
 		if(m_Left!=null){
 			m_OkAction = left_action;
+			m_Left.onClick.RemoveListener(OnClickButtonLeft);
 			m_Left.onClick.AddListener(OnClickButtonLeft);
 		}
 		
 		if(m_Right!=null){
 			m_CancelAction = right_action;
+			m_Right.onClick.RemoveListener(OnClickButtonRight);
 			m_Right.onClick.AddListener(OnClickButtonRight);
 		}
 		
 		if(m_Button1!=null){
 			m_OtherAction = button_action;
+			m_Button1.onClick.RemoveListener(OnClickButtonOther);
 			m_Button1.onClick.AddListener(OnClickButtonOther);
 		}
 	}
@@ -403,9 +406,9 @@ public class cPaymentSwitchPopup : cActor
 	/// </summary>
 	private void OpenReset()
 	{
-		// The current frame height becomes the open target, so a prior SetFrameH call is kept.
+		// The current frame height becomes the open target when it is above the start height, so a prior SetFrameH call is kept.
 		m_Popup_Now_size = m_Popup_Start_size;
-		m_Popup_Default_height = m_Frame.sizeDelta.y;
+		if (m_Frame.sizeDelta.y > m_Popup_Start_size) { m_Popup_Default_height = m_Frame.sizeDelta.y; }
 		m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size); 
 
 		// フレーム開くアニメーションに遷移
@@ -423,9 +426,10 @@ public class cPaymentSwitchPopup : cActor
 		if( m_TitleText.localPosition.x < 0 ){
 			// タイトルアニメーションに遷移
 			TransitionFSM("SWITCH_1");
+		} else {
+			// タイトルアニメーションに遷移
+			TransitionFSM("SWITCH_2");
 		}
-		// タイトルアニメーションに遷移
-		TransitionFSM("SWITCH_2");
 	}
 
 	#endregion
