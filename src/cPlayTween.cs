@@ -72,9 +72,9 @@ public class cPlayTween : cMonoBehaviourEx,
                     allfinished = false;
                     break;
                 }
-                // A group member that ended in a different direction from m_eDirection keeps the
-                // target active.
-                if (tween.Direction != m_eDirection)
+                // A group member that ended in a different direction from the one named by
+                // m_eDisableWhenFinished keeps the target active.
+                if ((int)tween.Direction != (int)m_eDisableWhenFinished)
                 {
                     notreverse = false;
                 }
