@@ -1114,7 +1114,7 @@ public sealed class cPlayer : cActor {
 				int[] stations = cSceneMaingame.SplitStation(station);
 				for (var l = 0; l < stations.Length; l++)
 				{
-					var level_station_node = cSystem.DatabaseMgr.GetStationInfo(stations[0]);
+					var level_station_node = cSystem.DatabaseMgr.GetStationInfo(stations[l]);
 					if (level_station_node != null)
 					{
 						if (cSystem.PrefMgr.GameData.PlayerInfo[PlayerId].Status.PrevStation == level_station_node.id)
@@ -1138,6 +1138,7 @@ public sealed class cPlayer : cActor {
 						
 						one_route++;
 						branch_counter = i; 
+						break;
 					}
 				}
 			}
