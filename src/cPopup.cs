@@ -127,7 +127,7 @@ public class cPopup : cActor
 	private	bool			m_VisibleCloseButton= true;		// クローズボタンを表示するかどうか
 	private	UnityEvent[]	m_ActionEvent		= new UnityEvent[System.Enum.GetNames(typeof(eActionEventType)).Length];	// アクションイベント
 
-	private	eLeftRight		m_ClickType;				// どのボタンでポップアップを閉じたのかの判定に使用
+	private	eLeftRight		m_ClickType	= eLeftRight.None;	// どのボタンでポップアップを閉じたのかの判定に使用
 
 
     public bool IsAutoClose
@@ -302,6 +302,7 @@ public class cPopup : cActor
 			}
 			break;
 		}
+		m_ClickType	= eLeftRight.None;
 		m_RightButton.Enabled = true;
         PopType			= ePopType.ScaleFade;
 		m_FrameHeight	= DEFAULT_HEIGHT;
@@ -673,6 +674,7 @@ public class cPopup : cActor
 		Left,		//! 左ボタン
 		Right,		//! 右ボタン
 		Close,		//! クローズボタン
+		None,		//! ボタン以外
 	}
 #endif
 }
