@@ -45,7 +45,7 @@ public class cPrefabFactory : IFactory<GameObject, GameObject>
 
         if (result == null) { return null; }
 
-        Destroy(ref result, remainTime);
+        Object.Destroy(result, remainTime);
 
         return result;
     }
@@ -63,7 +63,7 @@ public class cPrefabFactory : IFactory<GameObject, GameObject>
 
         if (result == null) { return null; }
 
-        Destroy(ref result, remainTime);
+        Object.Destroy(result, remainTime);
 
         return result;
     }
