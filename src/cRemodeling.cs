@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -1135,7 +1136,7 @@ public class cRemodeling : cMonoBehaviourEx
             }
             else if(state == CARDID_STATE){
                 
-                if(m_MstSelectTrainData.card_id != m_MstMarialTrainData.card_id)
+                if(m_MstSelectTrainData != null && m_MstSelectTrainData.str_card_id != m_MstMarialTrainData.card_id)
                 {
                     return;
                 }
@@ -1338,7 +1339,14 @@ public class cRemodeling : cMonoBehaviourEx
             m_PmFsm.FsmVariables.GetFsmInt("ListSortType").Value = m_SortType;
         }
 
-        Listing();
+        if (!cSystem.RemoingStateFlag)
+        {
+            Listing();
+        }
+        else
+        {
+            MatirialListing();
+        }
 
         GameObject Obj;
 
@@ -1360,8 +1368,8 @@ public class cRemodeling : cMonoBehaviourEx
     }
 
     /// <summary>
-    /// Both sort types call SortGetDate. SortCard then builds the material list, not the target
-    /// list.
+    /// Both sort types call SortGetDate. SortCard then orders the cards by train card id. Both
+    /// build the target list.
     /// </summary>
     private void Listing()
     {
@@ -1373,7 +1381,10 @@ public class cRemodeling : cMonoBehaviourEx
                 break;
             case (int)eConditions.SortCard:
                 SortGetDate();
-                SetMaterialCardList();
+                var byCard = cSystem.CardSortList.OrderBy(c => c.train_card_id).ToList();
+                cSystem.CardSortList.Clear();
+                cSystem.CardSortList.AddRange(byCard);
+                SetCardList();
                 break;
             default:
                 break;
