@@ -76,7 +76,7 @@ public class cRemodelingListItem : cMonoBehaviourEx {
                         // base exists and while the card is in no deck.
                         m_IconButton.interactable =
                             ctrl.SelectedBaseTrainID != cItemControllerRemodelingList.SELECTED_TRAIN_CARD_ID_NONE &&
-                            ctrl.SelectedBaseTrainID != card_info.user_train_card_id &&
+                            ctrl.SelectedBaseTrainID != TrainCardID &&
                             m_Icon && m_Icon.DeckID == cDecks.eDeckId.IdNone;
                         break;
                 }
@@ -165,7 +165,7 @@ public class cRemodelingListItem : cMonoBehaviourEx {
                         // the card must not be that base or be in a deck.
                         m_IconButton.interactable =
                             ctrl.SelectedBaseTrainID != cItemControllerRemodelingList.SELECTED_TRAIN_CARD_ID_NONE &&
-                            ctrl.SelectedBaseTrainID != card_info.user_train_card_id &&
+                            ctrl.SelectedBaseTrainID != TrainCardID &&
                             m_Icon && m_Icon.DeckID == cDecks.eDeckId.IdNone;
                         break;
                 }
@@ -301,9 +301,10 @@ public class cRemodelingListItem : cMonoBehaviourEx {
                 });
             }
             
-            m_IconButton.transform
-                .GetComponentInChild<Button>("cancel_button")
-                .onClick.AddListener(() => {
+            var cancel_button = m_IconButton.transform
+                .GetComponentInChild<Button>("cancel_button");
+            cancel_button.onClick.RemoveAllListeners();
+            cancel_button.onClick.AddListener(() => {
                     ctrl.OnItem_Cancel(m_IconButton, m_CardSortListIndex);
                 });
         }
