@@ -23,6 +23,7 @@ public class cResultPopup : cActor
 		{
 			// 左ボタンが押された時に送るアクションを設定
 			m_OkAction = left_action;
+			m_Left.onClick.RemoveListener(OnClickButtonLeft);
 			m_Left.onClick.AddListener(OnClickButtonLeft);
 		}
 
@@ -30,6 +31,7 @@ public class cResultPopup : cActor
 		{
 			// 右ボタンが押された時に送るアクションを設定
 			m_CancelAction = right_action;
+			m_Right.onClick.RemoveListener(OnClickButtonRight);
 			m_Right.onClick.AddListener(OnClickButtonRight);
 
 		}
@@ -38,6 +40,7 @@ public class cResultPopup : cActor
 		{
 			// その他ボタンが押された時に送るアクションを設定
 			m_OtherAction = button_action;
+			m_Button1.onClick.RemoveListener(OnClickButtonOther);
 			m_Button1.onClick.AddListener(OnClickButtonOther);
 		}
 	}
@@ -82,18 +85,21 @@ public class cResultPopup : cActor
 		// 左ボタンのイベント
 		if (m_Left != null)
 		{
-			// Start adds the same handlers Open adds, so a click can run its handler twice unless
-			// Close has cleared the listeners in between.
+			// Start adds the same handlers Open adds, so any handler already added is removed
+			// first to keep a single listener per button.
+			m_Left.onClick.RemoveListener(OnClickButtonLeft);
 			m_Left.onClick.AddListener(OnClickButtonLeft);
 		}
 		// 右ボタンのイベント
 		if (m_Right != null)
 		{
+			m_Right.onClick.RemoveListener(OnClickButtonRight);
 			m_Right.onClick.AddListener(OnClickButtonRight);
 		}
 		// その他ボタンのイベント
 		if (m_Button1 != null)
 		{
+			m_Button1.onClick.RemoveListener(OnClickButtonOther);
 			m_Button1.onClick.AddListener(OnClickButtonOther);
 		}
 
@@ -207,9 +213,9 @@ public class cResultPopup : cActor
 		//! now_sizeを初期値にセット
 		m_Popup_now_size = m_Popup_Start_size;
 
-		// The current frame height becomes the target for the next open, so the frame must be at
-		// full size when this runs.
-		m_Popup_Default_size = m_Frame.sizeDelta.y;
+		// The larger of the known full height and the current frame height becomes the target for
+		// the next open, so a collapsed frame does not.
+		m_Popup_Default_size = Mathf.Max(m_Popup_Default_size, m_Frame.sizeDelta.y);
 
 		m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
 
@@ -230,9 +236,10 @@ public class cResultPopup : cActor
 			//! イベントを発行する
 			TransitionFSM("SWITCH_1");
 		}
-		// SWITCH_2 is sent even after SWITCH_1, so the FSM receives both events on the step the
-		// title passes zero.
-		TransitionFSM("SWITCH_2");
+		else
+		{
+			TransitionFSM("SWITCH_2");
+		}
 	}
 
 	void OnClickButtonLeft()
