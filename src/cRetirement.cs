@@ -527,7 +527,7 @@ public class cRetirement : cMonoBehaviourEx {
 
 			var data = cSystem.DatabaseMgr.GetTrainInfo( card.train_card_id );
 
-			if ((data.prefecture_id & m_AreaType) == 0) {
+			if (data == null || (data.prefecture_id & m_AreaType) == 0) {
 				continue;
 			}
 			if ((flg [data.card_type] & m_AreaType) == 0) {
