@@ -92,7 +92,7 @@ public class cRouletteRoll : cMonoBehaviourEx , IPointerDownHandler, IPointerUpH
 		// folded back.
 		if(Mathf.Abs(rad) > 270f)
 		{
-			rad = 360f - rad;
+			rad -= Mathf.Sign(rad) * 360f;
 		}
 		return rad;
 	}
@@ -135,7 +135,10 @@ public class cRouletteRoll : cMonoBehaviourEx , IPointerDownHandler, IPointerUpH
 	
 	public void OnDrag(PointerEventData eventData)
 	{
-		m_vTouchOld = m_vTouchNow;
+		if(IsRoll == false)
+		{
+			m_vTouchOld = m_vTouchNow;
+		}
 		m_vTouchNow = eventData.position;
 		
         if( Vector2.Distance(m_vTouchOld, m_vTouchNow) >= FLICK_DISTANCE )
