@@ -260,9 +260,9 @@ public abstract class cScene : cActor {
         if (!m_GeneralPurposePopup) { return null; }
 
         // 同一の要素は許可しない
-        if (m_PopupTarget.transform.Find("GeneralPurposePopup(clone)") != null)
+        if (m_PopupTarget.transform.Find("GeneralPurposePopup(Clone)") != null)
         {
-            Destroy(m_PopupTarget.transform.Find("GeneralPurposePopup(clone)"));
+            Destroy(m_PopupTarget.transform.Find("GeneralPurposePopup(Clone)").gameObject);
             return null;
         }
         cPopup newPopup = Instantiate(m_GeneralPurposePopup);
