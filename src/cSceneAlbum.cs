@@ -164,6 +164,7 @@ public class cSceneAlbum : cScene
 					switch( subject.SubjectData[i].Command )
 					{
 						case Library.Common.cnxDefine.eSendType.ConnectFinished:
+						case Library.Common.cnxDefine.eSendType.ServerError:
 							if( subject.SubjectData[i].Command == Library.Common.cnxDefine.eSendType.ConnectFinished ) {
 								// Argument layout for ConnectFinished is [type, payload, connected
 								// flag]; the casts throw if the manager sends anything else in
@@ -192,8 +193,8 @@ public class cSceneAlbum : cScene
 								if( bDone ){
 									TransitionFSM("CONNECT_ERROR");
 									bDone = false;
-									break;
 								}
+								break;
 							}
 							switch( m_ConnectInfo.Type )
 							{

@@ -47,4 +47,19 @@ public class AlbumTests : System.IDisposable
             Assert.Equal("Album", STORY.NEXT_SCENE);
         }
     }
+
+    // The server refuses the story list with its error 20000: the album goes to its connection error.
+    [Fact]
+    public void AlbumGoesToTheConnectionErrorWhenTheServerRefusesTheStoryList()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            GameSystem.Reply(server, T.GetStoryInfo, "{\"result\":1,\"code\":20000}");
+            SceneManager.LoadScene("Album");
+            PlayMakerFSM fsm = Game.Fsm(Object.FindObjectOfType<cSceneAlbum>(), "CONNECT_ERROR");
+
+            Assert.True(GameSystem.Await(() => fsm.ActiveStateName == "CONNECT_ERROR"));
+        }
+    }
 }
