@@ -54,7 +54,7 @@ public class cSceneAvatar : cScene
 	private Dictionary<int,GameObject> m_SelectAvatarBtnAry = new Dictionary<int,GameObject>();
 	private int m_SelectAvatar = 0;
 	/// <summary>
-	/// Avatar that was selected before the latest choice; used to clear the old highlight after
+	/// Avatar that is currently saved; used to clear the old highlight after
 	/// saving and to undo on cancel.
 	/// </summary>
 	private int m_PrevSelectAvatar = 0;
@@ -135,10 +135,11 @@ public class cSceneAvatar : cScene
 									// the save.
 									cSystem.PrefMgr.UserData.Basic.AvatarFace = m_SelectAvatar;
 									EnableNewDisp(m_SelectAvatar , false);
-									// Clears the highlight on the avatar chosen before the latest
-									// selection and sets it on the saved one.
+									// Clears the highlight on the previously saved avatar
+									// and sets it on the newly saved one.
 									EnableSelectDisp(m_PrevSelectAvatar , false);
 									EnableSelectDisp(m_SelectAvatar , true);
+									m_PrevSelectAvatar = m_SelectAvatar;
 									m_SelectAvatarName.text = GetAvatarName(m_SelectAvatar);
 									m_UpdownUI.SetTopUI();
 									TransitionFSM("TRANSITION");
@@ -293,9 +294,9 @@ public class cSceneAvatar : cScene
 	//	アバターリストボタン 選択した時の処理
 	public void OnAvatarSelect(int id)	//アバターのIDを渡す
 	{
-		// Each pick shifts the previous choice into m_PrevSelectAvatar, so after two picks without
-		// saving cancel returns to the earlier pick rather than the saved avatar.
-		m_PrevSelectAvatar = m_SelectAvatar;
+		// m_PrevSelectAvatar always holds the saved avatar, so cancel returns to it even after
+		// several picks without saving.
+		m_PrevSelectAvatar = cSystem.PrefMgr.UserData.Basic.AvatarFace;
 		m_SelectAvatar = id;
 		m_NowAvatar.SetAvatarID(m_PrevSelectAvatar ,true);
 		m_NextAvatar.SetAvatarID(m_SelectAvatar ,true);

@@ -65,4 +65,42 @@ public class AvatarTests
             Assert.Equal(new[] { "", "worn" }, list.transform.Cast<Transform>().Select(Marks));
         }
     }
+
+    // The player wears avatar 3 and owns 3, 8 and 9; she chooses 8, then 9, and decides: only 9 is marked as worn.
+    [Fact]
+    public void DecidingAfterTwoChoicesMovesTheWornMarkFromTheOldFace()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            cSystem.PrefMgr.UserData.Basic.AvatarFace = 3;
+            Game.Master<M.cReceiveGetMasterAvatarData>(cSystem.DatabaseMgr.MstAvator,
+                "{\"data\":[{\"id\":3,\"avatar_name\":\"Ann\"},{\"id\":8,\"avatar_name\":\"Bob\"},{\"id\":9,\"avatar_name\":\"Cid\"}]}");
+            GameSystem.Reply(server, T.GetAvatarInfo, "{\"result\":1,\"code\":1,\"avatar_num\":3,\"avatar_data\":[{\"avatar_id\":3,\"new_flag\":1},{\"avatar_id\":8,\"new_flag\":1},{\"avatar_id\":9,\"new_flag\":1}]}");
+            GameSystem.Reply(server, T.SaveAvatarInfo, "{\"result\":1,\"code\":1}");
+            SceneManager.LoadScene("Avatar");
+            var scene = Object.FindObjectOfType<cSceneAvatar>();
+            Game.UpdownUI();
+            var top = Game.Part(GameObject.Find("UpdownUI/UpdownUI"), "TopUI");
+            Game.Part(Game.Part(top, "Mileage"), "MileageBar").AddComponent<RectTransform>();
+            Game.Part(Game.Part(top, "AvatarImage"), "Avatar").AddComponent<RawImage>();
+            var prefab = Resources.Load<GameObject>("Prefab/Avatar/AvatarListButton");
+            prefab.AddComponent<Button>();
+            var listButton = prefab.AddComponent<cAvatarListButton>();
+            Game.Set(listButton, "m_Icon", Icon(prefab, "Icon"));
+            foreach (string mark in new[] { "m_New", "m_Select", "m_Select2" }) Game.Set(listButton, mark, Game.Part(prefab, mark));
+            Game.Set(scene, "m_NowAvatar", Icon(scene.gameObject, "Now"));
+            Game.Set(scene, "m_NextAvatar", Icon(scene.gameObject, "Next"));
+            var list = Game.Set(scene, "m_ScrollViewAvatarList", new GameObject("List"));
+            Game.Set(scene, "m_SelectAvatarName", new GameObject("Name").AddComponent<Text>());
+            Assert.True(GameSystem.Await(() => list.transform.childCount == 3));
+
+            scene.OnAvatarSelect(8);
+            scene.OnAvatarSelect(9);
+            scene.OnDecide();
+
+            Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.Basic.AvatarFace == 9));
+            Assert.Equal(new[] { false, false, true }, list.transform.Cast<Transform>().Select(b => b.Find("m_Select").gameObject.activeSelf));
+        }
+    }
 }
