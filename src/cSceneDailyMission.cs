@@ -335,6 +335,12 @@ public class cSceneDailyMission : cScene
                 }
             }
 
+            if (mst_data == null)
+            {
+                Destroy(ListObj);
+                continue;
+            }
+
             SetTextFileld(ListObj, mst_data, save_data);
 
             //ボタン
@@ -493,7 +499,7 @@ public class cSceneDailyMission : cScene
         string strEndDate = mst.end_at.Replace("-", "/");
         // ParseExact requires exactly "yyyy/MM/dd HH:mm:ss" after the dash swap; any other layout
         // throws.
-        DateTime endDate = DateTime.ParseExact(strEndDate, format, null);
+        DateTime endDate = DateTime.ParseExact(strEndDate, format, System.Globalization.CultureInfo.InvariantCulture);
         DateTime strUnlimitedDate = new DateTime(3000, 1, 1, 0, 0, 0);
         // An end date in or after year 3000 is shown as unlimited instead of as a date.
         if (endDate < strUnlimitedDate)
