@@ -1361,10 +1361,16 @@ public class cSceneEditMap : cScene
 
         if (m_cMode == createMode.FRIEND)
         {
-            // Friend decks load every slot. Own decks count only card ids > 0, because Update
+            // Both deck kinds count only filled card ids, because Update
             // waits until m_load_cnt reaches this count before starting any train.
-            m_load_cnt_max = cSceneFriendHome.m_friend_user_deck.Length;
-            loadcount = m_load_cnt_max;
+            loadcount = cSceneFriendHome.m_friend_user_deck.Length;
+            for (int i = 0; i < loadcount; i++)
+            {
+                if (cSceneFriendHome.m_friend_user_deck[i] != 0)
+                {
+                    m_load_cnt_max++;
+                }
+            }
         }
         else
         {
@@ -1884,13 +1890,8 @@ public class cSceneEditMap : cScene
                 return;
             }
 
-            if (!cSystem.EditMapCameraMgr.m_deleteObjectToDelete)
-            {
-                 // In delete mode a tap stores this scene's object as the target, and Update then
-                 // removes the selection.
-                 cSystem.EditMapCameraMgr.m_selectedGameObject = this.gameObject;
-                cSystem.EditMapCameraMgr.m_deleteObjectToDelete = true;
-            }
+            // The part to delete is chosen where it is pressed (OnCursorDown, or the part's own
+            // cMouseDrag.OnMouseUp); a release here stores no target.
 
         }
         else
@@ -1951,7 +1952,7 @@ public class cSceneEditMap : cScene
 
         // The step is scaled by the selected part's width or height and must stay inside the 25x25
         // grid (0 to 24). Without a selection, m_beforeObject is null here.
-        if (m_beforeObject != null && m_beforeObject.colorbase == cMouseDrag.colorType.RED || m_beforeObject.y + nb_y < 0 || m_beforeObject.x + nb_x < 0 || m_beforeObject.x + nb_x >= 25 || m_beforeObject.y + nb_y >= 25)
+        if (m_beforeObject == null || m_beforeObject.colorbase == cMouseDrag.colorType.RED || m_beforeObject.y + nb_y < 0 || m_beforeObject.x + nb_x < 0 || m_beforeObject.x + nb_x >= 25 || m_beforeObject.y + nb_y >= 25)
         {
             OnClickPlaySeNg();
 
