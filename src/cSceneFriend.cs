@@ -710,7 +710,7 @@ public class cSceneFriend : cScene
             foreach (cExcelData_EmojiCode.Param param in m_EmojiCodeSetting.param)
             {
                 ulong unicode;
-                // A value that fails to parse becomes 0. Rows are keyed by the utf8 value, and a
+                // A value that fails to parse becomes 0. Rows are keyed by the utf16 value, and a
                 // later row with the same key replaces the earlier one.
                 ulong.TryParse(param.unicode, System.Globalization.NumberStyles.HexNumber, System.Globalization.NumberFormatInfo.CurrentInfo, out unicode);
                 ulong utf8;
@@ -720,13 +720,13 @@ public class cSceneFriend : cScene
 
                 ulong[] codes = new ulong[] { unicode, utf8, utf16 };
                 // Assigning to an existing key keeps duplicate rows from throwing, as Add would.
-                if (m_EmojiCodeData.ContainsKey(utf8))
+                if (m_EmojiCodeData.ContainsKey(utf16))
                 {
-                    m_EmojiCodeData[utf8] = codes;
+                    m_EmojiCodeData[utf16] = codes;
                 }
                 else
                 {
-                    m_EmojiCodeData.Add(utf8, codes);
+                    m_EmojiCodeData.Add(utf16, codes);
                 }
             }
         }
@@ -998,6 +998,7 @@ public class cSceneFriend : cScene
                 m_bSceneFriendApiConection = true;
 
                 SetupErrorPopup((int)m_ConnectInfo.Data);
+                m_ConnectInfo.Reset();
 
                 return true;
             }
@@ -1064,6 +1065,7 @@ public class cSceneFriend : cScene
                 m_bSceneFriendApiConection = true;
 
                 SetupErrorPopup((int)m_ConnectInfo.Data);
+                m_ConnectInfo.Reset();
 
                 return true;
             }
@@ -1127,6 +1129,7 @@ public class cSceneFriend : cScene
                 m_bSceneFriendApiConection = true;
 
                 SetupErrorPopup((int)m_ConnectInfo.Data);
+                m_ConnectInfo.Reset();
 
                 return true;
             }
@@ -1190,6 +1193,7 @@ public class cSceneFriend : cScene
                 m_bSceneFriendApiConection = true;
 
                 SetupErrorPopup((int)m_ConnectInfo.Data);
+                m_ConnectInfo.Reset();
 
                 return true;
             }
@@ -1253,6 +1257,7 @@ public class cSceneFriend : cScene
                 m_bSceneFriendApiConection = true;
 
                 SetupErrorPopup((int)m_ConnectInfo.Data);
+                m_ConnectInfo.Reset();
 
                 return true;
             }
@@ -1338,6 +1343,7 @@ public class cSceneFriend : cScene
                 // advanced after the popup is set up.
                 m_FindResultList.Clear();
                 SetupErrorPopup((int)m_ConnectInfo.Data);
+                m_ConnectInfo.Reset();
                 TransitionFSM("TRANSITION");
                 return true;
             }
@@ -1356,7 +1362,7 @@ public class cSceneFriend : cScene
         //1文字に「絵文字」含まれてるかどうか確認
         ulong utf8chr = System.Convert.ToUInt64(e);
         // The input char's UTF-16 code unit value is looked up against the keys built from the
-        // utf8 column in Start. Returning char.MinValue makes the InputField drop the character.
+        // utf16 column in Start. Returning char.MinValue makes the InputField drop the character.
         if (m_EmojiCodeData.ContainsKey(utf8chr))
         {
             return (System.Char.MinValue);
@@ -1735,10 +1741,8 @@ public class cSceneFriend : cScene
     /// <param name="obj"></param>
     public void SetupEndReleasePopup(GameObject obj)
     {
-        // Shows the person just removed, using the copy stored before removal, and lowers the
-        // friend count a second time after the API handler's own decrement.
+        // Shows the person just removed, using the copy stored before removal.
         SetTextFileld(cSceneFriend.eFriendItemTextType.FRIEND, obj, m_TempFriendData);
-        m_FriendNum--;
     }
 
     /// <summary>
@@ -2038,10 +2042,6 @@ public class cSceneFriend : cScene
         // object must be the popup being filled.
         GameObject goContents = UnityEngine.GameObject.Find("FriendList");
         SetTextFileld(eFriendItemTextType.AGREE, goContents, m_TempFriendData);
-        // This decrement happens in addition to the one in FriendAgreeAPI, so each accept changes
-        // the counts in both places.
-        m_AgreeFriendNum--;
-        m_FriendNum++;
     }
 
     /// <summary>
@@ -2060,8 +2060,6 @@ public class cSceneFriend : cScene
     {
         GameObject goContents = UnityEngine.GameObject.Find("FriendList");
         SetTextFileld(cSceneFriend.eFriendItemTextType.AGREE, goContents, m_TempFriendData);
-        // Lowers the waiting count again after FriendRejectAPI's own decrement.
-        m_AgreeFriendNum--;
     }
 
     /// <summary>
@@ -2080,8 +2078,6 @@ public class cSceneFriend : cScene
     {
         GameObject goContents = UnityEngine.GameObject.Find("FriendList");
         SetTextFileld(eFriendItemTextType.REQUEST, goContents, m_TempFriendData);
-        // Lowers the request count again after FriendCancelAPI's own decrement.
-        m_RequestFriendNum--;
     }
 
     /// <summary>
@@ -2715,9 +2711,6 @@ public class cSceneFriend : cScene
     {
         GameObject goContents = UnityEngine.GameObject.Find("FriendList");
         SetTextFileld(eFriendItemTextType.FIND, goContents, m_TempFriendData);
-        // This is added on top of the increment in FriendRequestAPI when the completion popup is
-        // filled.
-        m_RequestFriendNum++;
     }
     #endregion フレンド検索
 

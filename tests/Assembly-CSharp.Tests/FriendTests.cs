@@ -116,6 +116,31 @@ public class FriendTests : System.IDisposable
         }
     }
 
+    // Eve's request accepted: one fewer waiting and one more friend, once the completion popup is filled too.
+    [Fact]
+    public void AcceptingARequestMovesOnePersonFromWaitingToFriends()
+    {
+        using (var server = new GameServer())
+        {
+            cSceneFriend scene = FetchedScene(server);
+            GameSystem.Reply(server, T.FriendAgree, "{\"result\":1,\"code\":0}");
+            var row = new GameObject("FriendList");   // the completion popup's row (not here)
+            Game.Part(row, "avatar_sample").AddComponent<cAvatarIcon>();
+            Game.Part(row, "text_name").AddComponent<Text>();
+            Game.Part(row, "text_last_login").AddComponent<Text>();
+
+            scene.OnSelectAgreeListAgreeBtn(0);
+            PlayMakerFSM fsm = Game.Fsm(scene, "TRANSITION");
+            scene.ActionFriendAgree_Connection();
+            Assert.True(GameSystem.Await(() => fsm.ActiveStateName == "TRANSITION"));
+            scene.SetupEndAgreePopup();
+
+            Assert.Equal(15, (int)GameSystem.Sent(server, T.FriendAgree)["friend_user_id"]);
+            Assert.Equal("Eve", row.transform.Find("text_name").GetComponent<Text>().text);
+            Assert.Equal("4 0", Game.Get(scene, "m_FriendNum") + " " + Game.Get(scene, "m_AgreeFriendNum"));
+        }
+    }
+
     /// <summary>A popup of the friend home scene (not here): its body text and buttons.</summary>
     static cSelnoriaPopup SelnoriaPopup(string name)
     {
