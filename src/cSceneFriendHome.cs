@@ -284,9 +284,13 @@ public class cSceneFriendHome : cScene
                                         //通信結果保持クラス
                                         //--------------------
                                         cServerConnectManager.cReceiveFriendGood friend_good_data = m_ConnectInfo.Data as cServerConnectManager.cReceiveFriendGood;
-                                        // The count is lowered locally on any FriendGood
-                                        // completion; the reply object is cast but never checked,
-                                        // so a server-side refusal still consumes one Good here.
+                                        // The count is lowered locally only when the reply code
+                                        // is 0; any other code shows the matching error instead.
+                                        if (friend_good_data.code != 0)
+                                        {
+                                            SetupErrorPopup(friend_good_data.code);
+                                            break;
+                                        }
                                         m_good_quantity--;
                                         if (m_good_quantity > 0)
                                         {
