@@ -1086,7 +1086,7 @@ public class cSceneGacha : cScene
             // Counts one use locally. At the limit, the limited-time object is hidden and the lot
             // type falls back to GoldMulti.
             m_gacha_cnt ++;
-            bool active = m_Limit > m_gacha_cnt;
+            bool active = m_Limit == 0 || m_Limit > m_gacha_cnt;
             m_LimitActive = active;
             m_goLimitGacha.SetActive(active);
             SetValueFSM(LabeledEnumAttribute.GetLabel<eFsmVariableName>(eFsmVariableName.LotType), (int)eLotConnectType.GoldMulti);
