@@ -366,13 +366,15 @@ public class cSceneGarage : cScene
 	    if (m_ConnectInfo.Data is cServerConnectManager.cReceiveSaveDeckInfo) {
             cServerConnectManager.cReceiveSaveDeckInfo devInfoPkt = (m_ConnectInfo.Data as cServerConnectManager.cReceiveSaveDeckInfo);
 
-            // On API_ERROR the reply is not reset and m_FsmInvokeInit stays false, so the next
-            // pass of this coroutine would not resend; the deck index is rewound to 1 so a later
+            // On API_ERROR the reply is reset and m_FsmInvokeInit is set back to true, so the next
+            // pass of this coroutine resends; the deck index is rewound to 1 so a later
             // attempt starts from the first deck.
             if (devInfoPkt.result == API_ERROR)
             {
                 m_ConnectingObject.SetActive(false);
                 m_SendConnectDeckIdx = 1;
+                m_ConnectInfo.Reset();
+                m_FsmInvokeInit = true;
 
                 _PlayMakerFSM.SendEvent("ERROR");
                 return true;
