@@ -280,12 +280,14 @@ public class cSceneIC_Shop : cScene
 
 						case cServerConnectManager.eConnectType.GetPaymentInfo: {
 
-								// Cast with "as"; a null response here would fail on
-								// response.result in the log line below.
+								// Cast with "as"; a null response skips the payment info update
+								// and the FSM still moves on.
 								cServerConnectManager.cReceiveGetPaymentInfo response = subject.SubjectData [i].Argument [1] as cServerConnectManager.cReceiveGetPaymentInfo;
 
-								cSystem.PrefMgr.UserData.InitPaymentInfo (response);
-								Debug.Log ("[Info] 通信 GetPaymentInfo result:" + response.result + "\n");
+								if (response != null) {
+									cSystem.PrefMgr.UserData.InitPaymentInfo (response);
+									Debug.Log ("[Info] 通信 GetPaymentInfo result:" + response.result + "\n");
+								}
 
 								TransitionFSM ("TRANSITION");
 
