@@ -978,14 +978,14 @@ public class cSceneLobby : cScene
         }
 
         // The casts below assume the arriving player has already set ID, EffectItem and BoostItem.
-        // Older clients set no BoostItem (see OnSelectRoomBtn), so the key would be missing here.
+        // Older clients set no BoostItem (see OnSelectRoomBtn), so a missing key is read as 0.
         cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(
             player,
             0,
             (int)-1,
             (int)player.CustomProperties["ID"],
             (int)player.CustomProperties["EffectItem"],
-            (int)player.CustomProperties["BoostItem"]
+            player.CustomProperties.ContainsKey("BoostItem") ? (int)player.CustomProperties["BoostItem"] : 0
             ));
 
         m_MultiParty.ShowMactingParam();
@@ -1096,7 +1096,8 @@ public class cSceneLobby : cScene
             {
                 continue;
             }
-            array[i] = (int)cSystem.MultiPlayMgr.m_pListPlayer[i].Player.CustomProperties["BoostItem"];
+            var boostProps = cSystem.MultiPlayMgr.m_pListPlayer[i].Player.CustomProperties;
+            array[i] = boostProps.ContainsKey("BoostItem") ? (int)boostProps["BoostItem"] : 0;
         }
         roomProps["BoostItem"] = array;
 

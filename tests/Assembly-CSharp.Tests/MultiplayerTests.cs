@@ -76,6 +76,33 @@ public class MultiplayerTests
         }
     }
 
+    [Fact]
+    public void TheRoomItemsCountAPlayerFromAServerBefore118AsHavingNoBoostItem()
+    {
+        using (var server = new GameServer())
+        {
+            cSceneLobby scene = Lobby(server);
+            var party = scene.GetComponent<cMultiParty>();
+            Assert.True(Frames.RunUntil(() => PhotonNetwork.insideLobby, 10));
+            cSystem.MultiPlayMgr.IsMultiMode = true;
+            party.ShowRoomParamInit();
+            party.m_pRoomParam_Now.m_nCompetition = 1;
+            scene.OnMatchmakingInit();
+            Assert.True(Frames.RunUntil(() => PhotonNetwork.inRoom, 10));
+
+            // A player who joined as a server before 1.1.8 has it (OnSelectRoomBtn): no BoostItem.
+            var other = (PhotonPlayer)System.Activator.CreateInstance(typeof(PhotonPlayer),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { 2, "Bob" }, null);
+            other.CustomProperties["ID"] = 43;
+            other.CustomProperties["EffectItem"] = 0;
+            cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(other, 0, -1, 43, 0, 0));
+
+            // What the first seat does when a player arrives or leaves.
+            scene.changeRoomEffectItem();
+            Assert.Equal(new int[4], PhotonNetwork.room.CustomProperties["BoostItem"]);
+        }
+    }
+
     static Text NewText() { return new GameObject("Text").AddComponent<Text>(); }
 
     [Fact]
