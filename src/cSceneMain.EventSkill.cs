@@ -270,15 +270,19 @@ public partial class cSceneMaingame : cScene
 							{
 								SkillEffectRun(skill_data.effect_type, loop, skill_data.effect_value_1, skill_data.effect_value_2, true);
 							
-								cServerConnectManager.cStationData stationdata = cSystem.DatabaseMgr.GetStationInfo(cSystem.PrefMgr.GameData.PlayerInfo[loop].Status.NowStation);
+								if(cSystem.PrefMgr.GameData.PlayerInfo[loop].Status.Consolidated >= 0)	// 対抗中はワープしない
+								{
+									continue;
+								}
+								cServerConnectManager.cStationData stationdata = cSystem.DatabaseMgr.GetStationInfo(m_EventTargetStation[loop]);
 								if(stationdata != null)
 								{
 									naviTargetStationName[loop] = stationdata.station_name;
 								}
 								setNaviFlag = true;
-								// The station name comes from NowStation before the queued warp is
-								// played. It is null if no station data is found, and
-								// concatenation then adds nothing.
+								// The station name comes from the warp target station. It is null
+								// if no station data is found, and concatenation then adds
+								// nothing.
 								naviStr += (cSystem.PrefMgr.GameData.PlayerInfo[loop].Status.Name+"さん"+naviTargetStationName[loop]+"\n");
 							}
 						}
