@@ -157,7 +157,7 @@ public partial class cSceneMaingame : cScene
 		if(this.EventMission == false)
 		{
 			//Pac-Man 이벤트.
-			CheckPresentGet( station.id );
+			if( station != null ) CheckPresentGet( station.id );
 
 			if( EventPACMAN == true )
 			{
