@@ -485,10 +485,10 @@ public partial class cSceneMaingame : cScene {
 				bool bNear = false;
 				//.変動した分　獲得演出を出す
 				for(int i = 0; i < m_PlayerCount; i++) {
-					if(cSystem.PrefMgr.GameData.PlayerInfo[i].Status.Point > m_ScoreAdd[i]) {
+					if(m_ScoreAdd[i] < 0) {
 						SetEventScoreEffect_Sub(cSystem.CharacterMgr.Player(i));
 					}
-					else if(cSystem.PrefMgr.GameData.PlayerInfo[i].Status.Point < m_ScoreAdd[i]) {
+					else if(m_ScoreAdd[i] > 0) {
 						SetEventScoreEffect_Add(cSystem.CharacterMgr.Player(i));
 					}
 					if(m_ScoreAdd[i] != 0) { bNear = true; }
