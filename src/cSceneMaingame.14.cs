@@ -895,7 +895,7 @@ public partial class cSceneMaingame : cScene
 						}
 						m_ScoreAdd[player_id] = -player_2_point;
 						//>増やす側
-						m_ScoreAdd[value1] = player_2_point;
+						m_ScoreAdd[value1] += player_2_point;
 						
 						target_str = cSystem.PrefMgr.GameData.PlayerInfo[player_id].Status.Name+"さんのスコアが\n";
 						target_str += cSystem.PrefMgr.GameData.PlayerInfo[value1].Status.Name+"さんに\n";

@@ -100,6 +100,21 @@ public class BoardGameTests
         for (int i = 0; i < 4; i++) Assert.Equal(ranks[i], veldania.順位.ByIndex(i));
     }
 
+    [Fact]
+    public void AScoreMovedFromTwoLinkedPartnersReachesTheirPartnerInFull()
+    {
+        using (var server = new GameServer())
+        {
+            var scene = NewMatch(server, FinishFirst, 3);
+            var players = cSystem.PrefMgr.GameData.PlayerInfo;
+            for (int i = 1; i < 3; i++) { players[i].Status.Point = 50; players[i].Status.Consolidated = 0; }
+            Game.Set(scene, "m_EventType", 2);
+            // Type 39: 30 points go to player 0; the two players linked to it take the effect in its place.
+            scene.EventEffectRun(39, 0, 0, 30);
+            Assert.Equal(new[] { 60, -30, -30, 0 }, (int[])Game.Get(scene, "m_ScoreAdd"));
+        }
+    }
+
     // The stop the player's train makes at a station after passing the given ones, as the scene's phase end records it.
     static void Ride(int player, params int[] stations)
     {
@@ -109,7 +124,7 @@ public class BoardGameTests
         cSystem.SceneCtrl.GetScene<cSceneMaingame>().CheckRouteComplete(player, status.NowStation);
     }
 
-    static cSceneMaingame NewMatch(GameServer server, string clear)
+    static cSceneMaingame NewMatch(GameServer server, string clear, int players = 2)
     {
         GameSystem.Boot(server);
         string mission = string.Format(Mission, clear);
@@ -122,7 +137,7 @@ public class BoardGameTests
         var game = cSystem.PrefMgr.GameData;
         game.SetQuestInfo();
         // The players as the scene's start sets them up (it needs the whole scene file).
-        game.PlayerInfo = ick.Ary.New<cPreferenceManager.cGameDataInfo.cPlayerInfo>(2);
+        game.PlayerInfo = ick.Ary.New<cPreferenceManager.cGameDataInfo.cPlayerInfo>(players);
         foreach (var info in game.PlayerInfo)
         {
             info.Status.NowStation = game.QuestInfo.StartStation;
@@ -139,7 +154,7 @@ public class BoardGameTests
         var scene = root.AddComponent<cSceneMaingame>();
         root.SetActive(false);
         cSystem.SceneCtrl.Scene = scene;
-        scene.m_PlayerCount = 2;
+        scene.m_PlayerCount = players;
         Game.Set(scene, "m_MapIndexData", new System.Collections.Generic.Dictionary<int, int> { { 0, -1 } });   // no map tiles
         Game.Set(scene, "m_TutorialController", new GameObject("Tutorial").AddComponent<cLobbyTutorialController>());
         // Of its UI, only the player panels that the score effects and rank icons are placed on.
@@ -149,8 +164,8 @@ public class BoardGameTests
         scene.pMaingameUI = ui.AddComponent<cMaingameUI>();
 
         // The players' trains, with the parts of the train prefab that the turn steps reach for.
-        var trains = new cPlayer[2];
-        for (int i = 0; i < 2; i++)
+        var trains = new cPlayer[players];
+        for (int i = 0; i < players; i++)
         {
             var go = new GameObject("Train");
             go.AddComponent<PlayMakerFSM>();
