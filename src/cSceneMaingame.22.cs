@@ -137,12 +137,13 @@ public partial class cSceneMaingame : cScene {
 	/// </summary>
 	public IEnumerator EventWarpStartEffect(cEventWarp eventWarp, UnityAction finish_action) {
 
-		if (eventWarp == null || eventWarp.Player == null) yield break;
+		if (eventWarp == null || eventWarp.Player == null) { if (finish_action != null) finish_action(); yield break; }
 
 		// ワープエフェクトオブジェクトの読み込み
 		GameObject pfbWarpStart = cSystem.ObjPoolMgr.GetReAttachShaderGameObject("scene/s_m_init", "warp_in");
 		if (pfbWarpStart == null) {
 			Debug.LogWarning("ワープ開始オブジェクトの読み込みに失敗しました。 AssetBundleの定義を確認して下さい。\nAssetBundle:scene/s_m_init Asset:warp_in");
+			if (finish_action != null) finish_action();
 			yield break;
 		}
 		// エフェクト再生
@@ -153,6 +154,7 @@ public partial class cSceneMaingame : cScene {
 		Transform startTrans = copyWarpStart.transform.Find("trainObject");
 		if (startTrans == null) {
 			Debug.LogWarning("ワープ開始オブジェクトに trainObject が存在しませんでした。 ");
+			if (finish_action != null) finish_action();
 			yield break;
 		}
 		// プレイヤーモデルはエフェクトオブジェクトに追従させておく
@@ -176,11 +178,13 @@ public partial class cSceneMaingame : cScene {
 		}
 
 		// プレイヤーの見た目を変更する
-		eventWarp.Player.pModel.SafeSetActivate(false);
-		// The player root is moved to where the animation left the model before the model is
-		// reattached, so the model does not jump back.
-		eventWarp.Player.SetPosition( eventWarp.Player.pModel.position );
-		eventWarp.Player.pModel.SafeSetParent( eventWarp.Player.transform );
+		if (eventWarp.Player.pModel != null) {
+			eventWarp.Player.pModel.SafeSetActivate(false);
+			// The player root is moved to where the animation left the model before the model is
+			// reattached, so the model does not jump back.
+			eventWarp.Player.SetPosition( eventWarp.Player.pModel.position );
+			eventWarp.Player.pModel.SafeSetParent( eventWarp.Player.transform );
+		}
 
 		// 終了処理
 		if (finish_action != null) finish_action();
@@ -194,7 +198,7 @@ public partial class cSceneMaingame : cScene {
 	/// 電車のワープ終了時エフェクトを再生
 	/// </summary>
 	public IEnumerator EventWarpEndEffect(cEventWarp eventWarp, UnityAction finish_action) {
-		if (eventWarp == null || eventWarp.Player == null) yield break;
+		if (eventWarp == null || eventWarp.Player == null) { if (finish_action != null) finish_action(); yield break; }
 
 		// 遷移先の駅情報
 		cServerConnectManager.cStationData mst駅 = cSystem.DatabaseMgr.GetStationInfo(eventWarp.id駅);
@@ -209,6 +213,7 @@ public partial class cSceneMaingame : cScene {
 		GameObject pfbWarpEnd = cSystem.ObjPoolMgr.GetReAttachShaderGameObject("scene/s_m_init", "warp_out");
 		if (pfbWarpEnd == null) {
 			Debug.LogWarning("ワープ完了オブジェクトの読み込みに失敗しました。 AssetBundleの定義を確認して下さい。\nAssetBundle:scene/s_m_init Asset:warp_out");
+			if (finish_action != null) finish_action();
 			yield break;
 		}
 
@@ -226,6 +231,7 @@ public partial class cSceneMaingame : cScene {
 		Transform endTrans = copyWarpEnd.transform.Find("trainObject");
 		if (endTrans == null) {
 			Debug.LogWarning("ワープ終了オブジェクトに trainObject が存在しませんでした。 ");
+			if (finish_action != null) finish_action();
 			yield break;
 		}
 		// プレイヤーモデルはエフェクトオブジェクトに追従させておく

@@ -101,6 +101,20 @@ public class BoardGameTests
     }
 
     [Fact]
+    public void AWarpWhoseEffectIsNotLoadedStillEnds()
+    {
+        using (var server = new GameServer())
+        {
+            var scene = NewMatch(server, FinishFirst);
+            bool ended = false;
+            // The warp effect's bundle is not here; the warp waits for this callback.
+            var effect = scene.EventWarpStartEffect(new cSceneMaingame.cEventWarp(0, 103), () => ended = true);
+            while (effect.MoveNext()) { }
+            Assert.True(ended);
+        }
+    }
+
+    [Fact]
     public void AScoreMovedFromTwoLinkedPartnersReachesTheirPartnerInFull()
     {
         using (var server = new GameServer())
