@@ -535,8 +535,10 @@ public partial class cSceneMaingame : cScene
 				// may be null.
 				if (!quest_info.visible目的地(i) || this.EventEscape || this.EventPACMAN || this.EventTagmatch || this.isCoinAtack) {
 					point_obj.SetActive(false);
-					minimap_point.transform.SetAsLastSibling();
-					minimap_point.SetActive(false);
+					if (minimap_point != null) {
+						minimap_point.transform.SetAsLastSibling();
+						minimap_point.SetActive(false);
+					}
 				}
 			}
 			if (final_flag) {
@@ -715,12 +717,16 @@ public partial class cSceneMaingame : cScene
 		{
 			return;
 		}
-		// Start and Final entries are dropped from the list but not destroyed, because their
-		// objects are shared or reused.
+		// Final entries and the minimap item of Start entries are dropped from the list but not
+		// destroyed, because their objects are shared or reused.
 		for (int i = 0; i < this.m_DestinationList.Count; i++)
 		{
 			if (this.m_DestinationList[i].type == ePanelType.Start)
 			{
+				if (this.m_DestinationList[i].item != null)
+				{
+					UnityEngine.Object.Destroy(this.m_DestinationList[i].item);
+				}
 				continue;
 			}
 			if (this.m_DestinationList[i].type == ePanelType.Final)
