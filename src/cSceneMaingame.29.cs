@@ -283,7 +283,9 @@ public partial class cSceneMaingame : cScene
                 RakutenReward.GetInstance().LogAction( VELDANIA.MstMission.rakuten_action_code_android );
               }
               TransitionFSM( "TRANSITION" );
-              m_TutorialController.TransitionNext( "TRANSITION", ( cSystem.PrefMgr.UserData.Login.ProgressNum < 99 ) );
+              if ( m_TutorialController != null ) {
+                m_TutorialController.TransitionNext( "TRANSITION", ( cSystem.PrefMgr.UserData.Login.ProgressNum < 99 ) );
+              }
               break;
             case cServerConnectManager.eConnectType.GiveupChallengeMission: {
                 InvisibleConnect();
