@@ -201,7 +201,7 @@ public partial class cSceneMaingame : cScene
 					info.Status.Avatar = (int)player.Player.CustomProperties["Avatar"];
 					info.Status.PRank = (int)player.Player.CustomProperties["Rank"];
 					info.Status.UseItem = (int)player.Player.CustomProperties["EffectItem"];
-                    info.Status.UseBoost = (int)player.Player.CustomProperties["BoostItem"];
+                    info.Status.UseBoost = player.Player.CustomProperties.ContainsKey("BoostItem") ? (int)player.Player.CustomProperties["BoostItem"] : 0;
 				}
 				else
 				{
@@ -425,7 +425,7 @@ public partial class cSceneMaingame : cScene
                     // With challenge data, opponent i fills row i+1 from the challenge's NPC id
                     // list.
                     int[] npc_user_ids = ChallengeMissionData.Npc_user_ids();
-                    for (int i = 0; i < npc_user_ids.Length; i++)
+                    for (int i = 0; i < npc_user_ids.Length && cSystem.PrefMgr.GameData.PlayerInfo.Length > (i + 1); i++)
                     {
                         //MultiCode
                         cSystem.PrefMgr.GameData.PlayerInfo[i + 1].Status.UseTrain = null;
