@@ -111,7 +111,7 @@ public partial class cSceneMaingame : cScene
 
 			if (cSystem.PrefMgr.GameData.PlayerInfo[i].Status.Point != status[i].Status.Point)
 			{
-				pMaingameUI.UpdatePointDisp(cSystem.PrefMgr.GameData.PlayerInfo[i].Status.Point, i);
+				pMaingameUI.UpdatePointDisp(status[i].Status.Point, i);
 			}
 
 			cSystem.PrefMgr.GameData.PlayerInfo[i] = status[i];
