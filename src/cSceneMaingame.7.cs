@@ -11,7 +11,7 @@ public partial class cSceneMaingame : cScene
 		if(cSystem.CharacterMgr.IsMyOperate)
 		{
 			// Five slots match the five deck entries; a slot stays null when its card id is not in
-			// the user's card list, so the comparison below then throws on that null entry.
+			// the user's card list, so the check below then treats that null entry as a mismatch.
 			cServerConnectManager.cReceiveGetCard.cTrainCardGetData[] UserTrainCards = new cServerConnectManager.cReceiveGetCard.cTrainCardGetData[5];
 
 			for (int i = 0; i < 5; i++)
@@ -31,7 +31,7 @@ public partial class cSceneMaingame : cScene
 			// The check fails when the server-held train card id for this slot no longer matches
 			// the saved deck; the room is left and the player is sent to the title, because the
 			// turn cannot continue with mismatched cards.
-			if (cSystem.PrefMgr.GameData.PlayerInfo[cSystem.CharacterMgr.pMyIndex].TrainCard[index] != UserTrainCards[index].train_card_id)
+			if (UserTrainCards[index] == null || cSystem.PrefMgr.GameData.PlayerInfo[cSystem.CharacterMgr.pMyIndex].TrainCard[index] != UserTrainCards[index].train_card_id)
 			{
 				if (PhotonNetwork.inRoom == true)
 				{
