@@ -319,13 +319,25 @@ public partial class cSceneMaingame : cScene
             {
                 //通常通りデッキ設定
                 Debug.Log("COMのデッキのカードを設定");
-                // Unlike the branch above, this path assumes GetNPCDeckInfo returns a deck.
+                // As in the branch above, a missing deck leaves the computer with no cards.
                 cNpcUserDeckData Deck = cSystem.DatabaseMgr.GetNPCDeckInfo(cSystem.PrefMgr.GameData.PlayerInfo[now_turn].Status.NPC().npc_deck_id);
-                cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[0] = Deck.card_id_1;
-                cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[1] = Deck.card_id_2;
-                cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[2] = Deck.card_id_3;
-                cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[3] = Deck.card_id_4;
-                cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[4] = Deck.card_id_5;
+                if (Deck != null)
+                {
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[0] = Deck.card_id_1;
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[1] = Deck.card_id_2;
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[2] = Deck.card_id_3;
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[3] = Deck.card_id_4;
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[4] = Deck.card_id_5;
+                }
+                else
+                {
+                    m_ErrorLog += "★";
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[0] = 0;
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[1] = 0;
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[2] = 0;
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[3] = 0;
+                    cSystem.PrefMgr.GameData.PlayerInfo[now_turn].TrainCard[4] = 0;
+                }
             }
         }
 		//プレイヤーのターンで決まったバイブパターンを再生
