@@ -63,6 +63,7 @@ public partial class cSceneMaingame : cScene {
                 //NPC生成時に覚えたユーザーIDから所持カードを取得
                 if (player_data.Status.origin_user_id > 0)
                 {
+                    trainCardList = new int[0];
                     for (int listPlayer = 0; listPlayer < cSystem.MultiPlayMgr.m_pListPlayer.Count; listPlayer++)
                     {
                         cMultiPlayManager.cMultiPlayer pAir_work = cSystem.MultiPlayMgr.m_pListPlayer[listPlayer];
@@ -73,7 +74,7 @@ public partial class cSceneMaingame : cScene {
                         {
                             // The card list is read from the Photon custom property of the player
                             // whose "ID" matches the user this NPC was created from. If no one
-                            // matches, trainCardList stays null.
+                            // matches, trainCardList stays empty.
                             string deckInfo = (string)(System.String)(pAir_work.Player.CustomProperties["CardHolding"]);
                             if(deckInfo.Length > 0)
                             {
