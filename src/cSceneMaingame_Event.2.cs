@@ -683,10 +683,10 @@ public partial class cSceneMaingame : cScene
 			if (player.pCardEffect != null)
 			{
 				TRAIN.CardType card_type = TRAIN.CardType.None;
-				// This reverse-maps the card effect name, which works because the instance name
-				// was left unchanged; an unknown name gives None, which only toggles an effect
+				// This reverse-maps the card effect name after dropping the suffix that Instantiate
+				// appends; an unknown name gives None, which only toggles an effect
 				// that does not exist.
-				switch (player.pCardEffect.name)
+				switch (player.pCardEffect.name.Replace("(Clone)", string.Empty))
 				{
 					case "card_exp": card_type = TRAIN.CardType.Exp; break;
 					case "card_Lexp": card_type = TRAIN.CardType.L_Exp; break;
