@@ -455,8 +455,8 @@ public partial class cSceneMaingame : cScene
 		cPreferenceManager.cGameDataInfo.cPlayerInfo info = cSystem.PrefMgr.GameData.PlayerInfo[ playerIndex ];
 		cPlayer player = cSystem.CharacterMgr.Player( playerIndex );
 
-		// This reads relay_station_ids before the null check below, so a null card fails here.
-		if( mst列車.relay_station_ids.Length == 0 ) {
+		// A null card skips the model change here as well as the block below.
+		if( mst列車 != null && mst列車.relay_station_ids.Length == 0 ) {
 			player.ChangeTrain( mst列車.model_name, use_train : true );
 		}
 
@@ -636,9 +636,9 @@ public partial class cSceneMaingame : cScene
 		// 送る
 		if( m_IsUsePhoton ) {
 			var info = cSystem.PrefMgr.GameData.PlayerInfo[ cSystem.CharacterMgr.OperatePlayerIndex ];
-			// m_UseTrainIndex must still point at the chosen hand card, since OnUseTrainChange
-			// clears it to -1.
-			int cardID = info.TrainCard[ m_UseTrainIndex ];
+			// A skill-granted train is sent as is; otherwise m_UseTrainIndex must still point at
+			// the chosen hand card, since OnUseTrainChange clears it to -1.
+			int cardID = m_UseTrainIndexID >= 0 ? m_UseTrainIndexID : info.TrainCard[ m_UseTrainIndex ];
 
 			object[] data = new object[] {
 				cSystem.CharacterMgr.OperatePlayerIndex,
