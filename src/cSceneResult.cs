@@ -1595,12 +1595,12 @@ public class cSceneResult : cScene
 					if( cSystem.PrefMgr.GameData != null && EndMissionInfo != null && EndMissionInfo.user_data != null )
 					{
 						TotalMileage = EndMissionInfo.user_data.mileage + EndMissionInfo.user_data.next_mileage;
-						float Now = EndMissionInfo.user_data.mileage - m_NowMileage;
+						float Now = EndMissionInfo.user_data.mileage;
 
-						// Now is the mission mileage minus the progress already drawn, so the
-						// target shrinks as m_NowMileage grows. The fill stops once the remaining
-						// gap is no larger than one step. For example, with mileage 300 and a step
-						// of 10, it stops after about 15 steps at 150.
+						// Now is the mission mileage, the target of the fill. The fill stops once
+						// the remaining gap is no larger than one step, then snaps to the target.
+						// For example, with mileage 300 and a step of 10, it reaches 300 after
+						// about 30 steps.
 						if(( Now - m_NowMileage ) > m_MileageAdd )
 						{
 							m_NowMileage += m_MileageAdd;
@@ -2217,7 +2217,7 @@ public class cSceneResult : cScene
             //Drop
             data[4] = ( EndMissionInfo.drop_reward_data != null ) ? EndMissionInfo.drop_reward_data : null;
 
-            for ( int i = 0; i < data.Length; ++i )
+            for ( int i = 0; i < data.Length && m_DrawItemNum < REWARD_MAX_NUM; ++i )
             {
                 if ( data[i] == null )
                 {

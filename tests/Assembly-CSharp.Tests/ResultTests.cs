@@ -68,6 +68,60 @@ public class ResultTests : System.IDisposable
         }
     }
 
+    /// <summary>The Result scene after the board game's end with this reply, its start run and its data set.</summary>
+    static GameObject Finished(GameServer server, string reward, out cSceneResult scene)
+    {
+        Game.Boot(server);
+        GameSystem.KnowBundles(server, "scene/s_l_init");
+        Game.Master<M.cReceiveGetMasterItemData>(cSystem.DatabaseMgr.InitItemData, Items);
+        Game.Master<M.cReceiveGetMasterPresentData>(cSystem.DatabaseMgr.InitPresent, "{\"data\":[{\"id\":1,\"item_type\":1,\"item_id\":1,\"item_quantity\":100}]}");
+        Game.Master<M.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge, Mission);
+        var game = cSystem.PrefMgr.GameData;
+        game.QuestInfo = new cPreferenceManager.cGameDataInfo.cQuestStartInfo { ChallengeLevel = 1, ChallengeNum = 1 };
+        game.PlayerInfo = ick.Ary.New<cPreferenceManager.cGameDataInfo.cPlayerInfo>(1);
+        game.PlayerInfo[0].Status.user_id = 42;
+        VELDANIA.RewardMission = JsonMapper.ToObject<M.cReceiveEndChallengeMissionInfo>(reward);
+        SceneManager.LoadScene("Result");
+        scene = Object.FindObjectOfType<cSceneResult>();
+        Game.Fsm(scene, "TRANSITION");
+        GameObject board = Board(scene);
+        Frames.Run(1);                          // its Start
+        Game.Set(scene, "m_pChallengeMissionInfo", JsonMapper.ToObject<M.cReceiveGetChallengeMissionInfo>("{\"challenge_mission_data\":[]}"));
+        scene.setClearData();
+        return board;
+    }
+
+    // 20 coin rewards for the clear and 1 ticket dropped: the 20 slots hold the first 20, and the rest is left out.
+    [Fact]
+    public void RewardsBeyondTheTwentySlotsAreLeftOut()
+    {
+        using (var server = new GameServer())
+        {
+            string coins = string.Join(",", Enumerable.Range(1, 20).Select(n => "{\"item_type\":1,\"item_id\":1,\"item_num\":" + n + "}"));
+            GameObject board = Finished(server, "{\"result\":1,\"leveled_up\":0,\"user_data\":{\"mileage\":100,\"next_mileage\":50}," +
+                "\"clear_reward_data\":[" + coins + "],\"drop_reward_data\":[{\"item_type\":3,\"item_id\":3,\"item_num\":2}]}", out cSceneResult scene);
+
+            Assert.Equal(20, (int)Game.Get(scene, "m_DrawItemNum"));
+            Assert.Equal("x20", Shown(board, Slots + "19/item_about_frame/item_num"));
+        }
+    }
+
+    // No level-up: the mileage bar fills to the mission's 100 of the 150 to the next rank.
+    [Fact]
+    public void MileageGaugeFillsToTheMissionMileage()
+    {
+        using (var server = new GameServer())
+        {
+            GameObject board = Finished(server, Reward, out cSceneResult scene);
+            Transform bar = Game.Part(Game.Part(board.transform.Find("travel_memory").gameObject, "meter_base"), "meter_inbase").transform;
+
+            scene.StartMileageGauge();
+
+            Assert.True(Frames.RunUntil(() => (int)Game.Get(scene, "m_MileageState") == 0));
+            Assert.Equal(100f / 150f, bar.localScale.x, 3);
+        }
+    }
+
     // The scene objects the steps reach for: the object "Result" that its start finds by name, the single-play board
     // with its mission title, travel memory and 20 reward slots, its rank stamp, and the mission's sub-goal texts.
     static GameObject Board(cSceneResult scene)
