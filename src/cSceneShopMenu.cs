@@ -579,9 +579,10 @@ public class cSceneShopMenu : cScene
 									case cServerConnectManager.eConnectType.GetPaymentInfo:
 									{
 										var getInfo = subject.SubjectData[i].Argument[1] as cServerConnectManager.cReceiveGetPaymentInfo;
-										// getInfo is dereferenced before any null check, so a
-										// reply of another type throws here.
-										Debug.Log("[Info] 通信 GetPaymentInfo result:" + getInfo.result + "\n");
+										// A null reply skips the log; InitPaymentInfo ignores it and the FSM still moves on.
+										if (getInfo != null) {
+											Debug.Log("[Info] 通信 GetPaymentInfo result:" + getInfo.result + "\n");
+										}
 										cSystem.PrefMgr.UserData.InitPaymentInfo(getInfo);
 										TransitionFSM("TRANSITION");
 									}
@@ -590,12 +591,10 @@ public class cSceneShopMenu : cScene
 									{
 										InvisibleConnect();
 										var getInfo = subject.SubjectData[i].Argument[1] as cServerConnectManager.cReceivePaymentProcessSwitch;
-										// This log runs before the null check below, so a null
-										// reply throws here.
-										Debug.Log("[Info] 通信 PaymentProcessSwitch result:" + getInfo.result + "\n");
-
 										if(getInfo != null)
 										{
+											// The result is logged only when the reply has the expected type.
+											Debug.Log("[Info] 通信 PaymentProcessSwitch result:" + getInfo.result + "\n");
 											switch(getInfo.result){
 												case 0:{
 													Debug.Log("[Info] 最終購入失敗 (And/iOS)");
@@ -890,6 +889,7 @@ public class cSceneShopMenu : cScene
 		// The index is set to -1 before the buttons are rebuilt, so OnItemButton does not touch a
 		// destroyed button from the previous list.
 		m_SelectItemIndex = -1;
+		m_TabButton[m_SelectItemTab].interactable = true;
 		m_SelectItemTab = (int)eItemListTabType.All;
 		m_SearchBtnAry.Clear();
 
@@ -1165,9 +1165,9 @@ public class cSceneShopMenu : cScene
 
 		if (popup != null)
 		{
-			// This uses the serialized field directly, not the pIC_Credit lookup, so it needs the
-			// reference assigned in the inspector.
-			GameObject ICObj = GameObject.Instantiate(m_pIC_Credit);
+			// This uses the pIC_Credit lookup, so the serialized field may be left empty in the
+			// inspector.
+			GameObject ICObj = GameObject.Instantiate(pIC_Credit);
 
 			Transform frame = popup.transform.Find("Frame");
 			if (frame != null)
