@@ -727,7 +727,7 @@ public class cSceneStaminaRecovery : cScene
                                         _data.Reset();
 
                                         // エラー処理.
-                                        if (param.code == ERROR_CODE_ICOCA || param.code == ERROR_CODE_ITEM)
+                                        if (param.code == ERROR_CODE_ICOCA || param.code == ERROR_CODE_COIN || param.code == ERROR_CODE_ITEM || param.code == ERROR_CODE_COST)
                                         {
                                             // ポップアップ生成.
                                             CreatePopup_SingleButton(
