@@ -1310,11 +1310,6 @@ public class cSceneStory : cScene
                     float temp_value = 0;
                     float.TryParse(order[2], out temp_value);
 
-                    if (m_SkipOn)
-                    {
-                        temp_value = 0;
-                    }
-
                     // If a move is already running, its remaining distance is added, so moves
                     // stack. Example: terget 100 and now 40 with a new delta of 50 gives 50 + 60 +
                     // 40 = 150, the old target plus 50.
@@ -1339,6 +1334,11 @@ public class cSceneStory : cScene
                     // 設定時間をリセット
                     change_data.tergetDurationTime = 0;
                     float.TryParse(order[4], out temp_value);
+
+                    if (m_SkipOn)
+                    {
+                        temp_value = 0;
+                    }
                     // temp_value now holds the duration, and it doubles as the wait time below.
                     change_data.tergetChangeTime = temp_value;
                     change_data.state = (int)eStateType.Move;
@@ -1929,7 +1929,15 @@ public class cSceneStory : cScene
     public void StopSe(string se_str)
     {
         string result_name = se_str;
-        cSystem.AudioMgr.Stop(m_SoundResult[result_name]);
+        if (se_str.IndexOf("voice") >= 0)
+        {
+            result_name = "voice";
+        }
+        int sound_id;
+        if (m_SoundResult.TryGetValue(result_name, out sound_id))
+        {
+            cSystem.AudioMgr.Stop(sound_id);
+        }
     }
 
     /// <summary>
@@ -2075,7 +2083,10 @@ public class cSceneStory : cScene
                                     case cServerConnectManager.eConnectType.GetPaymentInfo:
 										cServerConnectManager.cReceiveGetPaymentInfo temp_UserData = subject.SubjectData[i].Argument[1] as cServerConnectManager.cReceiveGetPaymentInfo;
 										cSystem.PrefMgr.UserData.InitPaymentInfo(temp_UserData);
-                                        Debug.Log("[Info] 通信 GetPaymentInfo result:" + temp_UserData.result + "\n");
+                                        if (temp_UserData != null)
+                                        {
+                                            Debug.Log("[Info] 通信 GetPaymentInfo result:" + temp_UserData.result + "\n");
+                                        }
                                         TransitionFSM("TRANSITION");
                                         break;
 
