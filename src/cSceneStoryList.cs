@@ -419,9 +419,8 @@ public class cSceneStoryList : cScene {
 					if(data.challenge_mission_level_id != chapter_num)
 						continue;
 					
-					// Stars are matched against create_cnt, the displayed position, not against
-					// episode.challenge_mission_id as the clear check is.
-					if(data.challenge_mission_id != create_cnt)
+					// Stars are matched against episode.challenge_mission_id, as the clear check is.
+					if(data.challenge_mission_id != episode.challenge_mission_id)
 						continue;
 
 					if(data.clear_condition_flag_1 == 1)
@@ -459,7 +458,7 @@ public class cSceneStoryList : cScene {
 					if(data.challenge_mission_level_id != chapter_num)
 						continue;
 					
-					if(data.challenge_mission_id != create_cnt)
+					if(data.challenge_mission_id != episode.challenge_mission_id)
 						continue;
 					
 					if(data.clear_condition_flag_1 == 1)
