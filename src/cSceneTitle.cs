@@ -637,7 +637,7 @@ public class cSceneTitle : cScene
                     url = cSystem.ServerMgr.GetDomain(cServerConnectManager.eUrlType.Domain);
                     // Every "'userid'" token in the news path is replaced with this player's
                     // numeric ID before the domain and the webview root are prefixed.
-                    url += CVal.WEBVIEW_ROOT + osirase_url.Replace("'userid'", cSystem.PrefMgr.UserData.Basic.UserId.ToString());
+                    url += CVal.WEBVIEW_ROOT + (osirase_url ?? string.Empty).Replace("'userid'", cSystem.PrefMgr.UserData.Basic.UserId.ToString());
                     // Adds titlepage=1 with "?" when the URL has no query yet, otherwise with "&".
                     // For example, "a/b" becomes "a/b?titlepage=1", and "a/b?x=1" becomes
                     // "a/b?x=1&titlepage=1".
