@@ -30,7 +30,7 @@ public partial class cSceneTransition : cScene
             bool is_all = true;
             // Records whether the cache file of one table exists and returns that flag. This flag
             // is what the completion loop waits on. A table re-requested only because of a newer
-            // version already holds true here.
+            // version is set back to false by the caller.
             Func<eNextMaster, bool> Fn_CheckReadMaster = (fn_master) =>
             {
                 //ファイルが無へまたは新しいバージョンが存在する場合にダウンロードする
@@ -295,6 +295,7 @@ public partial class cSceneTransition : cScene
                 // tables that have a request method. The check runs before is_new is read, so
                 // every such table gets an entry even when it is new.
                 if(null != master && (Fn_CheckReadMaster(_v)==false || is_new)){
+                    if(is_new){ m_DownloadMasterFile[_v] = false; is_all = false; }
                     // The counter rises once per issued request. The footer shows the running
                     // total, so after the third request it reads "/3".
                     m_MasterDownloadCount++;
@@ -313,8 +314,8 @@ public partial class cSceneTransition : cScene
                 if(m_TipsImage2) cExtensions.SafeSetActivate(m_TipsImage2, false);
             }
 
-            // True means every cache file existed. Tables requested only for a newer version do
-            // not make this false.
+            // True means every cache file existed and no table was requested for a newer version.
+            // Tables requested only for a newer version also make this false.
             return is_all;
         };
 
@@ -819,7 +820,7 @@ public partial class cSceneTransition : cScene
             else{
                 //異なるか存在しないマスターファイルを検索（存在しない場合はダウンロード）
                 bool _is_all = Fn_CheckLocalData(list.Master);
-                // At least one file was missing, so the notify flags are raised and the method
+                // At least one file was missing or outdated, so the notify flags are raised and the method
                 // waits for the replies in later calls.
                 if(false == _is_all){
                     cSystem.ServerMgr.IsPermissionNotify = true;

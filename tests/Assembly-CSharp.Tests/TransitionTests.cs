@@ -97,6 +97,42 @@ public class TransitionTests
         }
     }
 
+    // A later start with every table kept: the overall master version is the same, but one table (Cards) is newer on the
+    // server. That table is asked for again, and the step waits for its reply and keeps it before it moves on.
+    [Fact]
+    public void ANewerTableWithItsFileKeptIsFetchedAndKeptBeforeTheStepMovesOn()
+    {
+        using (var server = new GameServer())
+        {
+            GameSystem.Boot(server);
+            string cache = cIOManager.GetDirectory(cIOManager.eDirectory.Cache);
+            var files = Resources.Load<cExcelData_MasterFileName>("Settings/MasterFileName").param.Select(p => cache + p.file_name + ".bytes").Distinct().ToList();
+            files.ForEach(f => File.WriteAllBytes(f, new byte[0]));   // every table kept from an earlier start
+            try
+            {
+                server.On("GetMst", GameSystem.Encrypted("{\"result\":1,\"code\":1,\"data\":[]}"));
+                GameSystem.Reply(server, T.GlobalAppVersion, "{\"Android\":{\"Latest\":\"1.0\",\"Demand\":\"1.0\"},\"iOS\":{},\"Master\":{\"Commons\":5,\"Cards\":4}}");
+                cSystem.ServerMgr.Connect_GlobalAppVersion(Object.FindObjectOfType<cSystem>());
+                SceneManager.LoadScene("Logo");
+                Assert.True(GameSystem.Await(() => cSystem.m_DomainDone));
+                Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+                cSystem.PrefMgr.SaveData.AppVersion = LitJson.JsonMapper.ToObject<M.cReceiveVersions>("{\"Android\":{},\"iOS\":{},\"Master\":{\"Commons\":5,\"Cards\":3}}");
+
+                Object.FindObjectOfType<cSceneLogo>().OnChangeScene_Login();
+                cSceneTransition scene = EnterTransition();
+                PlayMakerFSM fsm = Route(scene, "TO_LOGIN", "DownloadMaster", "InitDataBase");
+                Frames.Run(1);
+                scene.OnToLogin();
+                Game.Call(scene, "OnDownloadMaster");
+
+                Assert.True(GameSystem.Await(() => fsm.ActiveStateName == "InitDataBase", 20));
+                Assert.Equal(new[] { GameSystem.Api(T.GetMstCards) }, server.Requests.Where(r => r.Path.StartsWith("GetMst")).Select(r => r.Path));
+                Assert.Single(files, f => new FileInfo(f).Length > 0);   // the Cards reply, kept
+            }
+            finally { files.ForEach(File.Delete); }
+        }
+    }
+
     // Title to Main for a player past the tutorial: the tutorial check marks every tutorial done, the login bonus of version 1 (from the
     // Commons master) is asked for the player; with none to receive today Main is loaded.
     [Fact]
