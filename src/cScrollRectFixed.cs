@@ -146,7 +146,7 @@ public class cScrollRectFixed : ScrollRect
                 // A partial step makes sure each page turn moves at least one full item.
                 if (Mathf.Abs(position - this.AnchoredPosition) < this.InfinityScroll.ItemScale)
                 {
-                    position += this.InfinityScroll.ItemScale;
+                    position += (this.m_PagingDirection != cnxDefine.eDirection.Reverse) ? this.InfinityScroll.ItemScale : -this.InfinityScroll.ItemScale;
                 }
                 Hashtable   table = new Hashtable();
                 table.Add("From", this.AnchoredPosition);
@@ -182,6 +182,7 @@ public class cScrollRectFixed : ScrollRect
     public void OnPointerDown(PointerEventData e)
     {
         iTween.Stop(this.gameObject);
+        this.m_PagingUpdating = false;
         // Marks the swipe start time and stops the snap tween as soon as the pointer touches the
         // content.
         this.m_SwipeDuration = cRealTime.Time;

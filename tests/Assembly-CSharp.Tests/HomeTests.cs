@@ -56,6 +56,34 @@ public class HomeTests
     }
 
     [Fact]
+    public void AdBannerTurnsThePageAfterATapStoppedItsTurn()
+    {
+        Frames.Reset();
+        var view = new GameObject("AdScroll");
+        view.AddComponent<RectTransform>();
+        var scroll = view.AddComponent<cScrollRectFixed>();
+        var content = Game.Part(view, "AdBana").AddComponent<RectTransform>();
+        var infinite = content.gameObject.AddComponent<cInfiniteScroll>();
+        Game.Set(infinite, "m_ItemBase", Game.Part(content.gameObject, "ItemBase").AddComponent<RectTransform>());   // 100 high
+        scroll.content = content;
+        scroll.movementType = UnityEngine.UI.ScrollRect.MovementType.Unrestricted;   // an endless list
+        Frames.Run(1);
+
+        scroll.PagingForward();
+        Frames.Run(3);                                               // the page is turning
+        scroll.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));   // a tap, no drag
+        float tapped = -content.anchoredPosition.y;
+        Assert.True(tapped > 0 && tapped < 100);
+
+        scroll.PagingForward();
+        Frames.Run(30);
+
+        float turned = -content.anchoredPosition.y;
+        Assert.True(turned > tapped, "the page did not turn: " + turned);
+        Assert.Equal(0f, turned % 100f, 3);
+    }
+
+    [Fact]
     public void MenuOptionsTurnedOffAreSavedAndComeBackAfterARestart()
     {
         GameSystem.Boot(null);
