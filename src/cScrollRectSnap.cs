@@ -74,15 +74,16 @@ public class cScrollRectSnap : ScrollRect
     {
         base.Awake();
         // Pages are evenly spaced from 0 to 1; 3 pages gives a step of 0.5, so the page positions
-        // are 0, 0.5 and 1. A single page makes this step a division by zero.
-        this.m_PageValue.x = 1.0f / (this.m_Pages.x - 1);
-        this.m_PageValue.y = 1.0f / (this.m_Pages.y - 1);
+        // are 0, 0.5 and 1. A single page gets a step of 0, so its only position is 0.
+        this.m_PageValue.x = this.m_Pages.x > 1 ? 1.0f / (this.m_Pages.x - 1) : 0;
+        this.m_PageValue.y = this.m_Pages.y > 1 ? 1.0f / (this.m_Pages.y - 1) : 0;
     }
 
     protected override void Start()
     {
         base.Start();
         this.m_TargetPosition = this.SnapPosition;
+        this.m_PagingTime = this.m_AutoPagingTime;
     }
 
     private void Update()
@@ -152,9 +153,9 @@ public class cScrollRectSnap : ScrollRect
         if (this.horizontal == true && this.m_Pages.x > 0)
         {
             index.x = Mathf.RoundToInt(this.normalizedPosition.x / this.m_PageValue.x);
-            // The upper clamp is m_Pages, not m_Pages - 1, but the rounded position cannot go past
-            // the last page anyway.
-            index.x = Mathf.Clamp(index.x, 0, this.m_Pages.x);
+            // The upper clamp is m_Pages - 1, the last page, since elastic overscroll can push the
+            // rounded position past it.
+            index.x = Mathf.Clamp(index.x, 0, this.m_Pages.x - 1);
             if (index.x != this.m_Index.x)
             {
                 changed = true;
@@ -164,7 +165,7 @@ public class cScrollRectSnap : ScrollRect
         if (this.vertical == true && this.m_Pages.y > 0)
         {
             index.y = Mathf.RoundToInt(this.normalizedPosition.y / this.m_PageValue.y);
-            index.y = Mathf.Clamp(index.y, 0, this.m_Pages.y);
+            index.y = Mathf.Clamp(index.y, 0, this.m_Pages.y - 1);
             if (index.y != this.m_Index.y)
             {
                 changed = true;
