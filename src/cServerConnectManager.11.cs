@@ -776,7 +776,7 @@ public partial class cServerConnectManager : cSingleton<cServerConnectManager>
 				public int train_card_num { get; private set; }
 
 				// 列車カードID
-				public int train_card_ids { get; private set; }
+				public int[] train_card_ids { get; private set; }
 		}
 
 		/// <summary>
