@@ -394,7 +394,7 @@ public partial class cServerConnectManager : cSingleton< cServerConnectManager >
 				// The newest master version is the largest per-table version. For example, if
 				// Cards is 300, Items is 1200 and every other table is lower, the result is 1200.
 				// Master must be non-null here, or the read throws. A table property left out of
-				// this list, such as HomeLayoutPartsTypes, never affects the result.
+				// this list never affects the result.
 				m_LatestMasterVersion = cMath.Max
 				(
 					Master.AppPurchaseProducts,
@@ -457,6 +457,7 @@ public partial class cServerConnectManager : cSingleton< cServerConnectManager >
 					Master.EventMissions,
 					Master.PartsShops,
 					Master.HomeLayoutParts,
+					Master.HomeLayoutPartsTypes,
 					Master.CardEvolutions,
 					Master.SonarGroupPoints,
 					Master.SonarGroups,
