@@ -214,11 +214,10 @@ public partial class cServerConnectManager : cSingleton<cServerConnectManager>
             //クエリがいる通信
             case eConnectType.GetPostal:
             case eConnectType.GetWeather:
-                // Query-style requests start with the API path plus "=", and the API path is
-                // appended a second time below, so the address holds it twice with the caller's
-                // value at the end.
+                // Query-style requests use the API path plus "=", with the caller's value at the
+                // end.
                 sb.Append(m_Setting.GetAPI(type) + "=");
-                break;
+                return sb.ToString();
             //通常処理
             default:
                 // All other requests use the game domain, so SetDomain must run for Domain before
