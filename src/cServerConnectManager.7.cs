@@ -350,7 +350,13 @@ public partial class cServerConnectManager : Library.DesignPattern.cSingleton<cS
 				{
 					using (CryptoStream crypto_stream = new CryptoStream(memory_stream, decryptor, CryptoStreamMode.Read))
 					{
-						crypto_stream.Read(plain_bytes, 0, plain_bytes.Length);
+						int total = 0;
+						int read;
+						while ((read = crypto_stream.Read(plain_bytes, total, plain_bytes.Length - total)) > 0)
+						{
+							total += read;
+						}
+						System.Array.Resize(ref plain_bytes, total);
 						return plain_bytes;
 					}
 				}
