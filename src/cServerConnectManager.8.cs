@@ -697,7 +697,7 @@ using System.Linq;
             {
                 if (!string.IsNullOrEmpty(text))
                 {
-                    if ((text[0].Equals("[") && text[text.Length - 1].Equals("]")) || (text[0].Equals("(") && text[text.Length - 1].Equals(")")))
+                    if ((text[0] == '[' && text[text.Length - 1] == ']') || (text[0] == '{' && text[text.Length - 1] == '}'))
                     {
                         LitJson.JsonData pData = LitJson.JsonMapper.ToObject(text);
 
@@ -707,10 +707,11 @@ using System.Linq;
 
                             if (pCheckServerError != null)
                             {
-                                // The payload is m_Type followed by the first four entries of the
-                                // error-check result, in order. Receivers index into this array,
-                                // so its order must stay as it is.
-                                m_pSubjectData.Add(cnxDefine.eSendType.ServerError, new object[] { m_Type, pCheckServerError[0], pCheckServerError[1], pCheckServerError[2], pCheckServerError[3] });
+                                // The payload is m_Type followed by the three entries of the
+                                // error-check result (message, debug message, request) and code 0,
+                                // in order. Receivers index into this array, so its order must stay
+                                // as it is.
+                                m_pSubjectData.Add(cnxDefine.eSendType.ServerError, new object[] { m_Type, pCheckServerError[0], pCheckServerError[1], pCheckServerError[2], 0 });
 
                                 // SendSubject has to run on the Unity main thread, so the
                                 // coroutine moves there before sending and moves back to the

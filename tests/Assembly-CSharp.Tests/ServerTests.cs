@@ -88,6 +88,22 @@ public class ServerTests
         }
     }
 
+    // A plain JSON reply that carries Result false is a server error with its own message.
+    [Fact]
+    public void APlainJsonReplyWithResultFalseIsAServerError()
+    {
+        using (var server = new GameServer())
+        {
+            GameSystem.Boot(server, "SERVER_MULTI_ACCESS_CODE=99");
+            server.On(GameSystem.Api(T.UserLogin), "{\"Result\":false,\"Message\":\"stop\"}");
+
+            var seen = Send().Seen;
+
+            Assert.Equal(cnxDefine.eSendType.ServerError, seen[0].Command);
+            Assert.Equal(new object[] { T.UserLogin, "stop", 0, 0 }, seen[0].Argument);
+        }
+    }
+
     // Going back to the title clears the queues while a request is still on the line; the next request is still sent and answered.
     [Fact]
     public void ARequestAfterClearingTheQueuesMidRequestIsAnswered()
