@@ -20,6 +20,7 @@ public class cSpriteFont : MonoBehaviour
     /// </summary>
     static string _decode = "0123456789";
     Vector3 my_pos = new Vector3(0, 0, 0);
+    bool my_pos_recorded = false;
     void Start()
     {
     }
@@ -43,14 +44,15 @@ public class cSpriteFont : MonoBehaviour
        for (int j = 0; j < transform.childCount; j++)
            Destroy(transform.GetChild(j).gameObject);
 
-       // A stored position of (0,0,0) counts as not yet recorded. The first call records the left
+       // The first call records the left
        // edge, and later calls move back to it before aligning again.
-       if (my_pos.x != 0 || my_pos.y != 0 || my_pos.z != 0) {
+       if (my_pos_recorded) {
            //一度左端に戻しとく
            transform.localPosition = my_pos;
        }
        else {
            my_pos = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
+           my_pos_recorded = true;
        }
        
        foreach (char str in text) // 文字列を1文字ごとに分ける
