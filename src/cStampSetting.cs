@@ -321,6 +321,8 @@ public class cStampSetting : cMonoBehaviourEx{
 					// set, the rest of this drag does nothing.
 					if( cSystem.MultiPlayMgr.stamp_ids.ContainsKey( id ) == false )
 					{
+						m_DropType = false;
+						m_DragStampId = -1;
 						return; //上のスタンプをドラッグしつつ、下のスタンプに指が当たると返却以下に行かない関数を返す。
 					}
 					m_DragStampId = id;
@@ -350,8 +352,8 @@ public class cStampSetting : cMonoBehaviourEx{
 		// ドラッグしてるのが下からのとき
 		if( m_DropType )
 		{
-			// Adding to a slot overwrites whatever stamp was there. Only this branch saves; swaps
-			// and removals change the set without calling SaveStampData.
+			// Adding to a slot overwrites whatever stamp was there. Adds, swaps and removals all
+			// save the set.
 			if( 0 <= m_DropId )
 			{
 				OnPlaySEOK();
@@ -363,7 +365,7 @@ public class cStampSetting : cMonoBehaviourEx{
 		else  // ドラックをやめた指を離したとき..上から下
 		{
 			m_RemoveDropRect.gameObject.SetActive( false );
-			if( 0 <= m_DropId )
+			if( 0 <= m_DropId && 0 <= m_DragStampId )
 			{
 				OnPlaySEOK();
 				// ドロップされたスタンプと今あるスタンプをスワップして登録
@@ -381,6 +383,7 @@ public class cStampSetting : cMonoBehaviourEx{
 				}
 				SetUsedList();
 				SetStampList( false );
+				SaveStampData();
 			}
 			else if( m_DropId == -2 )
 			{
@@ -388,6 +391,7 @@ public class cStampSetting : cMonoBehaviourEx{
 				cSystem.MultiPlayMgr.stamp_ids.Remove( m_DragStampId );  // ドラッグしていたスタンプを削除
 				SetUsedList();
 				SetStampList( false );
+				SaveStampData();
 			}
 		}
 	}
