@@ -21,13 +21,13 @@ public class cStationLongPress : cMonoBehaviourEx, IPointerDownHandler, IPointer
 
 	public bool IsPressed { get; private set; }
 	/// <summary>
-	/// Returns m_Time when the remaining time exceeds it, otherwise the raw start timestamp.
+	/// Time held since the press, at most m_Time.
 	/// </summary>
 	public float DurationTime
 	{
 		get {
-			var result = m_DurationTime - ((m_RealTime) ? cRealTime.Time : UnityEngine.Time.time);
-			return (result > m_Time) ? m_Time : m_DurationTime;
+			var result = m_DurationTime - (m_TargetTime - m_Time);
+			return (result > m_Time) ? m_Time : result;
 		}
 	}
 	public Camera pCanvasCamera
@@ -70,9 +70,12 @@ public class cStationLongPress : cMonoBehaviourEx, IPointerDownHandler, IPointer
 		m_DurationTime = time;
 		m_TargetTime = time + m_Time;
 		
-		// Stored as a 0..1 fraction of the camera's pixel size, so the panel position does not
-		// depend on screen resolution.
-		m_PointerPosition = new Vector2 ((e.position.x / this.pCanvasCamera.pixelWidth), (e.position.y / this.pCanvasCamera.pixelHeight));
+		// Stored as a 0..1 fraction of the camera's pixel size (the screen's when there is no
+		// camera), so the panel position does not depend on screen resolution.
+		var cam = this.pCanvasCamera;
+		float width = (cam != null) ? cam.pixelWidth : Screen.width;
+		float height = (cam != null) ? cam.pixelHeight : Screen.height;
+		m_PointerPosition = new Vector2 ((e.position.x / width), (e.position.y / height));
 	}
 
 	public void OnPointerUp(PointerEventData e)
