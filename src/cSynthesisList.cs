@@ -1127,7 +1127,7 @@ public class cSynthesisList : cMonoBehaviourEx
                     return;
                 }
             }
-            else if (state == CARDID_STATE && m_MstSelectTrainData.card_id != m_MstMarialTrainData.card_id)
+            else if (state == CARDID_STATE && m_MstSelectTrainData != null && m_MstSelectTrainData.str_card_id != m_MstMarialTrainData.card_id)
             {
                 return;
             }
@@ -1286,7 +1286,10 @@ public class cSynthesisList : cMonoBehaviourEx
         {
             m_PmFsm.FsmVariables.GetFsmInt("ListSortType").Value = m_SortType;
         }
-        Listing();
+        if(!cSystem.RemoingStateFlag)
+            Listing();
+        else
+            MatirialListing();
 
         GameObject sortObj;
         if (GameObject.Find("RemodeingTrainList") != null)
@@ -1341,9 +1344,8 @@ public class cSynthesisList : cMonoBehaviourEx
                 break;
             //カード順
             case 1:
-                // The card-order case rebuilds the upgrade list even during material selection.
                 SortGetDate();
-                SetCardList();
+                SetMaterialCardList();
                 break;
 
             default:
