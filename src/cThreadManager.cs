@@ -91,6 +91,14 @@ public sealed class cThreadManager : cSingleton<cThreadManager>
 
 			//停止
 			CielaSpike.Task    task = m_ObjectList[i].Task;
+			// Not started yet: drop the entry now and run its finish callback, as for a cancelled task.
+			if( task == null )
+			{
+				cThreadObject obj = m_ObjectList[i];
+				m_ObjectList.RemoveAt( i );
+				if( obj.OnFinishEvent != null ) obj.OnFinishEvent();
+				break;
+			}
 			// Cancellation is only requested here; the entry is removed and its finish callback
 			// runs when the scheduler later sees the Cancelled state.
 			task.Cancel();
@@ -175,9 +183,12 @@ public sealed class cThreadManager : cSingleton<cThreadManager>
 				//エラーチェック
 				else if( task.State == CielaSpike.TaskState.Error )
 				{
-					// An entry in the Error state is never removed, so with logging on this
-					// message repeats every frame.
+					// An entry in the Error state is logged once, its finish callback runs, and it
+					// is removed.
 					if( m_ObjectList[i].IsOutputLog ) Debug.LogError( "cThreadManager ⇒ "+ task.Exception.Message +"("+ m_ObjectList[i].Data +")" );
+					if( m_ObjectList[i].OnFinishEvent != null ) m_ObjectList[i].OnFinishEvent();
+
+					m_ObjectList.RemoveAt( i );
 				}
 				else
 				{

@@ -125,6 +125,29 @@ public class ServerTests
         }
     }
 
+    // Work on the thread manager that fails still ends: its finish callback runs and it leaves the list.
+    [Fact]
+    public void FailedBackgroundWorkStillReportsItsEnd()
+    {
+        using (var server = new GameServer())
+        {
+            GameSystem.Boot(server);
+            int before = cSystem.ThreadMgr.Count;
+            bool done = false;
+
+            cSystem.ThreadMgr.Play(Fails(), () => done = true);
+
+            Assert.True(GameSystem.Await(() => done));
+            Assert.Equal(before, cSystem.ThreadMgr.Count);
+        }
+    }
+
+    static System.Collections.IEnumerator Fails()
+    {
+        yield return null;
+        throw new System.InvalidOperationException("broken reply");
+    }
+
     // The multi-access code is not shown: the request is sent again after SERVER_ACCESS_TIMER seconds.
     [Fact]
     public void TheMultiAccessCodeSendsTheRequestAgain()
