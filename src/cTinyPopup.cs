@@ -553,14 +553,12 @@ public void SetTrainInfoData()
 				name = CARD_ICON_INITIAL + afterstr.ToString("D4");
 				cGraphicAutoBind.Create( disimageAfter, CARD_ICON_FOLDER + "/" + name, name);
 
-				// When before is nonzero but BeforeTrainData is null, the station lookups below
-				// read BeforeTrainData.
-				cServerConnectManager.cStationData fromstation = searchStationData ( BeforeTrainData.from_station_id );
-				cServerConnectManager.cStationData tostation = searchStationData ( BeforeTrainData.to_station_id );
+				// When before is nonzero but BeforeTrainData is null, only the after-side stations
+				// are looked up and the before section is left blank.
 				cServerConnectManager.cStationData afterfromstation = searchStationData ( AfterTrainData.from_station_id );
 				cServerConnectManager.cStationData aftertostation = searchStationData ( AfterTrainData.to_station_id );
                 
-				m_SectionText.text = fromstation.station_name + "\n" + "||" + "\n" + tostation.station_name;
+				m_SectionText.text = string.Empty;
 				m_AfterSectionText.text = afterfromstation.station_name + "\n" + "||" + "\n" + aftertostation.station_name;
 			}
 			// With no before data, the before-side text fields are blanked and only the after side

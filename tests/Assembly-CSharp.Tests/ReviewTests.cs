@@ -90,4 +90,26 @@ public class ReviewTests
             Assert.Equal("SWITCH_3", fsm.ActiveStateName);
         }
     }
+
+    // The organisation popup for a slot whose old card has an id (3) but no data: it shows the new card and its section.
+    [Fact]
+    public void TinyPopupShowsTheNewCardWhenTheOldCardHasNoData()
+    {
+        GameSystem.Boot(null);
+        Game.Master<cServerConnectManager.cReceiveGetMasterStationData2>(cSystem.DatabaseMgr.InitStation2,
+            "{\"data\":[{\"id\":10,\"prefecture_id\":1,\"station_name\":\"Oka\"},{\"id\":11,\"prefecture_id\":1,\"station_name\":\"Kita\"}]}");
+        var go = new GameObject("TinyPopup");
+        go.SetActive(false);                                                // a scene object, its fields set in the scene file
+        var popup = go.AddComponent<cTinyPopup>();
+        foreach (string field in new[] { "m_TrainId", "m_AfterTrainId", "m_TrainName", "m_AfterTrainName", "m_PowerText",
+            "m_AfterPowerText", "m_SectionText", "m_AfterSectionText", "m_RouletText", "m_AfterRouletText" })
+            Game.Set(popup, field, new GameObject(field).AddComponent<Text>());
+        var after = JsonMapper.ToObject<cServerConnectManager.cTrainCardData>(
+            "{\"id\":7,\"card_name\":\"Blue\",\"from_station_id\":10,\"to_station_id\":11}");
+
+        popup.SetTrainData(after, null, 7, 3);
+
+        Assert.Equal("Blue", ((Text)Game.Get(popup, "m_AfterTrainName")).text);
+        Assert.Equal("Oka\n||\nKita", ((Text)Game.Get(popup, "m_AfterSectionText")).text);
+    }
 }
