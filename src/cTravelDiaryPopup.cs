@@ -85,14 +85,17 @@ public class cTravelDiaryPopup : cActor
         // ボタンクリックに反応
         if ( m_Left != null )
         {
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
         if ( m_Right != null )
         {
+            m_Right.onClick.RemoveListener( OnClickButtonRight );
             m_Right.onClick.AddListener( OnClickButtonRight );
         }
         if ( m_Button1 != null )
         {
+            m_Button1.onClick.RemoveListener( OnClickButtonOther );
             m_Button1.onClick.AddListener( OnClickButtonOther );
         }
     }
@@ -119,18 +122,21 @@ public class cTravelDiaryPopup : cActor
         if ( m_Left != null )
         {
             m_OkAction = left_action;
-            // Start already added these listeners, so the first open leaves each button with two,
-            // and one click runs its handler twice; Close removes all of them.
+            // Start also adds these listeners, so each is removed first to keep one per button;
+            // Close removes all of them.
+            m_Left.onClick.RemoveListener(OnClickButtonLeft);
             m_Left.onClick.AddListener(OnClickButtonLeft);
         }
         if ( m_Right != null )
         {
             m_CancelAction = right_action;
+            m_Right.onClick.RemoveListener(OnClickButtonRight);
             m_Right.onClick.AddListener(OnClickButtonRight);
         }
         if ( m_Button1 != null )
         {
             m_OtherAction = button_action;
+            m_Button1.onClick.RemoveListener(OnClickButtonOther);
             m_Button1.onClick.AddListener(OnClickButtonOther);
         }
     }
@@ -237,9 +243,9 @@ public class cTravelDiaryPopup : cActor
     {
         // フレームの位置を戻す
         m_Popup_now_size = m_Popup_Start_size;
-        // Re-reads the default height from the current frame, so this must run while the frame is
-        // at its full height, before the next line collapses it.
-        m_Popup_Default_size = m_Frame.sizeDelta.y;
+        // Keeps the larger of the known default height and the current frame height, so a
+        // collapsed frame does not become the open target.
+        m_Popup_Default_size = Mathf.Max(m_Popup_Default_size, m_Frame.sizeDelta.y);
         m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x, m_Popup_Start_size);
 
         TransitionFSM("TRANSITION");
@@ -260,12 +266,12 @@ public class cTravelDiaryPopup : cActor
         // 位置
         if (m_TitleText.localPosition.x < 0)
         {
-            // Both events are sent when the title has passed x = 0, with SWITCH_2 sent after
-            // SWITCH_1.
             TransitionFSM("SWITCH_1");
         }
-
-        TransitionFSM("SWITCH_2");
+        else
+        {
+            TransitionFSM("SWITCH_2");
+        }
     }
 
     //-----------------------------------------------------------

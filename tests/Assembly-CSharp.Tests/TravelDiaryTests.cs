@@ -122,4 +122,25 @@ public class TravelDiaryTests
             Assert.Equal("21位", ranking.transform.GetChild(0).Find("Acce/Num").GetComponent<Text>().text);
         }
     }
+
+    // The popup's title slides in; once it has passed x = 0 the FSM goes on to open the frame (SWITCH_1) and
+    // gets no SWITCH_2, which there would start an open step at once.
+    [Fact]
+    public void DiaryPopupTitleThatArrivedSendsOnlyTheOpenEvent()
+    {
+        Frames.Reset();
+        var popup = new GameObject("DiaryPopup");
+        var script = popup.AddComponent<cTravelDiaryPopup>();
+        Game.Set(script, "m_TitleText", Game.Part(popup, "Title").AddComponent<RectTransform>()).localPosition = new Vector3(1, 0, 0);
+        var fsm = popup.AddComponent<PlayMakerFSM>();
+        fsm.Fsm.AddState("Title").AddTransition("SWITCH_1", "Open").AddTransition("SWITCH_2", "Title");
+        fsm.Fsm.AddState("Open").AddTransition("SWITCH_2", "OpenStep");
+        fsm.Fsm.AddState("OpenStep");
+        fsm.Fsm.Start();
+        Game.Set(script, "_PlayMakerFSM", fsm);
+
+        Game.Call(script, "TitleMove");                                     // x 1 -> -1
+
+        Assert.Equal("Open", fsm.ActiveStateName);
+    }
 }
