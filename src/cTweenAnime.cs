@@ -98,8 +98,8 @@ public class cTweenAnime : cUiTweener
             value = m_pSprite[m_nFrom];
 
             // The tween drives a number on this object rather than the Image itself. iTween
-            // reports each step through OnUpdateTween and the end through OnCompleteTween, which
-            // it finds by name.
+            // reports each step through OnUpdateTweenValue and the end through OnCompleteTween,
+            // which it finds by name.
             Hashtable hParam = new Hashtable();
 
             /// :ja:スタート地点 :en:Starting point
@@ -117,7 +117,7 @@ public class cTweenAnime : cUiTweener
             /// :ja:TimeScaleでアニメーションを無視する設定 :en:Setting to ignore animation with TimeScale
             hParam.Add("ignoretimescale", true);
             /// :ja:内部で変動がある場合に呼び出される関数 :en:Function called when there is a change internally
-            hParam.Add("onupdate", "OnUpdateTween");
+            hParam.Add("onupdate", "OnUpdateTweenValue");
             /// :ja:iTweenが完了したときに呼び出される関数 :en:Function to call when iTween completes
             hParam.Add("oncomplete", "OnCompleteTween");
             //iTween起動
@@ -193,6 +193,14 @@ public class cTweenAnime : cUiTweener
     protected void OnUpdateTween(int value)
     {
         this.value = m_pSprite[value];
+    }
+
+    /// <summary>
+    /// :ja:iTweenの値をキーに変換 :en:Convert the iTween value to a key
+    /// </summary>
+    private void OnUpdateTweenValue(float value)
+    {
+        OnUpdateTween((int)value);
     }
 
     /// <summary>
