@@ -106,8 +106,8 @@ public class cWebViewController : cMonoBehaviourEx {
 				margins.height /= cvRate.h;
 			}
 
-			l = 800f - ( margins.x + margins.width );
-			b = 1280f - ( margins.y + margins.height );
+			l = (float)Screen.width - ( margins.x + margins.width );
+			b = (float)Screen.height - ( margins.y + margins.height );
 		}
 
         m_WebViewObject.Init( CallFromJS );
