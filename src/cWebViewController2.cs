@@ -38,7 +38,7 @@ public class cWebViewController2 : cMonoBehaviourEx {
 				return;
 			}
 
-			string[] str1 = message.Split('=');
+			string[] str1 = message.Split( new char[] { '=' }, 2 );
 			switch( str1[0] )
 			{
 			case "url":
