@@ -297,9 +297,9 @@ public class cSelnoriaPopup : cActor
     private void OpenReset()
     {
         m_Popup_now_size = m_Popup_Start_size;
-        // The current frame height becomes the target, so this must run while the frame still has
-        // its full size.
-        m_Popup_Default_size = m_Frame.sizeDelta.y;
+        // The larger of the known full height and the current frame height becomes the target, so
+        // a collapsed frame does not.
+        m_Popup_Default_size = Mathf.Max(m_Popup_Default_size, m_Frame.sizeDelta.y);
         m_Frame.sizeDelta = new Vector2(m_Frame.sizeDelta.x,m_Popup_Start_size);
         TransitionFSM("TRANSITION");
     }
@@ -312,8 +312,8 @@ public class cSelnoriaPopup : cActor
         m_TitleText.AddPositionX(-2.0f);
         if (m_TitleText.localPosition.x < 0.0f)
         {
-            // Both events are sent when the title has passed zero, SWITCH_1 first.
             TransitionFSM("SWITCH_1");
+            return;
         }
         TransitionFSM("SWITCH_2");
     }
