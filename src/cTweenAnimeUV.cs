@@ -168,7 +168,7 @@ public class cTweenAnimeUV : cUiTweener
             /// :ja:TimeScaleでアニメーションを無視する設定 :en:Setting to ignore animation with TimeScale
             hParam.Add("ignoretimescale", true);
             /// :ja:内部で変動がある場合に呼び出される関数 :en:Function called when there is a change internally
-            hParam.Add("onupdate", "OnUpdateTween");
+            hParam.Add("onupdate", "OnUpdateTweenValue");
             /// :ja:iTweenが完了したときに呼び出される関数 :en:Function to call when iTween completes
             hParam.Add("oncomplete", "OnCompleteTween");
             //iTween起動
@@ -237,6 +237,14 @@ public class cTweenAnimeUV : cUiTweener
     protected void OnUpdateTween(int value)
     {
         this.value = value;
+    }
+
+    /// <summary>
+    /// :ja:iTweenの値をキーに変換 :en:Convert the iTween value to a key
+    /// </summary>
+    private void OnUpdateTweenValue(float value)
+    {
+        OnUpdateTween((int)value);
     }
 
     /// :ja:最後のキーまで到達 :en:Reach the last key

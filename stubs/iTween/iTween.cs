@@ -280,10 +280,7 @@ public class iTween : MonoBehaviour
             if (mb == null || mb is iTween) continue;     // its own methods (Complete, ...) are no callbacks
             System.Reflection.MethodInfo m = Messages.Find(mb.GetType(), method);
             if (m == null) continue;
-            object arg = value;
-            var ps = m.GetParameters();
-            if (ps.Length == 1 && arg is float && ps[0].ParameterType == typeof(int)) arg = (int)(float)arg;
-            Messages.Call(mb, method, arg);
+            Messages.Call(mb, method, value);
         }
     }
 }
