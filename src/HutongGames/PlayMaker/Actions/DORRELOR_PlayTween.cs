@@ -153,8 +153,8 @@ namespace HutongGames.PlayMaker.Actions
                         break;
                     }
                     // Deactivation is skipped if any finished tween of the group faces another way
-                    // than the configured direction.
-                    if (tw.Direction != direction)
+                    // than the one named by disableWhenFinished.
+                    if ((int)tw.Direction != (int)disableWhenFinished)
                     {
                         isForward = false;
                     }
