@@ -605,15 +605,13 @@ public sealed class cCameraMain : cCamera, IPointerClickHandler, IPointerUpHandl
         {
             get
             {
-                float time = m_DurationTime - ( ( m_RealTime )
-                                                ? cRealTime.Time
-                                                : Time.time );
+                float time = m_DurationTime - ( m_TargetTime - m_Time );
 
                 if ( time > m_Time )
                 {
                     return m_Time;
                 }
-                return m_DurationTime;
+                return time;
             }
         }
 
