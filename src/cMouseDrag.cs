@@ -121,16 +121,15 @@ public class cMouseDrag : MonoBehaviour
     {
         get
         {
-            // Returns m_Time when more than m_Time remains; otherwise returns the raw stored start
-            // time, not a remaining duration.
-            var d = m_DurationTime - ((m_RealTime) ? cRealTime.Time : Time.time);
+            // The time held since the press, at most m_Time.
+            var d = m_DurationTime - (m_TargetTime - m_Time);
 
             if (d > m_Time)
             {
                 return m_Time;
             }
 
-            return m_DurationTime;
+            return d;
         }
     }
 
