@@ -64,10 +64,12 @@ public class cMultiPartyPlayerObj : cMonoBehaviourEx
             if (EffectItem != null)
                 SetEffectItem((int)player.CustomProperties["EffectItem"]);
 
+            // A player from a server before 1.1.8 sets no BoostItem and no BaseRank: no boost, and the rank text stays.
             if (Particle != null)
-                SetBoostEffect((int)player.CustomProperties["BoostItem"]);
+                SetBoostEffect(player.CustomProperties.ContainsKey("BoostItem") ? (int)player.CustomProperties["BoostItem"] : 0);
 
-            SetRankText((int)player.CustomProperties["BaseRank"]);
+            if (player.CustomProperties.ContainsKey("BaseRank"))
+                SetRankText((int)player.CustomProperties["BaseRank"]);
         }
         else
         {
