@@ -2817,13 +2817,13 @@ public class cSceneMain : cScene {
 		Button btn = go.GetComponentInChild<Button>("Image");
 		btn.onClick.AddListener(() =>
 		{
-			// Two listeners are added: the first sends the FSM into WEB_VIEW, and the second sets
-			// the URL.
-			_PlayMakerFSM.SendEvent(eFSM_EventName.WEB_VIEW.ToString());
+			// Two listeners are added: the first sets the URL, and the second sends the FSM into
+			// WEB_VIEW, as OnDMView does.
+			SetWebViewURL(url_top);
 		});
 		btn.onClick.AddListener(() =>
 		{
-			SetWebViewURL(url_top);
+			_PlayMakerFSM.SendEvent(eFSM_EventName.WEB_VIEW.ToString());
 		});
 		RawImage rmg = btn.transform.GetComponent<RawImage>();
 		StartCoroutine(DownloadTexture(rmg, ad_id));
