@@ -208,9 +208,12 @@ public class cSceneCoin_Shop : cScene
                                 case cServerConnectManager.eConnectType.GetPaymentInfo:
                                     {
                                         // The cast uses "as", so a reply of another type gives
-                                        // null and the next line throws on data.result.
+                                        // null, which logs nothing and still moves on.
                                         cServerConnectManager.cReceiveGetPaymentInfo data = subject.SubjectData[i].Argument[1] as cServerConnectManager.cReceiveGetPaymentInfo;
-                                        Debug.Log("[Info] 通信 GetPaymentInfo result:" + data.result + "\n");
+                                        if (data != null)
+                                        {
+                                            Debug.Log("[Info] 通信 GetPaymentInfo result:" + data.result + "\n");
+                                        }
 
                                         cSystem.PrefMgr.UserData.InitPaymentInfo(data);
 
