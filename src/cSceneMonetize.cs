@@ -662,9 +662,11 @@ public class cSceneMonetize : cScene
                                 /* 支払い情報 ------------------------------------------*/
                                 case cServerConnectManager.eConnectType.GetPaymentInfo:
                                     cServerConnectManager.cReceiveGetPaymentInfo getPaymentInfo = subject.SubjectData[a].Argument[1] as cServerConnectManager.cReceiveGetPaymentInfo;
-                                    // The payload is dereferenced without a null check, unlike the
-                                    // other cases, so a payload of another type throws here.
-                                    Debug.Log("[Info] 通信 GetPaymentInfo result:" + getPaymentInfo.result + "\n");
+                                    // A payload of another type is null: nothing is logged and the FSM moves on.
+                                    if (getPaymentInfo != null)
+                                    {
+                                        Debug.Log("[Info] 通信 GetPaymentInfo result:" + getPaymentInfo.result + "\n");
+                                    }
 
                                     cSystem.PrefMgr.UserData.InitPaymentInfo(getPaymentInfo);
 
