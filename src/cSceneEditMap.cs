@@ -1136,9 +1136,9 @@ public class cSceneEditMap : cScene
         // server time passes dtime. Tapped ones fly to the corner and are claimed.
         if ((m_cMode == createMode.FRIEND) || ((int)m_cMode == (int)createMode.MAIN))
         {
-            GameObject[] hearts = GameObject.FindGameObjectsWithTag("Enemy");
+            GameObject[] billboards = GameObject.FindGameObjectsWithTag("Enemy");
             List<int> id_list = new List<int>();
-            foreach (var billboard in hearts)
+            foreach (var billboard in billboards)
             {
                 cFriendBillBoard cfb = billboard.GetComponent<cFriendBillBoard>();
                 if ((int)m_cMode == (int)createMode.MAIN && !cfb.get_ok)
