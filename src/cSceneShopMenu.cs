@@ -644,21 +644,21 @@ public class cSceneShopMenu : cScene
 														}
 													}
 
-													bool stature_popup_open = false;
+													bool resultPopupOpen = false;
 													// The result popup opens only when something was
 													// actually granted: paid, free or coin credits, or a
 													// positive item amount.
 													if( 0 < getInfo.add_icoca || 0 < getInfo.add_free_icoca || 0 < getInfo.add_coin ) {
-														stature_popup_open = true;
+														resultPopupOpen = true;
 													}
 													for(int j = 0; j < getInfo.add_item_data.Length; j++)
 													{
 														if(0 < getInfo.add_item_data[j].item_num) {
-															stature_popup_open = true;
+															resultPopupOpen = true;
 															break;
 														}
 													}
-													if(stature_popup_open){
+													if(resultPopupOpen){
 														// Paid and free additions are combined into one
 														// credit figure for display.
 														popup.SetPopupText(getInfo.point, getInfo.add_icoca + getInfo.add_free_icoca, getInfo.coin, getInfo.add_coin, itemIdArg.ToArray(), itemTypeArg.ToArray(), itemNumArg.ToArray(), itemNameArg.ToArray(), itemAddedArg.ToArray());
