@@ -102,11 +102,11 @@ public class baction : MonoBehaviour
         nlon = Input.location.lastData.longitude;//現在地の経度
 
         // Fixed station coordinates in degrees.
-        double pond_pt_lat = 34.81664276123047;//駅の緯度
-        double pond_pt_lon = 135.57591247558594 ;//駅の経度
+        double station_lat = 34.81664276123047;//駅の緯度
+        double station_lon = 135.57591247558594 ;//駅の経度
 
         //2点間の直線距離を計算
-        double distance = kyori(pond_pt_lat, pond_pt_lon, nlat,nlon);
+        double distance = kyori(station_lat, station_lon, nlat,nlon);
         // kyori returns kilometres, so 0.5 means 500 m. The text multiplies by 1000 to show
         // metres. A NaN distance fails this test and shows as an unknown place.
         if (Math.Abs(distance) <= 0.5) {
