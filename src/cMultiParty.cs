@@ -679,7 +679,7 @@ public class cMultiParty : cMonoBehaviourEx {
 			}
 
 			int npcChosen = 0;
-			int team = 4;
+			int aiType = 4;
 			int num = needFillNPC - cSystem.MultiPlayMgr.m_pListPlayer.Count;
 			if(num < 0) {
 				num = 0;
@@ -688,7 +688,7 @@ public class cMultiParty : cMonoBehaviourEx {
 			if(ev.type == VELDANIA.頂点type) {
 				// 仲間NPCならUserIDが入っている
 				int userId = int.Parse(NPCList[npcOrder[0]]);
-				eventDummy = new cMultiPlayManager.cMultiPlayer(null, 0, team, -(userId), 0, 0);
+				eventDummy = new cMultiPlayManager.cMultiPlayer(null, 0, aiType, -(userId), 0, 0);
 			}
 			// チャレンジ以外
 			else {
@@ -697,7 +697,7 @@ public class cMultiParty : cMonoBehaviourEx {
 					npcChosen++;
 					// 仲間NPCならUserIDが入っている
 					int userId = int.Parse(NPCList[npcOrder[i]]);
-					cMultiPlayManager.cMultiPlayer player = new cMultiPlayManager.cMultiPlayer(null, 0, team, -(userId), 0, 0);
+					cMultiPlayManager.cMultiPlayer player = new cMultiPlayManager.cMultiPlayer(null, 0, aiType, -(userId), 0, 0);
 					cSystem.MultiPlayMgr.m_pListPlayer.Add(player);
 				}
 			}
@@ -707,7 +707,7 @@ public class cMultiParty : cMonoBehaviourEx {
 				shuffleSeats = false;
 				for(int i = cSystem.MultiPlayMgr.m_pListPlayer.Count; i < 4; i++) {
 					int userId = int.Parse(NPCList[npcOrder[npcChosen]]);
-					cMultiPlayManager.cMultiPlayer player = new cMultiPlayManager.cMultiPlayer(null, 0, team, -(userId), 0, 0);
+					cMultiPlayManager.cMultiPlayer player = new cMultiPlayManager.cMultiPlayer(null, 0, aiType, -(userId), 0, 0);
 					cSystem.MultiPlayMgr.m_pListPlayer.Add(player);
 
 					npcChosen++;
@@ -983,9 +983,9 @@ public class cMultiParty : cMonoBehaviourEx {
 			int id;
 			for (id = GetMatchmakingAIUserID(); npcsChosen.Contains(id); id = GetMatchmakingAIUserID());
 
-			int team = 1;
-			cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(null, 0, team, -id, 0, 0));
-			m_pRoomParam_Now.m_Player[playerCount - 1] = team;
+			int aiType = 1;
+			cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(null, 0, aiType, -id, 0, 0));
+			m_pRoomParam_Now.m_Player[playerCount - 1] = aiType;
 
 			var npcData = cSystem.DatabaseMgr.GetNPCInfo(-cSystem.MultiPlayMgr.m_pListPlayer[playerCount].UserID);
 			cSystem.MultiPlayMgr.m_pListPlayer[playerCount].Avatar = npcData.avatar_face_id;
@@ -1015,9 +1015,9 @@ public class cMultiParty : cMonoBehaviourEx {
 
 		if (!cSystem.MultiPlayMgr.IsMultiLeader) {
 			int playerCount = cSystem.MultiPlayMgr.m_pListPlayer.Count;
-			int team = 1;
-			cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(null, 0, team, -userID, 0, 0));
-			m_pRoomParam_Now.m_Player[playerCount - 1] = team;
+			int aiType = 1;
+			cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(null, 0, aiType, -userID, 0, 0));
+			m_pRoomParam_Now.m_Player[playerCount - 1] = aiType;
 
 			var npcData = cSystem.DatabaseMgr.GetNPCInfo(-cSystem.MultiPlayMgr.m_pListPlayer[playerCount].UserID);
 			cSystem.MultiPlayMgr.m_pListPlayer[playerCount].Avatar = npcData.avatar_face_id;
