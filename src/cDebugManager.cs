@@ -1443,7 +1443,7 @@ public sealed class cDebugManager
             // 通信切断後の処理を記述する.
             Func<WWW, cConnectInfo, bool> judge_event = (fn_www, fn_config) =>
             {
-                bool cant_monitor = false;
+                bool rateLimited = false;
                 foreach (var header in fn_www.responseHeaders)
                 {
                     if (header.Key.Equals("STATUS"))
@@ -1462,7 +1462,7 @@ public sealed class cDebugManager
                         // 通信エラー(ratelimit規制によるエラーが返ってきたら値を見る).
                         else if (header.Value.StartsWith("HTTP/1.1 429"))
                         {
-                            cant_monitor = true;
+                            rateLimited = true;
                         }
                     }
 
@@ -1470,7 +1470,7 @@ public sealed class cDebugManager
                     // The reset header only counts once a 429 STATUS has been seen. Header order
                     // matters: if the reset header comes before STATUS in the enumeration, it is
                     // ignored.
-                    if (cant_monitor
+                    if (rateLimited
                         && header.Key.Equals("X-RATELIMIT-RESET")
                         && double.TryParse(header.Value, out new_time)
                         && request_connect_function != null)
