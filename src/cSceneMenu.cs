@@ -634,21 +634,21 @@ public class cSceneMenu : cScene
     private void SetToggleSound()
     {
         Transform lObj = transform.Find("Canvas/Menu/MenuMain/Option/Option1/ButtunImage");
-        Toggle lTpggle = lObj.GetComponent<Toggle>();
+        Toggle lToggle = lObj.GetComponent<Toggle>();
         Image  lImage = lObj.GetComponent<Image>();
 
         Sprite[] lSprites = Resources.LoadAll<Sprite>("Texture/UI/atlas/MenuUI");
 
-		lTpggle.isOn = !(cSystem.PrefMgr.SaveData.MuteMaster);
+		lToggle.isOn = !(cSystem.PrefMgr.SaveData.MuteMaster);
 
-        cSystem.SetBehaviorLog(721002,"sound[" + lTpggle.isOn + "]");
+        cSystem.SetBehaviorLog(721002,"sound[" + lToggle.isOn + "]");
     }
 
     /// 思い出の建物のトグル
     private void SetToggleBuilding()
     {
         Transform lObj = transform.Find("Canvas/Menu/MenuMain/Option/Option2/ButtunImage");
-        Toggle lTpggle = lObj.gameObject.GetComponent<Toggle>();
+        Toggle lToggle = lObj.gameObject.GetComponent<Toggle>();
         Image lImage = lObj.GetComponent<Image>();
         
         Sprite[] lSprites = Resources.LoadAll<Sprite>("Texture/UI/atlas/MenuUI");        
@@ -656,14 +656,14 @@ public class cSceneMenu : cScene
 		// A MapType other than High or Low leaves the toggle in its scene state.
 		if (cSystem.PrefMgr.SaveData.MapType == cnxDefine.eMapType.High)
 		{
-			lTpggle.isOn = true;
+			lToggle.isOn = true;
 		}
         else if (cSystem.PrefMgr.SaveData.MapType == cnxDefine.eMapType.Low)
 		{
-			lTpggle.isOn = false;
+			lToggle.isOn = false;
         }
 
-		cSystem.SetBehaviorLog(721002,"building[" + lTpggle.isOn + "]");
+		cSystem.SetBehaviorLog(721002,"building[" + lToggle.isOn + "]");
 
     }
 
@@ -672,9 +672,9 @@ public class cSceneMenu : cScene
 		Transform lObj = transform.Find("Canvas/Menu/MenuMain/Option/OptionVibration/ButtunImage");
 		// The vibration option may not exist in this layout, so a missing object is skipped.
 		if ( lObj != null ) {
-	        Toggle lTpggle = lObj.gameObject.GetComponent<Toggle>();
+	        Toggle lToggle = lObj.gameObject.GetComponent<Toggle>();
 	        
-	        lTpggle.isOn = Library.DesignPattern.cSingleton<cVibrationManager>.Instance.IsEnabled();
+	        lToggle.isOn = Library.DesignPattern.cSingleton<cVibrationManager>.Instance.IsEnabled();
 		}
     }
 
@@ -783,14 +783,14 @@ public class cSceneMenu : cScene
     /// トグルの画像 on_off
     private void SetToggle(GameObject obj)
     {
-        Toggle lTpggle = obj.gameObject.GetComponent<Toggle>();
+        Toggle lToggle = obj.gameObject.GetComponent<Toggle>();
         Image lImage = obj.GetComponent<Image>();
         
         Sprite[] lSprites = Resources.LoadAll<Sprite>("Texture/UI/atlas/MenuUI");        
         Sprite lSprite;
 
         // On state gets the on sprite and OK sound, off gets the off sprite and cancel sound.
-        if (lTpggle.isOn)
+        if (lToggle.isOn)
         {
             lSprite = Array.Find(lSprites, (sprite) => sprite.name.Equals("menu_option_on"));
             OnPlaySEOK();
