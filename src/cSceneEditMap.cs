@@ -1769,9 +1769,9 @@ public class cSceneEditMap : cScene
             return;
         }
 
-        Vector2 m_pos = Library.DesignPattern.cSingleton<cCursorManager>.Instance.GetCachedCursorPos(Library.DesignPattern.cSingleton<cCursorManager>.Instance.GetPlayerID());
+        Vector2 cursorPos = Library.DesignPattern.cSingleton<cCursorManager>.Instance.GetCachedCursorPos(Library.DesignPattern.cSingleton<cCursorManager>.Instance.GetPlayerID());
 
-        Vector2 v2 = new Vector2(m_pos.x, m_pos.y);
+        Vector2 v2 = new Vector2(cursorPos.x, cursorPos.y);
 
         // EventSystem.current.RaycastAll() に引数として渡す情報をセットしている。
         // EventSystem.current.RaycastAll() (カーソルの情報, Raycastした結果)
