@@ -1430,7 +1430,7 @@ public class cSceneEditMap : cScene
                 elm = cSystem.DatabaseMgr.GetTrainInfo(cardId);
             }
 
-            if ((elm != null) && (elm.card_type == 4))
+            if ((elm != null) && (elm.card_type == (int)TRAIN.CardType.S_Exp))
             {
                 train_type = 1;
             }
@@ -1442,7 +1442,7 @@ public class cSceneEditMap : cScene
                 string[] relay_card_type = elm.relay_card_types.Split('_');
                 int card_type = int.Parse(relay_card_type[0]);
 
-                train_type = (card_type == 4) ? 1 : 0;
+                train_type = (card_type == (int)TRAIN.CardType.S_Exp) ? 1 : 0;
             }
 
             

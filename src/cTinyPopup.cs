@@ -868,7 +868,7 @@ public void SetTrainInfoData()
 			{
 				string explane = "素材を利用して車両を改良します。よろしいですか？\n（改良後素材に利用した車両やアイテムはなくなります）";
 				// 特急・新幹線
-				if( after.card_type == 3 || after.card_type == 4 )
+				if( after.card_type == (int)TRAIN.CardType.L_Exp || after.card_type == (int)TRAIN.CardType.S_Exp )
 				{
 					explane += "\n<color=#FF0000>特急または新幹線カードを素材にしています。</color>";
 				}
