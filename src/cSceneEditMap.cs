@@ -1009,7 +1009,7 @@ public class cSceneEditMap : cScene
 	{
 		base.Update();
         // The challenge path also returns early in Start, so the scene stays idle here.
-        if (cSystem.MainTransition == cnxDefine.eMainTransition.Challenge && (int)m_cMode == (int)createMode.MAIN)
+        if (cSystem.MainTransition == cnxDefine.eMainTransition.Challenge && m_cMode == createMode.MAIN)
         {
             return;
         }
@@ -1134,14 +1134,14 @@ public class cSceneEditMap : cScene
 
         // Billboard handling: in MAIN, a not-ready one shows a countdown and lights up once the
         // server time passes dtime. Tapped ones fly to the corner and are claimed.
-        if ((m_cMode == createMode.FRIEND) || ((int)m_cMode == (int)createMode.MAIN))
+        if ((m_cMode == createMode.FRIEND) || (m_cMode == createMode.MAIN))
         {
             GameObject[] billboards = GameObject.FindGameObjectsWithTag("Enemy");
             List<int> id_list = new List<int>();
             foreach (var billboard in billboards)
             {
                 cFriendBillBoard cfb = billboard.GetComponent<cFriendBillBoard>();
-                if ((int)m_cMode == (int)createMode.MAIN && !cfb.get_ok)
+                if (m_cMode == createMode.MAIN && !cfb.get_ok)
                 {
                     GameObject text = billboard.Child("Text").gameObject;
 
@@ -1174,7 +1174,7 @@ public class cSceneEditMap : cScene
                 else if (cfb.m_mode == cFriendBillBoard.ItemMode.IdleConnect)
                 {
                     // MAIN claims one item per frame. FRIEND sends every tapped id in one request.
-                    if (((int)m_cMode == (int)createMode.MAIN) && (id_list.Count == 0) || (m_cMode == createMode.FRIEND))
+                    if ((m_cMode == createMode.MAIN) && (id_list.Count == 0) || (m_cMode == createMode.FRIEND))
                     {
                         id_list.Add(cfb.layout_item_id);
                         cfb.m_mode = cFriendBillBoard.ItemMode.Move;
@@ -1194,7 +1194,7 @@ public class cSceneEditMap : cScene
                 {
                     id_log = id_log + "、" + id_list[i];
                 }
-                if ((int)m_cMode == (int)createMode.MAIN)
+                if (m_cMode == createMode.MAIN)
                 {
 
                     cSystem.ServerMgr.Connect_ProductionGain(this, cSystem.PrefMgr.UserData.Basic.UserId, id_list[0]);
@@ -3139,7 +3139,7 @@ public class cSceneEditMap : cScene
             bg_Sky = GameObject.Find("HomeScreen/Background/edit_bg(Clone)/Sky");
 
 
-            if((int)m_cMode == (int)createMode.MAIN) {
+            if(m_cMode == createMode.MAIN) {
                 cSystem.ServerMgr.Connect_LayoutGet(this, cSystem.PrefMgr.UserData.Basic.UserId, m_layout_id);
             } else if(m_cMode == createMode.FRIEND) {
                 cSystem.ServerMgr.Connect_FriendLayoutGet (this, cSystem.PrefMgr.UserData.Basic.UserId, cSceneFriendHome.m_friendhome_data.friend_user_id);
@@ -3523,7 +3523,7 @@ public class cSceneEditMap : cScene
                                                     // In MAIN mode, an item whose available time is
                                                     // still in the future is greyed out and shows a
                                                     // countdown until Update lights it.
-                                                    if (m_cMode == createMode.FRIEND || (int)m_cMode == (int)createMode.MAIN)
+                                                    if (m_cMode == createMode.FRIEND || m_cMode == createMode.MAIN)
                                                     {
                                                         if ((elm.fpo.item_id > 0) && (go.tag == "ObjectBuilding"))
                                                         {
@@ -3537,7 +3537,7 @@ public class cSceneEditMap : cScene
                                                             Vector3 _pos = Camera.main.WorldToViewportPoint(go.transform.position);
                                                             Vector3 newPos = new Vector3(_pos.x * Ctr.sizeDelta.x - Ctr.sizeDelta.x * 0.5f, _pos.y * Ctr.sizeDelta.y - Ctr.sizeDelta.y * 0.5f, 0);
                                                             
-                                                            if ((int)m_cMode == (int)createMode.MAIN && cSystem.GetServerDate() < elm.fpo.dtime)
+                                                            if (m_cMode == createMode.MAIN && cSystem.GetServerDate() < elm.fpo.dtime)
                                                             {
                                                                 GameObject text = friend_par.Child("Text").gameObject;
 
@@ -3760,7 +3760,7 @@ public class cSceneEditMap : cScene
                                                     Vector3 _pos = Camera.main.WorldToViewportPoint(buildtransform.transform.position);
                                                     Vector3 newPos = new Vector3(_pos.x * Ctr.sizeDelta.x - Ctr.sizeDelta.x * 0.5f, _pos.y * Ctr.sizeDelta.y - Ctr.sizeDelta.y * 0.5f, 0);
 
-                                                    if ((int)m_cMode == (int)createMode.MAIN && cSystem.GetServerDate() < m_buildObject[i2].fpo.dtime)
+                                                    if (m_cMode == createMode.MAIN && cSystem.GetServerDate() < m_buildObject[i2].fpo.dtime)
                                                     {
                                                         GameObject text = friend_par.Child("Text").gameObject;
 
@@ -3978,7 +3978,7 @@ public class cSceneEditMap : cScene
         }
 
         GameObject siteMode = this.gameObject.Child("Canvas/SiteMode");
-        if ((int)m_cMode == (int)createMode.MAIN)
+        if (m_cMode == createMode.MAIN)
         {
             this.gameObject.Child("Canvas/Home").SetActive(siteMode.activeSelf);
             this.gameObject.Child("UpdownUI").SetActive(siteMode.activeSelf);
