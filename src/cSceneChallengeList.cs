@@ -1250,7 +1250,7 @@ public class cSceneChallengeList : cScene {
 
 			popup.ActivateBody(true);
 			popup.SetBodyMessage(body);
-			popup.SetBodyFontSize((int)28);
+			popup.SetBodyFontSize(28);
 
 			popup.SetVisibleLeftButton(false);
 			popup.SetVisibleRightButton(true);
@@ -1282,7 +1282,7 @@ public class cSceneChallengeList : cScene {
 
 			popup.ActivateBody(true);
 			popup.SetBodyMessage(body);
-			popup.SetBodyFontSize((int)28);
+			popup.SetBodyFontSize(28);
 
 			popup.SetVisibleLeftButton(true);
 			popup.SetVisibleRightButton(true);

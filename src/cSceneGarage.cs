@@ -277,7 +277,7 @@ public class cSceneGarage : cScene
 		}
 
 		//デッキナンバーリセットする.
-		SetValueFSM("CheckDeckType", (int)0);
+		SetValueFSM("CheckDeckType", 0);
 
 		//一度送る
 		m_AllocateValue.Value = (int)type;

@@ -782,7 +782,7 @@ public class cSceneLobby : cScene
                 cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(
                     player,
                     cSystem.PrefMgr.UserData.Basic.Rank,
-                    (int)-1,
+                    -1,
                     (int)player.CustomProperties["ID"],
                     VELDANIA.EffectItemId,
                     VELDANIA.BoostItemId
@@ -807,7 +807,7 @@ public class cSceneLobby : cScene
             cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(
                 null,
                 cSystem.PrefMgr.UserData.Basic.Rank,
-                (int)-1,
+                -1,
                 cSystem.PrefMgr.UserData.Basic.UserId,
                 VELDANIA.EffectItemId,
                 VELDANIA.BoostItemId
@@ -982,7 +982,7 @@ public class cSceneLobby : cScene
         cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(
             player,
             0,
-            (int)-1,
+            -1,
             (int)player.CustomProperties["ID"],
             (int)player.CustomProperties["EffectItem"],
             player.CustomProperties.ContainsKey("BoostItem") ? (int)player.CustomProperties["BoostItem"] : 0
@@ -1819,7 +1819,7 @@ public class cSceneLobby : cScene
             cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(
                 null,
                 cSystem.PrefMgr.UserData.Basic.Rank,
-                (int)-1,
+                -1,
                 cSystem.PrefMgr.UserData.Basic.UserId,
                 VELDANIA.EffectItemId,
                 VELDANIA.BoostItemId
