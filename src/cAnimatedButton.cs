@@ -247,7 +247,7 @@ public class cAnimatedButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 			m_LastSiblingFlag = true;
 
 			GridLayoutGroup _hlapi = transform.parent.GetComponent<GridLayoutGroup>();
-			return new Vector2( _hlapi.cellSize.x, _hlapi.cellSize.y );
+			return _hlapi.cellSize;
 		}
 
 		if( transform.parent.GetComponent<VerticalLayoutGroup>() != null )

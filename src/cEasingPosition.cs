@@ -55,7 +55,7 @@ public class cEasingPosition : cMonoBehaviourEx
 		{
 			// Position is written from m_Now every frame, so the tween callbacks only update m_Now
 			// and this applies it.
-			this.m_Pos.localPosition = new Vector2( this.m_Now.x, this.m_Now.y );
+			this.m_Pos.localPosition = this.m_Now;
 		}
 	}
 

@@ -659,14 +659,14 @@ public class cMouseDrag : MonoBehaviour
         //LR用
         if (cSystem.EditMapCameraMgr.LRmode)
         {
-            cache_pos = new Vector2(this.cache_pos.x, this.cache_pos.y);
+            cache_pos = this.cache_pos;
         }
         else
         {
             cache_pos = cCursorManager.Instance.GetCachedCursorPos(cCursorManager.Instance.GetPlayerID());
         }
 
-        this.cache_pos = new Vector2(cache_pos.x, cache_pos.y);
+        this.cache_pos = cache_pos;
 
 
         Vector3 cache2pos = new Vector3(cache_pos.x, cache_pos.y, viewpoint.z);

@@ -1771,7 +1771,7 @@ public class cSceneEditMap : cScene
 
         Vector2 cursorPos = Library.DesignPattern.cSingleton<cCursorManager>.Instance.GetCachedCursorPos(Library.DesignPattern.cSingleton<cCursorManager>.Instance.GetPlayerID());
 
-        Vector2 v2 = new Vector2(cursorPos.x, cursorPos.y);
+        Vector2 v2 = cursorPos;
 
         // EventSystem.current.RaycastAll() に引数として渡す情報をセットしている。
         // EventSystem.current.RaycastAll() (カーソルの情報, Raycastした結果)

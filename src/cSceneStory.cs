@@ -598,7 +598,7 @@ public class cSceneStory : cScene
                     RectTransform rt = data1.go.AddComponent<RectTransform>();
                     Transform canvas = base.transform.Find("Canvas");
                     RectTransform canvas_parent = canvas.GetComponent<RectTransform>();
-                    rt.sizeDelta = new Vector2(canvas_parent.sizeDelta.x, canvas_parent.sizeDelta.y);
+                    rt.sizeDelta = canvas_parent.sizeDelta;
                     cModelAutoBind binder = data1.go.AddComponent<cModelAutoBind>();
                     binder.AssetBundleName = "story/bg/" + name;
                     binder.AssetName = name;

@@ -51,7 +51,7 @@ public class cSpriteFont : MonoBehaviour
            transform.localPosition = my_pos;
        }
        else {
-           my_pos = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
+           my_pos = transform.localPosition;
            my_pos_recorded = true;
        }
        
