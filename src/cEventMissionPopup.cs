@@ -36,7 +36,7 @@ public class cEventMissionPopup : cMonoBehaviourEx
 
         string asset_name = string.Empty;
         string bundle_name = string.Empty;
-        bundle_name = string.Format("maingame/ev_hart_img");
+        bundle_name = "maingame/ev_hart_img";
         asset_name = "ev_hart_" + chara_idx;
 
         var graph = CharaImage.GetComponent<cGraphicAutoBind>();

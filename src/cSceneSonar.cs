@@ -2079,7 +2079,7 @@ public class cSceneSonar : cScene
                 });
 
             //debuglogただしくないアクセス
-            string nas_comment = string.Format("プラトレソナー：ソナー実行_error [疑似ロケーションON]");
+            string nas_comment = "プラトレソナー：ソナー実行_error [疑似ロケーションON]";
             cSystem.SetBehaviorLog(1100002, nas_comment, false);
         }
     }
