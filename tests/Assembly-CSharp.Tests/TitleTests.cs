@@ -174,4 +174,23 @@ public class TitleTests
             Assert.Equal(2, (int)sent["user_data"]["master_title_id"]);
         }
     }
+
+    // The title takes a failed connection by the type of the request that failed (not of an earlier reply):
+    // a failed data transfer goes back to its input (SWITCH_3).
+    [Fact]
+    public void TitleTakesAFailedTransferAsTheTransfersError()
+    {
+        using (var server = new GameServer())
+        {
+            Shops.Boot(server, 0);
+            var title = new GameObject("Title").AddComponent<cSceneTitle>();
+            PlayMakerFSM fsm = Game.Fsm(title, "SWITCH_3", "ERROR");
+            server.On(GameSystem.Api(T.UserChange), "{}", 500);
+
+            cSystem.ServerMgr.Connect_UserChange(title, "42", "code", "pass");
+
+            Assert.True(GameSystem.Await(() => fsm.ActiveStateName != "Wait"));
+            Assert.Equal("SWITCH_3", fsm.ActiveStateName);
+        }
+    }
 }
