@@ -1,13 +1,8 @@
-using System.Collections.Generic;
-using System.Linq;
-using LitJson;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
-using T = cServerConnectManager.eConnectType;
 
-/// <summary>Faults found in review, each in the rule it breaks (needs GameServer.cs, GameSystem.cs, ShopTests.cs).</summary>
-public class ReviewTests
+/// <summary>The load callbacks of a pooled asset (needs Frames.cs).</summary>
+public class ObjectPoolDataTests
 {
     // Two parts wait for one pooled asset and the first one leaves: the second still hears that it has loaded.
     [Fact]
