@@ -96,6 +96,23 @@ public class RuntimeTests
         Assert.True(made == null && prefab != null);
     }
 
+    // Two parts wait for one pooled asset and the first one leaves: the second still hears that it has loaded.
+    [Fact]
+    public void PoolDataKeepsTheOtherCallbackWhenOneIsRemoved()
+    {
+        Frames.Reset();
+        var data = new GameObject("Pool").AddComponent<cObjectPoolData>();
+        int heard = 0;
+        UnityEngine.Events.UnityAction<cObjectPoolData> first = d => { }, second = d => heard++;
+        data.Add(cObjectPoolData.eEvntType.LoadComplete, first);
+        data.Add(cObjectPoolData.eEvntType.LoadComplete, second);
+
+        data.Remove(cObjectPoolData.eEvntType.LoadComplete, first);
+        data.Invoke(cObjectPoolData.eEvntType.LoadComplete);
+
+        Assert.Equal(1, heard);
+    }
+
     [Fact]
     public void FlyweightManagersShareAndDisposeTheirObjects()
     {
