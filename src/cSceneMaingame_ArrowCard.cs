@@ -273,19 +273,19 @@ public partial class cSceneMaingame : cScene {
                         stopSameCount += offset;
 
 
-                        bool ary1FairFare = false;
-                        int[] ary1 = SplitStation(train_info.relay_card_types);
-                        if(System.Array.IndexOf(ary1, 4) >= 0)
+                        bool relayHasSuperExpress = false;
+                        int[] relayCardTypes = SplitStation(train_info.relay_card_types);
+                        if(System.Array.IndexOf(relayCardTypes, 4) >= 0)
                         {
-                            ary1FairFare = true;
+                            relayHasSuperExpress = true;
                         }
 
                         // A card whose type is 4, or whose relay types include 4, is traced with
                         // course type 2. All others use type 1.
-                        int favoriteType = 1;
-                        if (train_info.card_type == 4 || ary1FairFare)
+                        int cardTypeFlag = 1;
+                        if (train_info.card_type == 4 || relayHasSuperExpress)
                         {
-                            favoriteType = 2;
+                            cardTypeFlag = 2;
                         }
 
                         // dicFavoriteFlag keeps one entry per card_id, the highest train id seen
@@ -373,7 +373,7 @@ public partial class cSceneMaingame : cScene {
                                             // nowStation and restored below, so the player's
                                             // position is unchanged once this method returns.
                                             player_data.Status.NowStation = passIds[index + 1];
-                                            int course = GetNextStationCourse(passIds[index + 1], passIds[index], favoriteType);
+                                            int course = GetNextStationCourse(passIds[index + 1], passIds[index], cardTypeFlag);
                                             // A negative course means the way back toward the
                                             // previous stop can't be taken, so no neighbour is
                                             // offered in that direction.
@@ -405,7 +405,7 @@ public partial class cSceneMaingame : cScene {
                                         for (int index = m + 1; index < passIds.Length; index++)
                                         {
                                             player_data.Status.NowStation = passIds[index - 1];
-                                            int course = GetNextStationCourse(passIds[index - 1], passIds[index], favoriteType);
+                                            int course = GetNextStationCourse(passIds[index - 1], passIds[index], cardTypeFlag);
                                             if (course < 0)
                                             {
                                                 skip_enable = true;
@@ -443,7 +443,7 @@ public partial class cSceneMaingame : cScene {
                                 {
                                     int relayCalcType = 1;
                                     if (train_info.card_type == 4
-                                        || ary1FairFare)
+                                        || relayHasSuperExpress)
                                     {
                                         relayCalcType = 2;
                                     }
