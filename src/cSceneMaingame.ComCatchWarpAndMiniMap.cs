@@ -536,11 +536,11 @@ public partial class cSceneMaingame : cScene
 			cSystem.CameraMgr.NotifyTransitionFSM("TRANSITION");
 		}
 
-		GameObject Devolve = pMaingameUI.go(cMaingameUI.eUIType.TrainMoveButtonReset);
+		GameObject resetButton = pMaingameUI.go(cMaingameUI.eUIType.TrainMoveButtonReset);
 		
-		if (Devolve != null)
+		if (resetButton != null)
 		{
-			Button button = Devolve.GetComponent<Button>();
+			Button button = resetButton.GetComponent<Button>();
 
 			if (button != null)
 			{
