@@ -957,9 +957,9 @@ public partial class cSceneMaingame : cScene
                     }
                 }
 
-                GameObject knMove = pMaingameUI.go(cMaingameUI.eUIType.Button_alighting);
+                GameObject alightingButton = pMaingameUI.go(cMaingameUI.eUIType.Button_alighting);
 
-                knMove.SafeSetActivate(false);
+                alightingButton.SafeSetActivate(false);
 
                 OnCameraMoveEnable(true);
             }
