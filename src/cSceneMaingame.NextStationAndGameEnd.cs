@@ -780,14 +780,14 @@ public partial class cSceneMaingame : cScene
 					// 点差
 					int firstPoint = 0;
 					int secondPoint = 0;
-					int champion = 0;
+					int firstPlaceCount = 0;
 
 					for(int j = 0; j < m_PlayerCount; j++)
 					{
 						if(m_PlayerRank[j] == 0 )
 						{
 							firstPoint = cSystem.PrefMgr.GameData.PlayerInfo[j].Status.Point;
-							champion++;
+							firstPlaceCount++;
 						}
 						else if(m_PlayerRank[j] == 1)
 						{
@@ -798,7 +798,7 @@ public partial class cSceneMaingame : cScene
 					// A tie for first place (more than one rank 0) also fails. Otherwise first
 					// place must lead second by at least aclc_value[2]. For example, 120 against
 					// 100 with a value of 30 fails.
-					if (( firstPoint - aclc_value[2] ) < secondPoint || champion >1 )
+					if (( firstPoint - aclc_value[2] ) < secondPoint || firstPlaceCount >1 )
 					{
 						ChallengeFailure = false;
 					}
@@ -1114,14 +1114,14 @@ public partial class cSceneMaingame : cScene
 				{
 					int firstPoint = 0;
 					int secondPoint = 0;
-					int champion = 0;
+					int firstPlaceCount = 0;
 
 					for(int i = 0; i < m_PlayerCount; i++)
 					{
 						if(m_PlayerRank[i] == 0 )
 						{
 							firstPoint = cSystem.PrefMgr.GameData.PlayerInfo[i].Status.Point;
-							champion++;
+							firstPlaceCount++;
 						}
 						else if(m_PlayerRank[i] == 1)
 						{
@@ -1131,7 +1131,7 @@ public partial class cSceneMaingame : cScene
 
 					// This needs sole first place and a lead of at least intValue[0]. A tie for
 					// first never clears.
-					if (( firstPoint - intValue[0] ) >= secondPoint && champion == 1 )
+					if (( firstPoint - intValue[0] ) >= secondPoint && firstPlaceCount == 1 )
 					{
 						m_SubmissionClear[idx] = 1;
 					}
