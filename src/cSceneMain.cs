@@ -4001,11 +4001,11 @@ public class cSceneMain : cScene {
         }
 
         //ICアバター処理
-        GameObject juvenile_avatar = GameObjectExt.Child(gameObject, "Canvas/Home/HomeMain/profile/Frame/FirstProfile/AvatarImage/Avatar");
+        GameObject avatarObj = GameObjectExt.Child(gameObject, "Canvas/Home/HomeMain/profile/Frame/FirstProfile/AvatarImage/Avatar");
 
         cServerConnectManager.cAvatarData avatar = cSystem.DatabaseMgr.GetAvatarInfo(cSystem.PrefMgr.UserData.Basic.AvatarFace);
 		string file_path = "avatar/avatar_all_02";
-		cGraphicAutoBind pref = cGraphicAutoBind.Create(juvenile_avatar, file_path, avatar.avatar_filename, null, true);
+		cGraphicAutoBind pref = cGraphicAutoBind.Create(avatarObj, file_path, avatar.avatar_filename, null, true);
 		pref.OnLoadFinished = delegate
 		{
 			return;
