@@ -806,16 +806,14 @@ public partial class cSceneMaingame : cScene
 					}
 					else if(EventPACMAN || EventTagmatch || isCoinAtack)		// パックマンorタグマッチ(コイン落とし)
 					{
-						int kake = 0;
 						foreach(int key in m_DroppedPresent.Keys)
 						{
-							kake = key;
 							// Picks the first dropped-present station whose station value1 steps
-							// ahead holds no present. If none qualifies, kake keeps the last key
-							// but noEnd_destination is not changed.
-							if(m_DroppedPresent.ContainsKey(GetMapMoveStation(kake,value1,-1)) == false)
+							// ahead holds no present. If none qualifies, noEnd_destination is not
+							// changed.
+							if(m_DroppedPresent.ContainsKey(GetMapMoveStation(key,value1,-1)) == false)
 							{
-								noEnd_destination = kake;
+								noEnd_destination = key;
 								break;
 							}
 						}
