@@ -701,16 +701,10 @@ public partial class cSceneMaingame : cScene {
         // The key order fixed here is the order OnClickUseTrainChange steps through.
         m_AvailableCardMoveList = new List<int>(removeCardDataList.Keys);
 
-        bool faster = false;
         count = 0;
         foreach (int key in removeCardDataList.Keys)
         {
             cServerConnectManager.cTrainCardData train_info = removeCardDataList[key];
-
-            if (train_info.card_type == 4)
-            {
-                faster = true;
-            }
 
             GameObject usecardobj = (GameObject)GameObject.Instantiate(m_CardIconPrefab);
             usecardobj.name = "UseCardIcon_" + train_info.card_id;
