@@ -706,7 +706,7 @@ public partial class cSceneMaingame : cScene {
         {
             cServerConnectManager.cTrainCardData train_info = removeCardDataList[key];
 
-            GameObject usecardobj = (GameObject)GameObject.Instantiate(m_CardIconPrefab);
+            GameObject usecardobj = GameObject.Instantiate(m_CardIconPrefab);
             usecardobj.name = "UseCardIcon_" + train_info.card_id;
 
             // ボタンイベント登録
