@@ -346,10 +346,10 @@ public partial class cSceneMaingame : cScene
             m_DroppedPresent.Values.CopyTo(Values, 0);
 
             object[] contents = new object[5];
-            contents[0] = (int)0;
+            contents[0] = 0;
             contents[1] = Keys;
             contents[2] = Values;
-            contents[3] = (int)0;
+            contents[3] = 0;
             contents[4] = m_CatchComId;
 
             // Only other clients receive the layout; this client builds its objects from its own
@@ -490,10 +490,10 @@ public partial class cSceneMaingame : cScene
             m_DroppedPresent.Values.CopyTo(Values, 0);
 
             object[] contents = new object[5];
-            contents[0] = (int)0;
+            contents[0] = 0;
             contents[1] = Keys;
             contents[2] = Values;
-            contents[3] = (int)0;
+            contents[3] = 0;
             contents[4] = m_CatchComId;
 
             m_PhotonView.RPC("RPC_GameSyncComCatch", PhotonTargets.Others, contents);
@@ -734,10 +734,10 @@ public partial class cSceneMaingame : cScene
             m_DroppedPresent.Values.CopyTo(Values, 0);
 
             object[] contents = new object[5];
-            contents[0] = (int)0;
+            contents[0] = 0;
             contents[1] = Keys;
             contents[2] = Values;
-            contents[3] = (int)0;
+            contents[3] = 0;
             contents[4] = m_CatchComId;
 
             m_PhotonView.RPC("RPC_GameSyncComCatch", PhotonTargets.Others, contents);
@@ -974,10 +974,10 @@ public partial class cSceneMaingame : cScene
             m_DroppedPresent.Values.CopyTo(Values, 0);
 
             object[] contents = new object[5];
-            contents[0] = (int)0;
+            contents[0] = 0;
             contents[1] = Keys;
             contents[2] = Values;
-            contents[3] = (int)0;
+            contents[3] = 0;
             contents[4] = m_CatchComId;
 
             m_PhotonView.RPC("RPC_GameSyncComCatch", PhotonTargets.Others, contents);
