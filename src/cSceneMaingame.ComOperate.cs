@@ -913,7 +913,7 @@ public partial class cSceneMaingame : cScene
         // written.
         string tracelog = PlayerPrefsWrapper.GetString("ErrorLog", ""); 
 
-        cSystem.SetBehaviorLog(900002, tracelog, true);
+        cSystem.SetBehaviorLog((int)cBehaviorLogCtrl.eID.ERROR_CODE, tracelog, true);
 
         m_GiveUp = true;
     }
