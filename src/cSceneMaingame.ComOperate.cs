@@ -718,7 +718,7 @@ public partial class cSceneMaingame : cScene
                         }
                         // Type-4 cards skip stops that lie on a single route, apart from the first
                         // stop.
-                        if (stationdata.Routes_ids().Length == 1 && cardData.card_type == 4)
+                        if (stationdata.Routes_ids().Length == 1 && cardData.card_type == (int)TRAIN.CardType.S_Exp)
                         {
 
                             continue;

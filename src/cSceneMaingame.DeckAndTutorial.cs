@@ -327,7 +327,7 @@ public partial class cSceneMaingame : cScene
 					// only in multiplayer or multi-solo modes.
 					if( (cardData.card_type == 2 && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 0 ) )
 						|| ( cardData.card_type == 3 && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 1 ) )
-						|| ( cardData.card_type == 4 && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 2 ) ) )
+						|| ( cardData.card_type == (int)TRAIN.CardType.S_Exp && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 2 ) ) )
 					{
 						// A blocked card is marked with 9 in unusableDeckCard; slots not blocked
 						// keep whatever value they had.

@@ -296,11 +296,11 @@ public partial class cSceneMaingame : cScene
 				// 現在地が含まれているルートを経由駅としてもつカードか
 				bool via_on = false;
 				int[] relay_cardtypes = SplitStation(card_data.relay_card_types);
-				if(System.Array.IndexOf(relay_cardtypes, 4) >= 0) { via_on = true; }
+				if(System.Array.IndexOf(relay_cardtypes, (int)TRAIN.CardType.S_Exp) >= 0) { via_on = true; }
 
 				// This needs both card_type 4 and a relay type of 4. The later check on the card
 				// in use accepts either of the two.
-				if(card_data.card_type != 4 || via_on == false) { continue; }
+				if(card_data.card_type != (int)TRAIN.CardType.S_Exp || via_on == false) { continue; }
 				
 				// 停車駅を走査
 				int[] values = card_data.Stop_station_ids();
@@ -324,9 +324,9 @@ public partial class cSceneMaingame : cScene
 			{
 				bool via_on = false;
 				int[] relay_cardtypes = SplitStation(cSystem.CharacterMgr.OperatePlayer().pUseTrainCard.relay_card_types);
-				if(System.Array.IndexOf(relay_cardtypes, 4) >= 0) { via_on = true; }
+				if(System.Array.IndexOf(relay_cardtypes, (int)TRAIN.CardType.S_Exp) >= 0) { via_on = true; }
 
-				if(cSystem.CharacterMgr.OperatePlayer().pUseTrainCardType == 4 || via_on)
+				if(cSystem.CharacterMgr.OperatePlayer().pUseTrainCardType == (int)TRAIN.CardType.S_Exp || via_on)
 				{
 					// 停車駅を走査
 					int[] values = cSystem.CharacterMgr.OperatePlayer().pUseTrainCard.Stop_station_ids();

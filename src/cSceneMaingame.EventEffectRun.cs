@@ -589,7 +589,7 @@ public partial class cSceneMaingame : cScene
 				case 24:	//帰省マスで帰省
 					// Card type 4 on the operating player blocks pulling other players to it.
 					if (( cSystem.CharacterMgr.OperatePlayer().pUseTrainCard == null )
-					||	( cSystem.CharacterMgr.OperatePlayer().pUseTrainCardType != 4 )){
+					||	( cSystem.CharacterMgr.OperatePlayer().pUseTrainCardType != (int)TRAIN.CardType.S_Exp )){
 						if (( player_id != cSystem.CharacterMgr.OperatePlayerIndex )
 						&&	( cSystem.PrefMgr.GameData.PlayerInfo[player_id].Status.Consolidated != cSystem.CharacterMgr.OperatePlayerIndex )){
 							if ( cSystem.CharacterMgr.Player(player_id).pUseTrainCard != null ){
@@ -679,7 +679,7 @@ public partial class cSceneMaingame : cScene
 					if ( card != null )
 					{
 						// Card type 4 is not stopped.
-						if ( card.card_type != 4 )
+						if ( card.card_type != (int)TRAIN.CardType.S_Exp )
 						{
 							SetAlighting(player_id, true);
 						}

@@ -109,13 +109,13 @@ public partial class cSceneMaingame : cScene {
                 int[] ary_card_types = SplitStation(op.pUseTrainCard.relay_card_types);
                 // A relay card type of 4 counts the same as card type 4 for enabling the stop
                 // card.
-                if (Array.IndexOf(ary_card_types, 4) >= 0) {
+                if (Array.IndexOf(ary_card_types, (int)TRAIN.CardType.S_Exp) >= 0) {
                     技2P = true;
                 }
             }
 
             bool enableStopCard = false;
-            if (op.pUseTrainCard != null && (op.pUseTrainCard.card_type == 4 || 技2P)) {
+            if (op.pUseTrainCard != null && (op.pUseTrainCard.card_type == (int)TRAIN.CardType.S_Exp || 技2P)) {
                 // 叩き
                 enableStopCard = true;
             }
@@ -292,13 +292,13 @@ public partial class cSceneMaingame : cScene {
             bool 技2P = false;
             if (op.pUseTrainCard != null) {
                 int[] ary_card_types = SplitStation(op.pUseTrainCard.relay_card_types);
-                if (Array.IndexOf(ary_card_types, 4) >= 0) {
+                if (Array.IndexOf(ary_card_types, (int)TRAIN.CardType.S_Exp) >= 0) {
                     技2P = true;
                 }
             }
 
             bool enableStopCard = false;
-            if (op.pUseTrainCard != null && (op.pUseTrainCard.card_type == 4 || 技2P)) {
+            if (op.pUseTrainCard != null && (op.pUseTrainCard.card_type == (int)TRAIN.CardType.S_Exp || 技2P)) {
                 // 叩き
                 enableStopCard = true;
             }
@@ -473,7 +473,7 @@ public partial class cSceneMaingame : cScene {
             // direction is opened if it was opened before or its first available card is type 4,
             // and the flag set here keeps it open on later calls.
             if (this.m_AvailableCardMoveUp.Count > 0 && !cSystem.CharacterMgr.WaitBranch()) {
-                if (this.m_AvailableCardMoveFlag[0] || this.m_AvailableCardMoveUp.ElementAt( 0).Value.card_type == 4) {   // 技カード
+                if (this.m_AvailableCardMoveFlag[0] || this.m_AvailableCardMoveUp.ElementAt( 0).Value.card_type == (int)TRAIN.CardType.S_Exp) {   // 技カード
                     this.m_AvailableCardMoveFlag[0] = true;
                     moveUp.SafeSetActivate(flag);
                     // Card station text is written only where no map station text was set above.
@@ -487,7 +487,7 @@ public partial class cSceneMaingame : cScene {
             }
 
             if (this.m_AvailableCardMoveDown.Count > 0 && !cSystem.CharacterMgr.WaitBranch()) {
-                if (this.m_AvailableCardMoveFlag[1] || this.m_AvailableCardMoveDown.ElementAt(0).Value.card_type == 4) {   // 技カード
+                if (this.m_AvailableCardMoveFlag[1] || this.m_AvailableCardMoveDown.ElementAt(0).Value.card_type == (int)TRAIN.CardType.S_Exp) {   // 技カード
                     this.m_AvailableCardMoveFlag[1] = true;
                     moveDown.SafeSetActivate(flag);
                     if (!hide_btn[1]) {
@@ -500,7 +500,7 @@ public partial class cSceneMaingame : cScene {
             }
 
             if (this.m_AvailableCardMoveLeft.Count > 0 && !cSystem.CharacterMgr.WaitBranch()) {
-                if (this.m_AvailableCardMoveFlag[2] || this.m_AvailableCardMoveLeft.ElementAt(0).Value.card_type == 4) {   // 技カード
+                if (this.m_AvailableCardMoveFlag[2] || this.m_AvailableCardMoveLeft.ElementAt(0).Value.card_type == (int)TRAIN.CardType.S_Exp) {   // 技カード
                     this.m_AvailableCardMoveFlag[2] = true;
                     moveLeft.SafeSetActivate(flag);
                     if (!hide_btn[2]) {
@@ -513,7 +513,7 @@ public partial class cSceneMaingame : cScene {
             }
 
             if (this.m_AvailableCardMoveRight.Count > 0 && !cSystem.CharacterMgr.WaitBranch()) {
-                if (this.m_AvailableCardMoveFlag[3] || this.m_AvailableCardMoveRight.ElementAt(0).Value.card_type == 4) {   // 技カード
+                if (this.m_AvailableCardMoveFlag[3] || this.m_AvailableCardMoveRight.ElementAt(0).Value.card_type == (int)TRAIN.CardType.S_Exp) {   // 技カード
                     this.m_AvailableCardMoveFlag[3] = true;
                     moveRight.SafeSetActivate(flag);
                     if (!hide_btn[3]) {
@@ -584,7 +584,7 @@ public partial class cSceneMaingame : cScene {
 
                         // With card type 4 at a station on a single route, the get-off button is
                         // hidden if that route is listed in the S_EXP_ROUTES common value.
-                        if (player_info.pUseTrainCardType == 4 && info != null && info.Routes_ids().Length == 1) {
+                        if (player_info.pUseTrainCardType == (int)TRAIN.CardType.S_Exp && info != null && info.Routes_ids().Length == 1) {
                             // 出発2回目、上野-新宿=> 始発SPは降車ボタン消す。
                             int[] ids = SplitStation(cSystem.DatabaseMgr.GetMstCommons("S_EXP_ROUTES").value);
                             if (Array.IndexOf(ids, info.Routes_ids().ElementAt(0)) >= 0) {

@@ -325,11 +325,11 @@ public partial class cSceneMaingame : cScene
 				if(player.pUseTrainCard != null)
 				{
 					int[] relayTypes = SplitStation(player.pUseTrainCard.relay_card_types);
-					if(System.Array.IndexOf<int>(relayTypes, 4) >= 0)
+					if(System.Array.IndexOf<int>(relayTypes, (int)TRAIN.CardType.S_Exp) >= 0)
 						relaycheck = true;
 				}
 
-				if ( player.pUseTrainCard.card_type == 4 ||  relaycheck)
+				if ( player.pUseTrainCard.card_type == (int)TRAIN.CardType.S_Exp ||  relaycheck)
 				{
 					if(tmpNumber > 100000 && tmpNumber < 200000)
 					{

@@ -219,7 +219,7 @@ public partial class cSceneMaingame : cScene
 			{
 				strSE = "se_train2";
 			}
-			else if (player.pUseTrainCardType == 4)
+			else if (player.pUseTrainCardType == (int)TRAIN.CardType.S_Exp)
 			{
 				strSE = "se_train4";
 			}

@@ -297,7 +297,7 @@ public partial class cSceneMaingame : cScene
 					obj_alighting.SafeSetActivate(true);
 
 					// 特急で経由路線が合った場合
-					if( player.pUseTrainCardType == 4 && station != null && station.Routes_ids().Length == 1 )
+					if( player.pUseTrainCardType == (int)TRAIN.CardType.S_Exp && station != null && station.Routes_ids().Length == 1 )
 					{
 						int[] a = SplitStation( cSystem.DatabaseMgr.GetMstCommons( "S_EXP_ROUTES" ).value );
 						if( System.Array.IndexOf(a, station.Routes_ids().ElementAt(0)) >= 0 )

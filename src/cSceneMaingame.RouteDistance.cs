@@ -461,11 +461,11 @@ public partial class cSceneMaingame : cScene
 
 					int [] sp_list = SplitStation(use_train_card.relay_card_types);
 
-					if (Array.IndexOf (sp_list, 4) >= 0) {
+					if (Array.IndexOf (sp_list, (int)TRAIN.CardType.S_Exp) >= 0) {
 						relayFlag = true;
 					}
 
-					if (use_train_card.card_type == 4 || relayFlag == true)
+					if (use_train_card.card_type == (int)TRAIN.CardType.S_Exp || relayFlag == true)
 					{
 						results_ids[k] = CheckStationIdCorrection(idxPlayer, results_ids[k], i, 2);
 					}

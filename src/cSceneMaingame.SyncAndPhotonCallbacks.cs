@@ -77,7 +77,7 @@ public partial class cSceneMaingame : cScene
 							pl.pBendSpeed = 3;
 							ChangeSound(cSceneMaingame.eBgmType.LimitedExpress);
 						}
-						else if ( own_card_data.card_type == 4 )
+						else if ( own_card_data.card_type == (int)TRAIN.CardType.S_Exp )
 						{
 							pl.pMoveSpeed = 3.0f;
 							pl.pBendSpeed = 2;

@@ -175,7 +175,7 @@ public partial class cSceneMaingame : cScene
 					// Card type 4 is passed to the correction as 2; all other cards pass 1.
 					int n特急フラグ;
 					n特急フラグ = 1;
-					if(mst列車.card_type == 4)
+					if(mst列車.card_type == (int)TRAIN.CardType.S_Exp)
 					{
 						n特急フラグ = 2;
 					}
@@ -294,7 +294,7 @@ public partial class cSceneMaingame : cScene
 		if( mst列車 != null ){
 			// `relay_card_types` is split with the same helper used for station lists.
 			int[] types = SplitStation(mst列車.relay_card_types);
-			if(System.Array.IndexOf(types,4) >= 0){
+			if(System.Array.IndexOf(types,(int)TRAIN.CardType.S_Exp) >= 0){
 				relay_flag = true;
 			}
 		}
@@ -302,12 +302,12 @@ public partial class cSceneMaingame : cScene
 		if(mst列車 != null)
 		{
 
-			if(mst列車.card_type == 4 || relay_flag) 
+			if(mst列車.card_type == (int)TRAIN.CardType.S_Exp || relay_flag) 
 			{
 				bBranchFlag = true;
 				// With `s_exp_flag` set, a player riding type 4 is not taken off here, and no
 				// state is reset.
-				if (s_exp_flag && pPlayer.pUseTrainCardType == 4)
+				if (s_exp_flag && pPlayer.pUseTrainCardType == (int)TRAIN.CardType.S_Exp)
 				{
 					return;
 				}

@@ -175,7 +175,7 @@ public partial class cSceneMaingame : cScene {
                     continue;
                 }
                 if (
-                    train_info.card_type == 4
+                    train_info.card_type == (int)TRAIN.CardType.S_Exp
                     &&
                     (cSystem.MultiPlayMgr.roomParam.m_nLimited & 0x04) == 0x04
                    )
@@ -275,7 +275,7 @@ public partial class cSceneMaingame : cScene {
 
                         bool relayHasSuperExpress = false;
                         int[] relayCardTypes = SplitStation(train_info.relay_card_types);
-                        if(System.Array.IndexOf(relayCardTypes, 4) >= 0)
+                        if(System.Array.IndexOf(relayCardTypes, (int)TRAIN.CardType.S_Exp) >= 0)
                         {
                             relayHasSuperExpress = true;
                         }
@@ -283,7 +283,7 @@ public partial class cSceneMaingame : cScene {
                         // A card whose type is 4, or whose relay types include 4, is traced with
                         // course type 2. All others use type 1.
                         int cardTypeFlag = 1;
-                        if (train_info.card_type == 4 || relayHasSuperExpress)
+                        if (train_info.card_type == (int)TRAIN.CardType.S_Exp || relayHasSuperExpress)
                         {
                             cardTypeFlag = 2;
                         }
@@ -442,7 +442,7 @@ public partial class cSceneMaingame : cScene {
                                 for (int j2 = 0; j2 < stationids.Length; j2++)
                                 {
                                     int relayCalcType = 1;
-                                    if (train_info.card_type == 4
+                                    if (train_info.card_type == (int)TRAIN.CardType.S_Exp
                                         || relayHasSuperExpress)
                                     {
                                         relayCalcType = 2;
