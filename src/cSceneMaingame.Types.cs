@@ -486,35 +486,6 @@ public partial class cSceneMaingame : cScene {
 
 	//--------------------------------------------------------
 
-	private static bool BoolIdentity(bool x)
-	{
-		return x;
-	}
-
-	private static bool BoolIdentity2(bool x)
-	{
-		return x;
-	}
-
-	private static bool BoolIdentity3(bool x)
-	{
-		return x;
-	}
-
-	private static int CharToDigit(System.Char x)
-	{
-		// Subtracts the code of '0' (48), so '7' gives 7; characters outside '0' to '9' give
-		// values outside 0 to 9, for example 'A' gives 17.
-		return x - 48;
-	}
-
-	private static int CharToDigit2(System.Char x)
-	{
-		// Same conversion as CharToDigit: '3' becomes 3, and non-digit characters are not
-		// rejected.
-		return x - 48;
-	}
-
 	/// <summary>
 	/// Each row has three entries; the table is indexed by position, so rows and columns must stay
 	/// aligned with whatever reads them.
