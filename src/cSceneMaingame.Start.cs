@@ -75,8 +75,8 @@ public partial class cSceneMaingame : cScene {
         
 
 		//マップ画像を作成
-		north = new Vector3(m_MinimapMapNorth.transform.localPosition.x,m_MinimapMapNorth.transform.localPosition.y,m_MinimapMapNorth.transform.localPosition.z);
-		east = new Vector3(m_MinimapMapEast.transform.localPosition.x,m_MinimapMapEast.transform.localPosition.y,m_MinimapMapEast.transform.localPosition.z);
+		north = m_MinimapMapNorth.transform.localPosition;
+		east = m_MinimapMapEast.transform.localPosition;
 
 		cGraphicAutoBind imageUI02 = cGraphicAutoBind.Create(m_MinimapMapNorth, "scene/s_m_init", "bg_LoadingMap03", "bg_LoadingMap03", true);
 		cGraphicAutoBind imageUI03 = cGraphicAutoBind.Create(m_MinimapMapEast, "scene/s_m_init", "bg_LoadingMap02", "bg_LoadingMap02", true);
