@@ -16,6 +16,29 @@ public class AvatarTests
         return icon.AddComponent<cAvatarIcon>();
     }
 
+    // The parts the Avatar scene reaches for, around its loaded scene object; returns the list, with the top bar's face
+    // and the chosen avatar's name.
+    static GameObject AvatarSceneParts(cSceneAvatar scene, out GameObject face, out Text name)
+    {
+        // The bars, with the parts their top bar redraws; the list button prefab with its icon and marks.
+        Game.UpdownUI();
+        var top = Game.Part(GameObject.Find("UpdownUI/UpdownUI"), "TopUI");
+        Game.Part(Game.Part(top, "Mileage"), "MileageBar").AddComponent<RectTransform>();
+        face = Game.Part(Game.Part(top, "AvatarImage"), "Avatar");
+        face.AddComponent<RawImage>();
+        var prefab = Resources.Load<GameObject>("Prefab/Avatar/AvatarListButton");
+        prefab.AddComponent<Button>();
+        var listButton = prefab.AddComponent<cAvatarListButton>();
+        Game.Set(listButton, "m_Icon", Icon(prefab, "Icon"));
+        foreach (string mark in new[] { "m_New", "m_Select", "m_Select2" }) Game.Set(listButton, mark, Game.Part(prefab, mark));
+        // The scene's parts: the worn and the chosen avatar, the list and the name.
+        Game.Set(scene, "m_NowAvatar", Icon(scene.gameObject, "Now"));
+        Game.Set(scene, "m_NextAvatar", Icon(scene.gameObject, "Next"));
+        var list = Game.Set(scene, "m_ScrollViewAvatarList", new GameObject("List"));
+        name = Game.Set(scene, "m_SelectAvatarName", new GameObject("Name").AddComponent<Text>());
+        return list;
+    }
+
     // The player wears avatar 3 and owns 3 and 8 (8 new); she chooses 8 and decides.
     [Fact]
     public void AvatarListsTheOwnedAvatarsAndDecidingSavesTheChosenFace()
@@ -30,22 +53,7 @@ public class AvatarTests
             GameSystem.Reply(server, T.SaveAvatarInfo, "{\"result\":1,\"code\":1}");
             SceneManager.LoadScene("Avatar");
             var scene = Object.FindObjectOfType<cSceneAvatar>();
-            // The bars, with the parts their top bar redraws; the list button prefab with its icon and marks.
-            Game.UpdownUI();
-            var top = Game.Part(GameObject.Find("UpdownUI/UpdownUI"), "TopUI");
-            Game.Part(Game.Part(top, "Mileage"), "MileageBar").AddComponent<RectTransform>();
-            var face = Game.Part(Game.Part(top, "AvatarImage"), "Avatar");
-            face.AddComponent<RawImage>();
-            var prefab = Resources.Load<GameObject>("Prefab/Avatar/AvatarListButton");
-            prefab.AddComponent<Button>();
-            var listButton = prefab.AddComponent<cAvatarListButton>();
-            Game.Set(listButton, "m_Icon", Icon(prefab, "Icon"));
-            foreach (string mark in new[] { "m_New", "m_Select", "m_Select2" }) Game.Set(listButton, mark, Game.Part(prefab, mark));
-            // The scene's parts: the worn and the chosen avatar, the list and the name.
-            Game.Set(scene, "m_NowAvatar", Icon(scene.gameObject, "Now"));
-            Game.Set(scene, "m_NextAvatar", Icon(scene.gameObject, "Next"));
-            var list = Game.Set(scene, "m_ScrollViewAvatarList", new GameObject("List"));
-            Text name = Game.Set(scene, "m_SelectAvatarName", new GameObject("Name").AddComponent<Text>());
+            GameObject list = AvatarSceneParts(scene, out GameObject face, out Text name);
 
             Assert.True(GameSystem.Await(() => list.transform.childCount == 2));
             Assert.Contains(server.Requests, r => r.Path == GameSystem.Api(T.GetAvatarInfo) + "42");
@@ -80,19 +88,7 @@ public class AvatarTests
             GameSystem.Reply(server, T.SaveAvatarInfo, "{\"result\":1,\"code\":1}");
             SceneManager.LoadScene("Avatar");
             var scene = Object.FindObjectOfType<cSceneAvatar>();
-            Game.UpdownUI();
-            var top = Game.Part(GameObject.Find("UpdownUI/UpdownUI"), "TopUI");
-            Game.Part(Game.Part(top, "Mileage"), "MileageBar").AddComponent<RectTransform>();
-            Game.Part(Game.Part(top, "AvatarImage"), "Avatar").AddComponent<RawImage>();
-            var prefab = Resources.Load<GameObject>("Prefab/Avatar/AvatarListButton");
-            prefab.AddComponent<Button>();
-            var listButton = prefab.AddComponent<cAvatarListButton>();
-            Game.Set(listButton, "m_Icon", Icon(prefab, "Icon"));
-            foreach (string mark in new[] { "m_New", "m_Select", "m_Select2" }) Game.Set(listButton, mark, Game.Part(prefab, mark));
-            Game.Set(scene, "m_NowAvatar", Icon(scene.gameObject, "Now"));
-            Game.Set(scene, "m_NextAvatar", Icon(scene.gameObject, "Next"));
-            var list = Game.Set(scene, "m_ScrollViewAvatarList", new GameObject("List"));
-            Game.Set(scene, "m_SelectAvatarName", new GameObject("Name").AddComponent<Text>());
+            GameObject list = AvatarSceneParts(scene, out _, out _);
             Assert.True(GameSystem.Await(() => list.transform.childCount == 3));
 
             scene.OnAvatarSelect(8);
