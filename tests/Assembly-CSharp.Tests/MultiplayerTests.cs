@@ -31,21 +31,29 @@ public class MultiplayerTests
         return lobby.AddComponent<cSceneLobby>();
     }
 
+    // The lobby once it is in Photon's lobby and then, through the free match, in a room of its own.
+    static cSceneLobby LobbyInAFreeMatchRoom(GameServer server)
+    {
+        cSceneLobby scene = Lobby(server);
+        var party = scene.GetComponent<cMultiParty>();
+        Assert.True(Frames.RunUntil(() => PhotonNetwork.insideLobby, 10));
+
+        // What the free match button sets before the FSM enters matching (the button's UI is not here).
+        cSystem.MultiPlayMgr.IsMultiMode = true;
+        party.ShowRoomParamInit();
+        party.m_pRoomParam_Now.m_nCompetition = 1;
+        scene.OnMatchmakingInit();
+        Assert.True(Frames.RunUntil(() => PhotonNetwork.inRoom, 10));
+        return scene;
+    }
+
     [Fact]
     public void FreeMatchCreatesARoomAsMasterAndTheStartSeedReachesTheLocalPlayer()
     {
         using (var server = new GameServer())
         {
-            cSceneLobby scene = Lobby(server);
+            cSceneLobby scene = LobbyInAFreeMatchRoom(server);
             var party = scene.GetComponent<cMultiParty>();
-            Assert.True(Frames.RunUntil(() => PhotonNetwork.insideLobby, 10));
-
-            // What the free match button sets before the FSM enters matching (the button's UI is not here).
-            cSystem.MultiPlayMgr.IsMultiMode = true;
-            party.ShowRoomParamInit();
-            party.m_pRoomParam_Now.m_nCompetition = 1;
-            scene.OnMatchmakingInit();
-            Assert.True(Frames.RunUntil(() => PhotonNetwork.inRoom, 10));
 
             Assert.True(PhotonNetwork.isMasterClient);
             Assert.True(cSystem.MultiPlayMgr.IsMultiLeader);
@@ -81,14 +89,7 @@ public class MultiplayerTests
     {
         using (var server = new GameServer())
         {
-            cSceneLobby scene = Lobby(server);
-            var party = scene.GetComponent<cMultiParty>();
-            Assert.True(Frames.RunUntil(() => PhotonNetwork.insideLobby, 10));
-            cSystem.MultiPlayMgr.IsMultiMode = true;
-            party.ShowRoomParamInit();
-            party.m_pRoomParam_Now.m_nCompetition = 1;
-            scene.OnMatchmakingInit();
-            Assert.True(Frames.RunUntil(() => PhotonNetwork.inRoom, 10));
+            cSceneLobby scene = LobbyInAFreeMatchRoom(server);
 
             // A player who joined as a server before 1.1.8 has it (OnSelectRoomBtn): no BoostItem.
             var other = (PhotonPlayer)System.Activator.CreateInstance(typeof(PhotonPlayer),
