@@ -25,16 +25,22 @@ public class ResultTests : System.IDisposable
     // The match's and the music's state are the game's own static state: a test leaves none behind.
     public void Dispose() { VELDANIA.ResetMission(); cSystem.now_bgm_type = cSystem.eBgmType.None; }
 
+    // The game booted as user 42, with the masters of the items, the present and mission 1-1 that the scene shows.
+    static void BootedGameWithTheMasters(GameServer server)
+    {
+        Game.Boot(server);
+        GameSystem.KnowBundles(server, "scene/s_l_init");
+        Game.Master<M.cReceiveGetMasterItemData>(cSystem.DatabaseMgr.InitItemData, Items);
+        Game.Master<M.cReceiveGetMasterPresentData>(cSystem.DatabaseMgr.InitPresent, "{\"data\":[{\"id\":1,\"item_type\":1,\"item_id\":1,\"item_quantity\":100}]}");
+        Game.Master<M.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge, Mission);
+    }
+
     [Fact]
     public void ResultShowsTheScoreRankAndRewardsOfAFinishedMatch()
     {
         using (var server = new GameServer())
         {
-            Game.Boot(server);
-            GameSystem.KnowBundles(server, "scene/s_l_init");
-            Game.Master<M.cReceiveGetMasterItemData>(cSystem.DatabaseMgr.InitItemData, Items);
-            Game.Master<M.cReceiveGetMasterPresentData>(cSystem.DatabaseMgr.InitPresent, "{\"data\":[{\"id\":1,\"item_type\":1,\"item_id\":1,\"item_quantity\":100}]}");
-            Game.Master<M.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge, Mission);
+            BootedGameWithTheMasters(server);
             // The match as the board game leaves it: the player (user 42) second in seat, first with 120 points.
             var game = cSystem.PrefMgr.GameData;
             game.QuestInfo = new cPreferenceManager.cGameDataInfo.cQuestStartInfo { ChallengeLevel = 1, ChallengeNum = 1 };
@@ -71,11 +77,7 @@ public class ResultTests : System.IDisposable
     /// <summary>The Result scene after the board game's end with this reply, its start run and its data set.</summary>
     static GameObject Finished(GameServer server, string reward, out cSceneResult scene)
     {
-        Game.Boot(server);
-        GameSystem.KnowBundles(server, "scene/s_l_init");
-        Game.Master<M.cReceiveGetMasterItemData>(cSystem.DatabaseMgr.InitItemData, Items);
-        Game.Master<M.cReceiveGetMasterPresentData>(cSystem.DatabaseMgr.InitPresent, "{\"data\":[{\"id\":1,\"item_type\":1,\"item_id\":1,\"item_quantity\":100}]}");
-        Game.Master<M.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge, Mission);
+        BootedGameWithTheMasters(server);
         var game = cSystem.PrefMgr.GameData;
         game.QuestInfo = new cPreferenceManager.cGameDataInfo.cQuestStartInfo { ChallengeLevel = 1, ChallengeNum = 1 };
         game.PlayerInfo = ick.Ary.New<cPreferenceManager.cGameDataInfo.cPlayerInfo>(1);
