@@ -79,6 +79,19 @@ public class MissionTests
         }
     }
 
+    // A challenge list with the row prefab it is given in its scene.
+    static cChallengeList ChallengeListWithItsRowPrefab()
+    {
+        var row = new GameObject("Row");
+        Game.Part(row, "MissionName").AddComponent<Text>();
+        Game.Part(Game.Part(row, "Mission"), "MissionNum").AddComponent<Text>();
+        Game.Part(row, "States");
+        Game.Part(row, "MissionLevel").AddComponent<Image>();
+        var list = new GameObject("List").AddComponent<cChallengeList>();
+        Game.Set(list, "PFB_Mission", row);
+        return list;
+    }
+
     [Fact]
     public void ChallengeListFetchesTheRecordsAndListsEveryClearedLevelAndTheNextOne()
     {
@@ -101,13 +114,7 @@ public class MissionTests
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.GameData.ChallengeInfo != null));
             Assert.Contains(server.Requests, r => r.Path == GameSystem.Api(T.GetChallengeMissionInfo) + "42");
 
-            var row = new GameObject("Row");   // the row prefab the list is given in its scene
-            Game.Part(row, "MissionName").AddComponent<Text>();
-            Game.Part(Game.Part(row, "Mission"), "MissionNum").AddComponent<Text>();
-            Game.Part(row, "States");
-            Game.Part(row, "MissionLevel").AddComponent<Image>();
-            var list = new GameObject("List").AddComponent<cChallengeList>();
-            Game.Set(list, "PFB_Mission", row);
+            cChallengeList list = ChallengeListWithItsRowPrefab();
 
             list.ChallengeList();
 
@@ -130,13 +137,7 @@ public class MissionTests
             cSystem.PrefMgr.GameData.InitChallengeList(JsonMapper.ToObject<cServerConnectManager.cReceiveGetChallengeMissionInfo>(
                 "{\"result\":1,\"code\":1,\"challenge_mission_num\":0,\"challenge_mission_data\":[]}"));
 
-            var row = new GameObject("Row");
-            Game.Part(row, "MissionName").AddComponent<Text>();
-            Game.Part(Game.Part(row, "Mission"), "MissionNum").AddComponent<Text>();
-            Game.Part(row, "States");
-            Game.Part(row, "MissionLevel").AddComponent<Image>();
-            var list = new GameObject("List").AddComponent<cChallengeList>();
-            Game.Set(list, "PFB_Mission", row);
+            cChallengeList list = ChallengeListWithItsRowPrefab();
 
             list.ChallengeList();
 
