@@ -883,7 +883,7 @@ public class cGrageOrganization2 : cMonoBehaviourEx
 			if (data != null)
 			{
 				// アドバンスカテゴリのカードははずす
-				if (data.card_type == 1 && data.stop_station_ids.Equals("0"))
+				if (data.card_type == (int)TRAIN.CardType.Local && data.stop_station_ids.Equals("0"))
 				{
 					continue;
 				}

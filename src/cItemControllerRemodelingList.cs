@@ -220,7 +220,7 @@ public class cItemControllerRemodelingList : cItemControllerLimited
 					}
 
 					//新幹線カードの最終段階（Str2）の場合は合体できないので表示しない
-					if (cardData.card_type == 1 &&
+					if (cardData.card_type == (int)TRAIN.CardType.Local &&
 						cardData.stop_station_ids.Equals("0"))
 					{
 						continue;

@@ -1070,7 +1070,7 @@ public class cRemodeling : cMonoBehaviourEx
                 return;
             }
             //化身だったら
-            if (m_MstSelectTrainData.card_type == 1)
+            if (m_MstSelectTrainData.card_type == (int)TRAIN.CardType.Local)
             {
                 return;
             }

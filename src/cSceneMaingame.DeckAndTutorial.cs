@@ -325,8 +325,8 @@ public partial class cSceneMaingame : cScene
 				{
 					// Room limit bits 0, 1 and 2 block card types 2, 3 and 4 respectively, and
 					// only in multiplayer or multi-solo modes.
-					if( (cardData.card_type == 2 && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 0 ) )
-						|| ( cardData.card_type == 3 && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 1 ) )
+					if( (cardData.card_type == (int)TRAIN.CardType.Exp && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 0 ) )
+						|| ( cardData.card_type == (int)TRAIN.CardType.L_Exp && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 1 ) )
 						|| ( cardData.card_type == (int)TRAIN.CardType.S_Exp && BITIDX.IsOn( cSystem.MultiPlayMgr.roomParam.m_nLimited, 2 ) ) )
 					{
 						// A blocked card is marked with 9 in unusableDeckCard; slots not blocked

@@ -207,15 +207,15 @@ public partial class cSceneMaingame : cScene
 			{
 				strSE = "se_train3";
 			}
-			else if (player.pUseTrainCardType == 1)
+			else if (player.pUseTrainCardType == (int)TRAIN.CardType.Local)
 			{
 				strSE = "se_train1";
 			}
-			else if (player.pUseTrainCardType == 2)
+			else if (player.pUseTrainCardType == (int)TRAIN.CardType.Exp)
 			{
 				strSE = "se_train2";
 			}
-			else if (player.pUseTrainCardType == 3)
+			else if (player.pUseTrainCardType == (int)TRAIN.CardType.L_Exp)
 			{
 				strSE = "se_train2";
 			}

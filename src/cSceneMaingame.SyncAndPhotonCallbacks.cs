@@ -59,19 +59,19 @@ public partial class cSceneMaingame : cScene
 						pl.pUseTrainCard			= own_card_data;
 						pl.pUseTrainCardType		= own_card_data.card_type;
 						SetEventEffect_Train(pl, (TRAIN.CardType)own_card_data.card_type, false );
-						if ( own_card_data.card_type == 1 )
+						if ( own_card_data.card_type == (int)TRAIN.CardType.Local )
 						{
 							pl.pMoveSpeed = 2.0f;
 							pl.pBendSpeed = 3;
 							ChangeSound(cSceneMaingame.eBgmType.Game);
 						}
-						else if ( own_card_data.card_type == 2 )
+						else if ( own_card_data.card_type == (int)TRAIN.CardType.Exp )
 						{
 							pl.pMoveSpeed = 2.0f;
 							pl.pBendSpeed = 3;
 							ChangeSound(cSceneMaingame.eBgmType.RapidExpress);
 						}
-						else if ( own_card_data.card_type == 3 )
+						else if ( own_card_data.card_type == (int)TRAIN.CardType.L_Exp )
 						{
 							pl.pMoveSpeed = 2.0f;
 							pl.pBendSpeed = 3;

@@ -142,7 +142,7 @@ public partial class cSceneMaingame : cScene {
                 continue;
 
             // 駅1駅は矢印カード以外を除外する
-            if (train_info.card_type == 1 && train_info.stop_station_ids.Equals("0"))
+            if (train_info.card_type == (int)TRAIN.CardType.Local && train_info.stop_station_ids.Equals("0"))
                 continue;
 
 
@@ -159,7 +159,7 @@ public partial class cSceneMaingame : cScene {
             )
             {
                 if (
-                    train_info.card_type == 2
+                    train_info.card_type == (int)TRAIN.CardType.Exp
                     &&
                     (cSystem.MultiPlayMgr.roomParam.m_nLimited & 0x01) == 0x01
                    )
@@ -167,7 +167,7 @@ public partial class cSceneMaingame : cScene {
                     continue;
                 }
                 if (
-                    train_info.card_type == 3
+                    train_info.card_type == (int)TRAIN.CardType.L_Exp
                     &&
                     (cSystem.MultiPlayMgr.roomParam.m_nLimited & 0x02) == 0x02
                    )

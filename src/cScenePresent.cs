@@ -946,7 +946,7 @@ public partial class cScenePresent : cScene
 						if( m_PresentList[ i ].present_item_type == 4 )
 						{
 							// 普通運転カード
-							if( cSystem.DatabaseMgr.GetTrainInfo(m_PresentList[ i ].present_item_id).card_type == 1 ){
+							if( cSystem.DatabaseMgr.GetTrainInfo(m_PresentList[ i ].present_item_id).card_type == (int)TRAIN.CardType.Local ){
 								box_id_list.Add(m_PresentList[i].present_box_id);
 								m_SellList.Add(m_PresentList[ i ]);
 							}
