@@ -623,7 +623,7 @@ public partial class cSceneMaingame : cScene
 					if (aclc_value[2] == 0 ) 
 					{
 						for(int i = 0; i < 5; i++){
-							if ( (player.Status.btsUseTrainType & 1 << aclc_value[i]) == 0 )
+							if ( (player.Status.btsUseTrainType & 1 << i) == 0 )
 							{
 		                        ChallengeFailure = false;
 								break;

@@ -84,6 +84,18 @@ public class BoardGameTests
         }
     }
 
+    [Fact]
+    public void AMissionAskingForEveryTrainTypeClearsWhenTypes0To4AreAllUsed()
+    {
+        using (var server = new GameServer())
+        {
+            // Type 15 with train type 0: use every type, 0 to 4.
+            var scene = NewMatch(server, "\"clear_condition_type\":15,\"clear_condition_value\":\"0_4_0\"");
+            cSystem.PrefMgr.GameData.PlayerInfo[0].Status.btsUseTrainType = 0x1F;
+            Assert.True(scene.CheckGameEnd(true));
+        }
+    }
+
     [Theory]
     // Points 20, 10, 20, 5: tied players share the higher rank, or the lower one where the event asks for it.
     [InlineData(veldania.順位.UPPERLEVEL, new[] { 0, 2, 0, 3 })]
