@@ -305,8 +305,11 @@ public class cCharacterManager : cFlyweight<cPlayer, int, cCharacterManager>
                         // フォトンプレイヤーを探す
                         foreach (PhotonPlayer player in PhotonNetwork.playerList)
                         {
-                            hitFlg = true;
-                            break;
+                            if (player == cSystem.MultiPlayMgr.m_pListPlayer[i].Player)
+                            {
+                                hitFlg = true;
+                                break;
+                            }
                         }
                     }
                     if (hitFlg)

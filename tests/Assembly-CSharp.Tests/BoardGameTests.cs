@@ -96,6 +96,30 @@ public class BoardGameTests
         }
     }
 
+    [Fact]
+    public void InAMultiplayerMatchASeatWhosePlayerIsNotInTheRoomIsPlayedByTheComputer()
+    {
+        using (var server = new GameServer())
+        {
+            NewMatch(server, FinishFirst);
+            PhotonNetwork.ConnectUsingSettings("v");
+            Assert.True(Frames.RunUntil(() => PhotonNetwork.insideLobby, 10));
+            PhotonNetwork.CreateRoom("Room", new RoomOptions(), null);
+            Assert.True(Frames.RunUntil(() => PhotonNetwork.inRoom, 10));
+            // Seat 1 is a person who is not in the room (any more).
+            var gone = (PhotonPlayer)System.Activator.CreateInstance(typeof(PhotonPlayer),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { 2, "Bob" }, null);
+            cSystem.MultiPlayMgr.IsMultiMode = true;
+            cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(PhotonNetwork.player, 0, -1, 7, 0, 0));
+            cSystem.MultiPlayMgr.m_pListPlayer.Add(new cMultiPlayManager.cMultiPlayer(gone, 0, -1, 43, 0, 0));
+
+            cSystem.CharacterMgr.SetCollectPlayer(new cPlayer[0]);   // the seats of the trains already set
+
+            Assert.Equal(cPlayer.eCharaType.Player, cSystem.CharacterMgr.PlayerType(0));
+            Assert.Equal(cPlayer.eCharaType.Com, cSystem.CharacterMgr.PlayerType(1));
+        }
+    }
+
     [Theory]
     // Points 20, 10, 20, 5: tied players share the higher rank, or the lower one where the event asks for it.
     [InlineData(veldania.順位.UPPERLEVEL, new[] { 0, 2, 0, 3 })]
