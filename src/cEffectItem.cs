@@ -64,8 +64,7 @@ public class cEffectItem : cActor
             return;
         }
         // Both strings are split even if only one is empty; an empty string splits to one empty
-        // entry, and int.Parse of that entry throws, so a mission needs both values set, using "0"
-        // for none.
+        // entry, which ends its list as "0" does.
         string[] effect_data = VELDANIA.MstMission.effect_item_condition_value.Split('_');
         string[] score_data = VELDANIA.MstMission.score_boost_item_condition_value.Split('_');
 
@@ -78,8 +77,8 @@ public class cEffectItem : cActor
         //持ち込みアイテムを取得して反映
         for (int i = 0; i < effect_data.Length; i++ )
         {
-            // A "0" entry ends the list; later ids in the same string are ignored.
-            if (effect_data[i] == "0")
+            // A "0" or empty entry ends the list; later ids in the same string are ignored.
+            if (effect_data[i] == "0" || effect_data[i] == "")
             {
                 break;
             }
@@ -163,7 +162,7 @@ public class cEffectItem : cActor
         //スコアブーストアイテムを取得して反映
         for (int i = 0; i < score_data.Length; i++ )
         {
-            if (score_data[i] == "0")
+            if (score_data[i] == "0" || score_data[i] == "")
             {
                 break;
             }

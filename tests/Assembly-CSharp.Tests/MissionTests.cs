@@ -145,4 +145,23 @@ public class MissionTests
             Assert.Equal("L1 00/01", shown.GetComponentInChild<Text>("MissionName").text + " " + shown.GetComponentInChild<Text>("Mission/MissionNum").text);
         }
     }
+
+    [Fact]
+    public void TheItemPanelOfAMissionWithNoEffectItemValueSetsUpWithoutItems()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            // The challenge list opens the panel for it: its effect value is not "0".
+            VELDANIA.MstMission = JsonMapper.ToObject<cServerConnectManager.cChallengeMissionData>(
+                "{\"effect_item_condition_value\":\"\",\"score_boost_item_condition_value\":\"0\"}");
+            var go = new GameObject("EffectItem");
+            go.SetActive(false);
+            var panel = go.AddComponent<cEffectItem>();
+
+            panel.SetEffectItem();
+
+            Assert.Equal(new int[2], (int[])Game.Get(panel, "m_ItemIds"));
+        }
+    }
 }
