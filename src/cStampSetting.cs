@@ -476,9 +476,9 @@ public class cStampSetting : cMonoBehaviourEx{
 	
 	private void SaveStampData()
 	{
-		// Saves only the values, in dictionary order; the slot keys are not stored, so the slot
-		// positions are not kept by this save.
-		List<int> temp = new List<int>( cSystem.MultiPlayMgr.stamp_ids.Values );
+		// Saves only the values, in slot order; the slot keys are not stored, and the loader gives
+		// them slots 0, 1, 2..., so a set with an empty slot comes back without the gap.
+		List<int> temp = new List<int>( new SortedDictionary<int, int>( cSystem.MultiPlayMgr.stamp_ids ).Values );
 		string tempString = LitJson.JsonMapper.ToJson( temp );
 		PlayerPrefsWrapper.SetString( "StampData", tempString );
 		PlayerPrefsWrapper.Save();
