@@ -91,7 +91,7 @@ public class cMultiPlayManager : cSingleton<cMultiPlayManager>
             int[] st = LitJson.JsonMapper.ToObject<int[]>(stampData);
             for (int i = 0; i < st.Length; i++)
             {
-                stamp_ids[i] = st[i];
+                if (st[i] != 0) stamp_ids[i] = st[i]; // 0 は空きスロット
             }
         }
         else

@@ -476,9 +476,13 @@ public class cStampSetting : cMonoBehaviourEx{
 	
 	private void SaveStampData()
 	{
-		// Saves only the values, in slot order; the slot keys are not stored, and the loader gives
-		// them slots 0, 1, 2..., so a set with an empty slot comes back without the gap.
-		List<int> temp = new List<int>( new SortedDictionary<int, int>( cSystem.MultiPlayMgr.stamp_ids ).Values );
+		// Saves the values in slot order; an empty slot is saved as 0 (stamps start at 1), so the loader keeps the gap.
+		List<int> temp = new List<int>();
+		foreach( KeyValuePair<int, int> pair in new SortedDictionary<int, int>( cSystem.MultiPlayMgr.stamp_ids ) )
+		{
+			while( temp.Count < pair.Key ) temp.Add( 0 );
+			temp.Add( pair.Value );
+		}
 		string tempString = LitJson.JsonMapper.ToJson( temp );
 		PlayerPrefsWrapper.SetString( "StampData", tempString );
 		PlayerPrefsWrapper.Save();

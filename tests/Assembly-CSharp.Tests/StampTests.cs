@@ -7,7 +7,7 @@ using Xunit;
 public class StampTests
 {
     [Fact]
-    public void StampsTakenOutAndPutBackAreReadBackInTheirSlots()
+    public void StampsTakenOutAndPutBackAreReadBackInTheirSlotsAndAnEmptySlotStaysEmpty()
     {
         using (var server = new GameServer())
         {
@@ -18,16 +18,20 @@ public class StampTests
             Game.Set(setting, "m_DragIconObj", new GameObject("DragIcon"));
             Game.Set(setting, "m_RemoveDropRect", new GameObject("Remove").AddComponent<cDrop>());
 
-            // Stamps 4 and 8 are dropped on the remove zone, then put back into their slots 3 and 7, in that order.
+            // Stamps 4 and 8 are dropped on the remove zone, then put back into their slots 3 and 7, in that order;
+            // stamp 11 is dropped on the remove zone and left out.
             Drop(setting, false, 3, -2);
             Drop(setting, false, 7, -2);
             Drop(setting, true, 4, 3);
             Drop(setting, true, 8, 7);
+            Drop(setting, false, 10, -2);
 
             cSystem.MultiPlayMgr.stamp_ids.Clear();
             cSystem.MultiPlayMgr.SetStampIds();
             Assert.Equal(4, cSystem.MultiPlayMgr.stamp_ids[3]);
             Assert.Equal(8, cSystem.MultiPlayMgr.stamp_ids[7]);
+            Assert.False(cSystem.MultiPlayMgr.stamp_ids.ContainsKey(10));
+            Assert.Equal(12, cSystem.MultiPlayMgr.stamp_ids[11]);
         }
     }
 
