@@ -67,6 +67,19 @@ public class TweenTests
         Assert.Equal(0.5f, Mathf.Abs(cells[0].y - cells[2].y));
         Assert.Equal(new[] { 0.25f, 0.5f }, new[] { cells[3].width, cells[3].height });
     }
+
+    // The same sheet on a 3D model (a MeshRenderer): cell 6 is column 2, row 1.
+    [Fact]
+    public void UvAnimationOnAMeshShowsTheCellsRow()
+    {
+        Frames.Reset();
+        var go = new GameObject("Sheet");
+        var mesh = go.AddComponent<MeshRenderer>();
+        var tween = go.AddComponent<cTweenAnimeUV>();
+        Game.Set(tween, "m_Partition", new Library.Common.Point(4, 2));
+        tween.Animation(0.8f, false);
+        Assert.Equal(new Vector2(0.5f, 0.5f), mesh.material.mainTextureOffset);
+    }
     [Fact]
     public void PlayTweenActionSendsItsEventWhenTheLongestTweenOfTheGroupEndsEachTime()
     {
