@@ -253,7 +253,7 @@ public sealed class cCameraEditMap : cCamera, IPointerClickHandler, IPointerDown
 		}
 	}
 
-	private Cursor m_pCursor = null;
+	[SerializeField] private Cursor m_pCursor = null;
 
 	public void SetCursorPos( Vector3 pos )
 	{

@@ -149,6 +149,23 @@ public class EditMapTests : System.IDisposable
         }
     }
 
+    // The edit camera prefab holds the player's cursor; the camera the scene makes from it moves that cursor.
+    [Fact]
+    public void EditCameraSetsItsCursorsPosition()
+    {
+        using (var server = new GameServer())
+        {
+            EditMap(server, cSceneEditMap.createMode.RAYOUT);
+            var cursor = new GameObject("Cursor").AddComponent<Cursor>();
+            cursor.enabled = false;
+            Game.Set(Resources.Load<GameObject>("Main Camera").GetComponent<cCameraEditMap>(), "m_pCursor", cursor);
+            Assert.True(GameSystem.Await(() => cSystem.EditMapCameraMgr.pCameraEditMap != null));
+
+            cSystem.EditMapCameraMgr.pCameraEditMap.SetCursorPos(new Vector3(100f, 50f, 0f));
+            Assert.Equal(new Vector3(100f, 50f, 0f), cursor.transform.position);
+        }
+    }
+
     static T2 Add<T2>(GameObject root, string path) where T2 : Component
     {
         Transform t = root.transform;
