@@ -289,7 +289,7 @@ public sealed class cPreferenceManager : Library.DesignPattern.cSingleton<cPrefe
                     // ハッシュ値が同じでない場合は、ファイルを新しいバージョンに更新。
                     int versionCheck = -1;
                     if ( int.TryParse(cSystem.GlobalDefine.GetValue("SAVE_DATA_VERSION"), out versionCheck ) == true
-                         || SaveData.Version == versionCheck )
+                         && SaveData.Version == versionCheck )
                     {
                         yield return Ninja.JumpToUnity;
                         Debug.Log("[LOAD] ロード完了 (" + readPath + ")");

@@ -22,4 +22,22 @@ public class SaveDataTests
         Assert.Equal("player-7", cSystem.PrefMgr.SaveData.UserID);
         Assert.Equal(0.25f, cSystem.PrefMgr.SaveData.VolumeBGM);
     }
+
+    // A save from an earlier save version whose hash does not match (saves used to hash the data with the previous
+    // hash in it) is written anew in the current version when it loads, its data kept.
+    [Fact]
+    public void AnEarlierVersionSaveWhoseHashDoesNotMatchIsWrittenAnewInTheCurrentVersion()
+    {
+        GameSystem.Boot(null, "SAVE_DATA_VERSION=0");
+        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+        var data = cIOManager.Read<cPreferenceManager.cSaveDataInfo>(SavePath);
+        data.UserID = "player-7";
+        data.Hash = cIOManager.GetHash(data);
+        cIOManager.Write(SavePath, data);
+
+        GameSystem.Restart();   // the new build: the setting says version 1
+
+        Assert.Equal(1, cIOManager.Read<cPreferenceManager.cSaveDataInfo>(SavePath).Version);
+        Assert.Equal("player-7", cSystem.PrefMgr.SaveData.UserID);
+    }
 }
