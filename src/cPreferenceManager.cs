@@ -204,6 +204,7 @@ public sealed class cPreferenceManager : Library.DesignPattern.cSingleton<cPrefe
         int.TryParse(cSystem.GlobalDefine.GetValue("SAVE_DATA_VERSION"), out versionCheck);
         this.SaveData.Version = versionCheck;
         this.SaveData.ManageValue = cSystem.GetRandom(int.MinValue, int.MaxValue);
+        this.SaveData.Hash = string.Empty;
         this.SaveData.Hash = cIOManager.GetHash(this.SaveData);
 
         cIOManager.Write(writePath, this.SaveData);
@@ -281,9 +282,9 @@ public sealed class cPreferenceManager : Library.DesignPattern.cSingleton<cPrefe
                 // ハッシュ値の 検証。
                 string orgHash = SaveData.Hash;
                 SaveData.Hash = string.Empty;
+                string calcHash = cIOManager.GetHash(SaveData);
                 SaveData.Hash = orgHash;
 
-                string calcHash = cIOManager.GetHash(SaveData);
                 if( SaveData.Hash.Equals( calcHash ) != true )
                 {
                     // ハッシュ値が同じでない場合は、ファイルを新しいバージョンに更新。

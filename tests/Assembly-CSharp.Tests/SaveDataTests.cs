@@ -40,4 +40,19 @@ public class SaveDataTests
         Assert.Equal(1, cIOManager.Read<cPreferenceManager.cSaveDataInfo>(SavePath).Version);
         Assert.Equal("player-7", cSystem.PrefMgr.SaveData.UserID);
     }
+
+    // The hash check knows a save the game wrote and nobody touched: one from an earlier save version is taken as it is.
+    [Fact]
+    public void AnUntouchedEarlierVersionSavePassesTheHashCheckAndIsTakenAsItIs()
+    {
+        GameSystem.Boot(null, "SAVE_DATA_VERSION=0");
+        Assert.True(GameSystem.Await(() => cSystem.PrefMgr.IsLoadedSaveData, 5));
+        cSystem.PrefMgr.SaveData.UserID = "player-7";
+        GameSystem.Save();
+
+        GameSystem.Restart();   // the new build: the setting says version 1
+
+        Assert.Equal(0, cIOManager.Read<cPreferenceManager.cSaveDataInfo>(SavePath).Version);
+        Assert.Equal("player-7", cSystem.PrefMgr.SaveData.UserID);
+    }
 }
