@@ -1485,8 +1485,8 @@ public sealed class cDebugManager
                     }
                 }
 
-                // Every path except a 200 returns false, so the caller never treats a rate-limited
-                // or unanswered post as done.
+                // Every path except a 200 returns false. The caller drops the post either way; a
+                // rate-limited one is sent again only as the copy queued above.
                 return false;
             };
 
@@ -2498,20 +2498,21 @@ public sealed class cDebugManager
                         }
                         break;
 
+                    case Library.Common.cnxDefine.eSendType.ConnectError:
                     case Library.Common.cnxDefine.eSendType.ConnectFinished:
                         {
-                            var www = subject.SubjectData[i].Argument[0] as WWW;
+                            var www = (subject as cConnectionItem).pWWW;
 
                             // データ送信終了後に飛ぶようにする.
-                            if (m_ConnectInfo[0].JudgeSuccessEvent == null ||
-                                m_ConnectInfo[0].JudgeSuccessEvent(www, m_ConnectInfo[0]))
+                            if (m_ConnectInfo[0].JudgeSuccessEvent != null)
                             {
-                                // The head is removed only when there is no judge or the judge
-                                // returns true. A false result, such as a 401 or a 429, leaves the
-                                // entry in place, and m_MoveNext stays false.
-                                m_ConnectInfo.RemoveAt(0);
-                                m_MoveNext = true;
+                                m_ConnectInfo[0].JudgeSuccessEvent(www, m_ConnectInfo[0]);
                             }
+                            // The head is removed whatever the judge says, and the next request
+                            // may go. An error reply (a 401 or a 429 comes as an error) is judged
+                            // too, and a rate-limited post goes on only as the copy its judge queued.
+                            m_ConnectInfo.RemoveAt(0);
+                            m_MoveNext = true;
                         }
                         break;
                 }

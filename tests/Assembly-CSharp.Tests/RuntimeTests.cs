@@ -216,4 +216,32 @@ public class RuntimeTests
         Assert.Equal(new[] { "a", "b", "c" }, urls.OrderBy(u => u));
         Assert.NotEqual("a", urls[0]);
     }
+
+    // A crash report post answered 401 ends (its judge says no, as the crash report's does for anything but a 200),
+    // and the debug manager goes on to the next post.
+    [Fact]
+    public void DebugManagerGoesOnToTheNextPostAfterOneIsRefused()
+    {
+        using (var server = new GameServer())
+        {
+            server.On("refused", "{}", 401);
+            server.On("next", "{}");
+            Boot();
+            var queue = (IList)Game.Get(cSystem.DebugMgr, "m_ConnectInfo");
+            Type info = typeof(cDebugManager).GetNestedType("cConnectInfo", BindingFlags.NonPublic);
+            Type judge = info.GetProperty("JudgeSuccessEvent").PropertyType;
+            foreach (string path in new[] { "refused", "next" })
+            {
+                object request = Activator.CreateInstance(info);
+                info.GetProperty("URL").SetValue(request, server.Url + path);
+                info.GetProperty("JudgeSuccessEvent").SetValue(request, Delegate.CreateDelegate(judge, typeof(RuntimeTests).GetMethod("SentWithStatus200", BindingFlags.NonPublic | BindingFlags.Static)));
+                queue.Add(request);
+            }
+            cSystem.DebugMgr.gameObject.SetActive(true);   // the debug menu opened: its loops run
+
+            Assert.True(GameSystem.Await(() => server.Requests.Any(r => r.Path == "next")));
+        }
+    }
+
+    static bool SentWithStatus200(WWW www, object request) { return www.responseHeaders["STATUS"].StartsWith("HTTP/1.1 200"); }
 }
