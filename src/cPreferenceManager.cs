@@ -308,7 +308,7 @@ public sealed class cPreferenceManager : Library.DesignPattern.cSingleton<cPrefe
                 }
                 else
                 {
-                    Debug.LogError("[LOAD] ロード完了 (" + readPath + ")");
+                    Debug.Log("[LOAD] ロード完了 (" + readPath + ")");
                     break;
                 }
             }
