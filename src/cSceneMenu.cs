@@ -452,8 +452,8 @@ public class cSceneMenu : cScene
 
             if (subject is cServerConnectManager)
             {
-                // Each notification may hold several commands; only ConnectFinished is acted on
-                // and errors or timeouts are ignored here.
+                // Each notification may hold several commands; ConnectFinished is acted on, a server
+                // error ends the wait of a refused transfer, and other errors or timeouts are ignored here.
                 for (int i = 0; i < subject.SubjectData.Count(); i++)
                 {
                     switch (subject.SubjectData[i].Command)
@@ -484,6 +484,14 @@ public class cSceneMenu : cScene
                         case cnxDefine.eSendType.ConnectTimeOut:
                             break;
                         case cnxDefine.eSendType.ServerError:
+                            // A refused request comes as a server error, not as its reply: its wait ends and
+                            // the next send goes out again.
+                            if ((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.UserChangeEntry)
+                            {
+                                StopCoroutine(m_NowCoroutineId);
+                                m_NowCoroutineId = -1;
+                                m_FsmInvokeInit = true;
+                            }
                             break;
                         default:
                             break;
@@ -512,7 +520,7 @@ public class cSceneMenu : cScene
     public bool Action_RegisstInfo()
     {
         // m_FsmInvokeInit makes the request go out only on the first poll; it is set back to true
-        // only after a successful reply.
+        // after the reply or the server's refusal.
         if (m_FsmInvokeInit)
         {
             cSystem.ServerMgr.Connect_UserChangeEntry(this, SystemInfo.deviceUniqueIdentifier, m_PassWord.text);
@@ -529,6 +537,8 @@ public class cSceneMenu : cScene
             // 登録失敗してたらここで終わり.
             if (connectInfo.result == API_INPUT_ERROR)
             {
+                m_ConnectInfo.Reset();
+                m_FsmInvokeInit = true;
                 _PlayMakerFSM.SendEvent("SWITCH_3");
             }
             // 成功してたら.

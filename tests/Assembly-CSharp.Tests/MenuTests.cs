@@ -1,3 +1,4 @@
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -31,6 +32,30 @@ public class MenuTests
         input.characterLimit = limit;
         input.text = text;
         return input;
+    }
+
+    // The server refuses the first try (the reply given first) and takes the next (the reply given then); the scene's
+    // general popup (a prefab, not here) is given, so the refusal shows it. Gives the canvas it opens on.
+    static Canvas RefusedThenTaken(cSceneMenu menu, GameServer server, T type, string refused, string taken)
+    {
+        int tries = 0;
+        server.On(GameSystem.Api(type), r => GameSystem.Encrypted(++tries == 1 ? refused : taken));
+        var popup = new GameObject("GeneralPurposePopup").AddComponent<cPopup>();
+        var body = new GameObject("Body");
+        body.AddComponent<Text>();
+        body.AddComponent<cText>();
+        Game.Set(Game.Get(popup, "m_Message"), "m_Data", body);
+        Game.Set(menu, "m_GeneralPurposePopup", popup);
+        return Game.Set(menu, "m_PopupTarget", new GameObject("Canvas").AddComponent<Canvas>());
+    }
+
+    // The player closes the server's error popup with its OK button.
+    static void CloseTheErrorPopup(Canvas canvas)
+    {
+        Assert.True(GameSystem.Await(() => canvas.GetComponentInChildren<cPopup>() != null));
+        cPopup error = canvas.GetComponentInChildren<cPopup>();
+        error.OnClick_RightButton();
+        error.OnClosed();   // the popup's FSM calls this when it has closed
     }
 
     [Theory]
@@ -88,6 +113,28 @@ public class MenuTests
                 Assert.Equal(9, (int)body["campaign_id"]);
             }
             else Assert.Equal("SWITCH_1", fsm.ActiveStateName);
+        }
+    }
+
+    // The server refuses the transfer password; the player closes its error and sends again: it is sent again.
+    [Fact]
+    public void TransferSentAgainAfterARefusalIsSent()
+    {
+        using (var server = new GameServer())
+        {
+            var menu = Menu(server);
+            var canvas = RefusedThenTaken(menu, server, T.UserChangeEntry, "{\"result\":37000}", "{\"result\":1,\"takeover_code\":\"TK-778\"}");
+            Input(menu, "m_PassWord", 8, "abcd1234");
+            Input(menu, "m_PassWordReSet", 8, "abcd1234");
+            Game.Set(menu, "m_RegistCode", new GameObject("Code").AddComponent<Text>());
+            var fsm = (PlayMakerFSM)Game.Get(menu, "_PlayMakerFSM");
+            menu.OnClickRegistSendButton();
+            CloseTheErrorPopup(canvas);
+
+            menu.OnClickRegistSendButton();
+
+            Assert.True(GameSystem.Await(() => fsm.ActiveStateName == "SWITCH_2"));
+            Assert.Equal(2, server.Requests.Count(r => r.Path.StartsWith(GameSystem.Api(T.UserChangeEntry))));
         }
     }
 
