@@ -453,7 +453,8 @@ public class cSceneMenu : cScene
             if (subject is cServerConnectManager)
             {
                 // Each notification may hold several commands; ConnectFinished is acted on, a server
-                // error ends the wait of a refused transfer, and other errors or timeouts are ignored here.
+                // error ends the wait of a refused transfer or serial code, and other errors or timeouts
+                // are ignored here.
                 for (int i = 0; i < subject.SubjectData.Count(); i++)
                 {
                     switch (subject.SubjectData[i].Command)
@@ -486,7 +487,8 @@ public class cSceneMenu : cScene
                         case cnxDefine.eSendType.ServerError:
                             // A refused request comes as a server error, not as its reply: its wait ends and
                             // the next send goes out again.
-                            if ((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.UserChangeEntry)
+                            if ((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.UserChangeEntry ||
+                                (cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.SerialCodeReceive)
                             {
                                 StopCoroutine(m_NowCoroutineId);
                                 m_NowCoroutineId = -1;
@@ -616,6 +618,8 @@ public class cSceneMenu : cScene
 				connectInfo.code == API_DUBULE ||
 				connectInfo.code == ERROR)
             {
+                m_ConnectInfo.Reset();
+                m_FsmInvokeInit = true;
                 _PlayMakerFSM.SendEvent("SWITCH_1");
 			}
 			// 成功してたら.

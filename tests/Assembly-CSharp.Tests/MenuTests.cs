@@ -138,6 +138,27 @@ public class MenuTests
         }
     }
 
+    // The server refuses the serial code (expired); the player closes its error and enters another: it is sent.
+    [Fact]
+    public void SerialCodeEnteredAgainAfterARefusalIsSent()
+    {
+        using (var server = new GameServer())
+        {
+            var menu = Menu(server);
+            var canvas = RefusedThenTaken(menu, server, T.SerialCodeReceive, "{\"result\":1,\"code\":30001}", "{\"result\":1,\"code\":1}");
+            var input = Input(menu, "m_SirialWprd", 0, "OLD-1");
+            var fsm = (PlayMakerFSM)Game.Get(menu, "_PlayMakerFSM");
+            menu.OnClickSerialSendButton();
+            CloseTheErrorPopup(canvas);
+            input.text = "NEW-2";
+
+            menu.OnClickSerialSendButton();
+
+            Assert.True(GameSystem.Await(() => fsm.ActiveStateName == "SWITCH_2"));
+            Assert.Equal("NEW-2", (string)GameSystem.Sent(server, T.SerialCodeReceive)["serial_code"]);
+        }
+    }
+
     // The menu's popup is opened while hidden, so its Start runs after Open: one click runs the caller's action once.
     [Fact]
     public void MenuPopupOpenedBeforeItsFirstFrameRunsTheActionOncePerClick()
