@@ -17,7 +17,7 @@ public class cSceneMenu : cScene
     private const int API_USER_ERROR = 20000;
     private const int API_INPUT_ERROR = 37000;
 
-    private const int API_NOT_SERIAL = 3000;
+    private const int API_NOT_SERIAL = 30000;
     private const int API_NOT_EXPIRATION = 30001;
     private const int API_NOT_USE = 30002;
     private const int API_NOT_MST = 30003;
