@@ -6,8 +6,8 @@ using UnityEngine.UI;
 public	class 	cPresentPopup	: cMonoBehaviourEx
 {
 	/// <summary>
-	/// Open overwrites the OK action each call and clears listeners only in Close, so reopening
-	/// without closing stacks another OkAction listener.
+	/// Open overwrites the actions each call and clears listeners only in Close, so reopening
+	/// without closing stacks another listener on each button.
 	/// </summary>
 	public cPresentPopup()
 	{ }
@@ -57,6 +57,12 @@ public	class 	cPresentPopup	: cMonoBehaviourEx
 			//Okボタンが押されたら処理を呼んでもらうように設定
 			m_Ok.onClick.AddListener(OnClickButtonOk);
 		}
+
+		//キャンセル・その他ボタンも同じように設定
+		m_CancelAction = cancel_action;
+		m_OtherAction = other_action;
+		if( m_Cancel != null ) m_Cancel.onClick.AddListener(OnClickButtonCancel);
+		if( m_Other != null ) m_Other.onClick.AddListener(OnClickButtonOther);
 	}
 
 	//Okボタンが押された時に呼ばれる
@@ -132,21 +138,23 @@ public	class 	cPresentPopup	: cMonoBehaviourEx
 			m_Ok.onClick.RemoveAllListeners();
 
 		}
+		if( m_Cancel != null ) m_Cancel.onClick.RemoveAllListeners();
+		if( m_Other != null ) m_Other.onClick.RemoveAllListeners();
 
 	}
 
 	// ------------------------------------------------------------
 	[SerializeField]
 	private UnityEngine.UI.Button m_Ok;	// OKボタン
+	[SerializeField]
+	private UnityEngine.UI.Button m_Cancel;	// キャンセルボタン
+	[SerializeField]
+	private UnityEngine.UI.Button m_Other;	// その他ボタン
 
 
 	//	内部パラメータ
 	// ------------------------------------------------------------
 	private UnityAction	m_OkAction;		// OKのアクション
-	/// <summary>
-	/// Nothing shown assigns the cancel or other actions or wires their handlers to a button, so
-	/// these stay null here.
-	/// </summary>
 	private UnityAction	m_CancelAction;	// キャンセルのアクション
 	private UnityAction	m_OtherAction;	// その他のアクション
 }

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using T = cServerConnectManager.eConnectType;
 
@@ -48,5 +49,25 @@ public class PresentTests
             Assert.True(GameSystem.Await(() => cSystem.PrefMgr.UserData.Present.PresentData.Length == 0));
             Assert.Equal("プレゼント受取_item[4、101、1]", cSystem.m_logList.Last().options);
         }
+    }
+
+    // The popup opened with a cancel and an other action: its cancel button runs the cancel action, its other button
+    // the other, and each closes it.
+    [Fact]
+    public void PresentPopupCancelAndOtherButtonsRunTheirActions()
+    {
+        GameSystem.Boot(null);
+        var script = new GameObject("PresentPopup").AddComponent<cPresentPopup>();
+        var cancel = Game.Set(script, "m_Cancel", new GameObject("Cancel").AddComponent<Button>());
+        var other = Game.Set(script, "m_Other", new GameObject("Other").AddComponent<Button>());
+        string ran = "";
+
+        script.Open(null, null, () => ran += "cancel;", () => ran += "other;");
+        cancel.onClick.Invoke();
+        script.Open(null, null, () => ran += "cancel;", () => ran += "other;");
+        other.onClick.Invoke();
+
+        Assert.Equal("cancel;other;", ran);
+        Assert.False(script.gameObject.activeSelf);
     }
 }
