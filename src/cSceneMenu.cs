@@ -17,7 +17,7 @@ public class cSceneMenu : cScene
     private const int API_USER_ERROR = 20000;
     private const int API_INPUT_ERROR = 37000;
 
-    private const int API_NOT_SERIAL = 3000;
+    private const int API_NOT_SERIAL = 30000;
     private const int API_NOT_EXPIRATION = 30001;
     private const int API_NOT_USE = 30002;
     private const int API_NOT_MST = 30003;
@@ -452,8 +452,9 @@ public class cSceneMenu : cScene
 
             if (subject is cServerConnectManager)
             {
-                // Each notification may hold several commands; only ConnectFinished is acted on
-                // and errors or timeouts are ignored here.
+                // Each notification may hold several commands; ConnectFinished is acted on, a server
+                // error ends the wait of a refused transfer or serial code, and other errors or timeouts
+                // are ignored here.
                 for (int i = 0; i < subject.SubjectData.Count(); i++)
                 {
                     switch (subject.SubjectData[i].Command)
@@ -484,6 +485,15 @@ public class cSceneMenu : cScene
                         case cnxDefine.eSendType.ConnectTimeOut:
                             break;
                         case cnxDefine.eSendType.ServerError:
+                            // A refused request comes as a server error, not as its reply: its wait ends and
+                            // the next send goes out again.
+                            if ((cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.UserChangeEntry ||
+                                (cServerConnectManager.eConnectType)subject.SubjectData[i].Argument[0] == cServerConnectManager.eConnectType.SerialCodeReceive)
+                            {
+                                StopCoroutine(m_NowCoroutineId);
+                                m_NowCoroutineId = -1;
+                                m_FsmInvokeInit = true;
+                            }
                             break;
                         default:
                             break;
@@ -512,7 +522,7 @@ public class cSceneMenu : cScene
     public bool Action_RegisstInfo()
     {
         // m_FsmInvokeInit makes the request go out only on the first poll; it is set back to true
-        // only after a successful reply.
+        // after the reply or the server's refusal.
         if (m_FsmInvokeInit)
         {
             cSystem.ServerMgr.Connect_UserChangeEntry(this, SystemInfo.deviceUniqueIdentifier, m_PassWord.text);
@@ -529,6 +539,8 @@ public class cSceneMenu : cScene
             // 登録失敗してたらここで終わり.
             if (connectInfo.result == API_INPUT_ERROR)
             {
+                m_ConnectInfo.Reset();
+                m_FsmInvokeInit = true;
                 _PlayMakerFSM.SendEvent("SWITCH_3");
             }
             // 成功してたら.
@@ -606,6 +618,8 @@ public class cSceneMenu : cScene
 				connectInfo.code == API_DUBULE ||
 				connectInfo.code == ERROR)
             {
+                m_ConnectInfo.Reset();
+                m_FsmInvokeInit = true;
                 _PlayMakerFSM.SendEvent("SWITCH_1");
 			}
 			// 成功してたら.
