@@ -266,8 +266,12 @@ public class cSceneFirstStart : cScene
 			m_UserIcon.sprite = Sprite.Create(image,new Rect(0, 0, image.width, image.height),Vector2.zero);
 		}
 
-        // The typed name is stored only when the confirm popup is filled in.
-        cSystem.PrefMgr.UserData.Basic.Name = m_InputName.text;
+        // The typed name is stored only when the confirm popup is filled in, into the basic user
+        // data when there is one.
+        if (cSystem.PrefMgr.UserData.Basic != null)
+        {
+            cSystem.PrefMgr.UserData.Basic.Name = m_InputName.text;
+        }
     }
 
 	public bool Action_SetUserInfo()

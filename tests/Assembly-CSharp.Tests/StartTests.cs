@@ -88,6 +88,24 @@ public class StartTests
         Assert.Equal(error, errorText.text);
     }
 
+    // The confirm popup, filled while there is no basic user data yet, shows the typed name and the first avatar.
+    [Fact]
+    public void TheConfirmPopupWithoutUserDataShowsTheTypedName()
+    {
+        GameSystem.Boot(null);
+        cSystem.PrefMgr.UserData.Basic = null;
+        SceneManager.LoadScene("FirstStart");
+        var scene = Object.FindObjectOfType<cSceneFirstStart>();
+        Game.Set(scene, "m_InputName", new GameObject("Name").AddComponent<Text>()).text = "あいう";
+        Text name = Game.Set(scene, "m_LastName", new GameObject("LastName").AddComponent<Text>());
+        Image avatar = Game.Set(scene, "m_LastAvator", new GameObject("Avatar").AddComponent<Image>());
+
+        scene.SetLastContentPopup();
+
+        Assert.Equal("あいう", name.text);
+        Assert.NotNull(avatar.sprite);
+    }
+
     // A new player registers: the server refuses the first name (20003, back to the name input: SWITCH_1), the second is
     // taken, and the tutorial progress saved after it is 1.
     [Fact]
