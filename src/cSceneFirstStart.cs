@@ -127,8 +127,9 @@ public class cSceneFirstStart : cScene
                 ulong.TryParse(param.utf16, NumberStyles.HexNumber | NumberStyles.AllowHexSpecifier, NumberFormatInfo.CurrentInfo, out utf16);
                 ulong[] data = new ulong[] { unicode, utf8, utf16 };
 
-                // Rows are keyed by their utf16 value, the char that the name validator is given;
-                // a later row with the same key replaces the earlier one and the last row wins.
+                // Rows are keyed by their utf16 value, the char (or pair of chars) that the name
+                // validator is given; a later row with the same key replaces the earlier one and the
+                // last row wins.
                 if (m_EmojiCodeData.ContainsKey(utf16))
                 {
                     m_EmojiCodeData[utf16] = data;
@@ -144,9 +145,13 @@ public class cSceneFirstStart : cScene
         if (m_InputNameField)
         {
             // The InputField calls this once for each character as it is added, so blocked
-            // characters never reach the text.
+            // characters never reach the text. A low half whose high half was dropped goes with it.
             m_InputNameField.onValidateInput += (input, char_index, added_char) =>
             {
+                if (char.IsLowSurrogate(added_char) && (char_index == 0 || !char.IsHighSurrogate(input[char_index - 1])))
+                {
+                    return (char)0;
+                }
                 return OnInputNameValidate(added_char);
             };
         }
@@ -207,8 +212,9 @@ public class cSceneFirstStart : cScene
 	{
 		ulong unicode = System.Convert.ToUInt64(e);
 		// Returning '\0' from onValidateInput makes the InputField drop the typed character. The
-		// lookup uses the UTF-16 value of that single char as the key.
-		return m_EmojiCodeData.ContainsKey(unicode) ? (char)0 : e;
+		// lookup uses the UTF-16 value of that single char as the key; a high half is dropped when
+		// a row's pair starts with it, as its low half comes only after it.
+		return m_EmojiCodeData.ContainsKey(unicode) || m_EmojiCodeData.Keys.Any(key => key >> 16 == unicode) ? (char)0 : e;
 	}
 
 	public void NameInputCheck()

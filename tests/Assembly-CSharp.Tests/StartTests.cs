@@ -67,6 +67,25 @@ public class StartTests
         table.param.Clear();
     }
 
+    // An emoji outside the BMP, which comes into the name field as two chars (the table holds the pair as one utf16
+    // value), is dropped whole; a character outside the BMP that no row begins with stays.
+    [Fact]
+    public void FirstStartNameFieldDropsAnEmojiOfTwoChars()
+    {
+        Frames.Reset();
+        var table = Resources.Load<cExcelData_EmojiCode>("Settings/EmojiCode");
+        table.param.Clear();
+        table.param.Add(new cExcelData_EmojiCode.Param { unicode = "1F600", utf8 = "F09F9880", utf16 = "D83DDE00" });
+        SceneManager.LoadScene("FirstStart");
+        var field = Game.Set(Object.FindObjectOfType<cSceneFirstStart>(), "m_InputNameField", new GameObject("Field").AddComponent<InputField>());
+        Frames.Run(2);
+
+        field.text = "あ\U0001F600い\U0002000B";
+
+        Assert.Equal("あい\U0002000B", field.text);
+        table.param.Clear();
+    }
+
     // The name check: an empty name and one over 8 characters go back to the input (SWITCH_1) with their error text,
     // an 8-character name goes on (SWITCH_2).
     [Theory]
