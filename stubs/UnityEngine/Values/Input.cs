@@ -77,6 +77,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetMouseButtonDown(button); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_TapFrame; }
         public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
 
         public static LocationService location { get { return s_Location; } }
         public static Gyroscope gyro { get { return s_Gyro; } }
