@@ -509,9 +509,9 @@ public class cSceneMain : cScene {
 	{
 		base.Update();
 
-		// GetKey is true on every frame the key is held, so BACK is sent again each frame until
-		// the key is released.
-		if (Input.GetKey(KeyCode.Escape))
+		// GetKeyDown is true only on the frame the key goes down, so BACK is sent once per press
+		// however long the key is held.
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			TransitionFSM(eFSM_EventName.BACK.ToString());
 		}
