@@ -1337,6 +1337,8 @@ public class cSceneSonar : cScene
                                     m_GroupItem = data.complete_item_list;
 
                                     TransitionFSM("GET_ITEM");
+                                    // With no items no popup is shown, so radar taps are open again.
+                                    m_nowHit = data.get_item_list.Length > 0;
                                     if (data.get_item_list.Length > 0)
                                     {
                                         string content = string.Empty;
@@ -1385,6 +1387,7 @@ public class cSceneSonar : cScene
                                     var event_data = m_ConnectInfo.Data as cServerConnectManager.cReceiveSonarEventUpdate;
 
                                     TransitionFSM("GET_ITEM");
+                                    m_nowHit = event_data.get_item_list.Length > 0;
                                     if (event_data.get_item_list.Length > 0)
                                     {
                                         string content = string.Empty;
@@ -1492,6 +1495,8 @@ public class cSceneSonar : cScene
 
                         /// <summary> サーバーエラー </summary>
                         case cnxDefine.eSendType.ServerError:
+                            // A refused claim is not sent again and shows no item popup.
+                            m_nowHit = false;
                             TransitionFSM("TRANSITION");
                             break;
 
@@ -1707,8 +1712,9 @@ public class cSceneSonar : cScene
 
             if (Physics.Raycast(cameraRay, out hitObject))
             {
-                // Further taps are ignored until m_nowHit is cleared. Only the single-button item
-                // popup clears it, so one claim request goes out per result popup.
+                // Further taps are ignored until m_nowHit is cleared: by the single-button item
+                // popup, or by a claim reply or server error that shows none, so one claim request
+                // goes out per result.
                 if (m_nowHit)
                 {
                     return false;

@@ -84,4 +84,51 @@ public class SonarTests
             Assert.Equal(15, cSystem.PrefMgr.UserData.Basic.Stamina);
         }
     }
+
+    // A claim whose reply holds no items shows no item popup; the next tap on a point claims again.
+    [Fact]
+    public void AfterAClaimWithNoItemsTheNextTapClaimsAgain()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            GameSystem.LogIn(42);
+            cSystem.PrefMgr.UserData.Basic.Stamina = 50;
+            Game.Master<M.cReceiveGetMasterAvatarData>(cSystem.DatabaseMgr.MstAvator, "{\"data\":[{\"id\":0}]}");
+            Game.Master<M.cReceiveGetMstCommons>(cSystem.DatabaseMgr.InitCommons, "{\"data\":[{\"name\":\"SONAR_POINT_STAMINA_NUM\",\"value\":\"5\"}]}");
+            Game.Master<M.cReceiveGetMasterSonarPoints>(cSystem.DatabaseMgr.InitSonarPoints, "{\"data\":[{\"id\":1,\"point_name\":\"Gate\"}]}");
+            GameSystem.Reply(server, T.SonarGet, "{\"result\":1,\"sonar_point_list\":[]}");
+            GameSystem.Reply(server, T.SonarUpdate, "{\"result\":1,\"get_item_list\":[],\"complete_item_list\":[],\"user_data\":{\"stamina\":45}}");
+
+            SceneManager.LoadScene("Sonar");
+            Game.UpdownUI();
+            GameObject top = Game.Part(GameObject.Find("UpdownUI/UpdownUI"), "TopUI");
+            Game.Part(top, "Stamina").AddComponent<cStaminaUpdate>();
+            Game.Part(Game.Part(top, "Mileage"), "MileageBar");
+            Game.Part(Game.Part(top, "AvatarImage"), "Avatar");
+            var scene = Object.FindObjectOfType<cSceneSonar>();
+            PlayMakerFSM fsm = Game.Fsm(scene, "GET_ITEM", "SonarMain");
+            fsm.Fsm.GetState("SonarMain").AddTransition("GET_ITEM", "GET_ITEM");
+            fsm.Fsm.GetState("GET_ITEM").AddTransition("SonarMain", "SonarMain");
+            // Point 1 on the radar (its tap target two levels under the checkpoint), the camera and the compass.
+            GameObject checkpoint = Game.Part(new GameObject("1"), "sonar_checkpoint");
+            checkpoint.AddComponent<Animator>();
+            GameObject target = Game.Part(Game.Part(checkpoint, "Hit"), "sonar_checkpoint02");
+            target.AddComponent<SphereCollider>();
+            Camera camera = Game.Set(scene, "m_MainCamera", new GameObject("Camera").AddComponent<Camera>());
+            camera.transform.position = target.transform.position - Vector3.forward * 5f;
+            Game.Set(scene, "m_tfCameraView", camera.transform);
+            Game.Set(scene, "m_CompassPlayer", new GameObject("CompassPlayer").transform);
+            Game.Set(scene, "m_go3DObjectPos", new GameObject("3DObjectPos"));
+            Frames.Run(1);
+
+            for (int claims = 1; claims <= 2; claims++)
+            {
+                fsm.SendEvent("SonarMain");
+                Input.Tap(camera.WorldToScreenPoint(target.transform.position));
+                Assert.True(GameSystem.Await(() => fsm.ActiveStateName == "GET_ITEM"));
+                Assert.Equal(claims, server.Requests.Count(r => r.Path.StartsWith(GameSystem.Api(T.SonarUpdate))));
+            }
+        }
+    }
 }
