@@ -34,8 +34,7 @@ public class cItemControllerAdvertisingList : UIBehaviour, IInfiniteScrollSetup 
 	private cSceneMain m_scene_main;
 
 	/// <summary>
-	/// This must be set through SetAdList before items are updated, because OnUpdateItem indexes it
-	/// directly.
+	/// This must be set through SetAdList before items are updated, because OnUpdateItem reads it.
 	/// </summary>
 	private cServerConnectManager.cAdvertisingData[] m_AdList;
 
@@ -74,6 +73,9 @@ public class cItemControllerAdvertisingList : UIBehaviour, IInfiniteScrollSetup 
 	/// <param name="go">リストアイテムのGameObject</param>
 	public void OnUpdateItem(int count, GameObject go) {
 
+		// Mathf.Repeat keeps the scroll's index within [0, Length), so the ads go round; with 2 ads
+		// the counts -1,0,1,2 map to 1,0,1,0.
+		count = (int)Mathf.Repeat (count, m_AdList.Length);
 		int ad_id = m_AdList[count].advertising_id;
 
 		// For user 10 and ad 5, the URL is domain + WV_ADVERTISING + "?userid=10&adid=5".

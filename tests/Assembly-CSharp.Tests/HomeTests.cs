@@ -39,6 +39,26 @@ public class HomeTests
         Assert.Equal(new[] { 0, 1, 2, 3, 0, 1 }, shown);
     }
 
+    // The infinite scroll's tiles run past either end of the ad list: they show the ads in turn.
+    [Fact]
+    public void AdTilesPastEitherEndOfTheListShowTheAdsInTurn()
+    {
+        using (var server = new GameServer())
+        {
+            Game.Boot(server);
+            var list = new GameObject("AdList").AddComponent<cItemControllerAdvertisingList>();
+            list.SetAdList(LitJson.JsonMapper.ToObject<cServerConnectManager.cAdvertisingData[]>("[{\"advertising_id\":5},{\"advertising_id\":6}]"));
+            var tile = new GameObject("Tile");
+            Game.Part(tile, "Image").AddComponent<UnityEngine.UI.Button>().gameObject.AddComponent<UnityEngine.UI.RawImage>();
+
+            list.OnUpdateItem(2, tile);
+            list.OnUpdateItem(-1, tile);
+
+            Assert.True(GameSystem.Await(() => server.Requests.Count(r => r.Path.StartsWith("HomeAdBanner/")) == 2));
+            Assert.Equal(new[] { "HomeAdBanner/5.png", "HomeAdBanner/6.png" }, server.Requests.Select(r => r.Path).Where(p => p.StartsWith("HomeAdBanner/")).OrderBy(p => p));
+        }
+    }
+
     [Fact]
     public void HomeBannerSuggestionIsPlacedUnderItsCopyTarget()
     {
