@@ -67,6 +67,25 @@ public class StartTests
         table.param.Clear();
     }
 
+    // An emoji outside the BMP, which comes into the name field as two chars (the table holds the pair as one utf16
+    // value), is dropped whole; a character outside the BMP that no row begins with stays.
+    [Fact]
+    public void FirstStartNameFieldDropsAnEmojiOfTwoChars()
+    {
+        Frames.Reset();
+        var table = Resources.Load<cExcelData_EmojiCode>("Settings/EmojiCode");
+        table.param.Clear();
+        table.param.Add(new cExcelData_EmojiCode.Param { unicode = "1F600", utf8 = "F09F9880", utf16 = "D83DDE00" });
+        SceneManager.LoadScene("FirstStart");
+        var field = Game.Set(Object.FindObjectOfType<cSceneFirstStart>(), "m_InputNameField", new GameObject("Field").AddComponent<InputField>());
+        Frames.Run(2);
+
+        field.text = "あ\U0001F600い\U0002000B";
+
+        Assert.Equal("あい\U0002000B", field.text);
+        table.param.Clear();
+    }
+
     // The name check: an empty name and one over 8 characters go back to the input (SWITCH_1) with their error text,
     // an 8-character name goes on (SWITCH_2).
     [Theory]
@@ -86,6 +105,24 @@ public class StartTests
 
         Assert.Equal(state, fsm.Fsm.ActiveStateName);
         Assert.Equal(error, errorText.text);
+    }
+
+    // The confirm popup, filled while there is no basic user data yet, shows the typed name and the first avatar.
+    [Fact]
+    public void TheConfirmPopupWithoutUserDataShowsTheTypedName()
+    {
+        GameSystem.Boot(null);
+        cSystem.PrefMgr.UserData.Basic = null;
+        SceneManager.LoadScene("FirstStart");
+        var scene = Object.FindObjectOfType<cSceneFirstStart>();
+        Game.Set(scene, "m_InputName", new GameObject("Name").AddComponent<Text>()).text = "あいう";
+        Text name = Game.Set(scene, "m_LastName", new GameObject("LastName").AddComponent<Text>());
+        Image avatar = Game.Set(scene, "m_LastAvator", new GameObject("Avatar").AddComponent<Image>());
+
+        scene.SetLastContentPopup();
+
+        Assert.Equal("あいう", name.text);
+        Assert.NotNull(avatar.sprite);
     }
 
     // A new player registers: the server refuses the first name (20003, back to the name input: SWITCH_1), the second is
