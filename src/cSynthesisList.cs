@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -1313,7 +1314,7 @@ public class cSynthesisList : cMonoBehaviourEx
     //ドロップダウンリスト選択時に呼ばれるメソッド
     private void Listing()
     {
-        // Both sort choices currently run the same date sort; SortType is not called here.
+        // Card order sorts by date first, then by train card id; SortType is not called here.
         switch (m_SortType)
         {
             //入手順
@@ -1324,6 +1325,9 @@ public class cSynthesisList : cMonoBehaviourEx
             //カード順
             case 1:
                 SortGetDate();
+                var byCard = cSystem.CardSortList.OrderBy(c => c.train_card_id).ToList();
+                cSystem.CardSortList.Clear();
+                cSystem.CardSortList.AddRange(byCard);
                 SetCardList();
                 break;
 
@@ -1345,6 +1349,9 @@ public class cSynthesisList : cMonoBehaviourEx
             //カード順
             case 1:
                 SortGetDate();
+                var byCard = cSystem.CardSortList.OrderBy(c => c.train_card_id).ToList();
+                cSystem.CardSortList.Clear();
+                cSystem.CardSortList.AddRange(byCard);
                 SetMaterialCardList();
                 break;
 

@@ -181,6 +181,33 @@ public class GarageTests
         }
     }
 
+    // The remodel base list: choosing "card order" on the sort popup lists the cards by train card, not newest first.
+    [Fact]
+    public void RemodelListSortedByCardListsTheCardsInTrainCardOrder()
+    {
+        using (var server = new GameServer())
+        {
+            Shops.Boot(server, 500);
+            Shops.Trains(Trains);
+            Shops.Cards("{\"user_train_card_id\":11,\"train_card_id\":2,\"get_date\":\"2020-01-01\"},{\"user_train_card_id\":12,\"train_card_id\":1,\"get_date\":\"2020-01-03\"}," +
+                "{\"user_train_card_id\":13,\"train_card_id\":3,\"get_date\":\"2020-01-02\"}");
+            new GameObject("SceneMain");
+            new GameObject("ChallengeDetailButtonAll");
+            GameObject icon = Game.Objects("Star/TextLv", "Star/TextLv2");   // the garage's card icon prefab
+            icon.AddComponent<Button>();
+            Game.Set(icon.AddComponent<cCardIcon>(), "m_Star", icon.transform.Find("Star").gameObject);
+            var list = new GameObject("List").AddComponent<cSynthesisList>();
+            Game.Set(list, "m_CardIconPrefab", icon);
+            Game.Call(list, "InitList");
+            Game.Call(list, "SetCardList");                                  // as the list opens: newest first
+            Assert.Equal(new[] { 12, 13, 11 }, cSystem.CardSortList.Select(c => c.user_train_card_id).ToArray());
+
+            list.OnClickDropdown(1);
+
+            Assert.Equal(new[] { 12, 11, 13 }, cSystem.CardSortList.Select(c => c.user_train_card_id).ToArray());
+        }
+    }
+
     // The card lists drop a card whose area or class bit is not in the popup's mask: "all areas" must set
     // every area bit (and check every area mark) and leave the class choice as it was.
     [Fact]
