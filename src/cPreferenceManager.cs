@@ -722,6 +722,10 @@ public sealed class cPreferenceManager : Library.DesignPattern.cSingleton<cPrefe
 		        {
 			        getLength = UnityEngine.Random.Range(Range + 1, Range + 2 + 1 + 1 );
 		        }
+		        if( destNum < getLength )
+		        {	// 目的地が足りない場合は、ある分だけにする
+			        getLength = destNum;
+		        }
 
 		        challeng.destinations = string.Empty;
 		        for( int j = 0; j < getLength; j++ )
@@ -877,6 +881,10 @@ public sealed class cPreferenceManager : Library.DesignPattern.cSingleton<cPrefe
 				        {
 					        getLength = UnityEngine.Random.Range(Range +1, Range + 2 + 1 + 1 );
 				        }
+			        }
+			        if( destination.Length < getLength )
+			        {	// 目的地が足りない場合は、ある分だけにする
+				        getLength = destination.Length;
 			        }
 
 			        //目的地設定

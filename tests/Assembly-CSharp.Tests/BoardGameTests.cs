@@ -1,3 +1,4 @@
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -162,6 +163,31 @@ public class BoardGameTests
             // Type 39: 30 points go to player 0; the two players linked to it take the effect in its place.
             scene.EventEffectRun(39, 0, 0, 30);
             Assert.Equal(new[] { 60, -30, -30, 0 }, (int[])Game.Get(scene, "m_ScoreAdd"));
+        }
+    }
+
+    [Theory]
+    // Asking for more destinations than the mission lists draws each listed one once: a rule 2 mission (4 or 5) from
+    // a station list of three, whose last one is kept for the end, and a count of 0 (8 to 20) from a list of three.
+    [InlineData("102_103_104", "\"mission_rule\":2,\"destinations\":\"103\",\"destination_quantity_str\":\"1\"")]
+    [InlineData(null, "\"mission_rule\":1,\"destinations\":\"102_103_104\",\"destination_quantity_str\":\"0\"")]
+    public void AMissionAskingForMoreDestinationsThanItListsDrawsEachListedOnce(string stationList, string destinations)
+    {
+        using (var server = new GameServer())
+        {
+            GameSystem.Boot(server);
+            string mission = "{\"id\":1,\"challenge_mission_level_id\":1,\"challenge_mission_id\":1," + destinations + ",\"start_point\":101}";
+            Game.Master<cServerConnectManager.cReceiveGetMstChallengeMission>(cSystem.DatabaseMgr.InitChallenge, "{\"data\":[" + mission + "]}");
+            if (stationList != null)
+                Game.Master<cServerConnectManager.cReceiveGetMasterChallengeMissionStations>(cSystem.DatabaseMgr.InitChallengeMissionStations,
+                    "{\"data\":[{\"id\":1,\"mission_level_id\":1,\"mission_id\":1,\"start_stations\":\"101\",\"destination_stations\":\"" +
+                    stationList + "\",\"destination_quantity_str\":\"1_3\"}]}");
+            VELDANIA.ResetMission();
+            VELDANIA.MstMission = JsonMapper.ToObject<cServerConnectManager.cChallengeMissionData>(mission);
+            cSystem.PrefMgr.GameData.SetQuestInfo();
+            int[] drawn = cSystem.PrefMgr.GameData.QuestInfo.Destination;
+            Assert.Equal(new[] { 102, 103, 104 }, drawn.OrderBy(d => d));
+            if (stationList != null) Assert.Equal(104, drawn[2]);
         }
     }
 
