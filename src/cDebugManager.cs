@@ -1636,8 +1636,12 @@ public sealed class cDebugManager
                         level_num += value;
 
                         // The new route name is looked up from the shifted ID. An ID with no route
-                        // data makes route_data null here.
+                        // data (past the last or before the first route) is not stepped to.
                         cServerConnectManager.cRouteData route_data = cSystem.DatabaseMgr.GetRouteInfo(level_num);
+                        if (route_data == null)
+                        {
+                            break;
+                        }
 
                         m_RouteID.text = level_num.ToString() + "." + route_data.route_name + "\n" + m_setting_id;
                     }

@@ -243,5 +243,23 @@ public class RuntimeTests
         }
     }
 
+    // The debug panel's route ID steps through the routes there are; a step past the last one is not taken.
+    [Fact]
+    public void DebugManagerRouteStepPastTheLastRouteKeepsTheLastRoute()
+    {
+        Boot();
+        Game.Master<cServerConnectManager.cReceiveGetMasterRouteData>(cSystem.DatabaseMgr.InitRoute,
+            "{\"data\":[{\"id\":1,\"route_name\":\"R1\",\"stop_station_ids\":\"101\"},{\"id\":2,\"route_name\":\"R2\",\"stop_station_ids\":\"102\"}]}");
+        object panel = Activator.CreateInstance(typeof(cDebugManager).GetNestedType("cChallengeEndSetting", BindingFlags.NonPublic));
+        Text route = Game.Set(panel, "m_RouteID", new GameObject("RouteID", typeof(Text)).GetComponent<Text>());
+        route.text = "1.R1\n";
+        Game.Set(cSystem.DebugMgr, "m_ChallengeEndSetting", panel);
+
+        cSystem.DebugMgr.OnRouteId_Click(1);
+        Assert.Equal("2.R2\n", route.text);
+        cSystem.DebugMgr.OnRouteId_Click(1);
+        Assert.Equal("2.R2\n", route.text);
+    }
+
     static bool SentWithStatus200(WWW www, object request) { return www.responseHeaders["STATUS"].StartsWith("HTTP/1.1 200"); }
 }
