@@ -1401,6 +1401,9 @@ public class cRemodeling : cMonoBehaviourEx
                 break;
             case (int)eConditions.SortCard:
                 SortGetDate();
+                var byCard = cSystem.CardSortList.OrderBy(c => c.train_card_id).ToList();
+                cSystem.CardSortList.Clear();
+                cSystem.CardSortList.AddRange(byCard);
                 SetMaterialCardList();
                 break;
             default:
@@ -1412,8 +1415,8 @@ public class cRemodeling : cMonoBehaviourEx
     /// Sorts the shared card list newest first. It sorts by user card id, then by get_date compared
     /// as text, then reverses the list. Because get_date is compared as text, its format must sort
     /// in date order: "2020-01-02" comes before "2020-01-10", but a format without zero padding
-    /// would not. Listing and MatirialListing run this for both sort types, so the list order is
-    /// always the same here.
+    /// would not. Listing and MatirialListing run this for both sort types; card order then sorts
+    /// by train card id.
     /// </summary>
     private void SortGetDate()
     {
