@@ -43,14 +43,14 @@ public class cTweenAnimeUV : cUiTweener
                 if (m_pImage == null)
                     return 0;
                 Vector2 nowPosition = new Vector2();
-                // This is read from the RawImage material offset, while the setter writes uvRect
-                // instead.
-                nowPosition.x = m_pImage.material.mainTextureOffset.x * m_Partition.x;
-                nowPosition.y = m_pImage.material.mainTextureOffset.y * m_Partition.y;
-                // Converts the texture offset back to a cell number as row times columns plus
-                // column. With 4x2 cells and offset (0.5, 0.5), the cell is (2, 1), so the result
-                // is 4*1+2=6.
-                return m_Partition.x * Mathf.FloorToInt(nowPosition.y) + Mathf.FloorToInt(nowPosition.x);
+                // This is read from the uvRect the setter writes, undoing its mirroring.
+                nowPosition.x = (m_ReverseReferenceX ? 1f - m_pImage.uvRect.x : m_pImage.uvRect.x) * m_Partition.x;
+                nowPosition.y = (m_ReverseReferenceY ? m_pImage.uvRect.y : 1f - m_pImage.uvRect.y) * m_Partition.y;
+                // Converts the rect position back to a cell number as row times columns plus
+                // column. With 4x2 cells and an unmirrored position (0.5, 0.5), the cell is (2, 1),
+                // so the result is 4*1+2=6. The positions are cell edges, rounded because undoing
+                // the mirroring can leave them just under a whole cell.
+                return m_Partition.x * Mathf.RoundToInt(nowPosition.y) + Mathf.RoundToInt(nowPosition.x);
             }
             //MeshRendererがアタッチされている
             else if (m_pMesh.materials != null)
@@ -117,6 +117,8 @@ public class cTweenAnimeUV : cUiTweener
 
     /// :ja:アニメの開始番号 :en:Animation start number
     private int m_nFrom;
+    /// :ja:アニメの終了番号 :en:Animation end number (-1 is the last cell)
+    private int m_nTo = -1;
 
     /// :ja:MeshRenderer :en:MeshRenderer
     private MeshRenderer m_pMesh;
@@ -156,7 +158,7 @@ public class cTweenAnimeUV : cUiTweener
             /// :ja:スタート地点 :en:Starting point
             hParam.Add("from", m_nFrom);
             /// :ja:エンド地点 :en:End Point
-            hParam.Add("to", m_Partition.x*m_Partition.y-1 + 0.9999f);
+            hParam.Add("to", (m_nTo < 0 ? m_Partition.x*m_Partition.y-1 : m_nTo) + 0.9999f);
             /// :ja:イージングタイプ :en:Easing type
             hParam.Add("easetype", m_eEaseType);
             /// :ja:ループタイプ :en:Loop type
@@ -190,9 +192,10 @@ public class cTweenAnimeUV : cUiTweener
     {
         //cTweenAnimeUVコンポーネントをセット
         cTweenAnimeUV pAnim = cTweenAnimeUV.Begin<cTweenAnimeUV>(go, duration, iTween.LoopType.none);
-        // Begin starts from whatever cell is currently shown. The coordinate argument is not
-        // stored.
+        // Begin starts from whatever cell is currently shown and runs to the coordinate. One that
+        // is negative or past the last cell falls back to the last.
         pAnim.m_nFrom = pAnim.value;
+        pAnim.m_nTo = coordinate < pAnim.m_Partition.x * pAnim.m_Partition.y ? coordinate : -1;
         if (duration <= 0f)
         {
             pAnim.Animation(1f, true);
@@ -226,9 +229,9 @@ public class cTweenAnimeUV : cUiTweener
     /// </summary>
     protected override void OnUpdate(float factor, bool is_finished)
     {
-        // This maps the factor over all cells from 0 and ignores m_nFrom. For example, factor 0.5
-        // on 4x2 gives 3.99, which is cell 3.
-        value = (int)((m_Partition.x * m_Partition.y - 1 + 0.9999f) * factor);
+        // This maps the factor over the cells from 0 to the end cell (the last one unless Begin
+        // set it) and ignores m_nFrom. For example, factor 0.5 on 4x2 gives 3.99, which is cell 3.
+        value = (int)(((m_nTo < 0 ? m_Partition.x * m_Partition.y - 1 : m_nTo) + 0.9999f) * factor);
     }
 
     /// <summary>

@@ -80,6 +80,30 @@ public class TweenTests
         tween.Animation(0.8f, false);
         Assert.Equal(new Vector2(0.5f, 0.5f), mesh.material.mainTextureOffset);
     }
+
+    // The cell shown on a RawImage reads back as the cell that was set: cell 6 is column 2, row 1.
+    [Fact]
+    public void UvCellSetOnARawImageReadsBack()
+    {
+        var go = new GameObject("Sheet");
+        go.AddComponent<RawImage>();
+        var tween = go.AddComponent<cTweenAnimeUV>();
+        Game.Set(tween, "m_Partition", new Library.Common.Point(4, 2));
+        tween.value = 6;
+        Assert.Equal(6, tween.value);
+    }
+
+    // Begin with no time shows the key asked for at once: cell 5 is column 1, row 1.
+    [Fact]
+    public void UvBeginShowsTheGivenCell()
+    {
+        Frames.Reset();
+        var go = new GameObject("Sheet");
+        var image = go.AddComponent<RawImage>();
+        Game.Set(go.AddComponent<cTweenAnimeUV>(), "m_Partition", new Library.Common.Point(4, 2));
+        cTweenAnimeUV.Begin(go, 0f, 5);
+        Assert.Equal(new Vector2(0.25f, 0.5f), image.uvRect.position);
+    }
     [Fact]
     public void PlayTweenActionSendsItsEventWhenTheLongestTweenOfTheGroupEndsEachTime()
     {
